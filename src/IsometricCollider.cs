@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class IsometricCollider : MonoBehaviour {
+
+	public IsometricObject isometricObject;
+}
