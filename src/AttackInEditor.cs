@@ -1,4 +1,3 @@
-using BattleCommon.Logger;
 using UnityEngine;
 
 /// <summary>

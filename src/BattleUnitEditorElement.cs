@@ -1,5 +1,4 @@
 using UnityEngine;
-using BattleCommon.Logger;
 using UnityEngine.UI;
 
 /// <summary>

@@ -429,7 +429,7 @@ public class BottomButtonsManager : Window
 						if (totalPriceForUpgrade > 0)
 						{
 							bottomButtons [18].isActive = true;
-							bottomButtons [18].SetPrice (totalPriceForUpgrade);
+							bottomButtons [18].SetPrice (totalPriceForUpgrade, 0);
 						}
 					}
 					else if (wall.neighborLeftCount > 0 || wall.neighborRightCount > 0)
@@ -458,7 +458,7 @@ public class BottomButtonsManager : Window
 				if (lastSelectedBuilding is Trap)
 				{
 					StaticData.TrapLevelStaticData levelData = ((Trap)lastSelectedBuilding).trapStaticData.GetLevelsData (lastSelectedBuilding.level);
-					bottomButtons [2].SetPrice (levelData.buildingPriceGold);
+					bottomButtons [2].SetPrice (levelData.buildingPriceGold, 0);
 				}
 				else
 				{
@@ -472,7 +472,7 @@ public class BottomButtonsManager : Window
 					// price lands in the third SetPrice slot.
 					if (levelData.buildingPriceGold > 0)
 					{
-						bottomButtons [2].SetPrice (levelData.buildingPriceGold);
+						bottomButtons [2].SetPrice (levelData.buildingPriceGold, 0);
 					}
 					else if (levelData.buildingPriceBlackOil > 0)
 					{
@@ -1156,7 +1156,7 @@ public class BottomButtonsManager : Window
 				canRearm = true;
 			}
 		}
-		bottomButtons [23].SetPrice (rearmCost);
+		bottomButtons [23].SetPrice (rearmCost, 0);
 		return canRearm;
 	}
 

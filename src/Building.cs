@@ -843,7 +843,7 @@ public class Building : IsometricObject, IVisualComponent, IWarObject
 		}
 		else
 		{
-			if (ms == IsometricObject.MovementState.noSelection)
+			if (ms == IsometricObject.MovementState.isPlaced)
 			{
 				WindowsManager.findInstance.CloseBottomBuildingPanel();
 				if (this.navMeshObstacles != null)
@@ -1242,7 +1242,7 @@ public class Building : IsometricObject, IVisualComponent, IWarObject
 		}
 		if (this is Storage)
 		{
-			if ((this as Storage).storageType == Storage.StorageType.Gold)
+			if ((this as Storage).storageType == Storage.StorageType.gold)
 			{
 				Sounds.Building_StorageGold();
 			}

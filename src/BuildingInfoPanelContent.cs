@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using P31RestKit.MiniJSON;
-using SmartLocalization;
 using UnityEngine;
 using System.Linq;
 using SimpleJSON;

@@ -3,8 +3,6 @@
 using System.Collections.Generic;
 using Bundles;
 using UnityEngine;
-using Holoville.HOTween.Core;
-using Data;
 
 
 #endregion

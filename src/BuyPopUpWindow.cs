@@ -49,7 +49,7 @@ public class BuyPopUpWindow : Window {
     public void ClickButton(int buttonID) 
     {
         // Buy sends the purchase request and closes at once; it does not wait for the server.
-        if (buttonID == (int)WindowsManager.ButtonType.Buy)
+        if (buttonID == (int)WindowsManager.ButtonType.buy)
         {
             switch (resourceType)
         {

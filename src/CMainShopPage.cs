@@ -1,4 +1,4 @@
-using LanguageKeys;
+using static LanguageKeys;
 using UnityEngine;
 
 [System.Serializable]

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Data.Models;
 
 public class ClanCastle : Building
 {
@@ -237,7 +236,7 @@ public class ClanCastle : Building
             var currentUnit = unitsToSpawn.Dequeue();
             Vector3 spawnPosition = transform.position;
 
-            var unit = WarUnitSpawner.Instance.SpawnEnemyWarrior(currentUnit.Key, spawnPosition, currentUnit.Value.id, UserData.isNinjaFaction ? EFractionType.ninja : EFractionType.pirates, currentUnit.Value.DonatedLevel);
+            WarUnitSpawner.Instance.SpawnEnemyWarrior(currentUnit.Key, spawnPosition, currentUnit.Value.id, UserData.isNinjaFaction ? EFractionType.ninja : EFractionType.pirates, currentUnit.Value.DonatedLevel);
         }
         else
         {

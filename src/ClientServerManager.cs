@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Storage;
+using static Storage;
 using UnityEngine;
 using SimpleJSON;
 using Quaravel;
-using SceneBuilder;
+using static SceneBuilder;
 
 /// <summary>
 /// Facade between UI code and NetworkCommandWrapper. Each method sends one request, and on success

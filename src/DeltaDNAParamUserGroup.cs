@@ -207,7 +207,7 @@ public class DeltaDNAParamUserGroup : DeltaDNAParamBaseGroup {
 	public int getUserIncGold { get {
 		// The production speed is scaled by 60*60 to an hourly figure, and the cast truncates the
 		// fraction. Example: 0.25 becomes 900 and 0.2501 becomes 900.
-		return (int)(UserData.Instance.GetBuildingProductionSpeed(UserData.E_BUILDING_TYPE.GOLDMINE)*60*60);
+		return (int)(UserData.Instance.GetBuildingProductionSpeed((int)SceneBuilder.BuildingTypeID.GoldMine)*60*60);
 				}}
 	
 	/// <summary>
@@ -215,7 +215,7 @@ public class DeltaDNAParamUserGroup : DeltaDNAParamBaseGroup {
 	/// </summary>
 	public int getUserIncEss { get {
 				// This uses the same hourly scaling as userIncGold. Example: 0.5 becomes 1800.
-				return (int)(UserData.Instance.GetBuildingProductionSpeed(UserData.E_BUILDING_TYPE.OILCOLLECTOR)*60*60);
+				return (int)(UserData.Instance.GetBuildingProductionSpeed((int)SceneBuilder.BuildingTypeID.ElixirGenerator)*60*60);
 
 		}}
 	

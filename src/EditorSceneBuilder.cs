@@ -310,7 +310,7 @@ public class EditorSceneBuilder : SingletonMonoBehaviour<EditorSceneBuilder>
             // running process.
             myBuilding.id = counter;
             myBuilding.typeId = typeID;
-            myBuilding.SetFaction(UserData.isNinjaFaction ? Building.Faction.Ninja : Building.Faction.Viking);
+            myBuilding.SetFaction(UserData.isNinjaFaction ? Building.Faction.ninja : Building.Faction.pirate);
         }
         return myBuilding;
     }

@@ -658,7 +658,7 @@ public class ElementRegistrator : SingletonMonoBehaviour<ElementRegistrator>
 	{
 		List<Building> list = new List<Building>();
 		List<Building> mines = null;
-		ElementRegistrator.Instance.activeBuilds.TryGetValue(isGold ? SceneBuilder.BuildingTypeID.GoldMine : SceneBuilder.BuildingTypeID.ElixirMine, out mines);
+		ElementRegistrator.Instance.activeBuilds.TryGetValue(isGold ? SceneBuilder.BuildingTypeID.GoldMine : SceneBuilder.BuildingTypeID.ElixirGenerator, out mines);
 		if (mines != null)
 		{
 			list.AddRange(mines);

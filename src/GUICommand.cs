@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using AssemblyCSharp;
-using Assets.Scripts.UI._2D;
 
 /// <summary>
 /// Console command "gui": hides and shows HUD parts, lists inactive objects, and opens or closes
@@ -201,7 +199,7 @@ public class GUICommand : BaseCommand
 				Log.Simple("GUICommand Run name");		
 				WindowsManager.findInstance.OpenPopupNameWindow(LanguageController.Instance.GetString("namewindow.description"), string.Empty, true, (type, window) => 
 				{
-					if(type == WindowsManager.ButtonType.BT_OK)
+					if(type == WindowsManager.ButtonType.yes)
 					{
 						// The name is saved only when its length is between the two limits,
 						// inclusive. The window stays open until the save callback fires.

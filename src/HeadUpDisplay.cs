@@ -266,7 +266,7 @@ public class HeadUpDisplay : MonoBehaviour {
 			TransactionDDNAEvent.StartFunnel("quick_IAP");
 			TransactionDDNAEvent.ClearProductRecieved();
 			TransactionDDNAEvent.ClearProductSpent();
-			TransactionDDNAEvent.create().execute();
+			TransactionDDNAEvent.create(0).execute();
 			ShopScreen.Instance.AddGems();
 		}
 	}

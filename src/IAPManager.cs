@@ -1,4 +1,3 @@
-using Assets.Scripts.IAP;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using StartServer;
 
 /// <summary>
 /// Row for a player asking to join the clan, with accept and reject buttons.

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using SimpleJSON;
-using StartServer;
 
 /// <summary>
 /// One fight log row for both attacks and defences, built from UserFightData.

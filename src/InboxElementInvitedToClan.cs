@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using StartServer;
 
 /// <summary>
 /// Row for an invitation to join a clan.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Facebook.MiniJSON;
 
 /// <summary>
 /// Start is empty and the F key branch does nothing, so this behaviour has no effect.

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using AssemblyCSharp;
 
 /// <summary>
 /// Console command "pointer": shows or hides guide arrows on screen and on buildings.

@@ -306,7 +306,7 @@ public class PopupController : MonoBehaviour
         WindowsManager.findInstance.OpenPopupWindow(LanguageController.Instance.GetString("ClanWindow.KickTitle"), LanguageController.Instance.GetString("ClanWindow.KickBody"), false, PopUpWindow.TypePopup.YesNo,
           (WindowsManager.ButtonType button, PopUpWindow window) =>
           {
-              if (button == WindowsManager.ButtonType.OK)
+              if (button == WindowsManager.ButtonType.yes)
               {
                   // Reads lastSelectedUserInfo when confirmed, so the row chosen at that moment is
                   // the one kicked.

@@ -194,7 +194,7 @@ public class QuaravelBigRewardWindow : Window {
 
 		FlowStepDDNAEvent.create (
 			_type == QuaravelRewardType.UnVerifyDownload ? 
-				FlowStepDDNAEvent.ButtonAction.verify : 
+				FlowStepDDNAEvent.ButtonAction.verifyNow : 
 				default(FlowStepDDNAEvent.ButtonAction)).execute();
 	}
 

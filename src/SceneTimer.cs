@@ -1,5 +1,4 @@
 using UnityEngine;
-using AssemblyCSharp;
 
 /// <summary>
 /// Empty MonoBehaviour; both of its callbacks do nothing.

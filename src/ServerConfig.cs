@@ -33,9 +33,15 @@ public static class ServerConfig
     private const string SERVER_POSTFIX_BUNDLES_CONFIG = "bin/bundles.json";
     private const string SERVER_POSTFIX_SINGLEPLAYER = "bin/singleplayer.json";
 
+    // The environment variable GAME_SERVER_URL, when set, points the client at another server.
+    private static string SERVER_URL_BASE
+    {
+        get { return System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? SERVER_PROD_URL_BASE; }
+    }
+
     public static string connectionAddress
     {
-        get { return SERVER_PROD_URL_BASE + SERVER_POSTFIX_CONNECT; }
+        get { return SERVER_URL_BASE + SERVER_POSTFIX_CONNECT; }
     }
 
     public static string securityKey
@@ -45,32 +51,32 @@ public static class ServerConfig
 
     public static string staticAddress
     {
-        get { return SERVER_PROD_URL_BASE + SERVER_POSTFIX_STATIC; }
+        get { return SERVER_URL_BASE + SERVER_POSTFIX_STATIC; }
     }
 
     public static string soundsAddress
     {
-        get { return SERVER_PROD_URL_BASE + SERVER_POSTFIX_SOUNDS; }
+        get { return SERVER_URL_BASE + SERVER_POSTFIX_SOUNDS; }
     }
 
     public static string tutorialLTRAddress
     {
-        get { return SERVER_PROD_URL_BASE + SERVER_POSTFIX_TUTORIAL_LTR; }
+        get { return SERVER_URL_BASE + SERVER_POSTFIX_TUTORIAL_LTR; }
     }
 
     public static string tutorialRTLAddress
     {
-        get { return SERVER_PROD_URL_BASE + SERVER_POSTFIX_TUTORIAL_RTL; }
+        get { return SERVER_URL_BASE + SERVER_POSTFIX_TUTORIAL_RTL; }
     }
 
     public static string singleplayerAddress
     {
-        get { return SERVER_PROD_URL_BASE + SERVER_POSTFIX_SINGLEPLAYER; }
+        get { return SERVER_URL_BASE + SERVER_POSTFIX_SINGLEPLAYER; }
     }
 
     public static string bundlesConfigAddress
     {
-        get { return SERVER_PROD_URL_BASE + SERVER_POSTFIX_BUNDLES_CONFIG; }
+        get { return SERVER_URL_BASE + SERVER_POSTFIX_BUNDLES_CONFIG; }
     }
 
     #endregion

@@ -1,4 +1,3 @@
-using Quaravel.Core;
 using Quaravel.Localisation;
 using System.Collections;
 using UnityEngine;
@@ -312,7 +311,7 @@ public class SettingsWindowSettingsTab : MonoBehaviour
 		{
 			switch (buttonCallback)
 			{
-				case WindowsManager.ButtonType.Yes:
+				case WindowsManager.ButtonType.yes:
 					// Copies the shown label text, not a fresh lookup.
 					GUIUtility.systemCopyBuffer = quaravelID.text;
 					popUpWindow.CloseWindow();

@@ -4,7 +4,7 @@ using System.Linq;
 using CynoTorLibrary.BaseScript;
 using UnityEngine;
 using UnityEngine.UI;
-using SceneBuilder;
+using static SceneBuilder;
 
 using BuildingTypeID = SceneBuilder.BuildingTypeID;
 

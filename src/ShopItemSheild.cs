@@ -29,7 +29,7 @@ public class ShopItemSheild : ShopItem
                 PopUpWindow.TypePopup.YesNo,
                 (buttonCallback, popUpWindow) =>
                 {
-                    if (buttonCallback == WindowsManager.ButtonType.YES)
+                    if (buttonCallback == WindowsManager.ButtonType.yes)
                     {
                         SingletonMonoBehaviour<ClientServerManager>.Instance.BuyShield(ItemID,
                             popUpWindow.yesNetworkButton, errorId => SheildCheckState());

@@ -37,7 +37,7 @@ public class ShopItemTreasures : ShopItem
                            txtHeader,
                            ararbicStr,                           
                            (int)CoastValue.Coast,(int)CoastValue.NeededResource,
-                           ShopHandler.IsGold(_cat) ? Storage.StorageType.gold : Storage.StorageType.elix,
+                           ShopHandler.IsGold(_cat) ? Storage.StorageType.gold : Storage.StorageType.blackOil,
                            ( WindowsManager.ButtonType buttonCallback ) => {
                                     WindowsManager.findInstance.CloseBuyPopupWindow();
                                 },

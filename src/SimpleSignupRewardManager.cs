@@ -1,5 +1,4 @@
 using UnityEngine;
-using MiniJSON;
 
 /// <summary>
 /// Shows and grants the verify and download rewards, and stores in prefs which ones were shown so

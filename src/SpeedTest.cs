@@ -1,5 +1,4 @@
 using UnityEngine;
-using Facebook.MiniJSON;
 
 /// <summary>
 /// Empty behaviour; attaching it adds no per-frame work.

@@ -1,5 +1,5 @@
 using System;
-using HitManager;
+using static HitManager;
 using UnityEngine;
 
 /// <summary>

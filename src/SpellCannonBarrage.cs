@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using HitManager;
+using static HitManager;
 using UnityEngine;
 
 /// <summary>

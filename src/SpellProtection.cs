@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using HitManager;
+using static HitManager;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using HitManager;
+using static HitManager;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Com.Cytavik.Statistics;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Facebook.MiniJSON;
 
 /// <summary>
 /// Sprite that walks between random points inside the walk field and plays a horizontal frame

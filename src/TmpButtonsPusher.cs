@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Facebook.MiniJSON;
 
 /// <summary>
 /// S key runs the clan search requests with empty callbacks, so results are discarded.

@@ -317,7 +317,7 @@ public class TrainUnitsItem : MonoBehaviour, IPointerDownHandler, IPointerExitHa
             }
         }
 
-        UnitsSpawner.Instance.RemoveWarriorSpawn(_unitTypeId, _barrack.id);
+        UnitsSpawner.Instance.RemoveWarriorSpawn(_unitTypeId, _barrack.id, null);
     }
 
     /// <summary>
@@ -335,7 +335,7 @@ public class TrainUnitsItem : MonoBehaviour, IPointerDownHandler, IPointerExitHa
             }
         }
 
-        UnitsSpawner.Instance.RemoveWarriorSpawn(_unitTypeId, _barrack.id);
+        UnitsSpawner.Instance.RemoveWarriorSpawn(_unitTypeId, _barrack.id, null);
 
         _count--;
 

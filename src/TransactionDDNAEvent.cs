@@ -13,6 +13,11 @@ public class TransactionDDNAEvent : DeltaDNABaseEvent {
     /// </summary>
     protected static string currentFunnelReason = null;
 
+    // Funnel steps of an in-app purchase after the product is chosen (TransactionEventEnum).
+    public const int SERVER_RECEIVING = 2;
+    public const int SERVER_RECEIVED = 3;
+    public const int CONSUMING = 4;
+
 
     protected static ArrayList productRecieved = new ArrayList();
     protected static Hashtable productSpent = new Hashtable();

@@ -1,8 +1,7 @@
 using UnityEngine;
 using System;
 using Bundles;
-using Bundles.ResourcesLoader;
-using SceneBuilder;
+using static SceneBuilder;
 using AI;
 
 /// <summary>
@@ -345,7 +344,7 @@ public class Trap : Building
 	public bool IsValidTarget(Warrior warrior)
     {
         // Units with any attachment are never targeted.
-        if (warrior.UnitAttachment != UnitAttachmentType.None)
+        if (warrior.UnitAttachment != EUnitAttachment.None)
         {
             return false;
         }
@@ -353,7 +352,7 @@ public class Trap : Building
 		{
 			return true;
 		}
-		else if (targetType == AttackingType.ground && warrior.PathFinderControl.walkType == PathFinderController.WalkType.Walking)
+		else if (targetType == AttackingType.ground && warrior.PathFinderControl.walkType == PathFinderController.WalkType.OnGround)
 		{
 			return true;
 		}

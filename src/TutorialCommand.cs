@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using AssemblyCSharp;
-using DataTable;
 
-using SmartLocalization;
-using Assets.Scripts.UI._2D;
 
 /// <summary>
 /// Console command "tutorial": drives tutorial popups, steps, keys, scene loads and single-player

@@ -23,7 +23,7 @@ public class TutorialDebugIntro : MonoBehaviour {
 
     void Start()
     {
-        SFXManager.PlaySFX("Sound/Music/mus_quaravel_Battle_bgm");
+        SFXManager.PlaySFX(new string[] { "Sound/Music/mus_quaravel_Battle_bgm" });
     }
 
     public void Loadnext()

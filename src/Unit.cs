@@ -354,14 +354,14 @@ public class Unit : MonoBehaviour
                 MeshAnimatorComponent.SetAnimation(state, changeDirect);
                 // Idle and Action stop pathing, but Walk does not start it; movement begins
                 // through MoveToPoint.
-                PathFinderControl.Stop();
+                PathFinderControl.Stop(false);
                 break;
             case EUnitAnimationType.Walk:
                 MeshAnimatorComponent.SetAnimation(state, changeDirect);
                 break;
             case EUnitAnimationType.Action:
                 MeshAnimatorComponent.SetAnimation(state, changeDirect);
-                PathFinderControl.Stop();
+                PathFinderControl.Stop(false);
                 break;
         }
 

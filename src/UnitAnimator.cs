@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Bundles;
-using Bundles.ResourcesLoader;
 
 public class UnitAnimator : BaseUnitAnimator
 {

@@ -1,4 +1,3 @@
-using Prime31;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,13 +1,9 @@
-using Com.Cytavik.Statistics;
-using Pathfinding.Serialization.JsonFx;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityWebService;
 using SimpleJSON;
-using Assets.Scripts.Models;
 
 public class UserData : SingletonMonoBehaviour<UserData>
 {

@@ -181,8 +181,8 @@ public class WallsMover : MonoBehaviour {
             Wall rightSideWall = null;
             if (walls.Length > 1 && walls[0] != null && walls[1] != null) {
                 // Equal x on the first two walls means the row runs along z, so walls take the
-                // Back side; otherwise they take Left.
-                var newSide = walls[0].myTransform.position.x == walls[1].myTransform.position.x ? Wall.Type.Back : Wall.Type.Left;
+                // right side; otherwise they take the left side.
+                var newSide = walls[0].myTransform.position.x == walls[1].myTransform.position.x ? Wall.Type.RightSide : Wall.Type.LeftSide;
                 for (int i = 0; i < walls.Length; ++i) {
                     if (walls[i] == null) {
                         break;

@@ -31,7 +31,7 @@ public class SpawnedWarrior
             // Only warrior-category units in a multiplayer fight are reported as spawned; every
             // other case removes the unit by its id instead, so the server-side count is still
             // updated.
-            if (!SingletonMonoBehaviour<WarController>.Instance.warIsSingleplayer && warrior.UnitAttachment == SceneBuilder.BuidCategory.Warrior)
+            if (!SingletonMonoBehaviour<WarController>.Instance.warIsSingleplayer && warrior.UnitAttachment == EUnitAttachment.Enemy)
             {
                 SingletonMonoBehaviour<ClientServerManager>.Instance.FightSpawnUnit(this, (errorId) =>
                 {
@@ -149,7 +149,7 @@ public class BuildingWithLoot
         else if (building is Storage)
         {
             Storage storage = (Storage)_building;
-            if (storage.storageType == Storage.StorageType.Gold)
+            if (storage.storageType == Storage.StorageType.gold)
             {
                 totalGoldLoot = Mathf.RoundToInt(storage.storedResource * storagesLootRate);
                 goldLootLeft = totalGoldLoot;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Random = UnityEngine.Random;
-using CynoTorLibrary.Main;
 
 /// <summary>
 /// Battle unit: takes damage through shields, stacks buff counters, attacks on a timer and, outside
@@ -480,7 +479,7 @@ public class Warrior : Unit, IVisualComponent, IWarObject {
             warrior.GotHit(damageData);
         }
         if(building != null && building.isAlive && damageData.targetAttachment == EUnitAttachment.Enemy) {
-            if((trgt != null && trgt.PathFinderControl.walkType == EUnitWalkType.Ground) || trgt == null) {
+            if((trgt != null && trgt.PathFinderControl.walkType == PathFinderController.WalkType.OnGround) || trgt == null) {
                 building.GotHit(damageData);
             }
         }

@@ -92,7 +92,7 @@ public class WindowsManager : MonoBehaviour {
 	/// Takes fractions of the screen, not pixels. The size is reduced by one pixel first, so on
 	/// 1920x1080 the call (0.2, 0.8, 0.6, 0.2) gives x 383.8, y 863.2, width 1151.4, height 215.8.
 	/// </summary>
-	public static System.Rect ScreenRect(float left, float top, float width, float height)
+	public static UnityEngine.Rect ScreenRect(float left, float top, float width, float height)
 {
     float w = (float)Screen.width - 1;
     float h = (float)Screen.height - 1;

@@ -1,5 +1,4 @@
 using System;
-using CynoTorLibrary.Main;
 using CynoTorLibrary.BaseScript;
 using UnityEngine;
 using Random = UnityEngine.Random;

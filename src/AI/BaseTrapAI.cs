@@ -16,7 +16,7 @@ namespace AI {
 
 		protected override void UpdateAI ()
 		{
-			if(trap.state == Trap.State.ACTIVE)
+			if(trap.state == TrapState.ARMED)
 			{
 				Warrior closestTarget = GetClosestTargetInRange();
 				

@@ -89,7 +89,7 @@ namespace AI
 				if(distance < blindRadius)
 					continue;
 
-				if(building.attackingType == AttackingType.air && warrior.PathFinderControl.walkType == PathFinderController.WalkType.Walking)
+				if(building.attackingType == AttackingType.air && warrior.PathFinderControl.walkType == PathFinderController.WalkType.OnGround)
 					continue;
 				else if(building.attackingType == AttackingType.ground && warrior.PathFinderControl.walkType == PathFinderController.WalkType.Flying)
 					continue;

@@ -51,7 +51,7 @@ namespace AI
 
             // Only ground enemy units other than Bombers re-plan when a wall falls nearby, since
             // Bombers already steer toward walls in Tick.
-            if (warrior.UnitAttachment == EUnitAttachment.Enemy && warrior.PathFinderControl.walkType == PathFinderController.WalkType.Ground &&
+            if (warrior.UnitAttachment == EUnitAttachment.Enemy && warrior.PathFinderControl.walkType == PathFinderController.WalkType.OnGround &&
                 !(warrior is Bomber))
             {
                 Wall.wallDestroyEvent += OnWallDestroyEvent;
@@ -516,7 +516,7 @@ namespace AI
                     continue;
                 }
 
-                if (warrior.attackTargetType == AttackTargetType.Air && item.PathFinderControl.walkType == PathFinderController.WalkType.Ground)
+                if (warrior.attackTargetType == AttackTargetType.Air && item.PathFinderControl.walkType == PathFinderController.WalkType.OnGround)
                 {
                     continue;
                 }

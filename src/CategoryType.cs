@@ -1,0 +1,6 @@
+/// <summary>
+/// Type of a shop category record (CategoriesBuilding); no value is named in the code.
+/// </summary>
+public enum CategoryType
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Base of IndexAnimator; nothing is called through it.
+/// </summary>
+public interface IIndexAnimator
+{
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Which platform reward a reward window offers.
+/// </summary>
+public enum QuaravelRewardType
+{
+	Download,
+	Verify,
+	UnVerifyDownload,
+	VerifyAndDownload,
+}

@@ -1,0 +1,26 @@
+// Stand-in for the game's server: entry point. Port from args[0] (default 8080), resources folder from args[1]
+// or the Resources/ folder beside Game.sln found by walking up from the current directory. Runs until killed.
+namespace GameServer
+{
+	public static class Program
+	{
+		public static void Main(string[] args)
+		{
+			int port = args.Length > 0 && int.TryParse(args[0], out var p) ? p : 8080;
+			string resources = args.Length > 1 ? args[1] : FindResources();
+			StandInServer.Start(port, resources);
+			Thread.Sleep(Timeout.Infinite);
+		}
+
+		static string FindResources()
+		{
+			var dir = new DirectoryInfo(Directory.GetCurrentDirectory());
+			while (dir != null)
+			{
+				if (File.Exists(Path.Combine(dir.FullName, "Game.sln"))) return Path.Combine(dir.FullName, "Resources");
+				dir = dir.Parent;
+			}
+			return Path.Combine(Directory.GetCurrentDirectory(), "Resources");
+		}
+	}
+}

@@ -1,0 +1,169 @@
+// Stand-in for the game's server: start, login, session and misc commands (protocol.md 2.1).
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+
+namespace GameServer
+{
+	public sealed partial class Commands
+	{
+		void RegisterSession()
+		{
+			handlers["hi"] = Hi;
+			handlers["quaravel_login"] = QuaravelLogin;
+			handlers["register"] = Register;
+			handlers["login"] = Login;
+			handlers["ping"] = r => Ok(Me(r));
+			handlers["user_register_faction"] = RegisterFaction;
+			handlers["user_register_name"] = RegisterName;
+			handlers["user_tutorial"] = Tutorial;
+			handlers["user_get"] = UserGet;
+			handlers["user_visit"] = Visit;
+			handlers["achievment_claim"] = AchievementClaim;
+			handlers["clan_tournament_finish"] = TournamentFinish;
+			handlers["ads_chartboost_get"] = r => { Me(r); return Reply.Ok(); };
+			handlers["ads_chartboost_reward"] = AdsReward;
+			handlers["inapp_android"] = InappAndroid;
+		}
+
+		JsonObject Hi(Request r)
+		{
+			var reply = Reply.Ok();
+			reply["shard_ip"] = baseUrl + "index.php";
+			reply["static_ver"] = state.FileVersion("static.json");
+			reply["singleplayer_ver"] = state.FileVersion("singleplayer.json") + state.EditedMaps.Count;
+			reply["tutorial_version"] = state.FileVersion("tutorial.json");
+			return reply;
+		}
+
+		JsonObject LoginReply(Player p)
+		{
+			var reply = Reply.Ok();
+			reply["auth_key"] = p.AuthKey;
+			reply["gamestate"] = state.Gamestate(p);
+			return reply;
+		}
+
+		JsonObject QuaravelLogin(Request r)
+		{
+			var p = state.FindByQuaravel(r.Str("quaravel_id"));
+			if (p == null) throw new Fail(229, "unknown user");
+			return LoginReply(p);
+		}
+
+		JsonObject Register(Request r)
+		{
+			var p = state.NewPlayer();
+			p.VerifiedOnRegister = r.Flag(" verified_on_register") || r.Flag("verified_on_register") ? 1 : 0;
+			var reply = Reply.Ok();
+			reply["user_id"] = p.Id;
+			return reply;
+		}
+
+		JsonObject Login(Request r)
+		{
+			var p = state.Find(r.Int("user_id"));
+			if (p == null || p.Bot) throw new Fail(203, "unknown user");
+			return LoginReply(p);
+		}
+
+		JsonObject RegisterFaction(Request r)
+		{
+			var p = Me(r);
+			int faction = r.Int("faction");
+			p.Faction = faction == 1 ? 1 : 2;
+			return Ok(p);
+		}
+
+		JsonObject RegisterName(Request r)
+		{
+			var p = Me(r);
+			string name = r.Str("name").Trim();
+			if (name.Length == 0) throw new Fail(1, "empty name");
+			p.Name = name;
+			return Ok(p);
+		}
+
+		JsonObject Tutorial(Request r)
+		{
+			var p = Me(r);
+			p.TutorialStep = r.Int("tutorial_step");
+			p.TutorialFinish = r.Flag("tutorial_finish") ? 1 : p.TutorialFinish;
+			return Reply.Ok();
+		}
+
+		JsonObject UserGet(Request r)
+		{
+			Me(r);
+			var other = state.Find(r.Int("id"));
+			if (other == null) throw new Fail(215, "unknown user");
+			var reply = Reply.Ok();
+			reply["user_model"] = state.Card(other, true);
+			reply["quaravel_id"] = other.QuaravelId;
+			return reply;
+		}
+
+		JsonObject Visit(Request r)
+		{
+			Me(r);
+			var other = state.Find(r.Int("visit_user_id"));
+			if (other == null) throw new Fail(215, "unknown user");
+			var reply = Reply.Ok();
+			reply["gamestate"] = state.VisitState(other);
+			return reply;
+		}
+
+		JsonObject AchievementClaim(Request r)
+		{
+			var p = Me(r);
+			int id = r.Int("user_achievment_id");
+			var a = p.Achievements.FirstOrDefault(x => x.Id == id);
+			if (a == null) throw new Fail(215, "unknown achievement " + id);
+			if (a.Claimed >= a.Stars) throw new Fail(215, "nothing to claim");
+			a.Claimed++;
+			var stat = data.Achievement(a.AchievementId);
+			p.Gems += Math.Max(0, StaticTable.I(stat, "condition_" + a.Claimed + "_reward"));
+			state.AddExp(p, Math.Max(0, StaticTable.I(stat, "condition_" + a.Claimed + "_reward_exp")));
+			var reply = Ok(p);
+			reply["user_achievment_model"] = GameState.AchievementJson(a);
+			return reply;
+		}
+
+		// The whole reply is a game state (read at top level), with the tournament reward paid.
+		JsonObject TournamentFinish(Request r)
+		{
+			var p = Me(r);
+			var reply = state.Gamestate(p);
+			reply["status"] = "ok";
+			reply["timestamp"] = Reply.Now();
+			return reply;
+		}
+
+		JsonObject AdsReward(Request r)
+		{
+			var p = Me(r);
+			p.Gems += 5;
+			var reply = Reply.Ok();
+			reply["user_model"] = new JsonObject { ["gems"] = p.Gems };
+			return reply;
+		}
+
+		JsonObject InappAndroid(Request r)
+		{
+			var p = Me(r);
+			string text = "";
+			try { text = Encoding.UTF8.GetString(Convert.FromBase64String(r.Str("signed_data").Trim())); } catch (FormatException) { text = r.Str("signed_data"); }
+			var m = Regex.Match(text, "productId\\W*([A-Za-z0-9_.]+)");
+			if (!m.Success) throw new Fail(1, "unreadable purchase");
+			string product = m.Groups[1].Value;
+			int gems = data.InappGems(product);
+			if (gems <= 0) throw new Fail(1, "unknown product " + product);
+			p.Gems += gems;
+			p.FirstPurchase = 1;
+			var reply = Reply.Ok();
+			reply["user_model"] = new JsonObject { ["gems"] = p.Gems };
+			reply["product_id"] = product;
+			return reply;
+		}
+	}
+}

@@ -1,0 +1,252 @@
+// Stand-in for the sign-in and chat SDK's entry point (namespace Quaravel: Connect, Connect.Users, Connect.Chat,
+// Connect.Analytics, Connect.AppsFlyer and the handles whose .Wait(Action<T>) hands back an answer).
+// No sign-in service is rebuilt here: authorization grants a local user, and user info, contacts,
+// achievements, groups, membership and chat views answer from this object's own memory.
+// Analytics and attribution events are written to the log. Every answer is given at once, inside Wait.
+using System;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
+
+namespace Quaravel
+{
+	/// <summary>The handle an SDK call returns; Wait hands its answer to the callback.</summary>
+	public class Request<T>
+	{
+		private readonly T _result;
+
+		internal Request(T result)
+		{
+			_result = result;
+		}
+
+		public void Wait(Action<T> callback)
+		{
+			if (callback != null)
+				callback(_result);
+		}
+	}
+
+	public class Connect
+	{
+		public enum Options
+		{
+			ExitWhenInBackground
+		}
+
+		public static bool EnableDebugLogging { get; set; }
+
+		// The local user, made by the first granted authorization.
+		internal UserInfo LocalUser;
+		internal bool IsAuthorized;
+		internal readonly Dictionary<string, UserInfo> KnownUsers = new Dictionary<string, UserInfo>();
+		internal readonly List<string> ContactIds = new List<string>();
+		private readonly List<int> _achievements = new List<int>();
+		private readonly Dictionary<string, Group> _groups = new Dictionary<string, Group>();
+
+		public ConnectUsers Users { get; private set; }
+		public ConnectChat Chat { get; private set; }
+		public ConnectAnalytics Analytics { get; private set; }
+		public ConnectAppsFlyer AppsFlyer { get; private set; }
+
+		public Connect(HostConfiguration host, Options options)
+		{
+			Users = new ConnectUsers(this);
+			Chat = new ConnectChat();
+			Analytics = new ConnectAnalytics();
+			AppsFlyer = new ConnectAppsFlyer();
+		}
+
+		/// <summary>Always granted: a local user is made on the first call (a simple-signup one when asked for).</summary>
+		public Request<AuthorizationResult> Authorize(AuthorizeOptions options)
+		{
+			if (LocalUser == null)
+			{
+				LocalUser = new UserInfo();
+				LocalUser.UserId = "100001";
+				LocalUser.Nickname = "Player";
+				LocalUser.AccountType = (options & AuthorizeOptions.SimpleSignup) != 0 ? UserAccountType.SimpleSignup : UserAccountType.Verified;
+				LocalUser.ReputationLevel = 1;
+				LocalUser.GameUniqueIdentifier = SystemInfo.deviceUniqueIdentifier;
+				LocalUser.ProgressToNextLevel = 0f;
+				LocalUser.FirstConnectedUTC = DateTime.UtcNow;
+				KnownUsers[LocalUser.UserId] = LocalUser;
+			}
+			LocalUser.LastConnectedUTC = DateTime.UtcNow;
+			IsAuthorized = true;
+			Log("Authorize " + options + ": Granted, user " + LocalUser.UserId);
+			return new Request<AuthorizationResult>(AuthorizationResult.Granted);
+		}
+
+		public void Deauthorize()
+		{
+			IsAuthorized = false;
+			Log("Deauthorize");
+		}
+
+		public void AwardAchievement(int achievementId)
+		{
+			if (!_achievements.Contains(achievementId))
+				_achievements.Add(achievementId);
+		}
+
+		public Request<List<int>> GetAchievements()
+		{
+			return new Request<List<int>>(IsAuthorized ? new List<int>(_achievements) : null);
+		}
+
+		public Request<UserInfo> GetLocalUserInfo()
+		{
+			return new Request<UserInfo>(IsAuthorized ? LocalUser : null);
+		}
+
+		public Group GetGroup(string groupId)
+		{
+			Group group;
+			if (!_groups.TryGetValue(groupId, out group))
+			{
+				group = new Group(this, groupId);
+				_groups.Add(groupId, group);
+			}
+			return group;
+		}
+
+		/// <summary>The SDK's own app is not on this machine.</summary>
+		public bool IsClientInstalled
+		{
+			get { return false; }
+		}
+
+		public void OpenQuaravel()
+		{
+			Log("OpenQuaravel: no client app here");
+		}
+
+		public void OpenAppStore()
+		{
+			Log("OpenAppStore: no store here");
+		}
+
+		internal UserInfo GetOrAddUser(string userId)
+		{
+			UserInfo info;
+			if (!KnownUsers.TryGetValue(userId, out info))
+			{
+				info = new UserInfo();
+				info.UserId = userId;
+				info.Nickname = userId;
+				info.AccountType = UserAccountType.Verified;
+				KnownUsers.Add(userId, info);
+			}
+			return info;
+		}
+
+		internal static void Log(string text)
+		{
+			Debug.Log("[Quaravel] " + text);
+		}
+
+		internal static string Join<TKey, TValue>(Dictionary<TKey, TValue> values)
+		{
+			if (values == null)
+				return "{}";
+			StringBuilder sb = new StringBuilder("{");
+			foreach (KeyValuePair<TKey, TValue> pair in values)
+			{
+				if (sb.Length > 1)
+					sb.Append(", ");
+				sb.Append(pair.Key).Append('=').Append(pair.Value);
+			}
+			return sb.Append('}').ToString();
+		}
+	}
+
+	public class ConnectUsers
+	{
+		private readonly Connect _connect;
+
+		internal ConnectUsers(Connect connect)
+		{
+			_connect = connect;
+		}
+
+		public User GetUser(string userId)
+		{
+			return new User(_connect, userId);
+		}
+
+		public Request<List<User>> GetLocalUserContacts()
+		{
+			List<User> contacts = new List<User>();
+			foreach (string id in _connect.ContactIds)
+				contacts.Add(new User(_connect, id));
+			return new Request<List<User>>(contacts);
+		}
+
+		public Request<SimpleSignupUpgradeResult> UpgradeSimpleSignupAccount()
+		{
+			if (_connect.LocalUser != null)
+				_connect.LocalUser.AccountType = UserAccountType.Verified;
+			return new Request<SimpleSignupUpgradeResult>(SimpleSignupUpgradeResult.Upgraded);
+		}
+
+		public Request<UpdateNicknameResult> UpdateSimpleSignupNickname(string nickname)
+		{
+			if (_connect.LocalUser != null)
+				_connect.LocalUser.Nickname = nickname;
+			return new Request<UpdateNicknameResult>(UpdateNicknameResult.SUCCESS);
+		}
+	}
+
+	public class ConnectChat
+	{
+		/// <summary>Raised by the chat views for the game's own commands; no view raises it here.</summary>
+		public event Action<string, string, Dictionary<string, string>> GameSpecificEvent;
+
+		private readonly Dictionary<ChatViewType, bool> _visible = new Dictionary<ChatViewType, bool>();
+		private readonly Dictionary<ChatViewType, ChatViewInsets> _insets = new Dictionary<ChatViewType, ChatViewInsets>();
+
+		public Request<ChatViewLoadStatus> LoadGroupChat(string groupId, bool show)
+		{
+			Connect.Log("LoadGroupChat " + groupId);
+			return new Request<ChatViewLoadStatus>(ChatViewLoadStatus.kChatViewLoadStatusOk);
+		}
+
+		public Request<ChatViewLoadStatus> LoadGroupDiscovery()
+		{
+			return new Request<ChatViewLoadStatus>(ChatViewLoadStatus.kChatViewLoadStatusOk);
+		}
+
+		public void SetViewVisibilityOfType(ChatViewType type, bool visible)
+		{
+			_visible[type] = visible;
+		}
+
+		public void DestroyAllViewsOfType(ChatViewType type)
+		{
+			_visible.Remove(type);
+			_insets.Remove(type);
+		}
+
+		public void SetInsetsOfType(ChatViewType type, ChatViewInsets insets)
+		{
+			_insets[type] = insets;
+		}
+	}
+
+	public class ConnectAnalytics
+	{
+		public void SendGameEvent(string eventName, Dictionary<string, object> eventParams)
+		{
+			Connect.Log("Analytics " + eventName + " " + Connect.Join(eventParams));
+		}
+	}
+
+	public class ConnectAppsFlyer
+	{
+		public void TrackEvent(string eventName, string eventParams)
+		{
+			Connect.Log("AppsFlyer " + eventName + " " + eventParams);
+		}
+	}
+}

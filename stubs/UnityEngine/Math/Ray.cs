@@ -1,0 +1,30 @@
+// Stand-in for the Unity engine's Ray.
+namespace UnityEngine
+{
+    // Made by Camera.ScreenPointToRay and read by Physics.Raycast; the direction is kept normalized.
+    public struct Ray
+    {
+        private Vector3 m_Origin;
+        private Vector3 m_Direction;
+
+        public Ray(Vector3 origin, Vector3 direction)
+        {
+            m_Origin = origin;
+            m_Direction = direction.normalized;
+        }
+
+        public Vector3 origin { get { return m_Origin; } }
+
+        public Vector3 direction { get { return m_Direction; } }
+
+        public Vector3 GetPoint(float distance)
+        {
+            return m_Origin + m_Direction * distance;
+        }
+
+        public override string ToString()
+        {
+            return string.Format("Origin: {0}, Dir: {1}", m_Origin, m_Direction);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the Unity engine's BaseEventData.
+namespace UnityEngine.EventSystems
+{
+	public class BaseEventData
+	{
+		public BaseEventData(EventSystem eventSystem) { }
+	}
+}

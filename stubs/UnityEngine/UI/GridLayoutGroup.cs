@@ -1,0 +1,29 @@
+// Stand-in for the Unity engine's GridLayoutGroup.
+namespace UnityEngine.UI
+{
+	public class GridLayoutGroup : LayoutGroup
+	{
+		Vector2 m_CellSize = new Vector2(100f, 100f);
+		Vector2 m_Spacing = Vector2.zero;
+		int m_ConstraintCount = 2;
+
+		public Vector2 cellSize
+		{
+			get { return m_CellSize; }
+			set { m_CellSize = value; }
+		}
+
+		public Vector2 spacing
+		{
+			get { return m_Spacing; }
+			set { m_Spacing = value; }
+		}
+
+		// At least one row or column.
+		public int constraintCount
+		{
+			get { return m_ConstraintCount; }
+			set { m_ConstraintCount = Mathf.Max(1, value); }
+		}
+	}
+}
