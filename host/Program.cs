@@ -1,6 +1,7 @@
 // The engine's part of the program: sets the data and persistent paths, loads the first scene and
 // runs the player loop until the process is stopped.
 using System.IO;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 
@@ -35,8 +36,18 @@ namespace Host
 			{
 				System.Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Cancel(); };
 				Debug.Log("[host] server " + ServerConfig.connectionAddress + ", data " + root + ", persistent " + persistent);
+				// The village stands once the buildings that SceneBuilder made have run their Start.
+				bool built = false;
+				SceneBuilder.onSceneBuilt += () => built = true;
 				Boot(root, persistent);
-				Engine.Run(stop.Token);
+				Taps.ListenToConsole();
+				Engine.Run(stop.Token, () =>
+				{
+					if (built) Debug.Log("[host] village built in " + Application.loadedLevelName + ": " + string.Join(", ",
+						IsometricObject.mapArray.Cast<Building>().Where(b => b != null).Distinct().Select(b => b.GetType().Name + " " + b.id)));
+					built = false;
+					Taps.RunPending();
+				});
 			}
 		}
 	}

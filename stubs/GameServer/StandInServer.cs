@@ -16,11 +16,17 @@ namespace GameServer
 
 		public string BaseUrl { get; private set; }
 
+		/// <summary>The players, clans and fights the server keeps; lock Sync while reading it.</summary>
+		public GameState State { get; private set; }
+
+		public object Sync { get { return sync; } }
+
 		StandInServer(int port, string resourcesDir)
 		{
 			this.resourcesDir = resourcesDir;
 			BaseUrl = "http://127.0.0.1:" + port + "/";
-			commands = new Commands(new GameState(resourcesDir), BaseUrl);
+			State = new GameState(resourcesDir);
+			commands = new Commands(State, BaseUrl);
 		}
 
 		public static StandInServer Start(int port, string resourcesDir)

@@ -56,6 +56,9 @@ namespace UnityEngine
 			finally { CreatingAssets = was; }
 		}
 
+		/// <summary>Whether the object is a prefab made by CreatePrefab (outside the scene).</summary>
+		public static bool IsPrefab(GameObject go) { return go.m_IsAsset; }
+
 		/// <summary>Loads a scene at once, as the engine does for the first scene.</summary>
 		public static void LoadScene(string name) { DoLoadScene(name, false); }
 
@@ -63,11 +66,17 @@ namespace UnityEngine
 		public static void Tick(float dt)
 		{
 			Time.BeginFrame(dt);
-			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+			// Start runs before the first Update, also for objects that a Start creates.
+			for (bool started = true; started; )
 			{
-				if (mb.m_Started || !mb.m_Awoken || !mb.isActiveAndEnabled || Object.IsNull(mb)) continue;
-				mb.m_Started = true;
-				Messages.Send(mb, "Start");
+				started = false;
+				foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+				{
+					if (mb.m_Started || !mb.m_Awoken || !mb.isActiveAndEnabled || Object.IsNull(mb)) continue;
+					mb.m_Started = true;
+					started = true;
+					Messages.Send(mb, "Start");
+				}
 			}
 			s_FixedAccumulator += Time.deltaTime;
 			float frameDelta = Time.deltaTime;
@@ -101,13 +110,14 @@ namespace UnityEngine
 		}
 
 		/// <summary>Runs the player loop in real time until the token is cancelled.</summary>
-		public static void Run(CancellationToken token, int framesPerSecond = 60)
+		public static void Run(CancellationToken token, Action beforeFrame = null, int framesPerSecond = 60)
 		{
 			Stopwatch watch = Stopwatch.StartNew();
 			double last = 0;
 			while (!token.IsCancellationRequested)
 			{
 				double now = watch.Elapsed.TotalSeconds;
+				beforeFrame?.Invoke();
 				Tick((float)Math.Min(now - last, 0.1));
 				last = now;
 				int sleep = (int)(1000.0 / framesPerSecond - (watch.Elapsed.TotalSeconds - now) * 1000.0);

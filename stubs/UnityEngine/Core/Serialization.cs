@@ -44,7 +44,15 @@ namespace UnityEngine
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializable(t.GetGenericArguments()[0], depth + 1);
 			if (t.IsValueType && IsEngineType(t)) return true;
 			if (t.IsGenericType || t.IsAbstract || t.IsInterface || typeof(Delegate).IsAssignableFrom(t)) return false;
-			return t.IsDefined(typeof(SerializableAttribute), false) && (t.IsValueType || t.GetConstructor(Type.EmptyTypes) != null);
+			return t.IsDefined(typeof(SerializableAttribute), false);
+		}
+
+		// A serializable class is made with its parameterless constructor, else without a constructor.
+		static object New(Type t)
+		{
+			if (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+				return Activator.CreateInstance(t, true);
+			return System.Runtime.Serialization.FormatterServices.GetUninitializedObject(t);
 		}
 
 		static bool IsCustomClass(Type t)
@@ -65,25 +73,36 @@ namespace UnityEngine
 				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(t));
 				else if (IsCustomClass(t))
 				{
-					object value = Activator.CreateInstance(t, true);
+					object value = New(t);
 					InitCollections(value, depth + 1);
 					f.SetValue(target, value);
 				}
 			}
 		}
 
-		// A null reference to an engine object on a scene object gets a blank placeholder.
+		// A null reference to an engine object on a scene object gets a blank placeholder, also inside
+		// its serializable classes.
 		internal static void FillPlaceholders(Component c)
 		{
 			if (IsEngineType(c.GetType()) || Object.IsNull(c)) return;
-			foreach (FieldInfo f in SerializedFields(c.GetType()))
+			FillPlaceholders(c, c.transform, 0);
+		}
+
+		static void FillPlaceholders(object target, Transform owner, int depth)
+		{
+			foreach (FieldInfo f in SerializedFields(target.GetType()))
 			{
 				Type t = f.FieldType;
+				object current = f.GetValue(target);
+				if (current != null && IsCustomClass(t) && depth < 4)
+				{
+					FillPlaceholders(current, owner, depth + 1);
+					continue;
+				}
 				if (!typeof(Object).IsAssignableFrom(t) || !IsEngineType(t) || t.IsAbstract) continue;
-				Object current = f.GetValue(c) as Object;
 				if (!ReferenceEquals(current, null)) continue;
-				Object blank = Placeholder(t, f.Name, c.transform);
-				if (blank != null) f.SetValue(c, blank);
+				Object blank = Placeholder(t, f.Name, owner);
+				if (blank != null) f.SetValue(target, blank);
 			}
 		}
 
@@ -142,7 +161,7 @@ namespace UnityEngine
 				foreach (object item in list) copy.Add(CopyValue(item, map, depth + 1, false));
 				return copy;
 			}
-			object clone = t.IsValueType ? value : Activator.CreateInstance(t, true);
+			object clone = t.IsValueType ? value : New(t);
 			foreach (FieldInfo f in SerializedFields(t)) f.SetValue(clone, CopyValue(f.GetValue(value), map, depth + 1, false));
 			return clone;
 		}

@@ -1,0 +1,180 @@
+// GameScene, the village, as the host registers it: the components of scenes.md §3.3 and the
+// prefabs that SceneBuilder, UnitsSpawner, BuildingsPartsCollection and EffectPool pick by id, as
+// blank placeholders carrying the game script the code gets from them.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using SimpleJSON;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace Host
+{
+	public static partial class Scenes
+	{
+		// Building type id → the Building class of its prefab (SceneBuilder.BuildingTypeID).
+		static readonly Dictionary<int, Type> BuildingClasses = new Dictionary<int, Type>
+		{
+			{ 1, typeof(Mine) }, { 2, typeof(Mine) }, { 3, typeof(Storage) }, { 4, typeof(Storage) },
+			{ 5, typeof(CannonTower) }, { 6, typeof(ArrowTower) }, { 7, typeof(Multirocket) }, { 8, typeof(AirDefence) },
+			{ 9, typeof(FireTower) }, { 10, typeof(InvisibleTower) }, { 12, typeof(Wall) }, { 13, typeof(Camp) },
+			{ 14, typeof(Barracks) }, { 15, typeof(Laboratory) }, { 16, typeof(SpellFactory) }, { 17, typeof(BuildersHut) },
+			{ 18, typeof(Headquarter) }, { 19, typeof(ClanCastle) },
+		};
+
+		// Trap type id → class (SceneBuilder.TrapTypeID).
+		static readonly Dictionary<int, Type> TrapClasses = new Dictionary<int, Type>
+		{
+			{ 1, typeof(BombTrap) }, { 2, typeof(ThornTrap) }, { 3, typeof(SuperBomb) }, { 4, typeof(AirTrap) }, { 5, typeof(AirDemolisher) },
+		};
+
+		// Unit type id → class (EUnitTypeID).
+		static readonly Dictionary<EUnitTypeID, Type> UnitClasses = new Dictionary<EUnitTypeID, Type>
+		{
+			{ EUnitTypeID.Barbarian, typeof(Barbarian) }, { EUnitTypeID.Looter, typeof(Looter) }, { EUnitTypeID.AirBalloon, typeof(AirBomber) },
+			{ EUnitTypeID.Archer, typeof(Archer) }, { EUnitTypeID.Bomber, typeof(Bomber) }, { EUnitTypeID.Dragon, typeof(HeavyAirUnit) },
+			{ EUnitTypeID.Giant, typeof(Gigant) }, { EUnitTypeID.Healer, typeof(Healer) }, { EUnitTypeID.HeavyUnit, typeof(HeavyUnit) },
+			{ EUnitTypeID.Warlock, typeof(Warlock) },
+		};
+
+		static JSONNode s_Static;
+
+		// Footprint sizes come from the static data ("height"), as the prefabs were made to match it.
+		static int SizeOf(string section, int id)
+		{
+			if (s_Static == null)
+				s_Static = JSON.Parse(File.ReadAllText(Path.Combine(Application.dataPath, "Resources", "static.json")));
+			JSONNode list = s_Static[section];
+			for (int i = 0; i < list.Count; i++)
+				if (list[i]["id"].AsInt == id) return Math.Max(1, list[i]["height"].AsInt + list[i]["size"].AsInt);
+			return 1;
+		}
+
+		static GameObject BuildingPrefab(Type type, string name, int size)
+		{
+			GameObject prefab = Engine.CreatePrefab(name, type);
+			Building building = (Building)prefab.GetComponent(type);
+			building.size = size;
+			GameObject visuals = Engine.CreatePrefab("Visuals", typeof(BuildingVisuals));
+			visuals.transform.SetParent(prefab.transform);
+			BuildingVisuals v = visuals.GetComponent<BuildingVisuals>();
+			v.parentBuilding = building;
+			Set(building, "_buildingVisuals", v);
+			return prefab;
+		}
+
+		static List<BuildingForScene> Prefabs(Dictionary<int, Type> classes, string section)
+		{
+			List<BuildingForScene> list = new List<BuildingForScene>();
+			foreach (KeyValuePair<int, Type> pair in classes)
+			{
+				GameObject prefab = BuildingPrefab(pair.Value, pair.Value.Name + pair.Key, SizeOf(section, pair.Key));
+				Building b = prefab.GetComponent<Building>();
+				if (section == "buildings") b.BuildingType = (SceneBuilder.BuildingTypeID)pair.Key;
+				if (b is Storage) ((Storage)b).storageType = pair.Key == 3 ? Storage.StorageType.gold : Storage.StorageType.blackOil;
+				if (b is Headquarter || b is Camp) Own<BuildingLevelPosition>(b, "_flagPosition");
+				list.Add(new BuildingForScene { typeId = pair.Key, prefab = prefab });
+			}
+			return list;
+		}
+
+		static void Village()
+		{
+			Common();
+			SceneBuilder builder = Add<SceneBuilder>("SceneBuilder");
+			builder.buildingsForScene = Prefabs(BuildingClasses, "buildings");
+			builder.trapsForScene = Prefabs(TrapClasses, "traps");
+			Dictionary<int, Type> obstacles = new Dictionary<int, Type>();
+			JSONNode rubbish = JSON.Parse(File.ReadAllText(Path.Combine(Application.dataPath, "Resources", "static.json")))["rubbish"];
+			for (int i = 0; i < rubbish.Count; i++) obstacles[rubbish[i]["id"].AsInt] = typeof(Obstacle);
+			builder.obstaclesForScene = Prefabs(obstacles, "rubbish");
+			builder.decorPrefab = BuildingPrefab(typeof(Decoration), "Decoration", 1);
+
+			WindowsManager windows = Add<WindowsManager>("WindowsManager");
+			windows.Shop = Add<ShopScreen>("ShopScreen", windows.transform);
+			HeadUpDisplay hud = Add<HeadUpDisplay>("HeadUpDisplay", windows.transform);
+			Own<UISilderAnimator>(hud, "goldAnimation");
+			Own<UISilderAnimator>(hud, "oilAnimation");
+			Own<UISilderAnimator>(hud, "expAnimation");
+			Own<TextTimer>(hud, "shieldTimer");
+			Add<BottomButtonsManager>("BottomButtonsManager", windows.transform);
+			BaseWindow baseWindow = Add<BaseWindow>("BaseWindow", windows.transform);
+			baseWindow.WorkerPrefab = Engine.CreatePrefab("Worker", typeof(WorkerBase));
+			WorkerBase worker = baseWindow.WorkerPrefab.GetComponent<WorkerBase>();
+			Own<WorkerPathFinder>(worker, "_pathFinder");
+			Own<WorkerAnimator>(worker, "_animator");
+			Add<RubishController>("RubishController");
+			Set(Add<WallsMover>("WallsMover"), "arrowsPrefab", Engine.CreatePrefab("GroundArrows", typeof(GroundArrows)));
+			Add<WallsUpgrader>("WallsUpgrader");
+		}
+
+		// What the village, the battle and the editor scenes share: camera, event system, touches,
+		// ground, loading canvas, building parts, effects and the unit pools.
+		static void Common()
+		{
+			Camera main = Add<Camera>("Main Camera");
+			main.gameObject.tag = "MainCamera";
+			main.gameObject.AddComponent<CameraManager>();
+			Add<Camera>("UICamera").gameObject.AddComponent<CameraForUI>();
+			Add<EventSystem>("EventSystem");
+			Add<ObjectsTouchController>("ObjectsTouchController");
+			BoxCollider ground = Add<BoxCollider>("Ground");
+			ground.gameObject.layer = 9;
+			ground.size = new Vector3(40f, 0.01f, 40f);
+			ground.center = new Vector3(20f, 0f, 20f);
+			Add<LoadingCanvas>("LoadingCanvas");
+			BuildingsParts(Add<BuildingsPartsCollection>("BuildingsPartsCollection"));
+			Add<EffectPool>("EffectPool");
+			UnitsSpawner spawner = Add<UnitsSpawner>("UnitsSpawner");
+			List<UnitsSpawner.UnitInfo> units = new List<UnitsSpawner.UnitInfo>();
+			foreach (KeyValuePair<EUnitTypeID, Type> pair in UnitClasses)
+			{
+				GameObject prefab = Engine.CreatePrefab(pair.Key.ToString(), pair.Value, typeof(PathFinderController), typeof(UnitAnimator));
+				Unit unit = (Unit)prefab.GetComponent(pair.Value);
+				unit.UnitData.UnitType = pair.Key;
+				unit.PathFinderControl = prefab.GetComponent<PathFinderController>();
+				unit.MeshAnimatorComponent = prefab.GetComponent<UnitAnimator>();
+				Pooler pool = Add<Pooler>("Pool" + pair.Key, spawner.transform);
+				pool.prefab = prefab;
+				pool.totalAmount = 2;
+				pool.amountPerFrame = 2;
+				units.Add(new UnitsSpawner.UnitInfo { typeID = pair.Key, unitPool = pool, unit = unit });
+			}
+			spawner.units = units.ToArray();
+		}
+
+		static void BuildingsParts(BuildingsPartsCollection parts)
+		{
+			parts.ArrowsPrefab = Part<BuildingArrows>();
+			parts.TimebarPrefab = Part<BuildingTimebar>();
+			parts.ButtonsPrefab = Part<BuildingButtons>();
+			parts.GridPrefab = Part<BuildingGrid>();
+			parts.CollectButtonsPrefab = Part<BuildingCollectButtons>();
+			parts.HealthbarPrefab = Part<BuildingHealthbar>();
+			parts.TitlePrefab = Part<BuildingTitle>();
+			parts.TimebarBarracksPrefab = Part<BuildingTimebar>();
+			parts.RangeCirclePrefab = Part<BuildingRangeCircle>();
+			parts.RangeCirclePrefabWithRed = Part<BuildingRangeCircle>();
+			parts.GroundPrefab = Part<PartGroundUnderObject>();
+			parts.DerbisPrefab = Part<PartDebrisObject>();
+			parts.ScaffoldPrefab = Part<PartScaffoldNearObject>();
+			parts.RearmIconPrefab = Part<RearmIcon>();
+		}
+
+		static T Part<T>() where T : Component
+		{
+			T part = Engine.CreatePrefab(typeof(T).Name, typeof(T)).GetComponent<T>();
+			// The per-footprint tables of the part prefabs: sizes 1 to 5, no offset, unit scale.
+			foreach (string table in new[] { "OffsetBySize", "ScaleBySize" })
+			{
+				System.Reflection.FieldInfo f = typeof(T).GetField(table);
+				if (f == null) continue;
+				List<CArrowPositionBySize> rows = new List<CArrowPositionBySize>();
+				for (int size = 1; size <= 5; size++)
+					rows.Add(table == "ScaleBySize" ? new CArrowPositionBySize { X = 1, Y = 1, Z = 1, Size = size } : new CArrowPositionBySize { Size = size });
+				f.SetValue(part, rows);
+			}
+			return part;
+		}
+	}
+}
