@@ -15,13 +15,40 @@ namespace Game.Tests
 		public readonly StandInServer Server;
 		public readonly string Persistent;
 
-		public GameFixture()
+		/// <summary>Starts the server; with serverUrl the client is pointed there instead.</summary>
+		public GameFixture(string serverUrl = null)
 		{
 			string root = Program.FindRoot();
 			Server = StandInServer.Start(FreePort(), Path.Combine(root, "Resources"));
-			Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.BaseUrl);
+			Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl ?? Server.BaseUrl);
 			Persistent = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+			StaticState.Restore();
 			Program.Boot(root, Persistent);
+		}
+
+		/// <summary>Runs frames until the condition holds; fails the test after the timeout.</summary>
+		public void RunUntil(Func<bool> condition, float seconds = 30f)
+		{
+			if (!UnityEngine.Engine.RunUntil(condition, seconds))
+				throw new TimeoutException("condition not reached; exceptions: " + string.Join(" | ", UnityEngine.Engine.Exceptions));
+		}
+
+		/// <summary>From the Preloader: waits for "Join the war", taps it and waits for the built village.</summary>
+		public void JoinTheWar()
+		{
+			Preloader preloader = (Preloader)UnityEngine.Object.FindObjectOfType(typeof(Preloader));
+			UnityEngine.GameObject join = (UnityEngine.GameObject)typeof(Preloader)
+				.GetField("_joinTheWarButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(preloader);
+			RunUntil(() => join.activeSelf);
+			Host.Taps.Tap("Preloader.OnJoinTheWar");
+			RunUntil(() => SceneBuilder.IsBuildFinished && UnityEngine.Application.loadedLevelName == "GameScene");
+			UnityEngine.Engine.Tick(1f / 60f);
+		}
+
+		/// <summary>The signed-in player as the server keeps it.</summary>
+		public GameServer.Player Player
+		{
+			get { lock (Server.Sync) return Server.State.Find(UserData.Instance.UserId); }
 		}
 
 		static int FreePort()

@@ -1,4 +1,4 @@
-using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -14,7 +14,38 @@ namespace Game.Tests
 			using (GameFixture game = new GameFixture())
 			{
 				string shard = game.Server.BaseUrl + "index.php";
-				Assert.True(Engine.RunUntil(() => HTTPNetworkCommunicator.Instance().serverAddress == shard, 20f));
+				game.RunUntil(() => HTTPNetworkCommunicator.Instance().serverAddress == shard);
+			}
+		}
+
+		[Fact]
+		public void JoinTheWarBuildsTheServersBaseOnTheMap()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				GameServer.Player player = game.Player;
+				Assert.NotEmpty(player.Buildings);
+				// Server positions are one-based, the map's cells zero-based.
+				foreach (GameServer.Item b in player.Buildings.Concat(player.Rubbish))
+				{
+					Building onMap = IsometricObject.mapArray[b.X - 1, b.Y - 1];
+					Assert.NotNull(onMap);
+					Assert.Equal(b.Id, onMap.id);
+				}
+				Assert.Empty(Engine.Exceptions);
+			}
+		}
+
+		[Fact]
+		public void UnreachableServerShowsThePreloadersPanel()
+		{
+			using (GameFixture game = new GameFixture("http://127.0.0.1:1/"))
+			{
+				Preloader preloader = (Preloader)UnityEngine.Object.FindObjectOfType(typeof(Preloader));
+				GameObject panel = (GameObject)typeof(Preloader)
+					.GetField("_unreachableServerErrorPanel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(preloader);
+				game.RunUntil(() => panel.activeSelf);
 			}
 		}
 	}
