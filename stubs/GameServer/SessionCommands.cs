@@ -148,22 +148,12 @@ namespace GameServer
 			return reply;
 		}
 
+		// The store's signature on a purchase cannot be checked here (no store, no key), so no purchase
+		// is ever accepted: the purchase check stays in force.
 		JsonObject InappAndroid(Request r)
 		{
-			var p = Me(r);
-			string text = "";
-			try { text = Encoding.UTF8.GetString(Convert.FromBase64String(r.Str("signed_data").Trim())); } catch (FormatException) { text = r.Str("signed_data"); }
-			var m = Regex.Match(text, "productId\\W*([A-Za-z0-9_.]+)");
-			if (!m.Success) throw new Fail(1, "unreadable purchase");
-			string product = m.Groups[1].Value;
-			int gems = data.InappGems(product);
-			if (gems <= 0) throw new Fail(1, "unknown product " + product);
-			p.Gems += gems;
-			p.FirstPurchase = 1;
-			var reply = Reply.Ok();
-			reply["user_model"] = new JsonObject { ["gems"] = p.Gems };
-			reply["product_id"] = product;
-			return reply;
+			Me(r);
+			throw new Fail(1, "purchase could not be verified");
 		}
 	}
 }

@@ -62,12 +62,6 @@ namespace GameServer
 
 		public JsonNode SpellLevel(int type, int level) { return At(Spell(type), "upgrades", level - 1); }
 
-		public int InappGems(string packageId)
-		{
-			var pack = Section("inapp_packages").FirstOrDefault(n => n?["package_id"]?.ToString() == packageId);
-			return I(pack, "gems");
-		}
-
 		public int MatchCost(int hqLevel)
 		{
 			var arr = Section("match_costs");
