@@ -50,6 +50,49 @@ namespace Host
 			return 1;
 		}
 
+		static int LevelsOf(int buildingId)
+		{
+			SizeOf("buildings", buildingId);
+			JSONNode list = s_Static["buildings"];
+			for (int i = 0; i < list.Count; i++)
+				if (list[i]["id"].AsInt == buildingId) return Math.Max(1, list[i]["upgrades"].Count);
+			return 1;
+		}
+
+		// A storage shows its fill through the level texture of its current level, one per level:
+		// the gold kind for gold, the elixir kinds of each faction for black oil.
+		static void StorageTextures(Storage storage, int levels)
+		{
+			BuildingVisuals visuals = storage.buildingVisuals;
+			bool gold = storage.storageType == Storage.StorageType.gold;
+			visuals._ninjaLevelTextures = LevelTextures(visuals, gold ? typeof(StorageLevelTexture) : typeof(EssenceStorageLevelTextureNinja), levels);
+			visuals._pirateLevelTextures = LevelTextures(visuals, gold ? typeof(StorageLevelTexture) : typeof(EssenceStorageLevelTexturePirates), levels);
+		}
+
+		// A wall's links to its neighbours, and the path cost of crossing it by level (index = level,
+		// one past the top level as GotHit reads it): higher walls take longer to break through.
+		static void WallLinks(Wall wall, int levels)
+		{
+			Own<LinksManager>(wall, "rightLinkManager");
+			Own<LinksManager>(wall, "leftLinkManager");
+			float[] costs = new float[levels + 1];
+			for (int i = 0; i < costs.Length; i++) costs[i] = 2f + i;
+			Set(wall, "costInLevels", costs);
+		}
+
+		static List<BuildingLevelTexture> LevelTextures(BuildingVisuals visuals, Type type, int levels)
+		{
+			List<BuildingLevelTexture> list = new List<BuildingLevelTexture>();
+			for (int level = 1; level <= levels; level++)
+			{
+				GameObject texture = Engine.CreatePrefab(type.Name + level, type);
+				texture.transform.SetParent(visuals.transform);
+				texture.SetActive(false);
+				list.Add((BuildingLevelTexture)texture.GetComponent(type));
+			}
+			return list;
+		}
+
 		static GameObject BuildingPrefab(Type type, string name, int size)
 		{
 			GameObject prefab = Engine.CreatePrefab(name, type);
@@ -73,14 +116,17 @@ namespace Host
 				if (section == "buildings") b.BuildingType = (SceneBuilder.BuildingTypeID)pair.Key;
 				if (b is Storage) ((Storage)b).storageType = pair.Key == 3 ? Storage.StorageType.gold : Storage.StorageType.blackOil;
 				if (b is Headquarter || b is Camp) Own<BuildingLevelPosition>(b, "_flagPosition");
+				if (b is Camp) Own<BuildingNavMeshObstacles>(b, "navMeshObstacles");
+				if (b is Storage) StorageTextures((Storage)b, LevelsOf(pair.Key));
+				if (b is Wall) WallLinks((Wall)b, LevelsOf(pair.Key));
 				list.Add(new BuildingForScene { typeId = pair.Key, prefab = prefab });
 			}
 			return list;
 		}
 
-		static void Village()
+		// The SceneBuilder with its prefab tables, as the village and the editor hold it.
+		static SceneBuilder SceneBuilderWithPrefabs()
 		{
-			Common();
 			SceneBuilder builder = Add<SceneBuilder>("SceneBuilder");
 			builder.buildingsForScene = Prefabs(BuildingClasses, "buildings");
 			builder.trapsForScene = Prefabs(TrapClasses, "traps");
@@ -89,20 +135,51 @@ namespace Host
 			for (int i = 0; i < rubbish.Count; i++) obstacles[rubbish[i]["id"].AsInt] = typeof(Obstacle);
 			builder.obstaclesForScene = Prefabs(obstacles, "rubbish");
 			builder.decorPrefab = BuildingPrefab(typeof(Decoration), "Decoration", 1);
+			return builder;
+		}
 
+		// The WindowsManager with its shop, and the BaseWindow store with the worker prefab.
+		static WindowsManager WindowsWithShop()
+		{
 			WindowsManager windows = Add<WindowsManager>("WindowsManager");
 			windows.Shop = Add<ShopScreen>("ShopScreen", windows.transform);
+			BaseWindow baseWindow = Add<BaseWindow>("BaseWindow", windows.transform);
+			baseWindow.WorkerPrefab = Engine.CreatePrefab("Worker", typeof(WorkerBase));
+			WorkerBase worker = baseWindow.WorkerPrefab.GetComponent<WorkerBase>();
+			Own<WorkerPathFinder>(worker, "_pathFinder");
+			Own<WorkerAnimator>(worker, "_animator");
+			// The clan flag sprites of each faction: shapes, colours and backgrounds.
+			foreach (FlagInfo flags in new[] { baseWindow.NinjaFlagInfo, baseWindow.PirateFlagInfo })
+			{
+				flags.Paterns = Sprites(FlagSprites);
+				flags.Colors = Sprites(FlagSprites);
+				flags.Backgrounds = Sprites(FlagSprites);
+			}
+			return windows;
+		}
+
+		const int FlagSprites = 8;
+
+		static Sprite[] Sprites(int count)
+		{
+			Sprite[] sprites = new Sprite[count];
+			for (int i = 0; i < count; i++)
+				sprites[i] = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f));
+			return sprites;
+		}
+
+		static void Village()
+		{
+			Common();
+			SceneBuilderWithPrefabs();
+
+			WindowsManager windows = WindowsWithShop();
 			HeadUpDisplay hud = Add<HeadUpDisplay>("HeadUpDisplay", windows.transform);
 			Own<UISilderAnimator>(hud, "goldAnimation");
 			Own<UISilderAnimator>(hud, "oilAnimation");
 			Own<UISilderAnimator>(hud, "expAnimation");
 			Own<TextTimer>(hud, "shieldTimer");
 			Add<BottomButtonsManager>("BottomButtonsManager", windows.transform);
-			BaseWindow baseWindow = Add<BaseWindow>("BaseWindow", windows.transform);
-			baseWindow.WorkerPrefab = Engine.CreatePrefab("Worker", typeof(WorkerBase));
-			WorkerBase worker = baseWindow.WorkerPrefab.GetComponent<WorkerBase>();
-			Own<WorkerPathFinder>(worker, "_pathFinder");
-			Own<WorkerAnimator>(worker, "_animator");
 			Add<RubishController>("RubishController");
 			Set(Add<WallsMover>("WallsMover"), "arrowsPrefab", Engine.CreatePrefab("GroundArrows", typeof(GroundArrows)));
 			Add<WallsUpgrader>("WallsUpgrader");
@@ -110,7 +187,7 @@ namespace Host
 
 		// What the village, the battle and the editor scenes share: camera, event system, touches,
 		// ground, loading canvas, building parts, effects and the unit pools.
-		static void Common()
+		static Camera Common()
 		{
 			Camera main = Add<Camera>("Main Camera");
 			main.gameObject.tag = "MainCamera";
@@ -129,11 +206,23 @@ namespace Host
 			List<UnitsSpawner.UnitInfo> units = new List<UnitsSpawner.UnitInfo>();
 			foreach (KeyValuePair<EUnitTypeID, Type> pair in UnitClasses)
 			{
-				GameObject prefab = Engine.CreatePrefab(pair.Key.ToString(), pair.Value, typeof(PathFinderController), typeof(UnitAnimator));
+				bool flying = pair.Value == typeof(AirBomber) || pair.Value == typeof(HeavyAirUnit);
+				GameObject prefab = Engine.CreatePrefab(pair.Key.ToString(), pair.Value, typeof(PathFinderController), typeof(UnitAnimator),
+					flying ? typeof(BasePathFinder) : typeof(NavMeshAgent));
 				Unit unit = (Unit)prefab.GetComponent(pair.Value);
 				unit.UnitData.UnitType = pair.Key;
-				unit.PathFinderControl = prefab.GetComponent<PathFinderController>();
+				// The pooled object is the unit's root, moved by its agent (ground) or path finder (air).
+				UnityEngine.Object.DestroyImmediate(unit.GroundControlTransform.gameObject);
+				unit.GroundControlTransform = prefab.transform;
+				PathFinderController path = prefab.GetComponent<PathFinderController>();
+				UnityEngine.Object.DestroyImmediate(path.navigationAgent.gameObject);
+				path.navigationAgent = prefab.GetComponent<NavMeshAgent>();
+				path.basePathFinder = prefab.GetComponent<BasePathFinder>();
+				path.walkType = flying ? PathFinderController.WalkType.Flying : PathFinderController.WalkType.OnGround;
+				path.unit = unit;
+				unit.PathFinderControl = path;
 				unit.MeshAnimatorComponent = prefab.GetComponent<UnitAnimator>();
+				Set(unit.MeshAnimatorComponent, "_unit", unit);
 				Pooler pool = Add<Pooler>("Pool" + pair.Key, spawner.transform);
 				pool.prefab = prefab;
 				pool.totalAmount = 2;
@@ -141,6 +230,7 @@ namespace Host
 				units.Add(new UnitsSpawner.UnitInfo { typeID = pair.Key, unitPool = pool, unit = unit });
 			}
 			spawner.units = units.ToArray();
+			return main;
 		}
 
 		static void BuildingsParts(BuildingsPartsCollection parts)

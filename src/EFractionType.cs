@@ -1,20 +1,21 @@
 /// <summary>
 /// A unit's or texture set's faction. The callers spell the two factions in several ways; each
-/// spelling has the number of its faction. Ninja is 1 and the other faction 2 (ReplyManager casts
-/// isNinja ? 1 : 2); None (0) is the neutral set, which BuildingVisuals shows as ninja; all is both.
+/// spelling has the number of its faction. The numbers are the server's faction codes (1 pirate,
+/// 2 ninja), which BriefUserInformation, UnitsSpawner and ReplyManager cast directly; None (0) is
+/// the neutral set, which BuildingVisuals shows as ninja; all is both.
 /// </summary>
 public enum EFractionType
 {
 	None = 0,
-	Ninja = 1,
-	Ninjas = 1,
-	NINJA = 1,
-	ninja = 1,
-	Pirat = 2,
-	Pirate = 2,
-	pirates = 2,
-	People = 2,
-	Monk = 2,
-	KUNGFU = 2,
+	Pirat = 1,
+	Pirate = 1,
+	pirates = 1,
+	People = 1,
+	Monk = 1,
+	KUNGFU = 1,
+	Ninja = 2,
+	Ninjas = 2,
+	NINJA = 2,
+	ninja = 2,
 	all = 3,
 }

@@ -449,8 +449,8 @@ public class ReplyManager : SingletonMonoBehaviour<ReplyManager>
 				{
 					if (replyData.units[i].time >= time && replyData.units[i].time < time + 1)
 					{
-						// Faction 1 is used for ninja and 2 for anything else.
-						WarUnitSpawner.Instance.SpawnReplyUnit((EUnitTypeID)replyData.units[i].unit_id, new Vector3(replyData.units[i].position_x, 0, replyData.units[i].position_y), (EFractionType)(UserData.isNinjaFaction ? 1 : 2), false);
+						// The server's faction codes: 2 for ninja and 1 for the other faction.
+						WarUnitSpawner.Instance.SpawnReplyUnit((EUnitTypeID)replyData.units[i].unit_id, new Vector3(replyData.units[i].position_x, 0, replyData.units[i].position_y), (EFractionType)(UserData.isNinjaFaction ? 2 : 1), false);
 					}
 				}
 				timer++;

@@ -84,18 +84,20 @@ namespace UnityEngine
 			return FindObjectsOfType(type).FirstOrDefault();
 		}
 
+		// The array has the asked element type, as the engine's does: callers cast it to T[].
 		public static Object[] FindObjectsOfType(Type type)
 		{
-			if (type == typeof(GameObject))
-				return Engine.LiveGameObjects().Where(g => g.activeInHierarchy).ToArray();
 			List<Object> found = new List<Object>();
 			foreach (GameObject go in Engine.LiveGameObjects())
 			{
 				if (!go.activeInHierarchy) continue;
+				if (type.IsInstanceOfType(go)) { found.Add(go); continue; }
 				foreach (Component c in go.m_Components)
 					if (!IsNull(c) && type.IsInstanceOfType(c)) found.Add(c);
 			}
-			return found.ToArray();
+			Object[] result = (Object[])Array.CreateInstance(type, found.Count);
+			for (int i = 0; i < found.Count; i++) result[i] = found[i];
+			return result;
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object
