@@ -22,8 +22,15 @@ namespace Game.Tests
 			Server = StandInServer.Start(FreePort(), Path.Combine(root, "Resources"));
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl ?? Server.BaseUrl);
 			Persistent = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+			Start();
+		}
+
+		/// <summary>Starts the program as a player does, keeping what it saved before.</summary>
+		public void Start()
+		{
+			UnityEngine.Engine.Quit();
 			StaticState.Restore();
-			Program.Boot(root, Persistent);
+			Program.Boot(Program.FindRoot(), Persistent);
 		}
 
 		/// <summary>Runs frames until the condition holds; fails the test after the timeout.</summary>

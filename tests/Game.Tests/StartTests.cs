@@ -38,6 +38,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ASecondStartSignsInWithoutJoinTheWar()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				int userId = UserData.Instance.UserId;
+				game.Start();
+				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
+				Assert.Equal(userId, UserData.Instance.UserId);
+			}
+		}
+
+		[Fact]
 		public void UnreachableServerShowsThePreloadersPanel()
 		{
 			using (GameFixture game = new GameFixture("http://127.0.0.1:1/"))

@@ -42,9 +42,11 @@ namespace UnityEngine
 		{
 			try
 			{
-				HttpResponseMessage response = form == null
-					? await s_Client.GetAsync(m_Url).ConfigureAwait(false)
-					: await s_Client.PostAsync(m_Url, new FormUrlEncodedContent(form.m_Fields)).ConfigureAwait(false);
+				HttpRequestMessage request = new HttpRequestMessage(form == null ? HttpMethod.Get : HttpMethod.Post, m_Url);
+				if (form != null) request.Content = new FormUrlEncodedContent(form.m_Fields);
+				// Each request on its own connection, so none is sent on a connection its server closed.
+				request.Headers.ConnectionClose = true;
+				HttpResponseMessage response = await s_Client.SendAsync(request).ConfigureAwait(false);
 				m_Bytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
 				if (!response.IsSuccessStatusCode) m_Error = (int)response.StatusCode + " " + response.ReasonPhrase;
 			}
