@@ -6,9 +6,11 @@ using System.Text;
 
 namespace UnityEngine
 {
+	// Every access holds one lock: the game also writes a key from a finalizer, on the finalizer thread.
 	public static class PlayerPrefs
 	{
 		static Dictionary<string, string> s_Values;
+		static readonly object s_Lock = new object();
 
 		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
 
@@ -16,12 +18,17 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (s_Values == null) Reload();
+				if (s_Values == null) Load();
 				return s_Values;
 			}
 		}
 
 		internal static void Reload()
+		{
+			lock (s_Lock) Load();
+		}
+
+		static void Load()
 		{
 			s_Values = new Dictionary<string, string>();
 			if (!File.Exists(FilePath)) return;
@@ -33,6 +40,11 @@ namespace UnityEngine
 		}
 
 		public static void Save()
+		{
+			lock (s_Lock) Write();
+		}
+
+		static void Write()
 		{
 			if (s_Values == null) return;
 			Directory.CreateDirectory(Application.persistentDataPath);
@@ -56,20 +68,20 @@ namespace UnityEngine
 			return sb.ToString();
 		}
 
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); }
-		public static void DeleteAll() { Values.Clear(); }
+		public static bool HasKey(string key) { lock (s_Lock) return Values.ContainsKey(key); }
+		public static void DeleteKey(string key) { lock (s_Lock) Values.Remove(key); }
+		public static void DeleteAll() { lock (s_Lock) Values.Clear(); }
 
 		public static string GetString(string key) { return GetString(key, ""); }
-		public static string GetString(string key, string defaultValue) { string v; return Values.TryGetValue(key, out v) ? v : defaultValue; }
-		public static void SetString(string key, string value) { Values[key] = value ?? ""; }
+		public static string GetString(string key, string defaultValue) { string v; lock (s_Lock) return Values.TryGetValue(key, out v) ? v : defaultValue; }
+		public static void SetString(string key, string value) { lock (s_Lock) Values[key] = value ?? ""; }
 
 		public static int GetInt(string key) { return GetInt(key, 0); }
-		public static int GetInt(string key, int defaultValue) { string v; int r; return Values.TryGetValue(key, out v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out r) ? r : defaultValue; }
-		public static void SetInt(string key, int value) { Values[key] = value.ToString(CultureInfo.InvariantCulture); }
+		public static int GetInt(string key, int defaultValue) { string v; int r; lock (s_Lock) return Values.TryGetValue(key, out v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out r) ? r : defaultValue; }
+		public static void SetInt(string key, int value) { lock (s_Lock) Values[key] = value.ToString(CultureInfo.InvariantCulture); }
 
 		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { string v; float r; return Values.TryGetValue(key, out v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out r) ? r : defaultValue; }
-		public static void SetFloat(string key, float value) { Values[key] = value.ToString("R", CultureInfo.InvariantCulture); }
+		public static float GetFloat(string key, float defaultValue) { string v; float r; lock (s_Lock) return Values.TryGetValue(key, out v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out r) ? r : defaultValue; }
+		public static void SetFloat(string key, float value) { lock (s_Lock) Values[key] = value.ToString("R", CultureInfo.InvariantCulture); }
 	}
 }
