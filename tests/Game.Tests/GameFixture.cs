@@ -43,9 +43,7 @@ namespace Game.Tests
 		/// <summary>From the Preloader: waits for "Join the war", taps it and waits for the built village.</summary>
 		public void JoinTheWar()
 		{
-			Preloader preloader = (Preloader)UnityEngine.Object.FindObjectOfType(typeof(Preloader));
-			UnityEngine.GameObject join = (UnityEngine.GameObject)typeof(Preloader)
-				.GetField("_joinTheWarButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(preloader);
+			UnityEngine.GameObject join = (UnityEngine.GameObject)Host.Scenes.Get(UnityEngine.Object.FindObjectOfType(typeof(Preloader)), "_joinTheWarButton");
 			RunUntil(() => join.activeSelf);
 			Host.Taps.Tap("Preloader.OnJoinTheWar");
 			RunUntil(() => SceneBuilder.IsBuildFinished && UnityEngine.Application.loadedLevelName == "GameScene");

@@ -55,9 +55,7 @@ namespace Game.Tests
 		{
 			using (GameFixture game = new GameFixture("http://127.0.0.1:1/"))
 			{
-				Preloader preloader = (Preloader)UnityEngine.Object.FindObjectOfType(typeof(Preloader));
-				GameObject panel = (GameObject)typeof(Preloader)
-					.GetField("_unreachableServerErrorPanel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(preloader);
+				GameObject panel = (GameObject)Host.Scenes.Get(UnityEngine.Object.FindObjectOfType(typeof(Preloader)), "_unreachableServerErrorPanel");
 				game.RunUntil(() => panel.activeSelf);
 			}
 		}

@@ -8,12 +8,12 @@ namespace UnityEngine
 {
 	internal static class Messages
 	{
-		static readonly Dictionary<string, MethodInfo> s_Cache = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> s_Cache = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
 		const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
 		internal static MethodInfo Find(Type type, string name, int argCount)
 		{
-			string key = type.FullName + "|" + type.AssemblyQualifiedName + "|" + name + "|" + argCount;
+			KeyValuePair<Type, string> key = new KeyValuePair<Type, string>(type, name + "/" + argCount);
 			MethodInfo found;
 			if (s_Cache.TryGetValue(key, out found)) return found;
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
