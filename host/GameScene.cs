@@ -39,24 +39,31 @@ namespace Host
 
 		static JSONNode s_Static;
 
+		// The static data the prefabs were made to match, read once.
+		static JSONNode Static
+		{
+			get { return s_Static ?? (s_Static = JSON.Parse(File.ReadAllText(Path.Combine(Application.dataPath, "Resources", "static.json")))); }
+		}
+
+		static JSONNode Entry(string section, int id)
+		{
+			JSONNode list = Static[section];
+			for (int i = 0; i < list.Count; i++)
+				if (list[i]["id"].AsInt == id) return list[i];
+			return null;
+		}
+
 		// Footprint sizes come from the static data ("height"), as the prefabs were made to match it.
 		static int SizeOf(string section, int id)
 		{
-			if (s_Static == null)
-				s_Static = JSON.Parse(File.ReadAllText(Path.Combine(Application.dataPath, "Resources", "static.json")));
-			JSONNode list = s_Static[section];
-			for (int i = 0; i < list.Count; i++)
-				if (list[i]["id"].AsInt == id) return Math.Max(1, list[i]["height"].AsInt + list[i]["size"].AsInt);
-			return 1;
+			JSONNode entry = Entry(section, id);
+			return entry == null ? 1 : Math.Max(1, entry["height"].AsInt + entry["size"].AsInt);
 		}
 
 		static int LevelsOf(int buildingId)
 		{
-			SizeOf("buildings", buildingId);
-			JSONNode list = s_Static["buildings"];
-			for (int i = 0; i < list.Count; i++)
-				if (list[i]["id"].AsInt == buildingId) return Math.Max(1, list[i]["upgrades"].Count);
-			return 1;
+			JSONNode entry = Entry("buildings", buildingId);
+			return entry == null ? 1 : Math.Max(1, entry["upgrades"].Count);
 		}
 
 		// A storage shows its fill through the level texture of its current level, one per level:
@@ -131,7 +138,7 @@ namespace Host
 			builder.buildingsForScene = Prefabs(BuildingClasses, "buildings");
 			builder.trapsForScene = Prefabs(TrapClasses, "traps");
 			Dictionary<int, Type> obstacles = new Dictionary<int, Type>();
-			JSONNode rubbish = JSON.Parse(File.ReadAllText(Path.Combine(Application.dataPath, "Resources", "static.json")))["rubbish"];
+			JSONNode rubbish = Static["rubbish"];
 			for (int i = 0; i < rubbish.Count; i++) obstacles[rubbish[i]["id"].AsInt] = typeof(Obstacle);
 			builder.obstaclesForScene = Prefabs(obstacles, "rubbish");
 			builder.decorPrefab = BuildingPrefab(typeof(Decoration), "Decoration", 1);
