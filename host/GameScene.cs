@@ -110,6 +110,15 @@ namespace Host
 			BuildingVisuals v = visuals.GetComponent<BuildingVisuals>();
 			v.parentBuilding = building;
 			Set(building, "_buildingVisuals", v);
+			// What a touch hits: a flat box over the footprint, tagged for ObjectsTouchController.
+			prefab.tag = "IsometricObject";
+			GameObject touchable = Engine.CreatePrefab("IsometricCollider", typeof(BoxCollider), typeof(IsometricCollider));
+			touchable.transform.SetParent(prefab.transform);
+			touchable.tag = "IsometricCollider";
+			BoxCollider box = touchable.GetComponent<BoxCollider>();
+			box.center = new Vector3(size * 0.5f, 0.05f, size * 0.5f);
+			box.size = new Vector3(size, 0.1f, size);
+			touchable.GetComponent<IsometricCollider>().isometricObject = building;
 			return prefab;
 		}
 
@@ -121,6 +130,8 @@ namespace Host
 				GameObject prefab = BuildingPrefab(pair.Value, pair.Value.Name + pair.Key, SizeOf(section, pair.Key));
 				Building b = prefab.GetComponent<Building>();
 				if (section == "buildings") b.BuildingType = (SceneBuilder.BuildingTypeID)pair.Key;
+				// A player moves what he built; obstacles stay where they grew.
+				b.isDraggable = section != "rubbish";
 				if (b is Storage) ((Storage)b).storageType = pair.Key == 3 ? Storage.StorageType.gold : Storage.StorageType.blackOil;
 				if (b is Headquarter || b is Camp) Own<BuildingLevelPosition>(b, "_flagPosition");
 				if (b is Camp) Own<BuildingNavMeshObstacles>(b, "navMeshObstacles");
@@ -142,7 +153,35 @@ namespace Host
 			for (int i = 0; i < rubbish.Count; i++) obstacles[rubbish[i]["id"].AsInt] = typeof(Obstacle);
 			builder.obstaclesForScene = Prefabs(obstacles, "rubbish");
 			builder.decorPrefab = BuildingPrefab(typeof(Decoration), "Decoration", 1);
+			builder.decorPrefab.GetComponent<Decoration>().isDraggable = true;
 			return builder;
+		}
+
+		// The windows and components that each part of the game binds, in the scene named, each part
+		// in its own file: buildings, resources and walls, army, battle, clans, chat and profiles,
+		// shop, the start and settings, editor and tools.
+		static partial void BuildingWindows(WindowsManager windows, string scene);
+		static partial void ResourceWindows(WindowsManager windows, string scene);
+		static partial void ArmyWindows(WindowsManager windows, string scene);
+		static partial void BattleWindows(WindowsManager windows, string scene);
+		static partial void ClanWindows(WindowsManager windows, string scene);
+		static partial void ChatWindows(WindowsManager windows, string scene);
+		static partial void ShopWindows(WindowsManager windows, string scene);
+		static partial void StartWindows(WindowsManager windows, string scene);
+		static partial void ToolWindows(WindowsManager windows, string scene);
+
+		// Called last when the village, the battle and the editor scenes are built.
+		static void Parts(WindowsManager windows, string scene)
+		{
+			BuildingWindows(windows, scene);
+			ResourceWindows(windows, scene);
+			ArmyWindows(windows, scene);
+			BattleWindows(windows, scene);
+			ClanWindows(windows, scene);
+			ChatWindows(windows, scene);
+			ShopWindows(windows, scene);
+			StartWindows(windows, scene);
+			ToolWindows(windows, scene);
 		}
 
 		// The WindowsManager with its shop, and the BaseWindow store with the worker prefab.
@@ -190,15 +229,36 @@ namespace Host
 			Add<RubishController>("RubishController");
 			Set(Add<WallsMover>("WallsMover"), "arrowsPrefab", Engine.CreatePrefab("GroundArrows", typeof(GroundArrows)));
 			Add<WallsUpgrader>("WallsUpgrader");
+			Parts(windows, "GameScene");
 		}
 
 		// What the village, the battle and the editor scenes share: camera, event system, touches,
 		// ground, loading canvas, building parts, effects and the unit pools.
 		static Camera Common()
 		{
-			Camera main = Add<Camera>("Main Camera");
+			// The isometric view: a holder turned as the camera looks (LookAtBuilding's offset, from the
+			// field's south-west), the camera panning in the holder's plane; the whole field shows at
+			// the default size.
+			Transform holder = new GameObject("CameraHolder").transform;
+			Vector3 forward = new Vector3(88.5f, -115.5f, 87.5f);
+			holder.rotation = Quaternion.LookRotation(forward);
+			holder.position = new Vector3(20f, 0f, 20f) - forward.normalized * 150f;
+			Camera main = Add<Camera>("Main Camera", holder);
+			main.transform.localPosition = Vector3.zero;
+			main.transform.localRotation = Quaternion.identity;
+			main.orthographic = true;
 			main.gameObject.tag = "MainCamera";
-			main.gameObject.AddComponent<CameraManager>();
+			CameraManager cameraManager = main.gameObject.AddComponent<CameraManager>();
+			cameraManager.cameraHolder = holder;
+			cameraManager.defaultOrthographicSize = 22f;
+			cameraManager.minCameraSize = 8f;
+			cameraManager.maxCameraSize = 25f;
+			cameraManager.resolutionForConfiguration = new Vector2(Screen.width, Screen.height);
+			cameraManager.leftLimit = cameraManager.bottomLimit = -30f;
+			cameraManager.rightLimit = cameraManager.topLimit = 30f;
+			cameraManager.zoomInSpeed = 0.05f;
+			cameraManager.autoZoomOutSpeed = 2f;
+			cameraManager.touchMoveSpeed = 1f;
 			Add<Camera>("UICamera").gameObject.AddComponent<CameraForUI>();
 			Add<EventSystem>("EventSystem");
 			Add<ObjectsTouchController>("ObjectsTouchController");
@@ -243,6 +303,12 @@ namespace Host
 		static void BuildingsParts(BuildingsPartsCollection parts)
 		{
 			parts.ArrowsPrefab = Part<BuildingArrows>();
+			foreach (string arrow in new[] { "_arrowRight", "_arrowLeft", "_arrowForward", "_arrowBackward" })
+			{
+				BuildingArrow a = Own<BuildingArrow>(parts.ArrowsPrefab, arrow);
+				a.gameObject.AddComponent<MeshRenderer>();
+				a.ArrowsOffsetBySize = SizeRows(false);
+			}
 			parts.TimebarPrefab = Part<BuildingTimebar>();
 			parts.ButtonsPrefab = Part<BuildingButtons>();
 			parts.GridPrefab = Part<BuildingGrid>();
@@ -262,16 +328,20 @@ namespace Host
 		{
 			T part = Engine.CreatePrefab(typeof(T).Name, typeof(T)).GetComponent<T>();
 			// The per-footprint tables of the part prefabs: sizes 1 to 5, no offset, unit scale.
-			foreach (string table in new[] { "OffsetBySize", "ScaleBySize" })
+			foreach (System.Reflection.FieldInfo f in typeof(T).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
 			{
-				System.Reflection.FieldInfo f = typeof(T).GetField(table);
-				if (f == null) continue;
-				List<CArrowPositionBySize> rows = new List<CArrowPositionBySize>();
-				for (int size = 1; size <= 5; size++)
-					rows.Add(table == "ScaleBySize" ? new CArrowPositionBySize { X = 1, Y = 1, Z = 1, Size = size } : new CArrowPositionBySize { Size = size });
-				f.SetValue(part, rows);
+				if (f.FieldType == typeof(List<CArrowPositionBySize>)) f.SetValue(part, SizeRows(f.Name.Contains("Scale")));
+				if (f.FieldType == typeof(List<CPositionBySize>)) f.SetValue(part, SizeRows(false).ConvertAll(r => new CPositionBySize { Size = r.Size }));
 			}
 			return part;
+		}
+
+		static List<CArrowPositionBySize> SizeRows(bool scale)
+		{
+			List<CArrowPositionBySize> rows = new List<CArrowPositionBySize>();
+			for (int size = 1; size <= 5; size++)
+				rows.Add(scale ? new CArrowPositionBySize { X = 1, Y = 1, Z = 1, Size = size } : new CArrowPositionBySize { Size = size });
+			return rows;
 		}
 	}
 }

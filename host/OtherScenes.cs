@@ -54,6 +54,7 @@ namespace Host
 			ReplyStarter replay = Add<ReplyStarter>("ReplyStarter");
 			replay.battleUI = battleUI;
 			replay.replyInformation = Add<ReplyUI>("ReplyUI", windows.transform, false);
+			Parts(windows, "WarScene");
 		}
 
 		// The level editor: the village SceneBuilder (its Start builds the player's base, which the
@@ -70,6 +71,7 @@ namespace Host
 			Add<TouchOnEnemyField>("TouchOnEnemyField");
 			AttackInEditor attack = Add<AttackInEditor>("AttackInEditor");
 			attack.editorGUI = gui.gameObject;
+			Parts(windows, "EditorScene");
 		}
 
 		// Reached from the debug console only: the faction buttons and the canvas that loads the village.

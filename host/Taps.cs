@@ -1,8 +1,12 @@
 // Button taps typed on standard input: the scene files that wire buttons to methods are missing, so a
 // line "Type.Method [arguments]" calls that public method on the live object of that type, as a tap on
-// the button wired to it would.
+// the button wired to it would. "Type#id.Method" picks the live object of that type with that id.
+// Touches on the field go through the stand-in input to the game's own touch code:
+// "touch Type#id" taps the object, "press Type#id" long-presses it, "drag Type#id x z" long-presses it
+// and drags it to map cell (x, z); "key Name" presses a key (KeyCode name).
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -34,26 +38,111 @@ namespace Host
 				if (line.Trim().Length > 0) Debug.Log("[host] tap " + line.Trim() + ": " + Tap(line.Trim()));
 		}
 
-		/// <summary>Calls Type.Method with the arguments on the live object of that type; returns what happened.</summary>
+		/// <summary>
+		/// Calls Type.Method with the arguments on the live object of that type, or plays in a touch or
+		/// key; returns what happened. A handler's exception is logged and the game goes on, as the
+		/// engine does for a button.
+		/// </summary>
 		public static string Tap(string line)
 		{
 			string[] parts = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-			int dot = parts[0].LastIndexOf('.');
-			if (dot <= 0) return "expected Type.Method";
-			string typeName = parts[0].Substring(0, dot), methodName = parts[0].Substring(dot + 1);
-			Type type = typeof(EntryPoint).Assembly.GetTypes().FirstOrDefault(t => t.FullName == typeName || t.Name == typeName);
-			if (type == null) return "no type " + typeName;
-			UnityEngine.Object target = UnityEngine.Object.FindObjectOfType(type);
-			if (target == null) return "no live " + typeName;
-			string[] args = parts.Skip(1).ToArray();
-			MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
-				.FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length);
-			if (method == null) return "no public " + methodName + " with " + args.Length + " arguments";
-			object[] values = method.GetParameters()
-				.Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i]) : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture))
-				.ToArray();
-			method.Invoke(target, values);
+			try
+			{
+				switch (parts[0])
+				{
+					case "touch": case "press": case "drag": return Touch(parts);
+					case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), parts[1])); return "done";
+				}
+				int dot = parts[0].LastIndexOf('.');
+				if (dot <= 0) return "expected Type.Method";
+				string error;
+				UnityEngine.Object target = Find(parts[0].Substring(0, dot), out error);
+				if (target == null) return error;
+				string methodName = parts[0].Substring(dot + 1);
+				string[] args = parts.Skip(1).ToArray();
+				MethodInfo method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+					.FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length);
+				if (method == null) return "no public " + methodName + " with " + args.Length + " arguments";
+				object[] values = method.GetParameters()
+					.Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i]) : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture))
+					.ToArray();
+				method.Invoke(target, values);
+				return "done";
+			}
+			catch (Exception e)
+			{
+				Exception inner = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
+				Engine.LogException(inner);
+				return "exception " + inner.GetType().Name;
+			}
+		}
+
+		/// <summary>The live object named "Type" or "Type#id" (its id field or property).</summary>
+		public static UnityEngine.Object Find(string name, out string error)
+		{
+			string[] typeAndId = name.Split('#');
+			Type type = typeof(EntryPoint).Assembly.GetTypes().FirstOrDefault(t => t.FullName == typeAndId[0] || t.Name == typeAndId[0]);
+			error = null;
+			if (type == null) { error = "no type " + typeAndId[0]; return null; }
+			UnityEngine.Object target = typeAndId.Length == 1 ? UnityEngine.Object.FindObjectOfType(type)
+				: UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault(o => Convert.ToString(Id(o), CultureInfo.InvariantCulture) == typeAndId[1]);
+			if (target == null) error = "no live " + name;
+			return target;
+		}
+
+		static object Id(object o)
+		{
+			FieldInfo f = o.GetType().GetField("id");
+			if (f != null) return f.GetValue(o);
+			PropertyInfo p = o.GetType().GetProperty("id");
+			return p != null ? p.GetValue(o) : null;
+		}
+
+		// Long enough a press for ObjectsTouchController to select (0.4 s) at 60 frames a second.
+		const int PressFrames = 40;
+
+		static string Touch(string[] parts)
+		{
+			string error;
+			IsometricObject target = Find(parts[1], out error) as IsometricObject;
+			if (target == null) return error ?? "not on the field: " + parts[1];
+			Vector3 to = parts[0] == "drag"
+				? new Vector3(float.Parse(parts[2], CultureInfo.InvariantCulture), 0f, float.Parse(parts[3], CultureInfo.InvariantCulture))
+				: target.transform.position;
+			Input.Play(Frames(target, parts[0], to));
 			return "done";
+		}
+
+		// The touch frames, each computed as its frame begins from where the object and camera are then.
+		static IEnumerable<Touch[]> Frames(IsometricObject target, string kind, Vector3 to)
+		{
+			Vector3 start = target.transform.position;
+			Vector2 began = Screen(target, Vector3.zero);
+			yield return One(began, TouchPhase.Began);
+			if (kind != "touch")
+				for (int i = 0; i < PressFrames; i++) yield return One(began, TouchPhase.Stationary);
+			if (kind == "drag")
+			{
+				// A short move that stays on the object starts the drag, then the finger goes to the cell.
+				yield return One(began + new Vector2(7.5f, 0f), TouchPhase.Moved);
+				for (int i = 1; i <= 10; i++) yield return One(Screen(target, (to - start) * (i / 10f) - (target.transform.position - start)), TouchPhase.Moved);
+			}
+			Vector2 end = kind == "drag" ? Screen(target, to - target.transform.position) : began;
+			yield return One(end, TouchPhase.Ended);
+		}
+
+		// The screen point over the middle of the object's touch box, shifted by a world offset.
+		static Vector2 Screen(IsometricObject target, Vector3 offset)
+		{
+			BoxCollider box = target.GetComponentInChildren<BoxCollider>();
+			Vector3 world = box != null ? box.transform.TransformPoint(box.center) + Vector3.up * box.size.y * 0.5f : target.transform.position;
+			Vector3 screen = Camera.main.WorldToScreenPoint(world + offset);
+			return new Vector2(screen.x, screen.y);
+		}
+
+		static Touch[] One(Vector2 position, TouchPhase phase)
+		{
+			return new[] { new Touch { fingerId = 0, position = position, phase = phase } };
 		}
 	}
 }

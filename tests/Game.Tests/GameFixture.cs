@@ -50,6 +50,15 @@ namespace Game.Tests
 			UnityEngine.Engine.Tick(1f / 60f);
 		}
 
+		/// <summary>A line as typed on standard input (Host.Taps); waits until its touches or keys are played in.</summary>
+		public void Tap(string line)
+		{
+			string result = Host.Taps.Tap(line);
+			if (result != "done") throw new InvalidOperationException(line + ": " + result);
+			RunUntil(() => !UnityEngine.Input.playing);
+			UnityEngine.Engine.Tick(1f / 60f);
+		}
+
 		/// <summary>The signed-in player as the server keeps it.</summary>
 		public GameServer.Player Player
 		{

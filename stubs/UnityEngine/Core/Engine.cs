@@ -66,6 +66,7 @@ namespace UnityEngine
 		public static void Tick(float dt)
 		{
 			Time.BeginFrame(dt);
+			Input.BeginFrame();
 			// Start runs before the first Update, also for objects that a Start creates.
 			for (bool started = true; started; )
 			{
@@ -148,13 +149,15 @@ namespace UnityEngine
 			Invokes.Clear();
 			Exceptions.Clear();
 			Time.Reset();
+			Input.Reset();
 			Application.s_LoadedLevelName = "";
 			Application.s_LoadedLevel = -1;
 		}
 
 		internal static event Action FrameUpdate;
 
-		internal static void LogException(Exception e)
+		/// <summary>Not a Unity API: logs an exception as the engine logs one thrown by a message handler.</summary>
+		public static void LogException(Exception e)
 		{
 			Exceptions.Add(e);
 			Console.Error.WriteLine("Exception: " + e);

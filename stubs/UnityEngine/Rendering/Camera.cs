@@ -64,6 +64,26 @@ namespace UnityEngine
 			return new Ray(t.position + t.rotation * (offset * NearClipPlane), direction);
 		}
 
+		// The screen point (pixels) of a world point; z is its distance in front of the camera.
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			Transform t = transform;
+			Vector3 local = Quaternion.Inverse(t.rotation) * (position - t.position);
+			float x = local.x, y = local.y;
+			if (orthographic)
+			{
+				x /= orthographicSize * aspect;
+				y /= orthographicSize;
+			}
+			else
+			{
+				float tan = (float)Math.Tan(FieldOfView * 0.5f * Math.PI / 180.0);
+				x /= local.z * tan * aspect;
+				y /= local.z * tan;
+			}
+			return new Vector3((x + 1f) * 0.5f * PixelWidth, (y + 1f) * 0.5f * PixelHeight, local.z);
+		}
+
 		// position.z is the distance in front of the camera.
 		public Vector3 ScreenToWorldPoint(Vector3 position)
 		{
