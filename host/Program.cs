@@ -19,11 +19,12 @@ namespace Host
 			return Directory.GetCurrentDirectory();
 		}
 
-		/// <summary>Sets the paths, registers the scenes and loads Preloader.</summary>
+		/// <summary>Sets the paths, registers the settings assets and the scenes and loads Preloader.</summary>
 		public static void Boot(string root, string persistentPath)
 		{
 			Engine.Reset();
 			Engine.Configure(root, persistentPath);
+			Assets.RegisterAll();
 			Scenes.RegisterAll();
 			Engine.LoadScene("Preloader");
 		}
