@@ -36,11 +36,16 @@ public class ChatPage : MonoBehaviour
     [SerializeField]
     protected List<ChatMessageElement> _elements;
     /// <summary>
-    /// Message text keyed by timestamp string. A poll adds a row only when the stored text differs
-    /// from the received one.
+    /// Message text keyed by timestamp and message id, as two messages can share a second. A poll
+    /// adds a row only when the stored text differs from the received one.
     /// </summary>
     [SerializeField]
     protected Dictionary<string, string> _messagesHolder;
+
+    protected static string HolderKey(ChatMessage m)
+    {
+        return m.timestamp + "/" + m.message_id;
+    }
 
     public void UpdateAvatars()
     {
@@ -121,7 +126,7 @@ public class ChatPage : MonoBehaviour
                 _elements.Add(resElement);
                 // Records the message so later polls with the same timestamp and text add no
                 // second row.
-                _messagesHolder.Add(res.timestamp.ToString(), res.message);
+                _messagesHolder.Add(HolderKey(res), res.message);
             }
         }
         else

@@ -63,7 +63,7 @@ public class ChatPageClan : ChatPage
     }
 
     /// <summary>
-    /// Picks the state in priority order. Being in a clan gives ClanQuaravel, otherwise a verified
+    /// Picks the state in priority order. Being in a clan gives Clan, otherwise a verified
     /// user gives Quaravel, otherwise None.
     /// </summary>
     private void CheckChatBodyState()
@@ -77,7 +77,7 @@ public class ChatPageClan : ChatPage
 
             if (userIsInClan)
             {
-                _currentPageState = EClanPageState.ClanQuaravel;
+                _currentPageState = EClanPageState.Clan;
                 _loadingText.gameObject.SetActive(true);
             }
             else if (userIsQuaravel)
@@ -158,7 +158,7 @@ public class ChatPageClan : ChatPage
                             {
                                 // The holder entry is dropped as well, so the same request can be
                                 // added again by a later poll.
-                                _messagesHolder.Remove(_elements[i].chatMessage.timestamp.ToString());
+                                _messagesHolder.Remove(HolderKey(_elements[i].chatMessage));
                                 removeElements.Add(_elements[i]);
                             }
                         }
@@ -189,7 +189,7 @@ public class ChatPageClan : ChatPage
                     for (int i = 0; i < res.Count; i++)
                     {
                         string msg = string.Empty;
-                        _messagesHolder.TryGetValue(res[i].timestamp.ToString(), out msg);
+                        _messagesHolder.TryGetValue(HolderKey(res[i]), out msg);
                         if (msg != res[i].message)
                         {
                             InitMessageElement(res[i]);
@@ -291,7 +291,7 @@ public class ChatPageClan : ChatPage
                         for (int i = 0; i < res.Count; i++)
                         {
                             string msg = string.Empty;
-                            _messagesHolder.TryGetValue(res[i].timestamp.ToString(), out msg);
+                            _messagesHolder.TryGetValue(HolderKey(res[i]), out msg);
                             if (msg != res[i].message)
                             {
                                 InitMessageElement(res[i]);

@@ -28,7 +28,7 @@ public class ChatPageGlobal : ChatPage
                     // Null entries in the response are skipped.
                     if (res[i] != null)
                     {
-                        _messagesHolder.TryGetValue(res[i].timestamp.ToString(), out msg);
+                        _messagesHolder.TryGetValue(HolderKey(res[i]), out msg);
                         if (msg != res[i].message)
                         {
                             InitMessageElement(res[i]);
@@ -60,7 +60,7 @@ public class ChatPageGlobal : ChatPage
                     for (int i = 0; i < res.Count; i++)
                     {
                         string msg = string.Empty;
-                        _messagesHolder.TryGetValue(res[i].timestamp.ToString(), out msg);
+                        _messagesHolder.TryGetValue(HolderKey(res[i]), out msg);
                         if (msg != res[i].message)
                         {
                             InitMessageElement(res[i]);

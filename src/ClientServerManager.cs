@@ -2247,11 +2247,9 @@ public class ClientServerManager : SingletonMonoBehaviour<ClientServerManager>
 
                     ChatMessage[] outMessages = new ChatMessage[messages.Count];
                     // Ranks each message by counting how many others have a strictly smaller
-                    // timestamp, then stores it at that index. Example: timestamps 5, 3, 9 give
+                    // timestamp (or an equal one earlier in the list), then stores it at that index. Example: timestamps 5, 3, 9 give
                     // ranks 1, 0, 2, so the order becomes 3, 5, 9. Messages with equal timestamps
-                    // get the same rank and write to the same slot, so only the later one in input
-                    // order stays there and the slot it would have used stays null. Cost grows
-                    // with the square of the message count.
+                    // keep their input order. Cost grows with the square of the message count.
                     for (int i = 0; i < messages.Count; i++)
                     {
                         ChatMessage element = messages[i];
@@ -2259,7 +2257,7 @@ public class ClientServerManager : SingletonMonoBehaviour<ClientServerManager>
                         
                         for (int j = 0; j < messages.Count; j++)
                         {
-                            if (element.timestamp > messages[j].timestamp)
+                            if (element.timestamp > messages[j].timestamp || element.timestamp == messages[j].timestamp && j < i)
                             {
                                 bias++;
                             }

@@ -1,0 +1,60 @@
+// The chat panel, the inbox, the league and leaderboard windows and the profile window, as the village
+// holds them: the game components that the chat, inbox, league and profile jobs look up or bind.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Host
+{
+	public static partial class Scenes
+	{
+		static partial void ChatWindows(WindowsManager windows, string scene)
+		{
+			if (scene != "GameScene") return;
+			ChatPanel(windows);
+		}
+
+		// The sliding chat panel: its tabs with the global, clan and group chat pages (all three shown,
+		// as no game method switches them), the message menu, the donate popup and the web chat views.
+		static ChatScreen ChatPanel(WindowsManager windows)
+		{
+			ChatScreen chat = Add<ChatScreen>("ChatScreen", windows.transform);
+			Own<TheShiftObject>(chat, "_shift");
+			QuaravelWebViewChatController web = Own<QuaravelWebViewChatController>(chat, "_webChatController");
+			ChatContextMenu menu = Own<ChatContextMenu>(chat, "ContextMenu");
+			Set(menu, "_quaravelWebView", web);
+			Own<ChatPopupDonateUnits>(chat, "DonateMenu");
+
+			GameObject message = Engine.CreatePrefab("ChatMessage", typeof(ChatMessageElement));
+			Own<QuaravelUserAvatar>(message.GetComponent<ChatMessageElement>(), "ParlingoAvatarTexture");
+			Set(chat, "MSGPrefabNormal", message.GetComponent<ChatMessageElement>());
+			Set(chat, "MSGPrefabRTL", message.GetComponent<ChatMessageElement>());
+
+			TabsController tabs = Own<TabsController>(chat, "_TabsControl");
+			ChatPageGlobal global = Page<ChatPageGlobal>(chat, tabs, "Global");
+			ChatPageClan clan = Page<ChatPageClan>(chat, tabs, "Clan");
+			Set(clan, "_webChatController", web);
+			Set(clan, "_pageStates", new List<CClanPageState>
+			{
+				new CClanPageState { State = EClanPageState.Quaravel, Background = Add<RectTransform>("Quaravel", clan.transform, false) },
+				new CClanPageState { State = EClanPageState.Clan, Background = Add<RectTransform>("Clan", clan.transform, false) },
+			});
+			ChatPageGlobalParlingo group = Page<ChatPageGlobalParlingo>(chat, tabs, "Groups");
+			Set(group, "_webChatController", web);
+			Set(group, "_pageStates", new List<CGlobalPageState>
+			{
+				new CGlobalPageState { State = EGlobalPageState.ParlingoGlobalChat, Background = Add<RectTransform>("Groups", group.transform, false) },
+			});
+			Set(chat, "_chatPages", new List<ChatPage> { global, clan, group });
+			return chat;
+		}
+
+		static T Page<T>(ChatScreen chat, TabsController tabs, string name) where T : ChatPage
+		{
+			ChatTab tab = Add<ChatTab>(name + "Tab", tabs.transform);
+			T page = Add<T>(name + "Page", tab.transform);
+			Set(tab, "_page", page.gameObject);
+			Set(page, "_cs", chat);
+			return page;
+		}
+	}
+}
