@@ -294,10 +294,8 @@ public class Sounds : SingletonMonoBehaviour<Sounds>
                     array = array.Replace("\"", string.Empty);
                     array = array.Replace("\\", "/");
 
-                    // Dictionary.Add throws on a key already present. A key that GetSoundsFile has
-                    // already cached from a default therefore makes installation throw partway
-                    // through.
-                    soundsCfgData.Add(k.Key, array.Split(','));
+                    // A default that GetSoundsFile cached before the list arrived is replaced.
+                    soundsCfgData[k.Key] = array.Split(',');
 
                     
                 }
@@ -395,8 +393,8 @@ public class Sounds : SingletonMonoBehaviour<Sounds>
                     log += it + " , ";
                 }
                 
-                // Caching the default under the faction key makes it persist. A later
-                // installSoundsConfiguration carrying the same key would then hit a duplicate Add.
+                // Caching the default under the faction key makes it persist until a later
+                // installSoundsConfiguration replaces it.
                 soundsCfgData.Add(request, defaultValue);
             }
 
@@ -1403,7 +1401,7 @@ public class Sounds : SingletonMonoBehaviour<Sounds>
 	{
         string faction = UserData.isNinjaFaction ? "NINJA/" : "PIRATE/";
         string[] path = null;
-        path = new string[] { "Sound/SFX/BUILDINGS/PIRATEbuilding_invisible_tower_intro" };
+        path = new string[] { "Sound/SFX/BUILDINGS/PIRATE/building_invisible_tower_intro" };
         if(path != null)
         { 
         SFXManager.PlaySFX(
@@ -1418,7 +1416,7 @@ public class Sounds : SingletonMonoBehaviour<Sounds>
 	{
         string faction = UserData.isNinjaFaction ? "NINJA/" : "PIRATE/";
         string[] path = null;
-        path = new string[] { "Sound/SFX/BUILDINGS/PIRATEbuilding_invisible_tower_intro" };
+        path = new string[] { "Sound/SFX/BUILDINGS/PIRATE/building_invisible_tower_intro" };
         if (path != null)
         { 
         SFXManager.PlaySFX(
