@@ -61,7 +61,7 @@ namespace Host
 				string methodName = parts[0].Substring(dot + 1);
 				string[] args = parts.Skip(1).ToArray();
 				MethodInfo method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-					.FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length);
+					.FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length && m.GetParameters().All(p => Typed(p.ParameterType)));
 				if (method == null) return "no public " + methodName + " with " + args.Length + " arguments";
 				object[] values = method.GetParameters()
 					.Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i]) : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture))
@@ -76,6 +76,9 @@ namespace Host
 				return "exception " + inner.GetType().Name;
 			}
 		}
+
+		// An argument typed on a line: a number, a word or an enum value's name.
+		static bool Typed(Type t) { return t.IsEnum || t.IsPrimitive || t == typeof(string); }
 
 		/// <summary>The live object named "Type" or "Type#id" (its id field or property).</summary>
 		public static UnityEngine.Object Find(string name, out string error)

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 public class CreateClanComands : MonoBehaviour 
 {
 	public Text name;
+	public Text desc;
 	public SelectablePanel panel;
 	
 	public void ChangeName()
@@ -13,8 +14,7 @@ public class CreateClanComands : MonoBehaviour
 	
 	public void ChangeDesc()
 	{
-		// The description is read from the same text field as the name.
-		ClanWindow.Instance.SetDesc(name.text);
+		ClanWindow.Instance.SetDesc(desc.text);
 	}	
 	
 	public void ChangeType()

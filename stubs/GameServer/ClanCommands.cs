@@ -154,7 +154,7 @@ namespace GameServer
 
 		void Join(Clan c, Player p)
 		{
-			if (c.Members.Count >= 50) throw new Fail(1, "clan is full");
+			if (c.Members.Count >= c.Capacity) throw new Fail(1, "clan is full");
 			state.AddMember(c, p, 1);
 			c.Chat.Add(new ClanRecord { Id = state.NewId(), UserId = p.Id, Message = p.Name, Sys = 1, Ts = state.ChatTs() });
 			c.Requests.RemoveAll(q => q.UserId == p.Id);

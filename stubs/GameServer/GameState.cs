@@ -59,7 +59,7 @@ namespace GameServer
 
 	public sealed class Clan
 	{
-		public int Id, LeaderId, EmblemShape, EmblemBack, EmblemImage, JoinType = 1, MinTrophies = -1, Faction;
+		public int Id, LeaderId, EmblemShape, EmblemBack, EmblemImage, JoinType = 1, MinTrophies = -1, Faction, Capacity = 50;
 		public string Name = "", Description = "", Location = "0", GroupId = "";
 		public List<ClanMember> Members = new List<ClanMember>();
 		public List<ClanRecord> Donations = new List<ClanRecord>(), Messages = new List<ClanRecord>(),
@@ -81,6 +81,11 @@ namespace GameServer
 		readonly Random random = new Random(7);
 		int nextId = 1000;
 		long lastChatTs;
+
+		/// <summary>The clan tournament: its rewards are handed out at this time, then the next one starts.</summary>
+		public int TournamentId = 1;
+		public long TournamentRewardTs = 4102444800L;
+		public bool TournamentRewarded;
 
 		public GameState(string resourcesDir)
 		{
@@ -162,13 +167,15 @@ namespace GameServer
 				p.Buildings.First(b => b.Type == 19).Level = 1;
 				p.Units.Add(new Item { Id = NewId(), Type = 1, Donated = true, DonatedLevel = 1 });
 			}
-			// One clan of two of them, with a leader broadcast and a chat line; a second open clan.
+			// One open clan of two of them, with a leader broadcast and a chat line; an invite-only clan;
+			// a clan with room for its leader only, full.
 			var bots = Players.Values.ToList();
 			var clan = NewClan(bots[0], "Sea Wolves", "Open to all captains", 1);
 			AddMember(clan, bots[1], 1);
 			clan.Chat.Add(new ClanRecord { Id = NewId(), UserId = bots[1].Id, Message = "Welcome aboard!", Ts = ChatTs() });
 			clan.Messages.Add(new ClanRecord { Id = NewId(), UserId = bots[0].Id, Message = "Attack twice a day.", Ts = ChatTs() });
-			NewClan(bots[2], "Jade Garden", "Quiet builders", 2);
+			NewClan(bots[2], "Jade Garden", "Quiet builders", 2).JoinType = 2;
+			NewClan(bots[3], "Iron Tide", "Full crew", 1).Capacity = 1;
 			GlobalChat.Add(new ClanRecord { Id = NewId(), UserId = bots[3].Id, Message = "Hello everyone", Ts = ChatTs() });
 			GlobalChat.Add(new ClanRecord { Id = NewId(), UserId = bots[0].Id, Message = "Looking for clan members", Ts = ChatTs() });
 		}
@@ -370,7 +377,7 @@ namespace GameServer
 			{
 				["user_data"] = UserData(p),
 				["user_model"] = UserData(p),
-				["clan_tournament"] = new JsonObject { ["id"] = 1, ["rewarding_timestamp"] = 4102444800L, ["is_rewarded"] = false },
+				["clan_tournament"] = new JsonObject { ["id"] = TournamentId, ["rewarding_timestamp"] = TournamentRewardTs, ["is_rewarded"] = TournamentRewarded },
 				["user_shields_cooldowns"] = cooldowns,
 				["user_singleplayer"] = sp,
 				["user_buildings"] = Arr(p.Buildings.Select(b => BuildingJson(b))),
@@ -457,7 +464,7 @@ namespace GameServer
 			return new JsonObject
 			{
 				["id"] = c.Id, ["name"] = c.Name, ["description"] = c.Description, ["leader_id"] = c.LeaderId,
-				["current_members"] = c.Members.Count, ["total_members"] = 50, ["members_count"] = c.Members.Count,
+				["current_members"] = c.Members.Count, ["total_members"] = c.Capacity, ["members_count"] = c.Members.Count,
 				["emblem_shape"] = c.EmblemShape, ["emblem_back"] = c.EmblemBack, ["emblem_image"] = c.EmblemImage,
 				["location"] = c.Location, ["join_type"] = c.JoinType, ["join_min_trophies"] = c.MinTrophies,
 				["average_trophies"] = trophies, ["trophies"] = trophies, ["faction"] = c.Faction, ["group_id"] = c.GroupId, ["delta"] = 0

@@ -133,6 +133,13 @@ namespace GameServer
 		JsonObject TournamentFinish(Request r)
 		{
 			var p = Me(r);
+			// Past its reward time the tournament is rewarded and the next one starts a week later.
+			if (state.Now() > state.TournamentRewardTs)
+			{
+				state.TournamentId++;
+				state.TournamentRewardTs = state.Now() + 7 * 86400;
+				state.TournamentRewarded = true;
+			}
 			var reply = state.Gamestate(p);
 			reply["status"] = "ok";
 			reply["timestamp"] = Reply.Now();
