@@ -185,17 +185,17 @@ public class Mine : Building
 			double offlineTime = (UserData.Instance.serverTimestamp - lastCollectTime);
 
             float boostCollected = 0f;
-            // Extra output is added while the collect time is before the boost end.
+            // Extra output is added for the part of the period before the boost end.
             if (lastCollectTime < BoostTimeEnd)
             {
                 double boostOffline = this.BoostTimeEnd - lastCollectTime;
                 if (collectingGoldPerSecond > 0)
                 {
-                    boostCollected = (float)offlineTime * collectingGoldPerSecond;
+                    boostCollected = (float)System.Math.Min(offlineTime, boostOffline) * collectingGoldPerSecond;
                 }
                 else
                 {
-                    boostCollected = (float)offlineTime * collectingOilPerSecond;
+                    boostCollected = (float)System.Math.Min(offlineTime, boostOffline) * collectingOilPerSecond;
                 }
             }
 

@@ -176,23 +176,18 @@ namespace GameServer
 			long now = state.Now();
 			double hours = Math.Max(0, now - b.ProductionTs) / 3600.0;
 			if (b.BoostTs > b.ProductionTs) hours += Math.Max(0, Math.Min(now, b.BoostTs) - b.ProductionTs) / 3600.0;
-			if (b.Type == 1)
-			{
-				int amount = (int)(StaticTable.I(level, "production_gold_per_hour") * hours);
-				int cap = StaticTable.I(level, "capacity_gold");
-				if (cap > 0) amount = Math.Min(amount, cap);
-				state.AddGold(p, amount);
-			}
-			else
-			{
-				int amount = (int)(StaticTable.I(level, "production_elixir_per_hour") * hours);
-				int cap = StaticTable.I(level, "capacity_elixir");
-				if (cap > 0) amount = Math.Min(amount, cap);
-				state.AddElixir(p, amount);
-			}
-			b.ProductionTs = now;
+			bool gold = b.Type == 1;
+			int rate = StaticTable.I(level, gold ? "production_gold_per_hour" : "production_elixir_per_hour");
+			int amount = (int)(rate * hours);
+			int cap = StaticTable.I(level, gold ? "capacity_gold" : "capacity_elixir");
+			if (cap > 0) amount = Math.Min(amount, cap);
+			// What the storages cannot take stays in the mine: its production time moves on by the part taken.
+			int before = gold ? p.Gold : p.Elixir;
+			if (gold) state.AddGold(p, amount); else state.AddElixir(p, amount);
+			int left = amount - ((gold ? p.Gold : p.Elixir) - before);
+			b.ProductionTs = left > 0 && rate > 0 ? now - (long)left * 3600 / rate : now;
 			var reply = Ok(p);
-			reply["user_building_model"] = new JsonObject { ["production_timestamp"] = now };
+			reply["user_building_model"] = new JsonObject { ["production_timestamp"] = b.ProductionTs };
 			return reply;
 		}
 

@@ -112,7 +112,7 @@ namespace GameServer
 		public Clan ClanOf(Player p) { return p != null && Clans.TryGetValue(p.ClanId, out var c) ? c : null; }
 
 		// A fresh account: headquarters, clan castle (level 0, unbuilt), a gold mine, an elixir generator,
-		// a builder's hut and some obstacles.
+		// a builder's hut and some obstacles; a player's own also storages, walls and a trap.
 		public Player NewPlayer(bool bot = false)
 		{
 			var p = new Player { Id = NewId(), AuthKey = Guid.NewGuid().ToString("N"), Gold = 1000, Elixir = 1000, Gems = 500, Bot = bot };
@@ -122,6 +122,14 @@ namespace GameServer
 			AddBuilding(p, 1, 1, 15, 19).ProductionTs = now;
 			AddBuilding(p, 2, 1, 15, 23).ProductionTs = now;
 			AddBuilding(p, 17, 1, 23, 25);
+			if (!bot)
+			{
+				// Storages with room to collect into, a row of walls and a trap.
+				AddBuilding(p, 3, 1, 26, 12);
+				AddBuilding(p, 4, 1, 30, 12);
+				for (int w = 0; w < 3; w++) AddBuilding(p, 12, 1, 18 + w, 30);
+				p.Traps.Add(new Item { Id = NewId(), Type = 1, Level = 1, X = 12, Y = 24, Armed = true });
+			}
 			int[][] spots = { new[] { 5, 6 }, new[] { 33, 8 }, new[] { 8, 32 }, new[] { 30, 34 }, new[] { 12, 12 }, new[] { 36, 20 }, new[] { 4, 20 }, new[] { 22, 5 } };
 			var types = Static.Rubbishes().Select(r => StaticTable.I(r, "id")).ToList();
 			if (types.Count == 0) types.Add(1);
