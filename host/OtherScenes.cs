@@ -33,6 +33,9 @@ namespace Host
 				Own<UITextAnimator>(battleHud, field);
 			Own<UISilderAnimator>(battleHud, "currentGoldSliderAnimator");
 			Own<UISilderAnimator>(battleHud, "currentElixirSliderAnimator");
+			// Trophies a three-star win gives, and those a lost attack gives (negative: the defender wins them).
+			battleHud.basicNumberOfWinningTrophies = 30f;
+			battleHud.basicNumberOfLoosingTrophies = -10;
 
 			// The damage panel shows once the battle starts (WarTimer.ChangeBackButtonText).
 			OverallDamagePanel damage = Add<OverallDamagePanel>("OverallDamagePanel", battleUI.transform, false);

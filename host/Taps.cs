@@ -3,7 +3,8 @@
 // the button wired to it would. "Type#id.Method" picks the live object of that type with that id.
 // Touches on the field go through the stand-in input to the game's own touch code:
 // "touch Type#id" taps the object, "press Type#id" long-presses it, "drag Type#id x z" long-presses it
-// and drags it to map cell (x, z); "key Name" presses a key (KeyCode name).
+// and drags it to map cell (x, z); "key Name" presses a key (KeyCode name); "field x z" taps the
+// ground at map cell (x, z) (a troop or spell dropped in battle), "field x z s" holds it s seconds.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -51,6 +52,7 @@ namespace Host
 				switch (parts[0])
 				{
 					case "touch": case "press": case "drag": return Touch(parts);
+					case "field": return Field(parts);
 					case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), parts[1])); return "done";
 				}
 				int dot = parts[0].LastIndexOf('.');
@@ -141,6 +143,24 @@ namespace Host
 			Vector3 world = box != null ? box.transform.TransformPoint(box.center) + Vector3.up * box.size.y * 0.5f : target.transform.position;
 			Vector3 screen = Camera.main.WorldToScreenPoint(world + offset);
 			return new Vector2(screen.x, screen.y);
+		}
+
+		// A finger on the ground at a map cell, lifted at once or after the seconds given.
+		static string Field(string[] parts)
+		{
+			Vector3 cell = new Vector3(float.Parse(parts[1], CultureInfo.InvariantCulture), 0f, float.Parse(parts[2], CultureInfo.InvariantCulture));
+			int frames = parts.Length > 3 ? (int)(float.Parse(parts[3], CultureInfo.InvariantCulture) * 60f) : 0;
+			Input.Play(FieldFrames(cell, frames));
+			return "done";
+		}
+
+		static IEnumerable<Touch[]> FieldFrames(Vector3 cell, int frames)
+		{
+			Vector3 screen = Camera.main.WorldToScreenPoint(cell);
+			Vector2 at = new Vector2(screen.x, screen.y);
+			yield return One(at, TouchPhase.Began);
+			for (int i = 0; i < frames; i++) yield return One(at, TouchPhase.Stationary);
+			yield return One(at, TouchPhase.Ended);
 		}
 
 		static Touch[] One(Vector2 position, TouchPhase phase)

@@ -81,6 +81,9 @@ public class WarRegister : MonoBehaviour
     {
         yield return null;
 
+        // The enemy's gold and elixir go into its headquarters and storages, which hold the loot.
+        ResourceDestributor.Instance.UpdateAllStorageData();
+
         Dictionary<SceneBuilder.BuildingTypeID, List<Building>> buildings = SingletonMonoBehaviour<ElementRegistrator>.Instance.activeBuilds;
         foreach (KeyValuePair<SceneBuilder.BuildingTypeID, List<Building>> pair in buildings)
         {

@@ -31,8 +31,9 @@ public class SpawnedWarrior
             // Only warrior-category units in a multiplayer fight are reported as spawned; every
             // other case removes the unit by its id instead, so the server-side count is still
             // updated.
-            if (!SingletonMonoBehaviour<WarController>.Instance.warIsSingleplayer && warrior.UnitAttachment == EUnitAttachment.Enemy)
+            if (!SingletonMonoBehaviour<WarController>.Instance.warIsSingleplayer && warrior.UnitAttachment == EUnitAttachment.Ally)
             {
+                WarRegister.warResult.AddUsedUnit(this);
                 SingletonMonoBehaviour<ClientServerManager>.Instance.FightSpawnUnit(this, (errorId) =>
                 {
 
@@ -271,6 +272,13 @@ public class WarResult
 
     public void AddUsedUnit(SpawnedWarrior spawnedWarrior)
     {
+        JSONClass newUnitJson = new JSONClass();
+        newUnitJson["unit_id"].AsInt = (int)spawnedWarrior.warrior.UnitData.UnitType;
+        newUnitJson["level"].AsInt = spawnedWarrior.warrior.UnitData.UnitLevel;
+        newUnitJson["position_x"].AsFloat = spawnedWarrior.spawnPosition.x;
+        newUnitJson["position_y"].AsFloat = spawnedWarrior.spawnPosition.y;
+        newUnitJson["time"].AsInt = (int)spawnedWarrior.spawnMiliseconds;
+        usedUnits["attacker_units"][-1] = newUnitJson;
     }
 
     /// <summary>

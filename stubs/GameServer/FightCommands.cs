@@ -83,11 +83,6 @@ namespace GameServer
 			var u = p.Units.FirstOrDefault(x => x.Id == r.Int("user_unit_id"));
 			if (u == null) throw new Fail(215, "unknown unit");
 			p.Units.Remove(u);
-			p.CurrentFight?.AttackerUnits.Add(new JsonObject
-			{
-				["unit_id"] = u.Type, ["level"] = r.Int("level", p.UnitLevel(u.Type)), ["position_x"] = r.Double("position_x"),
-				["position_y"] = r.Double("position_y"), ["time"] = r.Long("time")
-			});
 			return Reply.Ok();
 		}
 
@@ -138,6 +133,13 @@ namespace GameServer
 			state.AddGold(p, gold + r.Int("bonus_gold"));
 			state.AddElixir(p, elixir + r.Int("bonus_elixir"));
 			int rating = r.Int("fight_rating");
+			// The attacker's deployed units, as the replay shows them.
+			foreach (var item in r.Items("attacker_units"))
+			{
+				var u = Request.SplitObject(item);
+				f.AttackerUnits.Add(new JsonObject { ["unit_id"] = N(u, "unit_id"), ["level"] = N(u, "level"), ["position_x"] = N(u, "position_x"),
+					["position_y"] = N(u, "position_y"), ["time"] = N(u, "time") });
+			}
 			f.GoldGrabbed = gold; f.ElixirGrabbed = elixir; f.Rating = rating; f.Finished = true;
 			f.AttackerDelta = r.Int("attacker_rating_delta");
 			f.DefenderDelta = r.Int("defender_rating_delta");
@@ -158,6 +160,12 @@ namespace GameServer
 			var ach = state.Progress(p, 2, p.AttacksWon);
 			if (ach.Count > 0) reply["user_achievments"] = ach;
 			return reply;
+		}
+
+		static double N(Dictionary<string, string> o, string key)
+		{
+			double.TryParse(o.TryGetValue(key, out var v) ? v.Replace(',', '.') : "0", System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var d);
+			return d;
 		}
 
 		JsonObject FightSaveSingleplayer(Request r)

@@ -1,0 +1,89 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+	public class BattleTests
+	{
+		// A camp and trained barbarians on the server, then a new start that brings them to the village.
+		static void Army(GameFixture game, int barbarians)
+		{
+			lock (game.Server.Sync)
+			{
+				GameServer.Player p = game.Player;
+				game.Server.State.AddBuilding(p, 13, 1, 8, 14);
+				game.Server.State.AddBuilding(p, 3, 1, 8, 24);
+				for (int i = 0; i < barbarians; i++) p.Units.Add(new GameServer.Item { Id = game.Server.State.NewId(), Type = 1 });
+			}
+			game.Start();
+			game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
+		}
+
+		// From the village with an army: the battle window, a random opponent, the battle scene ready to deploy.
+		static void FindOpponent(GameFixture game)
+		{
+			game.Tap("HeadUpDisplay.OnAttackButtonClick");
+			Assert.True(WindowsManager.findInstance.battleWindow.gameObject.activeSelf);
+			game.Tap("BattleWindowManager.FindOpponent");
+			game.RunUntil(() => Application.loadedLevelName == "WarScene" && Object.FindObjectOfType(typeof(BattleUnitElement)) != null);
+		}
+
+		[Fact]
+		public void ABattleFromTheVillageAndBackHome()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				Army(game, 5);
+				FindOpponent(game);
+
+				// 68: the enemy base stands at its cells, with the enemy's faction.
+				GameServer.Player enemy = game.Server.State.Find(WarEnemyData.Instance.id);
+				foreach (GameServer.Item b in enemy.Buildings)
+				{
+					Building onMap = IsometricObject.mapArray[b.X - 1, b.Y - 1];
+					Assert.Equal(b.Id, onMap.id);
+					Assert.Equal(enemy.Faction == 0 ? Building.Faction.ninja : Building.Faction.pirate, onMap.faction);
+				}
+				foreach (GameServer.Item t in enemy.Traps)
+					Assert.Contains(Object.FindObjectsOfType(typeof(Trap)).Cast<Trap>(), x => x.id == t.Id && x.transform.position == new Vector3(t.X - 1, 0f, t.Y - 1));
+				foreach (GameServer.Item d in enemy.Decorations.Concat(enemy.Rubbish))
+					Assert.Equal(d.Id, IsometricObject.mapArray[d.X - 1, d.Y - 1].id);
+
+				// 71: the barbarians go down by a long press on the field, each reported to the server.
+				game.Tap("BattleUnitElement.PressButton");
+				game.Tap("field 9 11 1");
+				game.RunUntil(() => WarUnitSpawner.Instance.spawnedWarrior.Count == 5);
+				game.RunUntil(() => game.Player.Units.Count == 0);
+
+				// 74, 75: they break the gold storage next to them; its loot and a share of the base are taken.
+				game.RunUntil(() => WarRegister.Instance.progressPercentage > 0);
+				GameServer.Item storage = enemy.Buildings.First(b => b.Type == 3);
+				Assert.Equal(Building.WarState.isDestroyed, IsometricObject.mapArray[storage.X - 1, storage.Y - 1].warState);
+				game.RunUntil(() => { lock (game.Server.Sync) return storage.Destroyed; });
+				int loot = WarRegister.Instance.stolenGold;
+				Assert.True(loot > 0);
+				int goldBefore = game.Player.Gold;
+
+				// 76: the end button; the result goes to the server and the result window shows it.
+				game.Tap("BattleHudController.OnEndBattleButtonPressed");
+				WinWindow win = (WinWindow)Host.Scenes.Get(WarRegister.Instance, "winWindow");
+				Assert.True(win.gameObject.activeSelf);
+				Assert.Equal(loot.ToString(), ((UnityEngine.UI.Text)Host.Scenes.Get(win, "goldText")).text);
+				game.RunUntil(() => LoadingCanvas.Instance.canStartLoading);
+				GameServer.Fight fight;
+				lock (game.Server.Sync) fight = game.Server.State.Fights.Values.Single();
+				Assert.Equal(5, fight.AttackerUnits.Count);
+				Assert.Equal(WarRegister.Instance.progressPercentage, fight.Rating);
+				Assert.Equal(goldBefore + loot, game.Player.Gold);
+
+				// 77: home to the village, the loot in the player's gold.
+				game.Tap("WinWindow.OnReturnHomeClick");
+				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
+				Assert.Equal(goldBefore + loot, UserData.Instance.CurrentGold);
+			}
+		}
+	}
+}
