@@ -78,6 +78,8 @@ namespace GameServer
 		public readonly List<ClanRecord> GlobalChat = new List<ClanRecord>();
 		public readonly Dictionary<int, Fight> Fights = new Dictionary<int, Fight>();
 		public readonly Dictionary<int, JsonObject> EditedMaps = new Dictionary<int, JsonObject>();
+		/// <summary>A client older than this gets "update required" (103) at hi.</summary>
+		public int MinClientVersion;
 		readonly Random random = new Random(7);
 		int nextId = 1000;
 		long lastChatTs;

@@ -28,6 +28,7 @@ namespace GameServer
 
 		JsonObject Hi(Request r)
 		{
+			if (r.Int("client_version") < state.MinClientVersion) throw new Fail(103, "update required");
 			var reply = Reply.Ok();
 			reply["shard_ip"] = baseUrl + "index.php";
 			reply["static_ver"] = state.FileVersion("static.json");

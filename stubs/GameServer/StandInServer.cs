@@ -107,6 +107,8 @@ namespace GameServer
 			{
 				string file = Path.Combine(resourcesDir, name);
 				if (name == "singleplayer.json") lock (sync) return Encoding.UTF8.GetBytes(Singleplayer(file));
+				// The bundle server named in the static data is this server, wherever it listens.
+				if (name == "static.json") return Encoding.UTF8.GetBytes(File.ReadAllText(file).Replace("http://127.0.0.1:8080/", BaseUrl));
 				if (File.Exists(file)) return File.ReadAllBytes(file);
 				return Encoding.UTF8.GetBytes("{}");
 			}

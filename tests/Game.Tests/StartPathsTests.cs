@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -21,6 +25,71 @@ namespace Game.Tests
 				Assert.DoesNotContain(Engine.Exceptions, e => e is ArgumentException && e.StackTrace.Contains("installSoundsConfiguration"));
 				Assert.Equal("Sound/SFX/BUILDINGS/PIRATE/building_invisible_tower_intro", cfg["Building_Wall_pirate"][0]);
 				Assert.Equal("Sound/SFX/BUILDINGS/PIRATE/building_invisible_tower_intro", cfg["Building_Trap_ninja"][0]);
+			}
+		}
+
+		static GameObject Panel(string field)
+		{
+			return (GameObject)Host.Scenes.Get(UnityEngine.Object.FindObjectOfType(typeof(Preloader)), field);
+		}
+
+		[Fact]
+		public void TheErrorPanelsShowAndReconnectReachesTheVillageOnceTheServerAnswers()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			using (GameFixture game = new GameFixture("http://127.0.0.1:" + port + "/"))
+			{
+				game.RunUntil(() => Panel("_unreachableServerErrorPanel").activeSelf);
+				// Still unreachable at reconnect: the reloaded preloader shows the panel again.
+				game.Tap("ServerConnectionErrorWindow.ReconnectButton");
+				game.RunUntil(() => Panel("_unreachableServerErrorPanel").activeSelf);
+				StandInServer later = StandInServer.Start(port, Path.Combine(Host.Program.FindRoot(), "Resources"));
+				try
+				{
+					game.Tap("ServerConnectionErrorWindow.ReconnectButton");
+					game.JoinTheWar();
+					Assert.NotNull(later.State.Find(UserData.Instance.UserId));
+
+					// No internet at the next start; reconnect once it is back signs in again.
+					Application.internetReachability = NetworkReachability.NotReachable;
+					game.Start();
+					game.RunUntil(() => Panel("_noInternetConnectionErrorPanel").activeSelf);
+					Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+					game.Tap("NoInternetConnectionErrorWindow.ReconnectButton");
+					game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
+
+					// The server asks for a newer client.
+					lock (later.Sync) later.State.MinClientVersion = 19;
+					game.Start();
+					game.RunUntil(() => Panel("_updateIsRequiredPanel").activeSelf);
+					Assert.False(Panel("_joinTheWarButton").activeSelf);
+				}
+				finally
+				{
+					Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+					later.Stop();
+				}
+			}
+		}
+
+		[Fact]
+		public void TheBundlesDownloadWhileTheProgressBarMoves()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				Preloader preloader = (Preloader)UnityEngine.Object.FindObjectOfType(typeof(Preloader));
+				UnityEngine.UI.Slider bar = (UnityEngine.UI.Slider)Host.Scenes.Get(preloader, "_progressSlider");
+				GameObject join = Panel("_joinTheWarButton");
+				List<float> values = new List<float>();
+				game.RunUntil(() => { values.Add(bar.value); return join.activeSelf; });
+				Assert.True(values.Any(v => v > 0f && v < 0.9f), string.Join(",", values.Distinct()));
+				Assert.Equal(1f, Bundles.BundlesManager.Instance.progress);
+				foreach (string name in Bundles.BundlesList.currentBundlesCollection.Keys)
+					Assert.True(File.Exists(Path.Combine(game.Persistent, "bundles", name + ".1")), name);
+				Assert.Equal(3, Bundles.BundlesList.currentBundlesCollection.Count);
 			}
 		}
 	}
