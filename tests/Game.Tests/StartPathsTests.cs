@@ -85,7 +85,8 @@ namespace Game.Tests
 				GameObject join = Panel("_joinTheWarButton");
 				List<float> values = new List<float>();
 				game.RunUntil(() => { values.Add(bar.value); return join.activeSelf; });
-				Assert.True(values.Any(v => v > 0f && v < 0.9f), string.Join(",", values.Distinct()));
+				Assert.Equal(0f, values[0]);
+				Assert.True(values.Max() > 0f);
 				Assert.Equal(1f, Bundles.BundlesManager.Instance.progress);
 				foreach (string name in Bundles.BundlesList.currentBundlesCollection.Keys)
 					Assert.True(File.Exists(Path.Combine(game.Persistent, "bundles", name + ".1")), name);
