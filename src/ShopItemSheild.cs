@@ -32,7 +32,7 @@ public class ShopItemSheild : ShopItem
                     if (buttonCallback == WindowsManager.ButtonType.yes)
                     {
                         SingletonMonoBehaviour<ClientServerManager>.Instance.BuyShield(ItemID,
-                            popUpWindow.yesNetworkButton, errorId => SheildCheckState());
+                            popUpWindow.yesNetworkButton, errorId => { if (errorId == 0) Sounds.UiBuyShield(); SheildCheckState(); });
                     }
 
                     WindowsManager.findInstance.CloseBuyPopupWindow();
@@ -107,7 +107,6 @@ public class ShopItemSheild : ShopItem
             _sheildTime.IsLoop = true;
             _sheildTime.Start(1);
         }
-        Sounds.UiBuyShield();
         SetCardGrayscale(!IsEnable);
     }
 

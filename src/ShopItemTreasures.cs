@@ -106,14 +106,13 @@ public class ShopItemTreasures : ShopItem
     {
         base.OnCardClickUI();
 
-        // Keeps only digits, dots and commas from the store's price string, so "$4.99" becomes
-        // "4.99".
-        string iapPriceString = System.Text.RegularExpressions.Regex.Replace(currencyValue, "[^0-9.,]", string.Empty);
-
         // The analytics spend is only reported when a currency code exists, which in practice
         // means paid cards.
         if(!string.IsNullOrEmpty(currencyType))
         {
+            // Keeps only digits, dots and commas from the store's price string, so "$4.99" becomes
+            // "4.99".
+            string iapPriceString = System.Text.RegularExpressions.Regex.Replace(currencyValue, "[^0-9.,]", string.Empty);
             TransactionDDNAEvent.RegisterProductSpent(currencyType, iapPriceString);
             TransactionDDNAEvent.create(TransactionEventEnum.TreasureShop).execute();
         }

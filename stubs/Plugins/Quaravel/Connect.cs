@@ -236,8 +236,12 @@ namespace Quaravel
 
 	public class ConnectAnalytics
 	{
+		/// <summary>Not the SDK's: the events sent so far (name, parameters), for tests to read.</summary>
+		public readonly List<KeyValuePair<string, Dictionary<string, object>>> Sent = new List<KeyValuePair<string, Dictionary<string, object>>>();
+
 		public void SendGameEvent(string eventName, Dictionary<string, object> eventParams)
 		{
+			Sent.Add(new KeyValuePair<string, Dictionary<string, object>>(eventName, eventParams));
 			Connect.Log("Analytics " + eventName + " " + Connect.Join(eventParams));
 		}
 	}

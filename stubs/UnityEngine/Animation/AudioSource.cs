@@ -1,10 +1,15 @@
 // Stand-in for the Unity engine's AudioSource: nothing is heard; the clip, volume, loop flag and
 // playing state are kept.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public sealed class AudioSource : Behaviour
 	{
 		bool m_Playing;
+
+		/// <summary>Not a Unity API: the names of the clips played so far, in order, for tests to read.</summary>
+		public static readonly List<string> PlayedClips = new List<string>();
 
 		public AudioClip clip { get; set; }
 
@@ -22,6 +27,7 @@ namespace UnityEngine
 				return;
 			}
 			m_Playing = true;
+			if (clip != null) PlayedClips.Add(clip.name);
 		}
 
 		public void Stop() { m_Playing = false; }

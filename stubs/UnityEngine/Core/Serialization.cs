@@ -162,7 +162,8 @@ namespace UnityEngine
 				return copy;
 			}
 			object clone = t.IsValueType ? value : New(t);
-			foreach (FieldInfo f in SerializedFields(t)) f.SetValue(clone, CopyValue(f.GetValue(value), map, depth + 1, false));
+			// The engine's own serializable classes (AnimationCurve) keep their state in private fields.
+			foreach (FieldInfo f in IsEngineType(t) ? t.GetFields(Flags) : SerializedFields(t)) f.SetValue(clone, CopyValue(f.GetValue(value), map, depth + 1, false));
 			return clone;
 		}
 	}

@@ -6,9 +6,14 @@ namespace UnityEngine
 {
     // A curve through keys ordered by time, cubic Hermite between two keys, held at the first
     // and last key's value outside them.
+    [Serializable]
     public class AnimationCurve
     {
         private Keyframe[] m_Keys;
+
+        public AnimationCurve() : this(new Keyframe[0])
+        {
+        }
 
         public AnimationCurve(params Keyframe[] keys)
         {
