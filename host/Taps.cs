@@ -91,6 +91,10 @@ namespace Host
 			if (type == null) { error = "no type " + typeAndId[0]; return null; }
 			UnityEngine.Object target = typeAndId.Length == 1 ? UnityEngine.Object.FindObjectOfType(type)
 				: UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault(o => Convert.ToString(Id(o), CultureInfo.InvariantCulture) == typeAndId[1]);
+			// A button may call a hidden object (a tab under the one shown): one under a live root.
+			if (target == null && typeAndId.Length == 1)
+				target = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null)
+					.SelectMany(t => t.GetComponentsInChildren<Component>(true)).FirstOrDefault(c => type.IsInstanceOfType(c));
 			if (target == null) error = "no live " + name;
 			return target;
 		}

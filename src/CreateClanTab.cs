@@ -96,7 +96,7 @@ public class CreateClanTab : WindowTab
 
 		// The selector is zero-based while joinType starts at 1, so joinType 1 selects entry 0.
 		joinTypeSelect.Setup( (int)myClanInfo.joinType - 1);
-		minimumTrophiesSelect.Setup(myClanInfo.joinMinTrophies);
+		minimumTrophiesSelect.Setup(Mathf.Max(0, minimumTrophiesSelect.Options.IndexOf(myClanInfo.joinMinTrophies.ToString())));
 
 		saveButtonText.text = LanguageController.Instance.GetString("clandialog.createclan.save");
 		clanDescriptionPalceholder.text = LanguageController.Instance.GetString("clandialog.createclan.enterdescription");

@@ -153,12 +153,32 @@ public class MyClanTab : WindowTab
 
 	public void PromoteUser(ClanMember user, NetworkButton button)
 	{
-		SingletonMonoBehaviour<ClientServerManager>.Instance.PromteClanMember(user.userId, button, user.userName, error => { });
+		SingletonMonoBehaviour<ClientServerManager>.Instance.PromteClanMember(user.id, button, user.userName, ReloadAfterChange);
 	}
 
 	public void DemoteUser(ClanMember user, NetworkButton button)
 	{
-		SingletonMonoBehaviour<ClientServerManager>.Instance.DemoteClanMember(user.userId, button, user.userName, error => { });
+		SingletonMonoBehaviour<ClientServerManager>.Instance.DemoteClanMember(user.id, button, user.userName, ReloadAfterChange);
+	}
+
+	/// <summary>
+	/// After a member's rank changed the clan is loaded again, as the popup's own reload may have
+	/// been answered before the change.
+	/// </summary>
+	private void ReloadAfterChange(int error)
+	{
+		if (error == 0 && memberPopup != null)
+		{
+			memberPopup.ResetClanData();
+		}
+	}
+
+	/// <summary>
+	/// The leader's button: opens the window for a message to every member.
+	/// </summary>
+	public void OnSendMessageClick()
+	{
+		WindowsManager.findInstance.ShowSendClanMessagePanel(null);
 	}
 
 	private void UpdateView()

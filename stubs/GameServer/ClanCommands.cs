@@ -147,9 +147,12 @@ namespace GameServer
 			return ClanFull(c, c.Id == p.ClanId);
 		}
 
+		// Without a clan: an error the client takes silently (it then shows the create tab).
 		JsonObject ClanStatus(Request r)
 		{
-			return ClanFull(MyClan(Me(r)), true);
+			var c = state.ClanOf(Me(r));
+			if (c == null) throw new Fail(215, "not in a clan");
+			return ClanFull(c, true);
 		}
 
 		void Join(Clan c, Player p)

@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -26,6 +29,36 @@ namespace Game.Tests
 			game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
 			Engine.Tick(1f / 60f);
 			Assert.False(ClanCastle.Instance.castleIsDestroyed);
+		}
+
+		// Another player, made on the server, who acts through the server's commands.
+		static GameServer.Player Other(GameFixture game, string name)
+		{
+			lock (game.Server.Sync)
+			{
+				GameServer.Player p = game.Server.State.NewPlayer();
+				p.Name = name;
+				p.Faction = game.Player.Faction;
+				return p;
+			}
+		}
+
+		static string As(GameFixture game, GameServer.Player p, string cmd, params string[] fields)
+		{
+			Dictionary<string, string> form = new Dictionary<string, string> { ["cmd_id"] = cmd, ["cmd_index"] = "1", ["user_id"] = p.Id.ToString(), ["auth_key"] = p.AuthKey };
+			for (int i = 0; i < fields.Length; i += 2) form[fields[i]] = fields[i + 1];
+			using (HttpClient http = new HttpClient())
+				return http.PostAsync(game.Server.BaseUrl + "index.php", new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
+		}
+
+		static T Named<T>(string name) where T : Component
+		{
+			return UnityEngine.Object.FindObjectsOfType<T>().First(c => c.name == name);
+		}
+
+		static ClanUserElement MemberRow(string userName)
+		{
+			return UnityEngine.Object.FindObjectsOfType<ClanUserElement>().FirstOrDefault(e => e.userName.text == userName);
 		}
 
 		[Fact]
@@ -84,6 +117,108 @@ namespace Game.Tests
 				GameServer.Clan jade = ServerClan(game, "Jade Garden");
 				game.RunUntil(() => { lock (game.Server.Sync) return jade.Requests.Any(r => r.Message == "Let me in"); });
 				Assert.Equal(0, game.Player.ClanId);
+			}
+		}
+		[Fact]
+		public void APlayerCreatesEditsAndLeadsAClan()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				JoinWithACastle(game);
+				lock (game.Server.Sync) game.Player.Gold = 45000;
+				game.Tap("BottomButtonsManager.ClanButton");
+				game.RunUntil(() => TabPanel.Instance.createClan.gameObject.activeSelf);
+
+				// 86: name, description (S8: from its own field), invite-only, 400 trophies.
+				CreateClanComands name = Named<CreateClanComands>("NameField"), desc = Named<CreateClanComands>("DescriptionField");
+				name.name.text = "Storm Riders";
+				name.ChangeName();
+				desc.desc.text = "We sail at dawn";
+				desc.ChangeDesc();
+				CreateClanComands type = Named<CreateClanComands>("JoinTypeSelect"), trophies = Named<CreateClanComands>("TrophiesSelect");
+				type.panel.Next();
+				type.ChangeType();
+				for (int i = 0; i < 4; i++) trophies.panel.Next();
+				trophies.ChangeTrophiesCount();
+				game.Tap("ClanWindow.CreateClanButton");
+				game.RunUntil(() => UserData.Instance.clanId != 0);
+				GameServer.Clan clan = ServerClan(game, "Storm Riders");
+				Assert.Equal(clan.Id, UserData.Instance.clanId);
+				Assert.Equal("We sail at dawn", clan.Description);
+				Assert.Equal(2, clan.JoinType);
+				Assert.Equal(400, clan.MinTrophies);
+				Assert.Equal(4, clan.Members.Single().Permission);
+				Assert.Equal(5000, game.Player.Gold);
+				Assert.Equal(5000, UserData.Instance.CurrentGold);
+				Assert.Equal(4, UserData.Instance.myClanPermission);
+				MyClanTab tab = MyClanTab.Instance;
+				game.RunUntil(() => tab.gameObject.activeSelf && tab.clanName.text == "Storm Riders" && tab.editButton.activeSelf);
+
+				// 87: the edit form opens on the clan's values (S9), a new symbol and description are saved.
+				game.Tap("TabPanel.PushTab CreateClan");
+				game.Tap("CreateClanTab.SetupEditClan");
+				CreateClanTab form = CreateClanTab.instance;
+				Assert.Equal("400", form.minimumTrophiesSelect.CurrentSelectedContent);
+				Assert.Equal("We sail at dawn", form.clanDescriptionField.text);
+				game.Tap("CreateClanTab.OnEditSymbolClicked");
+				FlagCreator flag = (FlagCreator)Host.Scenes.Get(SymbolWindow.Instance, "flagCreator");
+				((CustomSlider)Host.Scenes.Get(flag, "paternSlider")).Select(3);
+				((CustomSlider)Host.Scenes.Get(flag, "colorSlider")).Select(5);
+				((CustomSlider)Host.Scenes.Get(flag, "backgroundSlider")).Select(2);
+				game.Tap("CreateClanTab.OnClanSymbolEditSaved");
+				Assert.True(form.gameObject.activeSelf);
+				form.clanDescriptionField.text = "We sail at noon";
+				form.minimumTrophiesSelect.Next();
+				game.Tap("CreateClanTab.SaveClanInfo");
+				game.RunUntil(() => UserData.Instance.myClanInfo.clanDescription == "We sail at noon" && tab.gameObject.activeSelf);
+				lock (game.Server.Sync)
+				{
+					Assert.Equal("We sail at noon", clan.Description);
+					Assert.Equal(new[] { 3, 5, 2 }, new[] { clan.EmblemShape, clan.EmblemBack, clan.EmblemImage });
+					Assert.Equal(500, clan.MinTrophies);
+				}
+				Assert.Equal(3, UserData.Instance.myClanInfo.symbol.emblem_shape);
+
+				// 90: a message to the whole clan.
+				game.Tap("MyClanTab.OnSendMessageClick");
+				ClanSendMessageWindow send = (ClanSendMessageWindow)WindowsManager.findInstance.SendClanMessage;
+				((InputField)Host.Scenes.Get(send, "inputField")).text = "Raid at eight";
+				game.Tap("ClanSendMessageWindow.OnSendMessageClick");
+				game.RunUntil(() => !send.gameObject.activeSelf);
+				lock (game.Server.Sync) Assert.Equal("Raid at eight", clan.Messages.Single().Message);
+				Assert.NotEqual(0, UserData.Instance.LastSendMessageTime);
+			}
+		}
+		[Fact]
+		public void NoClanWithoutTheGoldForItNorInAFullOne()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				JoinWithACastle(game);
+				game.Tap("BottomButtonsManager.ClanButton");
+				game.RunUntil(() => TabPanel.Instance.createClan.gameObject.activeSelf);
+				game.Tap("ClanWindow.SetName Poor_Pirates");
+				game.Tap("ClanWindow.CreateClanButton");
+				PopUpWindow popup = WindowsManager.findInstance.popUpWindow;
+				game.RunUntil(() => popup.gameObject.activeSelf);
+				Assert.Equal(LanguageController.Instance.GetString("Popup.NotEnought"), popup.descriptionText.text);
+				Assert.Equal(0, UserData.Instance.clanId);
+				Assert.Equal(0, game.Player.ClanId);
+				Assert.Equal(1000, game.Player.Gold);
+				game.Tap("PopUpWindow.ClickButton 0");
+
+				game.Tap("TabPanel.OnClick Search");
+				SeachClanTab.Instance.inputField.text = "Iron";
+				game.Tap("SeachClanTab.SearchButtonClick");
+				game.RunUntil(() => Row("Iron Tide") != null);
+				Row("Iron Tide").OnClick();
+				game.RunUntil(() => MyClanTab.Instance.clanName.text == "Iron Tide" && MyClanTab.Instance.joinButton.activeSelf);
+				game.Tap("ClanWindow.JoinClanButton");
+				Text message = (Text)Host.Scenes.Get(MessagesManager.Instance, "messageText");
+				game.RunUntil(() => message.text == "clan is full");
+				Assert.Equal(0, UserData.Instance.clanId);
+				Assert.Equal(0, game.Player.ClanId);
+				Assert.Single(ServerClan(game, "Iron Tide").Members);
 			}
 		}
 	}
