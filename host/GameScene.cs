@@ -188,7 +188,8 @@ namespace Host
 		static WindowsManager WindowsWithShop()
 		{
 			WindowsManager windows = Add<WindowsManager>("WindowsManager");
-			windows.Shop = Add<ShopScreen>("ShopScreen", windows.transform);
+			// The shop stays closed until the HUD opens it (its Awake shows the first page).
+			windows.Shop = Add<ShopScreen>("ShopScreen", windows.transform, false);
 			BaseWindow baseWindow = Add<BaseWindow>("BaseWindow", windows.transform);
 			baseWindow.WorkerPrefab = Engine.CreatePrefab("Worker", typeof(WorkerBase));
 			WorkerBase worker = baseWindow.WorkerPrefab.GetComponent<WorkerBase>();

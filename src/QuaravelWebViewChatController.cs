@@ -264,14 +264,12 @@ public class QuaravelWebViewChatController : MonoBehaviour
     {
         if(currentGroupID != newGroupID)
         {
-            // currentGroupID is overwritten before the command is built, so the command gets equal
-            // old and new IDs. It therefore skips leaving and goes straight to the join check.
-            currentGroupID = newGroupID;
-
+            // The command is built with the group being left before currentGroupID moves on.
             if(lastChangeGroupCommand != null)
                 lastChangeGroupCommand.Cancel();
 
             lastChangeGroupCommand = new QuaravelWebViewChangeGroupCommand(this, newGroupID, currentGroupID);
+            currentGroupID = newGroupID;
             lastChangeGroupCommand.Execute();
         }
         else // Necessary hack as if the user is already on the group chat it won't show up on ChangeGroupCommand

@@ -200,8 +200,22 @@ namespace Quaravel
 
 	public class ConnectChat
 	{
-		/// <summary>Raised by the chat views for the game's own commands; no view raises it here.</summary>
+		/// <summary>Raised by the chat views for the game's own commands (here by RaiseGameSpecificEvent).</summary>
 		public event Action<string, string, Dictionary<string, string>> GameSpecificEvent;
+
+		/// <summary>Not part of the SDK: what a tap in a chat view raises (a member's or a group's profile).</summary>
+		public void RaiseGameSpecificEvent(string eventNamespace, string eventName, Dictionary<string, string> eventParams)
+		{
+			if (GameSpecificEvent != null)
+				GameSpecificEvent(eventNamespace, eventName, eventParams);
+		}
+
+		/// <summary>Not part of the SDK: whether a chat view of the type is shown.</summary>
+		public bool IsViewVisible(ChatViewType type)
+		{
+			bool visible;
+			return _visible.TryGetValue(type, out visible) && visible;
+		}
 
 		private readonly Dictionary<ChatViewType, bool> _visible = new Dictionary<ChatViewType, bool>();
 		private readonly Dictionary<ChatViewType, ChatViewInsets> _insets = new Dictionary<ChatViewType, ChatViewInsets>();
