@@ -5,6 +5,7 @@
 // "touch Type#id" taps the object, "press Type#id" long-presses it, "drag Type#id x z" long-presses it
 // and drags it to map cell (x, z); "key Name" presses a key (KeyCode name); "field x z" taps the
 // ground at map cell (x, z) (a troop or spell dropped in battle), "field x z s" holds it s seconds.
+// "pause true" / "pause false" sends the app to the background and back (OnApplicationPause).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -54,6 +55,7 @@ namespace Host
 					case "touch": case "press": case "drag": return Touch(parts);
 					case "field": return Field(parts);
 					case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), parts[1])); return "done";
+					case "pause": Engine.Pause(bool.Parse(parts[1])); return "done";
 				}
 				int dot = parts[0].LastIndexOf('.');
 				if (dot <= 0) return "expected Type.Method";

@@ -93,5 +93,67 @@ namespace Game.Tests
 				Assert.Equal(3, Bundles.BundlesList.currentBundlesCollection.Count);
 			}
 		}
+
+		[Fact]
+		public void TheLoadingScreenChangesSceneWithAFreshLoginWhereAsked()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				lock (game.Server.Sync) game.Player.Gems = 777;
+				game.Tap("LoadingCanvas.StartLoadingScene GameScene false false");
+				game.RunUntil(() => Application.loadedLevelName == "LoadingScene");
+				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
+				Assert.NotEqual(777, UserData.Instance.Gems);
+				game.Tap("LoadingCanvas.StartLoadingScene GameScene true false");
+				game.RunUntil(() => Application.loadedLevelName == "LoadingScene");
+				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
+				Assert.Equal(777, UserData.Instance.Gems);
+			}
+		}
+
+		[Fact]
+		public void ComingBackPingsAndReloadsAfterMoreThan90Seconds()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				// The last sync 30 s ago: the ping brings the server's time, the village stays.
+				UserData.Instance.serverTimestamp -= 30;
+				double before = UserData.Instance.serverTimestamp;
+				game.Tap("pause true");
+				game.Tap("pause false");
+				game.RunUntil(() => UserData.Instance.serverTimestamp >= before + 30);
+				Assert.Equal("GameScene", Application.loadedLevelName);
+
+				// The last sync 100 s ago: the game reloads through the Preloader and signs in again.
+				UserData.Instance.serverTimestamp -= 100;
+				game.Tap("pause true");
+				game.Tap("pause false");
+				game.RunUntil(() => Application.loadedLevelName == "Preloader");
+				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
+				Assert.Equal(game.Player.Id, UserData.Instance.UserId);
+			}
+		}
+
+		[Fact]
+		public void ChoosingAFactionRegistersItAndTheVillageComesBackInIt()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				Assert.True(UserData.isNinjaFaction);
+				game.Tap("LoadingCanvas.StartLoadingScene SelectingFactionAndNameScene false false");
+				game.RunUntil(() => Application.loadedLevelName == "SelectingFactionAndNameScene");
+				game.Tap("FactionAndNameWindow.FactionButtonClick 1");
+				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
+				Assert.True(UserData.isPirateFaction);
+				Assert.Equal(1, game.Player.Faction);
+				// The next start reads the faction from the server.
+				game.Start();
+				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
+				Assert.True(UserData.isPirateFaction);
+			}
+		}
 	}
 }

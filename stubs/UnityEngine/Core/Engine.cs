@@ -134,6 +134,12 @@ namespace UnityEngine
 			PlayerPrefs.Save();
 		}
 
+		/// <summary>Not a Unity API: the app goes to the background (true) or comes back (false); sends OnApplicationPause as the engine does.</summary>
+		public static void Pause(bool paused)
+		{
+			Each("OnApplicationPause", true, paused);
+		}
+
 		/// <summary>Destroys every object and forgets every scene, for a fresh start in one process.</summary>
 		public static void Reset()
 		{
@@ -169,12 +175,12 @@ namespace UnityEngine
 
 		internal static IEnumerable<GameObject> LiveGameObjects() { return s_GameObjects.Where(g => !g.m_Destroyed && !g.m_IsAsset).ToArray(); }
 
-		static void Each(string message, bool startedOnly = true)
+		static void Each(string message, bool startedOnly = true, params object[] args)
 		{
 			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
 			{
 				if (Object.IsNull(mb) || (startedOnly && !mb.m_Started) || !mb.isActiveAndEnabled) continue;
-				Messages.Send(mb, message);
+				Messages.Send(mb, message, args);
 			}
 		}
 
