@@ -1,6 +1,6 @@
-// The village's part for resources, walls, traps, decorations and obstacles: the popup that buys
-// missing gold or oil with gems, the yes/no popup, the collect buttons over a mine and the reward
-// label of a cleared obstacle.
+// The village's part for resources, walls, traps, decorations and obstacles: the collect buttons
+// over a mine, the reward label of a cleared obstacle and the flag animator of a decoration. (The
+// popups that ask yes or no and buy missing gold or oil with gems are the shop part's.)
 using UnityEngine;
 
 namespace Host
@@ -9,14 +9,11 @@ namespace Host
 	{
 		static partial void ResourceWindows(WindowsManager windows, string scene)
 		{
+			// Every decoration's look may be a flag: the decoration prefab carries the flag's animator.
+			SceneBuilder builder = (SceneBuilder)UnityEngine.Object.FindObjectOfType(typeof(SceneBuilder));
+			if (builder != null && builder.decorPrefab.GetComponent<DecorationFlagAnimator>() == null)
+				Set(builder.decorPrefab.AddComponent<DecorationFlagAnimator>(), "_decoration", builder.decorPrefab.GetComponent<Decoration>());
 			if (scene != "GameScene") return;
-			if (windows.buyPopUpWindow == null)
-			{
-				windows.buyPopUpWindow = Add<BuyPopUpWindow>("BuyPopUpWindow", windows.transform, false);
-				Own<NetworkButton>(windows.buyPopUpWindow, "buyNetworkButton");
-			}
-			if (windows.popUpWindow == null) windows.popUpWindow = Add<PopUpWindow>("PopUpWindow", windows.transform, false);
-
 			// The collect buttons over a mine: 3D buttons that a touch clicks (tag "3DButton").
 			BuildingCollectButtons collect = ((BuildingsPartsCollection)UnityEngine.Object.FindObjectOfType(typeof(BuildingsPartsCollection))).CollectButtonsPrefab.GetComponent<BuildingCollectButtons>();
 			foreach (string field in new[] { "collectGold", "collectOil" })

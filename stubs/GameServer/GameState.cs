@@ -114,7 +114,7 @@ namespace GameServer
 		public Clan ClanOf(Player p) { return p != null && Clans.TryGetValue(p.ClanId, out var c) ? c : null; }
 
 		// A fresh account: headquarters, clan castle (level 0, unbuilt), a gold mine, an elixir generator,
-		// a builder's hut and some obstacles; a player's own also storages, walls and a trap.
+		// a builder's hut and some obstacles; a player's own also storages, walls, a trap and a decoration.
 		public Player NewPlayer(bool bot = false)
 		{
 			var p = new Player { Id = NewId(), AuthKey = Guid.NewGuid().ToString("N"), Gold = 1000, Elixir = 1000, Gems = 500, Bot = bot };
@@ -126,11 +126,12 @@ namespace GameServer
 			AddBuilding(p, 17, 1, 23, 25);
 			if (!bot)
 			{
-				// Storages with room to collect into, a row of walls and a trap.
+				// Storages with room to collect into, a row of walls, a trap and a decoration.
 				AddBuilding(p, 3, 1, 26, 12);
 				AddBuilding(p, 4, 1, 30, 12);
 				for (int w = 0; w < 3; w++) AddBuilding(p, 12, 1, 18 + w, 30);
 				p.Traps.Add(new Item { Id = NewId(), Type = 1, Level = 1, X = 12, Y = 24, Armed = true });
+				p.Decorations.Add(new Item { Id = NewId(), Type = 1, X = 8, Y = 14 });
 			}
 			int[][] spots = { new[] { 5, 6 }, new[] { 33, 8 }, new[] { 8, 32 }, new[] { 30, 34 }, new[] { 12, 12 }, new[] { 36, 20 }, new[] { 4, 20 }, new[] { 22, 5 } };
 			var types = Static.Rubbishes().Select(r => StaticTable.I(r, "id")).ToList();

@@ -35,6 +35,12 @@ namespace Game.Tests
 			return Object.FindObjectsOfType<Mine>().First(m => m.isGoldMine == gold);
 		}
 
+		// The 3D button over a mine, which a touch on it clicks.
+		static PlaneButton CollectButton(Mine mine)
+		{
+			return (PlaneButton)Host.Scenes.Get(mine.buildingCollectButtons, mine.isGoldMine ? "collectGold" : "collectOil");
+		}
+
 		[Fact]
 		public void TappingAMinesCollectButtonMovesAnHoursOutputIntoTheStorages()
 		{
@@ -43,15 +49,15 @@ namespace Game.Tests
 				game.JoinTheWar();
 				// The gold mine's boost (double output) ends half an hour into the hour that passes.
 				Restart(game, p => p.Buildings.First(b => b.Type == 1).BoostTs = GameServer.Reply.Now() + 1800);
-				PassTime(game, 3600);
 				Mine gold = MineOf(true), oil = MineOf(false);
+				PassTime(game, 3600);
 				game.RunUntil(() => gold.buildingCollectButtons != null && oil.buildingCollectButtons != null);
 				Assert.InRange(gold.collectedResource, 299f, 301f);
 
 				// 200 an hour at level 1 (300 with the boost), into storages with room for it.
-				game.Tap("touch Mine#" + gold.id);
+				CollectButton(gold).Click();
 				game.RunUntil(() => UserData.Instance.CurrentGold == 1300);
-				game.Tap("touch Mine#" + oil.id);
+				CollectButton(oil).Click();
 				game.RunUntil(() => UserData.Instance.CurrentBlackOil == 1200);
 				Assert.Equal(1300, game.Player.Gold);
 				Assert.Equal(1200, game.Player.Elixir);
@@ -74,7 +80,7 @@ namespace Game.Tests
 				game.RunUntil(() => gold.buildingCollectButtons != null);
 
 				// Room for 100 of the 200: the storage fills, 100 stay in the mine on both sides.
-				game.Tap("touch Mine#" + gold.id);
+				CollectButton(gold).Click();
 				game.RunUntil(() => UserData.Instance.CurrentGold == 2500);
 				game.RunUntil(() => gold.collectedResource > 99f);
 				Assert.InRange(gold.collectedResource, 99f, 101f);
@@ -83,12 +89,40 @@ namespace Game.Tests
 				Assert.InRange(GameServer.Reply.Now() - mine.ProductionTs, 1795, 1805);
 
 				// With the storage full the collect button is red and a tap takes nothing.
-				game.RunUntil(() => gold.buildingCollectButtons != null && !((PlaneButton)Host.Scenes.Get(gold.buildingCollectButtons, "collectGold")).IsEnable);
+				game.RunUntil(() => gold.buildingCollectButtons != null && !CollectButton(gold).IsEnable);
 				long collectedAt = mine.ProductionTs;
-				game.Tap("touch Mine#" + gold.id);
+				CollectButton(gold).Click();
 				for (int i = 0; i < 30; i++) Engine.Tick(1f / 60f);
 				Assert.Equal(collectedAt, game.Player.Buildings.First(b => b.Id == gold.id).ProductionTs);
 				Assert.True(gold.collectedResource > 99f);
+			}
+		}
+
+		[Fact]
+		public void GoldIsBoughtWithGemsFromTheTreasuresPage()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				game.Tap("HeadUpDisplay.OnAddGemsClickUI");
+				// The resource cards: a share of the storages' room, paid in gems (not through the store).
+				int listed = ShopHandler.GetItems(LanguageKeys.EShopCategory.CategoryTreasures).Count;
+				game.RunUntil(() => Object.FindObjectsOfType<ShopItemTreasures>().Count(c => c.gameObject.activeInHierarchy) == listed);
+				ShopItemTreasures card = Object.FindObjectsOfType<ShopItemTreasures>()
+					.Where(c => c.gameObject.activeInHierarchy && !(bool)Host.Scenes.Get(c, "IsPaid") && ShopHandler.IsGold((ENotPaidCategory)Host.Scenes.Get(c, "_cat")))
+					.OrderBy(c => (int)Host.Scenes.Get(c, "ItemID")).First();
+				CCoast price = (CCoast)Host.Scenes.Get(card, "CoastValue");
+				int amount = (int)price.NeededResource, gems = (int)price.Coast;
+				Assert.True(amount > 0 && gems > 0);
+
+				card.OnCardClickUI();
+				Assert.True(WindowsManager.findInstance.buyPopUpWindow.gameObject.activeSelf);
+				game.Tap("BuyPopUpWindow.ClickButton 5");
+				game.RunUntil(() => UserData.Instance.CurrentGold == 1000 + amount);
+				Assert.Equal(1000 + amount, game.Player.Gold);
+				Assert.Equal(500 - gems, game.Player.Gems);
+				Assert.Equal(500 - gems, UserData.Instance.Gems);
+				Assert.False(WindowsManager.findInstance.buyPopUpWindow.gameObject.activeSelf);
 			}
 		}
 	}
