@@ -176,8 +176,8 @@ public class ChatMessageElement : MPoolObject
 
     public void OnAcceptClickUI()
     {
-        // The invite block hides whatever result comes back.
-        ClientServerManager.Instance.ClanInviteAccept(chatMessage.requests, (SimpleJSON.JSONNode error) =>
+        // The line of a join request carries the request's id; its block hides once answered.
+        ClientServerManager.Instance.ClanRequestAccept(chatMessage.message_id, (WWWResult result) =>
         {
             _inviteContainer.SetActive(false);
         });
@@ -185,7 +185,7 @@ public class ChatMessageElement : MPoolObject
 
     public void OnDeclineRequestClickUI()
     {
-        ClientServerManager.Instance.ClanInviteDecline(chatMessage.requests, (SimpleJSON.JSONNode error) =>
+        ClientServerManager.Instance.ClanRequestDecline(chatMessage.message_id, (WWWResult result) =>
         {
             _inviteContainer.SetActive(false);
         });

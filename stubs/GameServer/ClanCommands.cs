@@ -343,7 +343,8 @@ namespace GameServer
 			c.Requests.RemoveAll(q => q.UserId == p.Id);
 			var request = new ClanRecord { Id = state.NewId(), UserId = p.Id, Message = r.Str("message"), Ts = state.ChatTs() };
 			c.Requests.Add(request);
-			c.Chat.Add(new ClanRecord { Id = state.NewId(), UserId = p.Id, Message = request.Message, Sys = 5, RequestId = request.Id, Ts = state.ChatTs() });
+			// The request's line in the clan chat carries the request's id.
+			c.Chat.Add(new ClanRecord { Id = request.Id, UserId = p.Id, Message = request.Message, Sys = 5, RequestId = request.Id, Ts = state.ChatTs() });
 			var reply = Reply.Ok();
 			reply["clan_requests"] = state.ClanRequests(c);
 			return reply;

@@ -526,7 +526,7 @@ namespace GameServer
 				["id"] = r.Id, ["timestamp"] = r.Ts, ["user_id"] = r.UserId, ["user_name"] = u?.Name ?? "", ["message"] = r.Message,
 				["clan_id"] = clan?.Id ?? 0, ["clan_name"] = clan?.Name ?? "", ["clan_emblem_shape"] = clan?.EmblemShape ?? 0,
 				["clan_emblem_back"] = clan?.EmblemBack ?? 0, ["clan_emblem_image"] = clan?.EmblemImage ?? 0, ["sys_message"] = r.Sys,
-				["user_league"] = u?.League ?? 0, ["requests"] = r.RequestId, ["user_faction"] = u?.Faction ?? 0
+				["user_league"] = u?.League ?? 0, ["requests"] = r.RequestId != 0 ? 1 : 0, ["user_faction"] = u?.Faction ?? 0
 			};
 		}
 	}

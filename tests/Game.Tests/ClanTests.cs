@@ -221,5 +221,65 @@ namespace Game.Tests
 				Assert.Single(ServerClan(game, "Iron Tide").Members);
 			}
 		}
+		[Fact]
+		public void TheLeaderAnswersJoinRequestsAndRanksAndKicksMembers()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				JoinWithACastle(game);
+				lock (game.Server.Sync) game.Player.Gold = 45000;
+				game.Tap("BottomButtonsManager.ClanButton");
+				game.Tap("ClanWindow.SetName Storm_Riders");
+				game.Tap("ClanWindow.CreateClanButton");
+				game.RunUntil(() => UserData.Instance.clanId != 0);
+				int clanId = UserData.Instance.clanId;
+				GameServer.Player drifter = Other(game, "Drifter"), wanderer = Other(game, "Wanderer");
+				As(game, drifter, "clan_request_send", "clan_id", clanId.ToString(), "message", "Take me");
+				As(game, wanderer, "clan_request_send", "clan_id", clanId.ToString(), "message", "Me too");
+				game.Tap("WindowsManager.CloseCreateClanWindow");
+
+				// 93 (chat row, S11): the requests' lines in the clan chat are accepted and declined by their ids.
+				game.Tap("ChatScreen.OnChatButtonClickUI");
+				List<ChatMessageElement> rows = (List<ChatMessageElement>)Host.Scenes.Get(ChatPageClan.instance, "_elements");
+				System.Func<string, ChatMessageElement> request = who => rows.FirstOrDefault(r => r.chatMessage.sys_message == 5 && r.chatMessage.user_name == who);
+				game.RunUntil(() => request("Drifter") != null && request("Wanderer") != null);
+				GameObject block = (GameObject)Host.Scenes.Get(request("Drifter"), "_inviteContainer");
+				Assert.True(block.activeSelf);
+				request("Drifter").OnAcceptClickUI();
+				request("Wanderer").OnDeclineRequestClickUI();
+				game.RunUntil(() => !block.activeSelf && !((GameObject)Host.Scenes.Get(request("Wanderer"), "_inviteContainer")).activeSelf);
+				GameServer.Clan clan = ServerClan(game, "Storm_Riders");
+				lock (game.Server.Sync)
+				{
+					Assert.Equal(clanId, drifter.ClanId);
+					Assert.Equal(0, wanderer.ClanId);
+					Assert.Empty(clan.Requests);
+				}
+				game.Tap("ChatScreen.OnChatButtonClickUI");
+
+				// 94: the new member is promoted to elder, then demoted, from his row's popup.
+				game.Tap("BottomButtonsManager.ClanButton");
+				game.RunUntil(() => MemberRow("Drifter") != null);
+				System.Func<int> rank = () => UserData.Instance.myClanInfo.clanMembers.First(m => m.userName == "Drifter").permission;
+				MemberRow("Drifter").ShowPopup();
+				Assert.True(MyClanTab.Instance.memberPopup.PromoteButton.gameObject.activeSelf);
+				game.Tap("PopupController.OnPromoteButton");
+				game.RunUntil(() => rank() == 2);
+				lock (game.Server.Sync) Assert.Equal(2, clan.Members.First(m => m.UserId == drifter.Id).Permission);
+				game.RunUntil(() => MemberRow("Drifter") != null);
+				MemberRow("Drifter").ShowPopup();
+				game.Tap("PopupController.OnDemoteButton");
+				game.RunUntil(() => rank() == 1);
+				lock (game.Server.Sync) Assert.Equal(1, clan.Members.First(m => m.UserId == drifter.Id).Permission);
+
+				// 95: and kicked out, after the popup's yes.
+				game.RunUntil(() => MemberRow("Drifter") != null);
+				MemberRow("Drifter").ShowPopup();
+				game.Tap("PopupController.OnKickOutButton");
+				game.Tap("PopUpWindow.ClickButton 0");
+				game.RunUntil(() => UserData.Instance.myClanInfo.clanMembers.Count == 1 && MemberRow("Drifter") == null);
+				lock (game.Server.Sync) Assert.Equal(0, drifter.ClanId);
+			}
+		}
 	}
 }
