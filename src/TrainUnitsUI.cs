@@ -1,9 +1,11 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// Barracks training window: one train button per unit type and one tile per stack of units queued
-/// in the shown barracks. Skipping the training empties the queue tiles.
+/// in the shown barracks. A button is enabled when the barracks' level allows its unit and the unit
+/// fits the barracks' free space. Skipping the training for gems empties the queue tiles.
 /// </summary>
 public class TrainUnitsUI : Window
 {
@@ -12,9 +14,12 @@ public class TrainUnitsUI : Window
 	[SerializeField] protected GameObject _itemPrefab;
 	[SerializeField] protected Transform _itemsParent;
 	[SerializeField] protected Transform _inProgressParent;
+	[SerializeField] protected Text _speedUpPrice;
+	[SerializeField] protected NetworkButton _skipNetworkButton;
 
 	private readonly List<TrainUnitsItem> _buttons = new List<TrainUnitsItem>();
 	private readonly List<TrainUnitsItem> _inProgress = new List<TrainUnitsItem>();
+	private int _speedPrice;
 
 	protected override void Awake()
 	{
@@ -27,11 +32,53 @@ public class TrainUnitsUI : Window
 		return true;
 	}
 
+	// The queue changes as units start, finish, are cancelled or skipped; the window follows it
+	// while it is shown.
+	private void OnEnable()
+	{
+		WarriorSpawner.onStartCreatingUnit += Refresh;
+		WarriorSpawner.onUnitFinishedOrCancelled += Refresh;
+		WarriorSpawner.onSkipCreateUnitsComplete += Refresh;
+	}
+
+	private void OnDisable()
+	{
+		WarriorSpawner.onStartCreatingUnit -= Refresh;
+		WarriorSpawner.onUnitFinishedOrCancelled -= Refresh;
+		WarriorSpawner.onSkipCreateUnitsComplete -= Refresh;
+	}
+
 	protected void Show()
 	{
 		gameObject.SetActive(true);
 		CreateButtons();
+		Refresh();
+	}
+
+	private void Refresh()
+	{
 		RefreshInProgress();
+		Barracks barrack = SingletonMonoBehaviour<ElementRegistrator>.Instance.GetCurrentCycleBuilding() as Barracks;
+		if (barrack == null)
+		{
+			return;
+		}
+		for (int i = 0; i < _buttons.Count; i++)
+		{
+			_buttons[i].CheckAvailable(barrack.totalCapacity - barrack.capacity);
+		}
+	}
+
+	/// <summary>
+	/// The skip button: all units queued in the shown barracks finish at once for gems.
+	/// </summary>
+	public void OnSkipClick()
+	{
+		Building barrack = SingletonMonoBehaviour<ElementRegistrator>.Instance.GetCurrentCycleBuilding();
+		if (barrack != null)
+		{
+			UnitsSpawner.Instance.SkipAllUnit(barrack.id, _speedPrice, _skipNetworkButton);
+		}
 	}
 
 	/// <summary>
@@ -85,6 +132,7 @@ public class TrainUnitsUI : Window
 			if (item != null)
 			{
 				item.InitData(units[i]);
+				item.SetHoldDoneCallback(action => Refresh());
 				_buttons.Add(item);
 			}
 		}
@@ -93,6 +141,7 @@ public class TrainUnitsUI : Window
 	private void RefreshInProgress()
 	{
 		ClearInProgress();
+		_speedPrice = 0;
 
 		Building barrack = SingletonMonoBehaviour<ElementRegistrator>.Instance.GetCurrentCycleBuilding();
 		if (barrack == null || UnitsSpawner.Instance == null || UnitsSpawner.Instance.warriorQueue == null)
@@ -104,6 +153,7 @@ public class TrainUnitsUI : Window
 		{
 			return;
 		}
+		double seconds = 0;
 		foreach (KeyValuePair<EUnitTypeID, List<WarriorSpawner.SpawnWarriorInfo>> pair in queue)
 		{
 			if (pair.Value.Count == 0)
@@ -115,9 +165,13 @@ public class TrainUnitsUI : Window
 			if (item != null)
 			{
 				item.InitData(data, pair.Value.Count);
+				item.SetHoldDoneCallback(action => Refresh());
 				_inProgress.Add(item);
+				seconds += pair.Value.Count * data.creationTime;
 			}
 		}
+		_speedPrice = Helper.TimeIntoGems((float)seconds);
+		Utility.SetValueText(_speedUpPrice, _speedPrice.ToString());
 	}
 
 	private void ClearInProgress()

@@ -114,7 +114,7 @@ namespace GameServer
 		public Clan ClanOf(Player p) { return p != null && Clans.TryGetValue(p.ClanId, out var c) ? c : null; }
 
 		// A fresh account: headquarters, clan castle (level 0, unbuilt), a gold mine, an elixir generator,
-		// a builder's hut and some obstacles; a player's own also storages, walls, a trap and a decoration.
+		// a builder's hut and some obstacles; a player's own also storages, walls, a trap, a decoration and the army's buildings.
 		public Player NewPlayer(bool bot = false)
 		{
 			var p = new Player { Id = NewId(), AuthKey = Guid.NewGuid().ToString("N"), Gold = 1000, Elixir = 1000, Gems = 500, Bot = bot };
@@ -132,6 +132,11 @@ namespace GameServer
 				for (int w = 0; w < 3; w++) AddBuilding(p, 12, 1, 18 + w, 30);
 				p.Traps.Add(new Item { Id = NewId(), Type = 1, Level = 1, X = 12, Y = 24, Armed = true });
 				p.Decorations.Add(new Item { Id = NewId(), Type = 1, X = 8, Y = 14 });
+				// The army's buildings: barracks, camp, laboratory (level 3, so spells can be researched) and spell factory.
+				AddBuilding(p, 14, 1, 26, 28);
+				AddBuilding(p, 13, 1, 6, 25);
+				AddBuilding(p, 15, 3, 31, 24);
+				AddBuilding(p, 16, 1, 18, 12);
 			}
 			int[][] spots = { new[] { 5, 6 }, new[] { 33, 8 }, new[] { 8, 32 }, new[] { 30, 34 }, new[] { 12, 12 }, new[] { 36, 20 }, new[] { 4, 20 }, new[] { 22, 5 } };
 			var types = Static.Rubbishes().Select(r => StaticTable.I(r, "id")).ToList();

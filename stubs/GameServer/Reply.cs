@@ -17,7 +17,10 @@ namespace GameServer
 			return new JsonObject { ["status"] = "error", ["id"] = id, ["description"] = description };
 		}
 
-		public static long Now() { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
+		/// <summary>Seconds the clock is put forward, so that a test need not wait out a timer; a new server starts at 0.</summary>
+		public static long Skew;
+
+		public static long Now() { return DateTimeOffset.UtcNow.ToUnixTimeSeconds() + Skew; }
 
 		public static JsonObject Ok()
 		{

@@ -31,6 +31,7 @@ namespace GameServer
 
 		public static StandInServer Start(int port, string resourcesDir)
 		{
+			Reply.Skew = 0;
 			var server = new StandInServer(port, resourcesDir);
 			server.listener = new HttpListener();
 			server.listener.Prefixes.Add(server.BaseUrl);
