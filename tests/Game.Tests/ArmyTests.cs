@@ -108,9 +108,11 @@ namespace Game.Tests
 				Assert.Empty((List<TrainUnitsItem>)Host.Scenes.Get(TrainUnitsUI.Instance, "_inProgress"));
 
 				// Camps full: of two more, one fills the camp, the other waits in the barracks.
-				barbarian.OnTrainClick();
-				barbarian.OnTrainClick();
-				game.RunUntil(() => game.Player.Units.Count(u => u.Queued) == 2 && UserData.Instance.CurrentBlackOil == game.Player.Elixir);
+				for (int count = 1; count <= 2; count++)
+				{
+					barbarian.OnTrainClick();
+					game.RunUntil(() => game.Player.Units.Count(u => u.Queued) == count && UserData.Instance.CurrentBlackOil == game.Player.Elixir);
+				}
 				Later(60);
 				game.RunUntil(() => camp.currentUnitsCapacity == camp.totalUnitsCapacity);
 				for (int i = 0; i < 120; i++) Engine.Tick(1f / 60f);
