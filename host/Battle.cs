@@ -17,6 +17,16 @@ namespace Host
 
 			if (scene == "GameScene")
 			{
+				// A building's body on layer 11, which splash damage and spells find and touches pass through.
+				foreach (BuildingForScene b in ((SceneBuilder)UnityEngine.Object.FindObjectOfType(typeof(SceneBuilder))).buildingsForScene)
+				{
+					if (b.prefab.GetComponent<Collider>() != null) continue;
+					b.prefab.layer = 11;
+					int size = b.prefab.GetComponent<Building>().size;
+					BoxCollider body = b.prefab.AddComponent<BoxCollider>();
+					body.center = new Vector3(size * 0.5f, 0.5f, size * 0.5f);
+					body.size = new Vector3(size, 1f, size);
+				}
 				BattleWindowManager battle = Add<BattleWindowManager>("BattleWindow", windows.transform, false);
 				Set(battle, "searchOpponentNetworkButton", Add<NetworkButton>("SearchOpponentButton", battle.transform));
 				windows.battleWindow = battle;

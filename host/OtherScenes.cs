@@ -20,6 +20,12 @@ namespace Host
 		static void WarScene()
 		{
 			Camera main = Common();
+			// In battle a unit is a body on layer 10 that towers, castles and splash damage find.
+			foreach (UnitsSpawner.UnitInfo unit in ((UnitsSpawner)UnityEngine.Object.FindObjectOfType(typeof(UnitsSpawner))).units)
+			{
+				unit.unitPool.prefab.layer = 10;
+				unit.unitPool.prefab.AddComponent<SphereCollider>().radius = 0.5f;
+			}
 			main.gameObject.AddComponent<Animator>();
 			main.gameObject.AddComponent<CameraShaker>();
 

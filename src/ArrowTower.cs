@@ -23,9 +23,7 @@ public class ArrowTower : WarBuilding
     {
         if (angle < 0)
         {
-            // Maps a negative angle to a value above 360, which the index clamp below then treats
-            // as the last quadrant.
-            angle = 360 - angle;
+            angle = 360 + angle;
         }
         // One point per 90 degree quadrant: 135 degrees gives index 1; larger indices clamp to the
         // last point.

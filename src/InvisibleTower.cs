@@ -297,7 +297,7 @@ public class InvisibleTower : WarBuilding
 
         if (angle < 0)
         {
-            angle = 360 - angle;
+            angle = 360 + angle;
         }
 
         int index = (int)Mathf.Floor((angle / 90));

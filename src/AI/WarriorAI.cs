@@ -261,7 +261,7 @@ namespace AI
                         else if (wall == null && warrior is Bomber)
                         {
                             currentTarget = FindClosestBuildingForBomber();
-                            warrior.PathFinderControl.MoveToBuilding(wall);
+                            warrior.PathFinderControl.MoveToBuilding(currentTarget as Building);
                             state = WARRIOR_AI_STATE.MOVE;
                         }
                     }
@@ -492,8 +492,9 @@ namespace AI
 
         protected IWarObject FindClosestUnit()
         {
-            // Returns the first unit in spawn order that passes the filters, not the nearest;
-            // every finite squared distance is below float.MaxValue.
+            // The nearest unit that passes the filters.
+            IWarObject closest = null;
+            float closestSqrDistance = float.MaxValue;
             foreach (var unit in WarUnitSpawner.Instance.spawnedWarrior)
             {
                 Warrior item = (Warrior)unit;
@@ -536,13 +537,15 @@ namespace AI
                     continue;
                 }
 
-                if (Vector3.SqrMagnitude(warrior.GroundControlTransform.position - item.GroundControlTransform.position) < float.MaxValue)
+                float sqrDistance = Vector3.SqrMagnitude(warrior.GroundControlTransform.position - item.GroundControlTransform.position);
+                if (sqrDistance < closestSqrDistance)
                 {
-                    return item;
+                    closestSqrDistance = sqrDistance;
+                    closest = item;
                 }
             }
 
-            return null;
+            return closest;
         }
 
         /// <summary>

@@ -21,6 +21,14 @@ namespace Game.Tests
 			game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
 		}
 
+		// The other players' bases without their towers.
+		static void NoTowers(GameFixture game)
+		{
+			lock (game.Server.Sync)
+				foreach (GameServer.Player p in game.Server.State.Players.Values.Where(p => p.Bot))
+					p.Buildings.RemoveAll(b => b.Type >= 5 && b.Type <= 10);
+		}
+
 		// From the village with an army: the battle window, a random opponent, the battle scene ready to deploy.
 		static void FindOpponent(GameFixture game)
 		{
@@ -37,6 +45,7 @@ namespace Game.Tests
 			{
 				game.JoinTheWar();
 				Army(game, 5);
+				NoTowers(game);
 				FindOpponent(game);
 
 				// 68: the enemy base stands at its cells, with the enemy's faction.
