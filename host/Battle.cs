@@ -27,6 +27,8 @@ namespace Host
 					body.center = new Vector3(size * 0.5f, 0.5f, size * 0.5f);
 					body.size = new Vector3(size, 1f, size);
 				}
+				// "Cannot attack" and the like (another part may add it too).
+				if (UnityEngine.Object.FindObjectOfType(typeof(MessagesManager)) == null) Add<MessagesManager>("MessagesManager", windows.transform);
 				BattleWindowManager battle = Add<BattleWindowManager>("BattleWindow", windows.transform, false);
 				Set(battle, "searchOpponentNetworkButton", Add<NetworkButton>("SearchOpponentButton", battle.transform));
 				windows.battleWindow = battle;

@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -19,6 +20,11 @@ namespace Game.Tests
 			}
 			game.Start();
 			game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
+		}
+
+		static void Run(float seconds)
+		{
+			for (int i = 0; i < seconds * 60f; i++) Engine.Tick(1f / 60f);
 		}
 
 		// The other players' bases without their towers.
@@ -90,6 +96,67 @@ namespace Game.Tests
 				game.Tap("WinWindow.OnReturnHomeClick");
 				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
 				Assert.Equal(goldBefore + loot, UserData.Instance.CurrentGold);
+			}
+		}
+
+		[Fact]
+		public void TowersKillTheTroopsAndTheBattleEndsWhenAllAreDead()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				Army(game, 3);
+				FindOpponent(game);
+				GameServer.Player enemy = game.Server.State.Find(WarEnemyData.Instance.id);
+				int enemyTrophies = enemy.Trophies;
+				GameServer.Item storage = enemy.Buildings.First(b => b.Type == 3);
+				Building storageOnMap = IsometricObject.mapArray[storage.X - 1, storage.Y - 1];
+
+				// 74: dropped by the storage under the cannon, they hit it while the cannon kills them.
+				game.Tap("BattleUnitElement.PressButton");
+				game.Tap("field 9 11 1");
+				game.RunUntil(() => WarUnitSpawner.Instance.spawnedWarrior.Count == 3);
+				WinWindow win = (WinWindow)Host.Scenes.Get(WarRegister.Instance, "winWindow");
+				game.RunUntil(() => win.gameObject.activeSelf);
+				Assert.DoesNotContain(WarUnitSpawner.Instance.spawnedWarrior, u => ((Warrior)u).isAlive);
+				Assert.True(storageOnMap.health < storageOnMap.totalHealth);
+				Assert.True(storageOnMap.isAlive);
+
+				// 76: a lost fight is saved: the defender wins the trophies.
+				game.RunUntil(() => { lock (game.Server.Sync) return game.Server.State.Fights.Count == 1; });
+				Assert.Equal(enemyTrophies + 10, enemy.Trophies);
+				Assert.Equal(0, game.Player.Trophies);
+			}
+		}
+
+		[Fact]
+		public void NoOpponentOrNoTroopsDeployed()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				Army(game, 2);
+				long shield = GameServer.Reply.Now() + 3600;
+				lock (game.Server.Sync)
+					foreach (GameServer.Player p in game.Server.State.Players.Values.Where(p => p.Bot)) p.Shield = shield;
+
+				// Every opponent is shielded: a message says so and the village stays.
+			game.Tap("HeadUpDisplay.OnAttackButtonClick");
+				game.Tap("BattleWindowManager.FindOpponent");
+				Text message = (Text)Host.Scenes.Get(MessagesManager.Instance, "messageText");
+				game.RunUntil(() => message.text == LanguageController.Instance.GetString("message.cantattackshield"));
+				Assert.Equal("GameScene", Application.loadedLevelName);
+
+				// The battle is ended before any troop goes down: nothing is saved, home with the whole army.
+				lock (game.Server.Sync)
+					foreach (GameServer.Player p in game.Server.State.Players.Values.Where(p => p.Bot)) p.Shield = 0;
+				game.Tap("BattleWindowManager.FindOpponent");
+				game.RunUntil(() => Application.loadedLevelName == "WarScene" && Object.FindObjectOfType(typeof(BattleUnitElement)) != null);
+				game.Tap("BattleHudController.OnEndBattleButtonPressed");
+				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
+				Assert.Empty(game.Server.State.Fights);
+				Assert.Equal(2, game.Player.Units.Count);
+				game.RunUntil(() => ElementRegistrator.Instance.HasUnitsForBattle());
 			}
 		}
 	}

@@ -30,7 +30,7 @@ namespace UnityEngine
 		public override bool Equals(object other)
 		{
 			Object o = other as Object;
-			if (other != null && o == null) return false;
+			if (other != null && ReferenceEquals(o, null)) return false;
 			return this == o;
 		}
 
