@@ -2520,8 +2520,13 @@ public class ClientServerManager : SingletonMonoBehaviour<ClientServerManager>
             {
                 if (!wwwResult.error.hasError)
                 {
-                    
+                    SingletonMonoBehaviour<UserData>.Instance.serverTimestamp = wwwResult.jsonNode["timestamp"].AsDouble;
                 }
+                else
+                {
+                    ShowErrorFromServer(wwwResult);
+                }
+                result(wwwResult);
             }
         );
     }

@@ -281,5 +281,22 @@ namespace Game.Tests
 				lock (game.Server.Sync) Assert.Equal(0, drifter.ClanId);
 			}
 		}
+		[Fact]
+		public void TheClanTournamentRefreshesAfterItsRewardTime()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				lock (game.Server.Sync) game.Server.State.TournamentRewardTs = game.Server.State.Now() - 10;
+				game.JoinTheWar();
+				// 96: past the reward time the game asks for the tournament's end and takes the next one.
+				game.RunUntil(() => ClanTournamentManager.Instance.TournamentRewards.ID == 2);
+				lock (game.Server.Sync)
+				{
+					Assert.Equal(2, game.Server.State.TournamentId);
+					Assert.Equal(game.Server.State.TournamentRewardTs, ClanTournamentManager.Instance.TournamentRewards.RewardingTimestamp);
+				}
+				Assert.True(ClanTournamentManager.Instance.TournamentRewards.IsRewarded);
+			}
+		}
 	}
 }
