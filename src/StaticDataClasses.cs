@@ -268,9 +268,7 @@ public class NewsStaticData
         imgUrl = data["imgurl"].Value;
         name = data["name"].Value;
         text = data["text"].Value;
-        // Only an array is kept for the link; a missing or non-array value does not fill this
-        // field with server data.
-        link = data["link"].AsArray;
+        link = data["link"];
         groupName = data["group_name"].Value;
     }
 

@@ -155,5 +155,105 @@ namespace Game.Tests
 				Assert.True(UserData.isPirateFaction);
 			}
 		}
+
+		static T Live<T>() where T : UnityEngine.Object
+		{
+			return (T)UnityEngine.Object.FindObjectOfType(typeof(T));
+		}
+
+		[Fact]
+		public void SettingsOpenSwitchTabsAndKeepSoundAndMusicOff()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				game.Tap("HeadUpDisplay.OnSettingsButtonClick");
+				Assert.True(WindowsManager.findInstance.settingsWindow.gameObject.activeSelf);
+				SettingsWindowTabController tabs = Live<SettingsWindowTabController>();
+				game.Tap("SettingsWindowTabController.Click 1");
+				Assert.True(tabs.content[1].activeSelf);
+				Assert.False(tabs.content[0].activeSelf);
+				game.Tap("SettingsWindowSettingsTab.SoundsBtnClick");
+				game.Tap("SettingsWindowSettingsTab.MusicBtnClick");
+				game.RunUntil(() => SFXManager.GetVolume() == 0f && SFXManager.GetMusicVolume() == 0f);
+				game.Tap("SettingsWindow.ExitButton");
+				Assert.False(WindowsManager.findInstance.settingsWindow.gameObject.activeSelf);
+
+				// Kept in the player's prefs: the next start shows both off.
+				game.Start();
+				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
+				game.Tap("HeadUpDisplay.OnSettingsButtonClick");
+				game.Tap("SettingsWindowTabController.Click 1");
+				SettingsWindowSettingsTab tab = Live<SettingsWindowSettingsTab>();
+				Assert.False((bool)Host.Scenes.Get(tab, "isSoundsOn"));
+				Assert.False((bool)Host.Scenes.Get(tab, "isMucisOn"));
+				game.Tap("SettingsWindowSettingsTab.SoundsBtnClick");
+				game.RunUntil(() => SFXManager.GetVolume() == 1f);
+			}
+		}
+
+		[Fact]
+		public void SettingsCopyTheSignInIdAndOpenHelpSupportAndNewsLinks()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				game.Tap("HeadUpDisplay.OnSettingsButtonClick");
+				// The news tab shows first, with the news of the static data and its link.
+				SettingsWindowNewsElement news = Live<SettingsWindowNewsElement>();
+				Assert.Equal("Welcome, commander", news.data.name);
+				game.Tap("SettingsWindowNewsElement.GoToUrl");
+				Assert.Equal("https://news.example/welcome", Application.openedURLs.Last());
+
+				game.Tap("SettingsWindowTabController.Click 1");
+				game.Tap("SettingsWindowSettingsTab.HelpTopicsBtnClick");
+				Assert.Contains("support.example/hc/en-us/sections", Application.openedURLs.Last());
+				game.Tap("SettingsWindowSettingsTab.SupportBtnClick");
+				Assert.Contains("support.example/hc/en-us/requests/new", Application.openedURLs.Last());
+
+				GUIUtility.systemCopyBuffer = "";
+				game.Tap("SettingsWindowSettingsTab.IDBtnClick");
+				Assert.True(WindowsManager.findInstance.popUpWindow.gameObject.activeSelf);
+				game.Tap("PopUpWindow.ClickButton 0");
+				Assert.Equal(QuaravelManager.Instance.GetUserInfo.UserId, GUIUtility.systemCopyBuffer);
+				Assert.Equal(game.Player.QuaravelId, GUIUtility.systemCopyBuffer);
+			}
+		}
+
+		[Fact]
+		public void TheLanguageFollowsTheDeviceAndSettingsChangeItThroughThePreloader()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				Application.systemLanguage = SystemLanguage.German;
+				try
+				{
+					game.RunUntil(() => Quaravel.Localisation.LocalisationManager.Instance.CurrentlyLoadedCulture.LanguageCode == "de");
+					game.JoinTheWar();
+					Assert.Equal("Laden", LanguageController.Instance.GetString("loading"));
+					game.Tap("HeadUpDisplay.OnSettingsButtonClick");
+					game.Tap("SettingsWindowTabController.Click 1");
+					// de is after ar in the list: one step back, then apply.
+					game.Tap("SettingsWindowSettingsTab.LanguageBtnClick -1");
+					UnityEngine.Object[] before = UnityEngine.Object.FindObjectsOfType(typeof(Preloader));
+					game.Tap("SettingsWindowSettingsTab.ApplyClick");
+					game.RunUntil(() => Application.loadedLevelName == "Preloader");
+					// The reloaded scene's preloader (the first one lives on as the singleton).
+					Preloader preloader = (Preloader)UnityEngine.Object.FindObjectsOfType(typeof(Preloader)).Except(before).Single();
+					Assert.Equal("جار التحميل", ((UnityEngine.UI.Text)Host.Scenes.Get(preloader, "_loadingText")).text);
+					Assert.True(LanguageController.IsRTL);
+					Assert.Equal(UnityEngine.UI.Slider.Direction.RightToLeft, ((UnityEngine.UI.Slider)Host.Scenes.Get(preloader, "_progressSlider")).direction);
+					game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
+
+					// The next start keeps the language chosen in settings.
+					game.Start();
+					game.RunUntil(() => Quaravel.Localisation.LocalisationManager.Instance.CurrentlyLoadedCulture.LanguageCode == "ar" && LanguageController.IsRTL);
+				}
+				finally
+				{
+					Application.systemLanguage = SystemLanguage.English;
+				}
+			}
+		}
 	}
 }

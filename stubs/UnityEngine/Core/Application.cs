@@ -38,7 +38,10 @@ namespace UnityEngine
 
 		public static AsyncOperation LoadLevelAsync(string name) { return Engine.RequestLoad(name, true); }
 
-		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
+		public static void OpenURL(string url) { openedURLs.Add(url); Debug.Log("OpenURL: " + url); }
+
+		/// <summary>Not a Unity API: the addresses OpenURL was given, in order.</summary>
+		public static readonly System.Collections.Generic.List<string> openedURLs = new System.Collections.Generic.List<string>();
 
 		public static void Quit() { Debug.Log("Application.Quit"); }
 

@@ -1,0 +1,43 @@
+// The start's other paths as the village holds them: the settings window with its news and settings
+// tabs, and the windows of the tutorial and the sign-in service that the start, settings and tutorial
+// jobs look up or bind.
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+	public static partial class Scenes
+	{
+		static partial void StartWindows(WindowsManager windows, string scene)
+		{
+			if (scene != "GameScene") return;
+			if (windows.popUpWindow == null) windows.popUpWindow = Add<PopUpWindow>("PopUpWindow", windows.transform, false);
+			Settings(windows);
+		}
+
+		// The settings window: the news tab (shown first) and the settings tab, switched by the tab
+		// controller.
+		static void Settings(WindowsManager windows)
+		{
+			SettingsWindow settings = Add<SettingsWindow>("SettingsWindow", windows.transform, false);
+			windows.settingsWindow = settings;
+			SettingsWindowTabController tabs = Add<SettingsWindowTabController>("Tabs", settings.transform);
+			tabs.tabBgImagesSelected = Children(tabs.transform, "TabSelected", 2, false);
+			tabs.tabBgImagesUnselected = Children(tabs.transform, "TabUnselected", 2, true);
+			tabs.tabBgImagesSelected[0].SetActive(true);
+			tabs.tabBgImagesUnselected[0].SetActive(false);
+
+			SettingsWindowNewsTab news = Add<SettingsWindowNewsTab>("NewsTab", tabs.transform);
+			GameObject element = Engine.CreatePrefab("NewsElement", typeof(SettingsWindowNewsElement));
+			Set(news, "_prefab", element);
+			Set(news, "_group", Engine.CreatePrefab("NewsGroup"));
+			Set(news, "_mainTitle", Engine.CreatePrefab("NewsTitle", typeof(Text)));
+			Set(news, "_container", news.transform);
+
+			SettingsWindowSettingsTab settingsTab = Add<SettingsWindowSettingsTab>("SettingsTab", tabs.transform, false);
+			settingsTab.buttonImages = Sprites(2);
+			settings.settingsTab = settingsTab;
+			tabs.content = new[] { news.gameObject, settingsTab.gameObject };
+		}
+	}
+}
