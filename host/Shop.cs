@@ -24,6 +24,8 @@ namespace Host
 				buttons.Add(button);
 			}
 			Set(windows.Shop, "_categoryButtons", buttons);
+			// The shop is closed until shown (its Awake has set it up).
+			windows.Shop.gameObject.SetActive(false);
 
 			// The popups: yes/no (shield, no gems) and buy with gems (resource packs). Another part may
 			// have placed them already.

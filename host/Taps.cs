@@ -56,6 +56,9 @@ namespace Host
 					case "field": return Field(parts);
 					case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), parts[1])); return "done";
 					case "pause": Engine.Pause(bool.Parse(parts[1])); return "done";
+					case "gui": GUI.Press(line.Trim().Substring(4).Trim()); return "done";
+					case "type": GUI.Type(parts.Length > 1 ? parts[1] : ""); return "done";
+					case "console": return DebugConsole(line.Trim().Substring(7).Trim());
 				}
 				int dot = parts[0].LastIndexOf('.');
 				if (dot <= 0) return "expected Type.Method";
@@ -83,6 +86,15 @@ namespace Host
 
 		// An argument typed on a line: a number, a word or an enum value's name.
 		static bool Typed(Type t) { return t.IsEnum || t.IsPrimitive || t == typeof(string); }
+
+		// The debug console has no window of its own: the line goes to its command parser.
+		static string DebugConsole(string command)
+		{
+			Type console = typeof(EntryPoint).Assembly.GetType("CommandWrapperManager");
+			object instance = console.GetProperty("Instance").GetValue(null);
+			bool run = (bool)console.GetMethod("parseCommandLine").Invoke(instance, new object[] { command });
+			return run ? "done" : "no console command " + command;
+		}
 
 		/// <summary>The live object named "Type" or "Type#id" (its id field or property).</summary>
 		public static UnityEngine.Object Find(string name, out string error)

@@ -468,9 +468,9 @@ public class EditorGUI : MonoBehaviour
                 {
                     if (obs2 != null)
                     {
-                        if (Mathf.Abs(obs2.transform.position.x - obs1.transform.position.x) < 0)
+                        if (Mathf.Abs(obs2.transform.position.x - obs1.transform.position.x) < 1)
                         {
-                            if (Mathf.Abs(obs2.transform.position.z - obs1.transform.position.z) < 0)
+                            if (Mathf.Abs(obs2.transform.position.z - obs1.transform.position.z) < 1)
                             {
                                 overlaping++;
                             }

@@ -93,6 +93,9 @@ namespace UnityEngine
 			Coroutines.Resume(false);
 			Each("LateUpdate");
 			FrameUpdate?.Invoke();
+			// The immediate-mode GUI, once a frame; a button played in through GUI.Press holds for this pass.
+			Each("OnGUI");
+			GUI.EndPass();
 			Coroutines.Resume(true);
 			EndOfFrame();
 		}

@@ -1,0 +1,102 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using SimpleJSON;
+using UnityEngine;
+using Xunit;
+using static Host.Scenes;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+	public class ToolsTests
+	{
+		// The buildings on the editor's map (the headquarters included).
+		static int Buildings() { return ElementRegistrator.Instance.activeBuilds.Values.Sum(l => l.Count(b => b != null)); }
+
+		static string EditorState() { return Get(Object.FindObjectOfType(typeof(EditorGUI)), "state").ToString(); }
+
+		static void OpenEditor(GameFixture game)
+		{
+			game.Tap("EditorButton.PressButton");
+			game.RunUntil(() => Application.loadedLevelName == "EditorScene" && SceneBuilder.IsBuildFinished && Buildings() == 1);
+			game.Tap("gui Load");
+			Assert.Equal("Load", EditorState());
+		}
+
+		static JSONNode Map(int id) { return JSON.Parse(SingleplayerMapsData.Instance.SingleplayerString)[id]; }
+
+		[Fact]
+		public void TheEditorLoadsAndClearsMapsLoadsAPlayersBaseAndSavesAMapForTheCampaign()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				OpenEditor(game);
+				game.Tap("gui id:1");
+				Assert.Equal("Default", EditorState());
+				game.RunUntil(() => Buildings() == Map(1)["buildings"].Count);
+				game.Tap("gui Clear");
+				game.RunUntil(() => Buildings() == 1);
+
+				// A real player's base by id (fight_get_user); an id the server does not know loads nothing.
+				GameServer.Player other;
+				lock (game.Server.Sync) other = game.Server.State.Players.Values.First(p => p.Bot && p.Buildings.Count > 1);
+				game.Tap("type " + other.Id);
+				game.Tap("gui Load " + other.Id);
+				game.RunUntil(() => Buildings() == other.Buildings.Count);
+				game.Tap("type 999999");
+				game.Tap("gui Load 999999");
+				for (int i = 0; i < 30; i++) Engine.Tick(0.05f);
+				Assert.Equal(other.Buildings.Count, Buildings());
+
+				// Saved as map 12 (editor_save_singleplayer); the next start's campaign file holds it.
+				game.Tap("gui Save");
+				Assert.Equal("Save", EditorState());
+				game.Tap("type 12");
+				game.Tap("gui Save");
+				Assert.Equal("Default", EditorState());
+				game.RunUntil(() => { lock (game.Server.Sync) return game.Server.State.EditedMaps.ContainsKey(12); });
+				lock (game.Server.Sync) Assert.Equal(other.Buildings.Count, game.Server.State.EditedMaps[12]["buildings"].AsArray().Count);
+
+				game.Tap("gui Exit");
+				game.Tap("gui Exit YES");
+				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
+				game.RunUntil(() => Map(12) != null);
+				Assert.Equal("map 12", (string)Map(12)["name"]);
+				Assert.Equal(other.Buildings.Count, Map(12)["buildings"].Count);
+			}
+		}
+
+		[Fact]
+		public void TheEditorRemovesAMapFromItsLocalFileAndTestsAllWallsForOverlaps()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				OpenEditor(game);
+				// The desktop editor writes the maps left to singleplayer.json in the working folder.
+				int maps = JSON.Parse(SingleplayerMapsData.Instance.SingleplayerString).Count;
+				try
+				{
+					game.Tap("gui Remove");
+					JSONNode left = JSON.Parse(File.ReadAllText("singleplayer.json"));
+					Assert.Equal(maps - 1, left.Count);
+					Assert.Equal(Map(1)["buildings"].Count, left[0]["buildings"].Count);
+				}
+				finally { File.Delete("singleplayer.json"); }
+
+				// A map whose walls stand on one cell: "test All Walls" removes the one too many (S35).
+				game.Tap("gui Load");
+				int withWalls = Enumerable.Range(0, maps).First(i => Enumerable.Range(0, Map(i)["buildings"].Count).Count(j => Map(i)["buildings"][j]["building_id"].AsInt == 12) >= 2);
+				game.Tap("gui id:" + withWalls);
+				game.RunUntil(() => Buildings() == Map(withWalls)["buildings"].Count);
+				List<Building> walls = ElementRegistrator.Instance.activeBuilds[SceneBuilder.BuildingTypeID.Wall].ToList();
+				walls[1].transform.position = walls[0].transform.position;
+				game.Tap("gui SetAll Wall Level");
+				game.Tap("gui test All Walls");
+				game.RunUntil(() => ElementRegistrator.Instance.activeBuilds[SceneBuilder.BuildingTypeID.Wall].Count == walls.Count - 1);
+			}
+		}
+	}
+}
