@@ -6,6 +6,8 @@
 // and drags it to map cell (x, z); "key Name" presses a key (KeyCode name); "field x z" taps the
 // ground at map cell (x, z) (a troop or spell dropped in battle), "field x z s" holds it s seconds.
 // "pause true" / "pause false" sends the app to the background and back (OnApplicationPause).
+// "gui Label" presses the immediate-mode GUI button with that label in the next frame, "type text" types
+// into its first text field; "console command args" runs a line of the game's debug console.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
