@@ -82,8 +82,24 @@ namespace Host
 			Own<NetworkButton>(popup, "promoteNetworkButton");
 			Own<NetworkButton>(popup, "demoteNetworkButton");
 			my.memberPopup = popup;
-			my.donatePopup = Add<ChatPopupDonateUnits>("DonatePopup", my.transform);
+			my.donatePopup = DonatePopup(my.transform);
 			return my;
+		}
+
+		// A member's troop request: a donate button for each kind of unit, under the popup's body.
+		static ChatPopupDonateUnits DonatePopup(Transform parent)
+		{
+			ChatPopupDonateUnits popup = Add<ChatPopupDonateUnits>("DonatePopup", parent);
+			RectTransform body = Add<RectTransform>("Body", popup.transform, false);
+			Set(popup, "Body", body);
+			foreach (EUnitTypeID type in UnitClasses.Keys)
+			{
+				ChatUnitDonatedElement element = Add<ChatUnitDonatedElement>("Donate" + type, body);
+				Set(element, "_chatPopup", popup);
+				element.type = type;
+				popup.donateElements.Add(element);
+			}
+			return popup;
 		}
 
 		// The symbol editor: a slider of FlagSprites items for each of pattern, colour and border,

@@ -21,10 +21,14 @@ namespace Game.Tests
 
 		// The start, with the clan castle rebuilt (a new account's castle lies in ruins, and a clan
 		// needs it): the server's castle is raised to level 1 and the game started again.
-		static void JoinWithACastle(GameFixture game)
+		static void JoinWithACastle(GameFixture game, System.Action<GameServer.Player> before = null)
 		{
 			game.JoinTheWar();
-			lock (game.Server.Sync) game.Player.Buildings.First(b => b.Type == 19).Level = 1;
+			lock (game.Server.Sync)
+			{
+				game.Player.Buildings.First(b => b.Type == 19).Level = 1;
+				if (before != null) before(game.Player);
+			}
 			game.Start();
 			game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
 			Engine.Tick(1f / 60f);
@@ -296,6 +300,46 @@ namespace Game.Tests
 					Assert.Equal(game.Server.State.TournamentRewardTs, ClanTournamentManager.Instance.TournamentRewards.RewardingTimestamp);
 				}
 				Assert.True(ClanTournamentManager.Instance.TournamentRewards.IsRewarded);
+			}
+		}
+		[Fact]
+		public void AMembersTroopRequestIsFilledFromHisRow()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				// A clan-mate asks for troops; the player, in his clan, has three barbarians in a camp.
+				GameServer.Player drifter = null;
+				GameServer.Clan wolves = null;
+				JoinWithACastle(game, p =>
+				{
+					GameServer.GameState state = game.Server.State;
+					state.AddBuilding(p, 13, 1, 8, 14);
+					for (int i = 0; i < 3; i++) p.Units.Add(new GameServer.Item { Id = state.NewId(), Type = (int)EUnitTypeID.Barbarian });
+					wolves = state.Clans.Values.First(c => c.Name == "Sea Wolves");
+					state.AddMember(wolves, p, 1);
+					drifter = state.NewPlayer();
+					drifter.Name = "Drifter";
+					drifter.Buildings.First(b => b.Type == 19).Level = 1;
+					state.AddMember(wolves, drifter, 1);
+				});
+				As(game, drifter, "clan_troops_request", "message", "Need troops");
+				game.RunUntil(() => ElementRegistrator.Instance.activeUnits.ContainsKey(EUnitTypeID.Barbarian) && ElementRegistrator.Instance.activeUnits[EUnitTypeID.Barbarian].Count == 3);
+
+				// 41 (member row): his row in the clan tab has a donate button; a barbarian is sent.
+				game.Tap("BottomButtonsManager.ClanButton");
+				game.RunUntil(() => MemberRow("Drifter") != null && MemberRow("Drifter").donateButton.activeSelf);
+				MemberRow("Drifter").ShowDonatePopup();
+				ChatUnitDonatedElement barbarian = MyClanTab.Instance.donatePopup.donateElements.First(e => e.type == EUnitTypeID.Barbarian);
+				Assert.True(barbarian.button.interactable);
+				barbarian.OnClickButton();
+				game.RunUntil(() => MemberRow("Drifter").user.donationRequest.donatedCurrent == 1);
+				Assert.Equal(2, ElementRegistrator.Instance.activeUnits[EUnitTypeID.Barbarian].Count);
+				lock (game.Server.Sync)
+				{
+					Assert.Equal(2, game.Player.Units.Count(u => u.Type == (int)EUnitTypeID.Barbarian));
+					Assert.Single(drifter.Units, u => u.Donated);
+					Assert.Equal(1, wolves.Donations.Single().Current);
+				}
 			}
 		}
 	}
