@@ -15,10 +15,17 @@ namespace Host
 				if (unit.data == null) unit.data = (UnitsStaticData)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(UnitsStaticData));
 			if (scene != "GameScene") return;
 			Transform parent = windows.transform;
+			// The bar under a selected building (another part may have set it up already): the army's
+			// windows open on the building it was shown for.
+			if (windows.bottomBuildingPanel == null) windows.bottomBuildingPanel = parent.GetComponentInChildren<BottomButtonsManager>();
 
 			TrainUnitsWindow training = Add<TrainUnitsWindow>("TrainUnitsWindow", parent, false);
 			Set(training, "_itemPrefab", Item<TrainUnitsItem>("_buttonElements", "_inProgressElements"));
 			windows.trainingUnitsPanel = training;
+
+			SpellsWindow spells = Add<SpellsWindow>("SpellsWindow", parent, false);
+			Set(spells, "_itemPrefab", Item<SpellItem>("_buttonElements", "_inProgressElements", "_readyElements"));
+			windows.createSpellWindow = spells;
 		}
 
 		// A list item prefab: its element groups (arrays of objects the item shows or hides) hold one blank each.

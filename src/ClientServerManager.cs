@@ -2971,7 +2971,7 @@ public class ClientServerManager : SingletonMonoBehaviour<ClientServerManager>
                     }
                 }
 
-                // errorId is not called on success here, only on failure.
+                errorId(0);
                 TransactionDDNAEvent.create("boost_spells", cost).execute();
             }
             else

@@ -120,5 +120,82 @@ namespace Game.Tests
 				Assert.True(UnitsSpawner.Instance.warriorQueue[barracks.id][EUnitTypeID.Barbarian].Single().isPaused);
 			}
 		}
+	
+
+		// The player's elixir storage at its top level, holding what brewing and research cost (the
+		// starting one holds too little); the game starts again to read it.
+		static void Stocked(GameFixture game, int elixir)
+		{
+			lock (game.Server.Sync)
+			{
+				game.Player.Buildings.Single(b => b.Type == 4).Level = 8;
+				game.Player.Elixir = elixir;
+			}
+			game.Start();
+			game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
+			Engine.Tick(1f / 60f);
+		}
+
+		static SpellItem SpellButton(SpellTypeID type)
+		{
+			List<SpellItem> buttons = (List<SpellItem>)Host.Scenes.Get(WindowsManager.findInstance.createSpellWindow, "_spellButtons");
+			return buttons.First(b => (SpellTypeID)Host.Scenes.Get(b, "_spellTypeId") == type);
+		}
+
+		[Fact]
+		public void SpellsBrewOnTheirTimerCancelFinishForGemsAndTheFactoryBoosts()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				Stocked(game, 90000);
+				SpellFactory factory = (SpellFactory)Own(SceneBuilder.BuildingTypeID.SpellFactory);
+				game.Tap("touch SpellFactory#" + factory.id);
+				// Job 43: the window lists the spells of the player's faction.
+				game.Tap("BottomButtonsManager.CreateSpellsButton");
+				Window window = WindowsManager.findInstance.createSpellWindow;
+				Assert.True(window.gameObject.activeSelf);
+				Assert.Equal(StaticData.Instance.spellsStaticData.Count(s => s.faction == 2), ((List<SpellItem>)Host.Scenes.Get(window, "_spellButtons")).Count);
+
+				// Job 44: a spell brews and is ready when its time is up.
+				SpellButton(SpellTypeID.RejuvenatingWind).OnClick();
+				game.RunUntil(() => SpellsManager.Instance.GetSpellsQueue.Count == 1);
+				Assert.True(game.Player.Spells.Single().Queued);
+				Later(1800);
+				game.RunUntil(() => SpellsManager.Instance.GetUserSpells.Count == 1);
+				Assert.False(game.Player.Spells.Single().Queued);
+
+				// Job 45: a second one is cancelled from its queue tile, its elixir comes back.
+				int elixir = game.Player.Elixir;
+				SpellButton(SpellTypeID.RejuvenatingWind).OnClick();
+				game.RunUntil(() => SpellsManager.Instance.GetSpellsQueue.Count == 1);
+				Dictionary<SpellTypeID, SpellItem> inProgress = (Dictionary<SpellTypeID, SpellItem>)Host.Scenes.Get(window, "_itemsInProgress");
+				inProgress[SpellTypeID.RejuvenatingWind].OnRemoveClick();
+				game.RunUntil(() => game.Player.Spells.Count == 1 && SpellsManager.Instance.GetSpellsQueue.Count == 0);
+				Assert.Equal(elixir, game.Player.Elixir);
+
+				// Job 46: brewing is finished at once for gems.
+				SpellButton(SpellTypeID.RejuvenatingWind).OnClick();
+				game.RunUntil(() => SpellsManager.Instance.GetSpellsQueue.Count == 1);
+				int gems = game.Player.Gems;
+				game.Tap("SpellsWindow.OnSkipCreateSpellClick");
+				game.RunUntil(() => SpellsManager.Instance.GetUserSpells.Count == 2);
+				Assert.True(game.Player.Gems < gems);
+				Assert.DoesNotContain(game.Player.Spells, s => s.Queued);
+
+				// Job 47: the factory is boosted for gems; the reply closes the buy popup through the
+				// windows manager, which lets go of the back key (S38).
+				game.Tap("SpellsWindow.CloseWindow");
+				game.Tap("touch SpellFactory#" + factory.id);
+				game.Tap("BottomButtonsManager.BoostButton");
+				Assert.True(WindowsManager.findInstance.buyPopUpWindow.gameObject.activeSelf);
+				gems = game.Player.Gems;
+				game.Tap("BuyPopUpWindow.ClickButton " + (int)WindowsManager.ButtonType.buy);
+				game.RunUntil(() => factory.IsBoosted());
+				Assert.True(game.Player.Gems < gems);
+				Assert.True(game.Player.Buildings.Single(b => b.Id == factory.id).BoostTs > GameServer.Reply.Now());
+				Assert.Null(Host.Scenes.Get(WindowsManager.findInstance, "KeyBackPressFunc"));
+			}
+		}
 	}
 }
