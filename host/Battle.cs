@@ -20,6 +20,13 @@ namespace Host
 				// A building's body on layer 11, which splash damage and spells find and touches pass through.
 				foreach (BuildingForScene b in ((SceneBuilder)UnityEngine.Object.FindObjectOfType(typeof(SceneBuilder))).buildingsForScene)
 				{
+					// A blank look per level, which hits and effects are placed by (storages have theirs).
+					BuildingVisuals visuals = b.prefab.GetComponent<Building>().buildingVisuals;
+					if (visuals._ninjaLevelTextures.Count == 0 && !(visuals.parentBuilding is Wall))
+					{
+						visuals._ninjaLevelTextures = LevelTextures(visuals, typeof(BuildingLevelTexture), LevelsOf(b.typeId));
+						visuals._pirateLevelTextures = LevelTextures(visuals, typeof(BuildingLevelTexture), LevelsOf(b.typeId));
+					}
 					if (b.prefab.GetComponent<Collider>() != null) continue;
 					b.prefab.layer = 11;
 					int size = b.prefab.GetComponent<Building>().size;
@@ -32,7 +39,29 @@ namespace Host
 				BattleWindowManager battle = Add<BattleWindowManager>("BattleWindow", windows.transform, false);
 				Set(battle, "searchOpponentNetworkButton", Add<NetworkButton>("SearchOpponentButton", battle.transform));
 				windows.battleWindow = battle;
+				CampaignMaps(battle.transform);
 			}
+		}
+
+		// The campaign's 50 maps on the battle window, named Map1 to Map50 (a tap picks one by name),
+		// each with its three stars, and the backgrounds shown as the map scrolls.
+		static void CampaignMaps(Transform window)
+		{
+			BattleMapElementsController maps = Add<BattleMapElementsController>("BattleMaps", window);
+			BattleMapElement[] elements = new BattleMapElement[50];
+			for (int i = 0; i < elements.Length; i++)
+			{
+				BattleMapElement map = Add<BattleMapElement>("Map" + (i + 1), maps.transform);
+				map.stars = Children(map.transform, "Star", 3, false);
+				map.starsBG = Children(map.transform, "StarBG", 3, true);
+				map.points = new[] { Add<UnityEngine.UI.Image>("Point", map.transform) };
+				map.inWarButton = Children(map.transform, "AttackButton", 1, false)[0];
+				map.comingSoonContainer = Children(map.transform, "ComingSoon", 1, false)[0];
+				map.lockIcon = Children(map.transform, "Lock", 1, false)[0];
+				elements[i] = map;
+			}
+			Set(maps, "elements", elements);
+			Set(maps, "elementsBg", Children(maps.transform, "Background", 5, true));
 		}
 	}
 }

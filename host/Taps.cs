@@ -1,6 +1,7 @@
 // Button taps typed on standard input: the scene files that wire buttons to methods are missing, so a
 // line "Type.Method [arguments]" calls that public method on the live object of that type, as a tap on
-// the button wired to it would. "Type#id.Method" picks the live object of that type with that id.
+// the button wired to it would. "Type#id.Method" picks the live object of that type with that id
+// (its name for a type with no id).
 // Touches on the field go through the stand-in input to the game's own touch code:
 // "touch Type#id" taps the object, "press Type#id" long-presses it, "drag Type#id x z" long-presses it
 // and drags it to map cell (x, z); "key Name" presses a key (KeyCode name); "field x z" taps the
@@ -98,7 +99,7 @@ namespace Host
 			return run ? "done" : "no console command " + command;
 		}
 
-		/// <summary>The live object named "Type" or "Type#id" (its id field or property).</summary>
+		/// <summary>The live object named "Type" or "Type#id" (its id field or property, else its name).</summary>
 		public static UnityEngine.Object Find(string name, out string error)
 		{
 			string[] typeAndId = name.Split('#');
@@ -120,7 +121,7 @@ namespace Host
 			FieldInfo f = o.GetType().GetField("id");
 			if (f != null) return f.GetValue(o);
 			PropertyInfo p = o.GetType().GetProperty("id");
-			return p != null ? p.GetValue(o) : null;
+			return p != null ? p.GetValue(o) : ((UnityEngine.Object)o).name;
 		}
 
 		// Long enough a press for ObjectsTouchController to select (0.4 s) at 60 frames a second.

@@ -137,16 +137,11 @@ public class BattleMapElementsController : MonoBehaviour
 
 	public void Click(BattleMapElement element)
 	{
-		// Only the very first selection shows a button here; later clicks only hide the previous
-		// one.
 		if (lastSelected != null)
 		{
 			lastSelected.HideButton();
 		}
-		else
-		{
-			element.ShowButton();
-		}
+		element.ShowButton();
 
 		lastSelected = element;
 

@@ -159,5 +159,47 @@ namespace Game.Tests
 				game.RunUntil(() => ElementRegistrator.Instance.HasUnitsForBattle());
 			}
 		}
+
+		[Fact]
+		public void CampaignMapsSelectAndAttack()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				lock (game.Server.Sync) game.Player.Singleplayer.Add(new GameServer.Progress { Stars = 1, Gold = 100, Elixir = 100, Rating = 55 });
+				Army(game, 5);
+
+				// 69: the maps from bin/singleplayer.json: the first won, the second open and selected, the rest locked.
+				game.Tap("HeadUpDisplay.OnAttackButtonClick");
+				BattleMapElement first = (BattleMapElement)Host.Taps.Find("BattleMapElement#Map1", out _);
+				BattleMapElement second = (BattleMapElement)Host.Taps.Find("BattleMapElement#Map2", out _);
+				BattleMapElement third = (BattleMapElement)Host.Taps.Find("BattleMapElement#Map3", out _);
+				game.RunUntil(() => second.inWarButton.activeSelf);
+				Assert.Equal(1, first.activeStars);
+				Assert.Equal(1750, second.lootGold);
+				Assert.Equal(400, first.lootGold);
+				Assert.True(third.lockIcon.activeSelf);
+
+				// S6: another map's click moves the attack button to it.
+				game.Tap("BattleMapElement#Map1.Click");
+				game.RunUntil(() => !second.inWarButton.activeSelf);
+				Assert.True(first.inWarButton.activeSelf);
+
+				// 70: attack the second: its base in WarScene; a camp broken; the result saved for that map.
+				game.Tap("BattleMapElement#Map2.Click");
+				game.Tap("BattleMapElement#Map2.AttackClick");
+				game.RunUntil(() => Application.loadedLevelName == "WarScene" && Object.FindObjectOfType(typeof(BattleUnitElement)) != null);
+				Assert.True(WarController.Instance.warIsSingleplayer);
+				Assert.IsType<Camp>(IsometricObject.mapArray[29, 29]);
+				Assert.IsType<ArrowTower>(IsometricObject.mapArray[23, 23]);
+				game.Tap("BattleUnitElement.PressButton");
+				game.Tap("field 36 30 1");
+				game.RunUntil(() => WarRegister.Instance.progressPercentage > 0);
+				game.Tap("BattleHudController.OnEndBattleButtonPressed");
+				game.RunUntil(() => LoadingCanvas.Instance.canStartLoading);
+				Assert.Equal(WarRegister.Instance.progressPercentage, game.Player.Singleplayer[1].Rating);
+				Assert.Empty(game.Player.Units);
+			}
+		}
 	}
 }
