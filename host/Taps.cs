@@ -9,6 +9,8 @@
 // "pause true" / "pause false" sends the app to the background and back (OnApplicationPause).
 // "gui Label" presses the immediate-mode GUI button with that label in the next frame, "type text" types
 // into its first text field; "console command args" runs a line of the game's debug console.
+// "pan dx dy" moves one finger from the screen's middle by (dx, dy) pixels, "zoom d" spreads two
+// fingers d pixels further apart (a negative d pinches them).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -57,6 +59,7 @@ namespace Host
 				{
 					case "touch": case "press": case "drag": return Touch(parts);
 					case "field": return Field(parts);
+					case "pan": case "zoom": Input.Play(Fingers(parts)); return "done";
 					case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), parts[1])); return "done";
 					case "pause": Engine.Pause(bool.Parse(parts[1])); return "done";
 					case "gui": GUI.Press(line.Trim().Substring(4).Trim()); return "done";
@@ -160,7 +163,8 @@ namespace Host
 		// The screen point over the middle of the object's touch box, shifted by a world offset.
 		static Vector2 Screen(IsometricObject target, Vector3 offset)
 		{
-			BoxCollider box = target.GetComponentInChildren<BoxCollider>();
+			IsometricCollider touchable = target.GetComponentInChildren<IsometricCollider>();
+			BoxCollider box = touchable != null ? touchable.GetComponent<BoxCollider>() : target.GetComponentInChildren<BoxCollider>();
 			Vector3 world = box != null ? box.transform.TransformPoint(box.center) + Vector3.up * box.size.y * 0.5f : target.transform.position;
 			Vector3 screen = Camera.main.WorldToScreenPoint(world + offset);
 			return new Vector2(screen.x, screen.y);
@@ -182,6 +186,24 @@ namespace Host
 			yield return One(at, TouchPhase.Began);
 			for (int i = 0; i < frames; i++) yield return One(at, TouchPhase.Stationary);
 			yield return One(at, TouchPhase.Ended);
+		}
+
+		// One finger moved by (dx, dy), or two fingers spread by d, from the screen's middle in ten steps.
+		static IEnumerable<Touch[]> Fingers(string[] parts)
+		{
+			float[] n = parts.Skip(1).Select(a => float.Parse(a, CultureInfo.InvariantCulture)).ToArray();
+			Vector2 middle = new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
+			Vector2 step = parts[0] == "pan" ? new Vector2(n[0], n[1]) * 0.1f : new Vector2(n[0] / 20f, 0f);
+			Vector2 apart = parts[0] == "pan" ? Vector2.zero : new Vector2(100f, 0f);
+			for (int i = 0; i <= 11; i++)
+			{
+				TouchPhase phase = i == 0 ? TouchPhase.Began : i == 11 ? TouchPhase.Ended : TouchPhase.Moved;
+				Vector2 shift = step * Math.Min(i, 10);
+				Vector2 delta = phase == TouchPhase.Moved ? step : Vector2.zero;
+				Touch first = new Touch { fingerId = 0, position = middle + apart + shift, deltaPosition = delta, phase = phase };
+				yield return parts[0] == "pan" ? new[] { first }
+					: new[] { first, new Touch { fingerId = 1, position = middle - apart - shift, deltaPosition = -delta, phase = phase } };
+			}
 		}
 
 		static Touch[] One(Vector2 position, TouchPhase phase)

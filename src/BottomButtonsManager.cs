@@ -229,6 +229,15 @@ public class BottomButtonsManager : Window
 		buttonsToShow = butons;
 	}
 
+	/// <summary>
+	/// Opening the bar draws the buttons stored by ChangeButtomButtonsWindow.
+	/// </summary>
+	public override void OpenWindow ()
+	{
+		base.OpenWindow ();
+		ShowButtons (buttonsToShow);
+	}
+
 	public void ShowButtons (params int[] buttonsIds)
 	{
 		if (SingletonMonoBehaviour<VisitManager>.Instance.isVisiting || (lastSelectedBuilding != null && lastSelectedBuilding.Destroyed))

@@ -1,12 +1,51 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 using EShopCategory = LanguageKeys.EShopCategory;
+using Item = GameServer.Item;
 
 namespace Game.Tests
 {
 	public class VillageBuildingTests
 	{
+		static string[] Shown() { return BottomButtonsManager.Instance.bottomButtons.Where(b => b.isActive).Select(b => b.name).ToArray(); }
+
+		static T Live<T>(int id) where T : Building { return UnityEngine.Object.FindObjectsOfType<T>().First(b => b.id == id); }
+
+		static Item Server(GameFixture game, int type) { return game.Player.Buildings.Last(b => b.Type == type); }
+
+		// The player's headquarters at that level and gold and oil to spend, as the next start reads them.
+		static void Grow(GameFixture game, int hqLevel, int gold)
+		{
+			lock (game.Server.Sync)
+			{
+				GameServer.Player p = game.Player;
+				p.Buildings.First(b => b.Type == 18).Level = hqLevel;
+				p.Gold = p.Elixir = gold;
+			}
+			game.Start();
+			game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
+		}
+
+		// Puts both clocks forward, as if the seconds had passed.
+		static void Wait(int seconds)
+		{
+			GameServer.Reply.Skew += seconds;
+			UserData.Instance.serverTimestamp += seconds;
+		}
+
+		// From the shop's card to the OK button: the new object stands at the cell given.
+		static void Place(GameFixture game, string category, string item, string type, int x, int z)
+		{
+			game.Tap("HeadUpDisplay.OnShopButtonClick");
+			game.Tap("ShopScreen.OpenOneShopItem " + category + " " + item);
+			game.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ShopItemLocationObject>().Length > 0);
+			game.Tap("ShopItemLocationObject.OnCardClickUI");
+			game.Tap("drag " + type + "#0 " + x + " " + z);
+			game.Tap("PlaneButton#OK.Click");
+		}
+
 		[Fact]
 		public void ShopCatalogueListsTheCardsOfStaticData()
 		{
@@ -22,6 +61,85 @@ namespace Game.Tests
 				Assert.Equal(3, ShopHandler.GetItems(EShopCategory.CategoryShields).Count);
 				Assert.Contains(ShopHandler.GetItems(EShopCategory.CategoryTreasures), c => c.IsPaid);
 				Assert.False(string.IsNullOrEmpty(shop.GetDecorationSettings(SceneBuilder.DecorationTypeID.AloeVera, UserData.isNinjaFaction).DecorCardBundle));
+			}
+		}
+
+		// Jobs 13, 15 and 14 for a building: select, the bar, pan, zoom, drag and drop.
+		[Fact]
+		public void ATouchSelectsTheBarShowsItsButtonsAndADragMovesIt()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				int hq = Server(game, 18).Id, mine = Server(game, 1).Id;
+				game.Tap("touch Headquarter#" + hq);
+				Assert.Equal(IsometricObject.MovementState.isSelected, Live<Headquarter>(hq).MovementStateProperty);
+				Assert.Equal(new[] { "Info", "Upgrade" }, Shown());
+				game.Tap("touch Mine#" + mine);
+				Assert.Same(Live<Mine>(mine), BottomButtonsManager.Instance.lastSelectedBuilding);
+				Assert.Contains("Boost", Shown());
+
+				Camera camera = Camera.main;
+				Vector3 at = camera.transform.localPosition;
+				float size = camera.orthographicSize;
+				game.Tap("pan 200 100");
+				game.RunUntil(() => camera.transform.localPosition != at);
+				game.Tap("zoom 300");
+				Assert.True(camera.orthographicSize < size);
+
+				game.Tap("drag Headquarter#" + hq + " 6 24");
+				game.RunUntil(() => Server(game, 18).X == 7);
+				Assert.Equal(25, Server(game, 18).Y);
+				Assert.Same(Live<Headquarter>(hq), IsometricObject.mapArray[6, 24]);
+			}
+		}
+
+		// Jobs 16, 14 and 17: a cannon, a trap and a decoration from the shop, moved; a placement cancelled.
+		[Fact]
+		public void PlacingFromTheShopBuildsAndPaysAndPlacedObjectsMove()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				Grow(game, 5, 3000);
+				int gold = game.Player.Gold;
+				Place(game, "CategoryDefenses", "CannonTower", "CannonTower", 6, 24);
+				game.RunUntil(() => game.Player.Buildings.Any(b => b.Type == 5));
+				Item cannon = Server(game, 5);
+				Assert.Equal(gold - 250, game.Player.Gold);
+				game.RunUntil(() => UserData.Instance.CurrentGold == gold - 250);
+				CannonTower tower = Live<CannonTower>(cannon.Id);
+				Assert.True(tower.isBeingBuild);
+				game.RunUntil(() => IsometricObject.mapArray[6, 24] == tower, 3);
+				Wait(10);
+				game.RunUntil(() => !tower.isBeingBuild && Server(game, 5).Level == 1);
+
+				int traps = game.Player.Traps.Count, decorations = game.Player.Decorations.Count;
+				Place(game, "CategoryDefenses", "1", "BombTrap", 10, 24);
+				game.RunUntil(() => game.Player.Traps.Count > traps);
+				Place(game, "CategoryDecorations", "1", "Decoration", 12, 24);
+				game.RunUntil(() => game.Player.Decorations.Count > decorations);
+				int trap = game.Player.Traps.Last().Id, decoration = game.Player.Decorations.Last().Id;
+				Assert.Equal(gold - 250 - 400 - 1000, game.Player.Gold);
+
+				game.Tap("drag BombTrap#" + trap + " 10 27");
+				game.RunUntil(() => game.Player.Traps.Last().Y == 28);
+				game.Tap("drag Decoration#" + decoration + " 12 27");
+				game.RunUntil(() => game.Player.Decorations.Last().Y == 28);
+				Assert.Same(Live<Decoration>(decoration), IsometricObject.mapArray[12, 27]);
+				Assert.Null(IsometricObject.mapArray[12, 24]);
+
+				int buildings = game.Player.Buildings.Count;
+				game.Tap("HeadUpDisplay.OnShopButtonClick");
+				game.Tap("ShopScreen.OpenOneShopItem CategoryResources GoldMine");
+				game.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ShopItemLocationObject>().Length > 0);
+				game.Tap("ShopItemLocationObject.OnCardClickUI");
+				game.Tap("touch Headquarter#" + Server(game, 18).Id);
+				Assert.NotNull(SceneBuilder.BuildBuilding.activeBuilding);
+				game.Tap("PlaneButton#Cancel.Click");
+				Assert.Null(SceneBuilder.BuildBuilding.activeBuilding);
+				Assert.Equal(buildings, game.Player.Buildings.Count);
+				Assert.Equal(gold - 1650, game.Player.Gold);
 			}
 		}
 	}

@@ -1,0 +1,59 @@
+// The village's building part (jobs 13-29): the bottom action bar with its buttons, the OK and
+// Cancel buttons over a building being placed, the effect of a finished construction, and the
+// upgrade, info and visit windows.
+using UnityEngine;
+
+namespace Host
+{
+	public static partial class Scenes
+	{
+		// The bar's buttons by index, as BottomButtonsManager reads them; the name picks the label.
+		static readonly string[] BottomButtonNames =
+		{
+			"Info", "Clear", "Upgrade", "Boost", "Train", "Collect", "RequestTroops", "SelectRow", "ReArm", "BoostAll",
+			"Button10", "RotateRow", "Clan", "Cancel", "FinishNow", "Research", "CreateSpells", "Rebuild",
+			"UpgradeRow", "Sell", "BoostTime", "RebuildQuaravel", "Button22", "RearmAll",
+		};
+
+		static partial void BuildingWindows(WindowsManager windows, string scene)
+		{
+			Effect(EEffectType.BuildUpgradeComplete, typeof(BuildUpgradeCompleteEffect));
+			if (scene != "GameScene") return;
+			BottomButtonsManager bar = UnityEngine.Object.FindObjectsOfType<BottomButtonsManager>()[0];
+			windows.bottomBuildingPanel = bar;
+			bar.bottomButtons = new System.Collections.Generic.List<BottomButton>();
+			foreach (string name in BottomButtonNames)
+				bar.bottomButtons.Add(Add<BottomButton>(name, bar.transform, false));
+			PlacingButtons(UnityEngine.Object.FindObjectsOfType<BuildingsPartsCollection>()[0].ButtonsPrefab.GetComponent<BuildingButtons>());
+		}
+
+		// The effect a finished construction or upgrade shows (unless another part has put it there).
+		static void Effect(EEffectType type, System.Type script)
+		{
+			EffectPool pool = UnityEngine.Object.FindObjectsOfType<EffectPool>()[0];
+			if (pool.Effectslist == null) pool.Effectslist = new System.Collections.Generic.List<CPoolListObject>();
+			if (pool.Effectslist.Exists(e => e.EffectType == type)) return;
+			MPoolObject effect = (MPoolObject)Engine.CreatePrefab(type.ToString(), script).GetComponent(script);
+			pool.Effectslist.Add(new CPoolListObject { EffectObject = effect, EffectType = type });
+		}
+
+		// The OK and Cancel 3D buttons over a building being placed, named so a tap can pick them
+		// ("PlaneButton#OK.Click").
+		static void PlacingButtons(BuildingButtons buttons)
+		{
+			// In front of the building, clear of the touch box it is dragged by.
+			Set(buttons, "DefaultOffsetByZ", -4f);
+			foreach (string field in new[] { "OK", "Cancel" })
+			{
+				GameObject go = Engine.CreatePrefab(field, typeof(MeshRenderer), typeof(BoxCollider), typeof(PlaneButton));
+				go.tag = "3DButton";
+				go.transform.SetParent(buttons.transform);
+				go.transform.localPosition = new Vector3(field == "OK" ? -1f : 1f, 0f, 0f);
+				PlaneButton button = go.GetComponent<PlaneButton>();
+				UnityEngine.Object.DestroyImmediate(button.collider.gameObject); // the blank placeholder
+				button.collider = go.GetComponent<BoxCollider>();
+				Set(buttons, field, button);
+			}
+		}
+	}
+}
