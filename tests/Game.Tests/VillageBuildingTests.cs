@@ -28,6 +28,15 @@ namespace Game.Tests
 			game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
 		}
 
+		// The lowest free square of that size on the map from row z0 up, a cell from the field's edge.
+		static (int x, int z) Free(int size, int z0 = 1)
+		{
+			for (int z = z0; z < 39 - size; z++)
+				for (int x = 1; x < 39 - size; x++)
+					if (Enumerable.Range(0, size * size).All(i => IsometricObject.mapArray[x + i % size, z + i / size] == null)) return (x, z);
+			throw new InvalidOperationException("the map is full");
+		}
+
 		// Puts both clocks forward, as if the seconds had passed.
 		static void Wait(int seconds)
 		{
@@ -87,10 +96,11 @@ namespace Game.Tests
 				game.Tap("zoom 300");
 				Assert.True(camera.orthographicSize < size);
 
-				game.Tap("drag Headquarter#" + hq + " 6 24");
-				game.RunUntil(() => Server(game, 18).X == 7);
-				Assert.Equal(25, Server(game, 18).Y);
-				Assert.Same(Live<Headquarter>(hq), IsometricObject.mapArray[6, 24]);
+				var to = Free(4);
+				game.Tap("drag Headquarter#" + hq + " " + to.x + " " + to.z);
+				game.RunUntil(() => Server(game, 18).X == to.x + 1);
+				Assert.Equal(to.z + 1, Server(game, 18).Y);
+				Assert.Same(Live<Headquarter>(hq), IsometricObject.mapArray[to.x, to.z]);
 			}
 		}
 
@@ -103,31 +113,36 @@ namespace Game.Tests
 				game.JoinTheWar();
 				Grow(game, 5, 3000);
 				int gold = game.Player.Gold;
-				Place(game, "CategoryDefenses", "CannonTower", "CannonTower", 6, 24);
+				var at = Free(3);
+				Place(game, "CategoryDefenses", "CannonTower", "CannonTower", at.x, at.z);
 				game.RunUntil(() => game.Player.Buildings.Any(b => b.Type == 5));
 				Item cannon = Server(game, 5);
 				Assert.Equal(gold - 250, game.Player.Gold);
 				game.RunUntil(() => UserData.Instance.CurrentGold == gold - 250);
 				CannonTower tower = Live<CannonTower>(cannon.Id);
 				Assert.True(tower.isBeingBuild);
-				game.RunUntil(() => IsometricObject.mapArray[6, 24] == tower, 3);
+				game.RunUntil(() => IsometricObject.mapArray[at.x, at.z] == tower, 3);
 				Wait(10);
 				game.RunUntil(() => !tower.isBeingBuild && Server(game, 5).Level == 1);
 
 				int traps = game.Player.Traps.Count, decorations = game.Player.Decorations.Count;
-				Place(game, "CategoryDefenses", "1", "BombTrap", 10, 24);
-				game.RunUntil(() => game.Player.Traps.Count > traps);
-				Place(game, "CategoryDecorations", "1", "Decoration", 12, 24);
+				at = Free(1);
+				Place(game, "CategoryDefenses", "1", "BombTrap", at.x, at.z);
+				game.RunUntil(() => game.Player.Traps.Count > traps && IsometricObject.mapArray[at.x, at.z] is BombTrap);
+				var from = Free(1);
+				Place(game, "CategoryDecorations", "1", "Decoration", from.x, from.z);
 				game.RunUntil(() => game.Player.Decorations.Count > decorations);
 				int trap = game.Player.Traps.Last().Id, decoration = game.Player.Decorations.Last().Id;
 				Assert.Equal(gold - 250 - 400 - 1000, game.Player.Gold);
 
-				game.Tap("drag BombTrap#" + trap + " 10 27");
-				game.RunUntil(() => game.Player.Traps.Last().Y == 28);
-				game.Tap("drag Decoration#" + decoration + " 12 27");
-				game.RunUntil(() => game.Player.Decorations.Last().Y == 28);
-				Assert.Same(Live<Decoration>(decoration), IsometricObject.mapArray[12, 27]);
-				Assert.Null(IsometricObject.mapArray[12, 24]);
+				at = Free(1, 12);
+				game.Tap("drag BombTrap#" + trap + " " + at.x + " " + at.z);
+				game.RunUntil(() => game.Player.Traps.Last().X == at.x + 1 && game.Player.Traps.Last().Y == at.z + 1);
+				at = Free(1, 12);
+				game.Tap("drag Decoration#" + decoration + " " + at.x + " " + at.z);
+				game.RunUntil(() => game.Player.Decorations.Last().X == at.x + 1 && game.Player.Decorations.Last().Y == at.z + 1);
+				Assert.Same(Live<Decoration>(decoration), IsometricObject.mapArray[at.x, at.z]);
+				Assert.Null(IsometricObject.mapArray[from.x, from.z]);
 
 				int buildings = game.Player.Buildings.Count;
 				game.Tap("HeadUpDisplay.OnShopButtonClick");
