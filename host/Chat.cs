@@ -11,6 +11,18 @@ namespace Host
 		{
 			if (scene != "GameScene") return;
 			ChatPanel(windows);
+			if (windows.popUpWindow == null) windows.popUpWindow = Add<PopUpWindow>("PopUpWindow", windows.transform, false);
+			windows.profileWindow = ProfileWindow(windows);
+		}
+
+		// The profile of a player: avatar, and the achievements list with its row prefab.
+		static UserProfileScreen ProfileWindow(WindowsManager windows)
+		{
+			UserProfileScreen profile = Add<UserProfileScreen>("UserProfileScreen", windows.transform, false);
+			Own<QuaravelUserAvatar>(profile, "_userAvatar");
+			AchievementsUI achievements = Own<AchievementsUI>(profile, "_achControl");
+			Set(achievements, "_elementPrefab", Engine.CreatePrefab("AchievementRow", typeof(AchievementElement)).GetComponent<AchievementElement>());
+			return profile;
 		}
 
 		// The sliding chat panel: its tabs with the global, clan and group chat pages (all three shown,

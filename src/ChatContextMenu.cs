@@ -209,6 +209,11 @@ public class ChatContextMenu : ChatPopup
         }
 
         LastMSG = clan;
+        // The buttons act on the player of the message tapped.
+        userId = LastMSG.chatMessage.user_id;
+        clanId = LastMSG.chatMessage.clan_id;
+        int tapped = userId;
+        SingletonMonoBehaviour<ClientServerManager>.Instance.GetQuaravelId(tapped, pid => { if (userId == tapped) quaravelId = pid; });
 
         // Own messages get no context menu; only the donate popup is closed.
         if (LastMSG.chatMessage.user_id == SingletonMonoBehaviour<UserData>.Instance.UserId)
@@ -298,7 +303,7 @@ public class ChatContextMenu : ChatPopup
     {
         if (!ValidateUser()) return;
 
-        ClanWindow cwd = WindowsManager.findInstance.ShowCreateClanPanel(LastMSG.chatMessage.clan_id, true);
+        ClanWindow cwd = WindowsManager.findInstance.ShowCreateClanPanel(clanId, true);
         TabPanel.Instance.backButton.interactable = false;
         TabPanel.Instance.UpdateTabsAfterJoiningClan();
 
@@ -315,7 +320,7 @@ public class ChatContextMenu : ChatPopup
         if (SingletonMonoBehaviour<UserData>.Instance.faction == Helper.FactionServerToClient(LastMSG.chatMessage.user_faction))
         {
             SingletonMonoBehaviour<ClientServerManager>.Instance.ClanInviteSend(
-                LastMSG.chatMessage.user_id, string.Empty,
+                userId, string.Empty,
                 (result) =>
                 {
                 });

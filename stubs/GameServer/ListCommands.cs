@@ -149,7 +149,8 @@ namespace GameServer
 		JsonObject UserContext(Request r)
 		{
 			Me(r);
-			var other = state.Find(r.Int("quaravel_id"));
+			string qid = r.Str("quaravel_id").Trim();
+			var other = state.Players.Values.FirstOrDefault(p => p.QuaravelId == qid && qid != "0");
 			if (other == null) throw new Fail(215, "unknown user");
 			var reply = Reply.Ok();
 			reply["user_model"] = new JsonObject { ["id"] = other.Id, ["clan_id"] = other.ClanId };

@@ -118,5 +118,112 @@ namespace Game.Tests
 				Assert.True(sdk.Chat.IsViewVisible(Quaravel.ChatViewType.kChatViewTypeGroupChat));
 			}
 		}
+
+		[Fact]
+		public void AMessagesMenuOpensTheProfileAndTheClanReportsAndAddsAFriend()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				GameServer.Player author;
+				GameServer.Clan clan;
+				lock (game.Server.Sync)
+				{
+					GameServer.ClanRecord line = game.Server.State.GlobalChat.First(l => l.Message == "Looking for clan members");
+					author = game.Server.State.Find(line.UserId);
+					clan = game.Server.State.Clans[author.ClanId];
+				}
+				ChatPageGlobal global = Live<ChatPageGlobal>();
+				ChatContextMenu menu = Live<ChatContextMenu>();
+				GameObject body = ((RectTransform)Host.Scenes.Get(menu, "Body")).gameObject;
+				game.Tap("ChatScreen.OnChatButtonClickUI");
+				game.RunUntil(() => Rows(global).Any(r => r.chatMessage.user_id == author.Id));
+				ChatMessageElement row = Rows(global).First(r => r.chatMessage.user_id == author.Id);
+
+				// 102: the menu of the message tapped; its profile (111: user_get), its clan, a report.
+				row.OnMessageClickUI();
+				Assert.True(body.activeSelf);
+				Assert.Equal(author.Name, ((Text)Host.Scenes.Get(menu, "_userName")).text);
+				game.Tap("ChatContextMenu.OnProfileUI");
+				UserProfileScreen profile = (UserProfileScreen)WindowsManager.findInstance.profileWindow;
+				Assert.True(profile.gameObject.activeSelf);
+				Text name = (Text)Host.Scenes.Get(profile, "_playerNameText");
+				game.RunUntil(() => name.text == author.Name);
+				Assert.Equal(clan.Name, ((Text)Host.Scenes.Get(profile, "_playerClanText")).text);
+				Assert.Equal(author.Trophies.ToString(), ((Text)Host.Scenes.Get(profile, "_playerTrophiesCount")).text);
+				game.Tap("UserProfileScreen.OnCloseClickUI");
+				Assert.False(profile.gameObject.activeSelf);
+
+				row.OnMessageClickUI();
+				game.Tap("ChatContextMenu.OnReportPlayerUI");
+				Assert.False(body.activeSelf);
+				Assert.Equal(new[] { author.QuaravelId }, QuaravelManager.GetQuaravelConnect.ReportedUsers);
+
+				// 103: a friend request to the author: the SDK's contact request and the server's count.
+				// A new player signed up quickly; he verifies his account from the clan chat page first.
+				game.Tap("ChatPageClan.OnQuaravelConnect");
+				game.RunUntil(() => QuaravelManager.Instance.IsUserVerified());
+				row.OnMessageClickUI();
+				game.Tap("ChatContextMenu.OnInviteFriendUI");
+				game.RunUntil(() => game.Player.FriendRequests == 1);
+				List<Quaravel.User> contacts = null;
+				QuaravelManager.GetQuaravelConnect.Users.GetLocalUserContacts().Wait(c => contacts = c);
+				Assert.Single(contacts);
+
+				row.OnMessageClickUI();
+				game.Tap("ChatContextMenu.OnViewClanUI");
+				game.RunUntil(() => MyClanTab.Instance != null && MyClanTab.Instance.gameObject.activeInHierarchy && MyClanTab.Instance.clanName.text == clan.Name);
+			}
+		}
+
+		[Fact]
+		public void AGroupChatMembersMenuActsOnThatMemberAndMyOwnProfileShows()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				GameServer.Player author, other;
+				GameServer.Clan jade;
+				lock (game.Server.Sync)
+				{
+					author = game.Server.State.Find(game.Server.State.GlobalChat.First(l => l.Message == "Looking for clan members").UserId);
+					jade = game.Server.State.Clans.Values.First(c => c.Name == "Jade Garden");
+					other = game.Server.State.Find(jade.LeaderId);
+				}
+				ChatPageGlobal global = Live<ChatPageGlobal>();
+				game.Tap("ChatScreen.OnChatButtonClickUI");
+				game.RunUntil(() => Rows(global).Any(r => r.chatMessage.user_id == author.Id));
+
+				// A message tapped, then a member's profile in the group chat view: the menu acts on
+				// that member (user_context), not on the message tapped before.
+				Rows(global).First(r => r.chatMessage.user_id == author.Id).OnMessageClickUI();
+				game.Tap("ChatContextMenu.ShowForGroupChat " + other.QuaravelId);
+				UserProfileScreen profile = (UserProfileScreen)WindowsManager.findInstance.profileWindow;
+				Text name = (Text)Host.Scenes.Get(profile, "_playerNameText");
+				game.RunUntil(() => ((Button)Host.Scenes.Get(Live<ChatContextMenu>(), "_profileButton")).gameObject.activeSelf);
+				game.Tap("ChatContextMenu.OnProfileUI");
+				game.RunUntil(() => name.text == other.Name);
+				game.Tap("UserProfileScreen.OnCloseClickUI");
+				game.Tap("ChatContextMenu.ShowForGroupChat " + other.QuaravelId);
+				game.Tap("ChatContextMenu.OnViewClanUI");
+				game.RunUntil(() => MyClanTab.Instance != null && MyClanTab.Instance.gameObject.activeInHierarchy && MyClanTab.Instance.clanName.text == jade.Name);
+				WindowsManager.findInstance.CloseCreateClanWindow();
+
+				// A member with no game account: the menu explains it in a popup and opens no profile.
+				game.Tap("ChatContextMenu.ShowForGroupChat 777777");
+				game.RunUntil(() => (int)Host.Scenes.Get(Live<ChatContextMenu>(), "userId") == -1);
+				game.Tap("ChatContextMenu.OnProfileUI");
+				Assert.True(WindowsManager.findInstance.popUpWindow.gameObject.activeSelf);
+				Assert.False(profile.gameObject.activeSelf);
+
+				// 111: my own profile from the HUD (user_get for my id).
+				WindowsManager.findInstance.ClosePopupWindow();
+				game.Tap("HeadUpDisplay.OnUserInfoClick");
+				Assert.True(profile.gameObject.activeSelf);
+				// A new player has no name yet: the profile names him by his id.
+				game.RunUntil(() => name.text == "User " + game.Player.Id);
+				Assert.Equal(game.Player.Level.ToString(), ((Text)Host.Scenes.Get(profile, "_playerLevelText")).text);
+			}
+		}
 	}
 }

@@ -44,6 +44,9 @@ namespace Quaravel
 		private readonly List<int> _achievements = new List<int>();
 		private readonly Dictionary<string, Group> _groups = new Dictionary<string, Group>();
 
+		/// <summary>Not part of the SDK: the ids of the users reported so far, for tests to read.</summary>
+		public readonly List<string> ReportedUsers = new List<string>();
+
 		public ConnectUsers Users { get; private set; }
 		public ConnectChat Chat { get; private set; }
 		public ConnectAnalytics Analytics { get; private set; }

@@ -54,6 +54,7 @@ namespace Quaravel
 
 		public void Report(string messageKey, string groupId)
 		{
+			_connect.ReportedUsers.Add(_userId);
 			Connect.Log("Report user " + _userId + " in group " + groupId + ": " + messageKey);
 		}
 	}
