@@ -15,9 +15,11 @@ namespace Host
 			Sprite[] textures = (Sprite[])Get(debris, "_textures");
 			if (textures == null || textures.Length == 0) Set(debris, "_textures", Sprites(1));
 
+			if (scene == "WarScene") SpellCircles();
 			if (scene == "GameScene")
 			{
-				// A building's body on layer 11, which splash damage and spells find and touches pass through.
+				// A building's body (its battle collider) is on layer 11, which splash damage and spells
+				// find and touches pass through.
 				foreach (BuildingForScene b in ((SceneBuilder)UnityEngine.Object.FindObjectOfType(typeof(SceneBuilder))).buildingsForScene)
 				{
 					// A blank look per level, which hits and effects are placed by (storages have theirs).
@@ -27,12 +29,7 @@ namespace Host
 						visuals._ninjaLevelTextures = LevelTextures(visuals, typeof(BuildingLevelTexture), LevelsOf(b.typeId));
 						visuals._pirateLevelTextures = LevelTextures(visuals, typeof(BuildingLevelTexture), LevelsOf(b.typeId));
 					}
-					if (b.prefab.GetComponent<Collider>() != null) continue;
 					b.prefab.layer = 11;
-					int size = b.prefab.GetComponent<Building>().size;
-					BoxCollider body = b.prefab.AddComponent<BoxCollider>();
-					body.center = new Vector3(size * 0.5f, 0.5f, size * 0.5f);
-					body.size = new Vector3(size, 1f, size);
 				}
 				// "Cannot attack" and the like (another part may add it too).
 				if (UnityEngine.Object.FindObjectOfType(typeof(MessagesManager)) == null) Add<MessagesManager>("MessagesManager", windows.transform);
@@ -62,6 +59,21 @@ namespace Host
 			}
 			Set(maps, "elements", elements);
 			Set(maps, "elementsBg", Children(maps.transform, "Background", 5, true));
+		}
+
+		// The circle a cast spell shows, from Resources/Spells: its first child marks an area, the
+		// second a building (a Rally on a building).
+		static void SpellCircles()
+		{
+			foreach (string spell in new[] { "SpellRejuvenatingWind", "SpellSmokeBomb", "SpellFerocity", "SpellProtection",
+				"SpellCannonBarrage", "SpellDrunkenRage", "SpellRally", "SpellXMarksTheSpot" })
+			{
+				if (Resources.Load("Spells/" + spell, typeof(GameObject)) != null) continue;
+				GameObject circle = Engine.CreatePrefab(spell);
+				foreach (string child in new[] { "Area", "Building" })
+					Engine.CreatePrefab(child, typeof(SpriteRenderer)).transform.SetParent(circle.transform);
+				Resources.RegisterAsset("Spells/" + spell, circle);
+			}
 		}
 	}
 }

@@ -51,9 +51,10 @@ public class HitManager : SingletonMonoBehaviour<HitManager>
 		
 		isCreated = true;
 
-		// Only the mine event is subscribed here, while OnDestroy also removes handlers for hit
-		// and spell events.
+		// The hit events are not subscribed here, while OnDestroy also removes handlers for them.
 		Mine.collectedEvent += new Action<Building, float, Color>(Mine_collectedEvent);
+		SpellBase.warriorAffectedBySpellEvent += new Action<Warrior, string, Color>(Warrior_affectedBySpellEvent);
+		SpellBase.customAffectedBySpellEvent += new Action<CustomParams>(CustomPos_affectedBySpellEvent);
 	}
 
 	void Building_hitInWarEvent(Building obj, float damage)

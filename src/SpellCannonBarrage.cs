@@ -70,38 +70,42 @@ public class SpellCannonBarrage : SpellBase
 		{
 			for (int j = 0; j < buildingsInArea.Count; j++)
 			{
+				// A wall that falls is removed from the scene at once.
+				if (buildingsInArea[j] == null)
+				{
+					continue;
+				}
 				bool damageSet = false;
-				float x = buildingsInArea.ElementAt(j).transform.position.x;
-				float y = buildingsInArea.ElementAt(j).transform.position.y;
+				Vector3 position = buildingsInArea[j].transform.position;
+				float x = position.x;
+				float z = position.z;
 				float damage = -1f;
-				// _firstBombDropped is set after the first building, so only that one gets banded
-				// damage and every other building gets _damagePerStrike.
+				// The first strike's damage is banded by distance; later strikes deal _damagePerStrike.
 				if (!_firstBombDropped)
 				{
 					// The thresholds are the squared band edges, 33² = 1089, 66² = 4356 and 100² =
 					// 10000. A building beyond 100 keeps damage -1.
-					if (!damageSet && (x - spawnPosition.x) * (x - spawnPosition.x) + (y - spawnPosition.y) * (y - spawnPosition.y) <= 1089f)
+					if (!damageSet && (x - spawnPosition.x) * (x - spawnPosition.x) + (z - spawnPosition.z) * (z - spawnPosition.z) <= 1089f)
 					{
 						damage = staticData.damage_radius_0_33;
 						damageSet = true;
 					}
-					if (!damageSet && (x - spawnPosition.x) * (x - spawnPosition.x) + (y - spawnPosition.y) * (y - spawnPosition.y) <= 4356f)
+					if (!damageSet && (x - spawnPosition.x) * (x - spawnPosition.x) + (z - spawnPosition.z) * (z - spawnPosition.z) <= 4356f)
 					{
 						damage = staticData.damage_radius_34_66;
 						damageSet = true;
 					}
-					if (!damageSet && (x - spawnPosition.x) * (x - spawnPosition.x) + (y - spawnPosition.y) * (y - spawnPosition.y) <= 10000f)
+					if (!damageSet && (x - spawnPosition.x) * (x - spawnPosition.x) + (z - spawnPosition.z) * (z - spawnPosition.z) <= 10000f)
 					{
 						damage = staticData.damage_radius_67_100;
 						damageSet = true;
 					}
-					_firstBombDropped = true;
 				}
 				else
 				{
 					damage = _damagePerStrike;
 				}
-				// Destroyed buildings are skipped, but they still stay in the list.
+				// Other destroyed buildings are skipped, but they still stay in the list.
 				if (buildingsInArea[j].health > 0f)
 				{
 					DamageData damageData = default(DamageData);
@@ -109,10 +113,11 @@ public class SpellCannonBarrage : SpellBase
 					damageData.type = DamageData.DAMAGE_TYPE.MAGIC;
 					DamageData got = damageData;
 					buildingsInArea[j].GotHit(got);
-					CustomParams customParams = new CustomParams(buildingsInArea[j].transform.position, damage.ToString(), Color.red, 20, 1f);
+					CustomParams customParams = new CustomParams(position, damage.ToString(), Color.red, 20, 1f);
 					OnCustomAffectedBySpellEvent(customParams);
 				}
 			}
+			_firstBombDropped = true;
 		}
 		base.Pulse();
 		if (currentPulseNumber >= numberOfPulses)

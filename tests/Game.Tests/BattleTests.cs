@@ -9,11 +9,12 @@ namespace Game.Tests
 	public class BattleTests
 	{
 		// A camp and trained barbarians on the server, then a new start that brings them to the village.
-		static void Army(GameFixture game, int barbarians)
+		static void Army(GameFixture game, int barbarians, int spell = 0)
 		{
 			lock (game.Server.Sync)
 			{
 				GameServer.Player p = game.Player;
+				if (spell != 0) p.Spells.Add(new GameServer.Item { Id = game.Server.State.NewId(), Type = spell });
 				game.Server.State.AddBuilding(p, 13, 1, 8, 14);
 				game.Server.State.AddBuilding(p, 3, 1, 8, 24);
 				for (int i = 0; i < barbarians; i++) p.Units.Add(new GameServer.Item { Id = game.Server.State.NewId(), Type = 1 });
@@ -199,6 +200,32 @@ namespace Game.Tests
 				game.RunUntil(() => LoadingCanvas.Instance.canStartLoading);
 				Assert.Equal(WarRegister.Instance.progressPercentage, game.Player.Singleplayer[1].Rating);
 				Assert.Empty(game.Player.Units);
+			}
+		}
+
+		[Fact]
+		public void ACannonBarrageStrikesTheBuildingsInItsCircle()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				Army(game, 1, (int)SpellTypeID.CannonBarrage);
+				FindOpponent(game);
+				GameServer.Player enemy = game.Server.State.Find(WarEnemyData.Instance.id);
+				GameServer.Item storage = enemy.Buildings.First(b => b.Type == 3), mine = enemy.Buildings.First(b => b.Type == 1);
+				Building storageOnMap = IsometricObject.mapArray[storage.X - 1, storage.Y - 1], mineOnMap = IsometricObject.mapArray[mine.X - 1, mine.Y - 1];
+
+				// 48: the spell picked and dropped between the gold storage and the mine; the server takes it.
+				game.Tap("BattleSpellElement.PressButton");
+				game.Tap("field 13 16.5");
+				game.RunUntil(() => game.Player.Spells.Count == 0);
+				Assert.True(WarController.Instance.warWasStarted);
+
+				// Its strikes land on both (S1: its hit texts do not throw); the first strike is banded for every building (S27).
+				game.RunUntil(() => storageOnMap.health < storageOnMap.totalHealth && mineOnMap.health < mineOnMap.totalHealth);
+				Run(5f);
+				float storageDamage = storageOnMap.totalHealth - storageOnMap.health;
+				Assert.Equal(storageDamage, mineOnMap.totalHealth - mineOnMap.health);
 			}
 		}
 	}
