@@ -237,26 +237,28 @@ namespace Game.Tests
 				game.Tap("ClanWindow.CreateClanButton");
 				game.RunUntil(() => UserData.Instance.clanId != 0);
 				int clanId = UserData.Instance.clanId;
-				GameServer.Player drifter = Other(game, "Drifter"), wanderer = Other(game, "Wanderer");
-				As(game, drifter, "clan_request_send", "clan_id", clanId.ToString(), "message", "Take me");
-				As(game, wanderer, "clan_request_send", "clan_id", clanId.ToString(), "message", "Me too");
+				GameServer.Player drifter = Other(game, "Drifter"), wanderer = Other(game, "Wanderer"), rover = Other(game, "Rover");
+				foreach (GameServer.Player p in new[] { drifter, wanderer, rover })
+					As(game, p, "clan_request_send", "clan_id", clanId.ToString(), "message", "Take me");
 				game.Tap("WindowsManager.CloseCreateClanWindow");
 
 				// 93 (chat row, S11): the requests' lines in the clan chat are accepted and declined by their ids.
 				game.Tap("ChatScreen.OnChatButtonClickUI");
 				List<ChatMessageElement> rows = (List<ChatMessageElement>)Host.Scenes.Get(ChatPageClan.instance, "_elements");
 				System.Func<string, ChatMessageElement> request = who => rows.FirstOrDefault(r => r.chatMessage.sys_message == 5 && r.chatMessage.user_name == who);
-				game.RunUntil(() => request("Drifter") != null && request("Wanderer") != null);
+				game.RunUntil(() => request("Drifter") != null && request("Wanderer") != null && request("Rover") != null);
 				GameObject block = (GameObject)Host.Scenes.Get(request("Drifter"), "_inviteContainer");
 				Assert.True(block.activeSelf);
 				request("Drifter").OnAcceptClickUI();
-				request("Wanderer").OnDeclineRequestClickUI();
-				game.RunUntil(() => !block.activeSelf && !((GameObject)Host.Scenes.Get(request("Wanderer"), "_inviteContainer")).activeSelf);
+				request("Wanderer").OnAcceptClickUI();
+				request("Rover").OnDeclineRequestClickUI();
+				game.RunUntil(() => !block.activeSelf && !((GameObject)Host.Scenes.Get(request("Rover"), "_inviteContainer")).activeSelf);
 				GameServer.Clan clan = ServerClan(game, "Storm_Riders");
 				lock (game.Server.Sync)
 				{
 					Assert.Equal(clanId, drifter.ClanId);
-					Assert.Equal(0, wanderer.ClanId);
+					Assert.Equal(clanId, wanderer.ClanId);
+					Assert.Equal(0, rover.ClanId);
 					Assert.Empty(clan.Requests);
 				}
 				game.Tap("ChatScreen.OnChatButtonClickUI");
@@ -281,8 +283,18 @@ namespace Game.Tests
 				MemberRow("Drifter").ShowPopup();
 				game.Tap("PopupController.OnKickOutButton");
 				game.Tap("PopUpWindow.ClickButton 0");
-				game.RunUntil(() => UserData.Instance.myClanInfo.clanMembers.Count == 1 && MemberRow("Drifter") == null);
+				game.RunUntil(() => UserData.Instance.myClanInfo.clanMembers.Count == 2 && MemberRow("Drifter") == null);
 				lock (game.Server.Sync) Assert.Equal(0, drifter.ClanId);
+
+				// The leader leaves: the clan stays, led by the member left.
+				game.Tap("ClanWindow.LeaveClanButton");
+				game.Tap("PopUpWindow.ClickButton 0");
+				game.RunUntil(() => UserData.Instance.clanId == 0);
+				lock (game.Server.Sync)
+				{
+					Assert.Equal(wanderer.Id, clan.LeaderId);
+					Assert.Equal(4, clan.Members.Single().Permission);
+				}
 			}
 		}
 		[Fact]
