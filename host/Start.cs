@@ -12,7 +12,34 @@ namespace Host
 		{
 			if (scene != "GameScene") return;
 			if (windows.popUpWindow == null) windows.popUpWindow = Add<PopUpWindow>("PopUpWindow", windows.transform, false);
+			// What is typed in the popup's field shows in its input text, which the name window reads.
+			if (windows.popUpWindow.inputField == null)
+				Own<InputField>(windows.popUpWindow, "inputField").textComponent = Own<Text>(windows.popUpWindow, "inputText");
 			Settings(windows);
+			Tutorial(windows);
+		}
+
+		// What the tutorial's commands show: the pointer arrow and hand, and the free-mode buttons in
+		// the HUD's left column (shown by "gui show Freemod_..." after "gui hideall").
+		static void Tutorial(WindowsManager windows)
+		{
+			PointerManager pointers = Add<PointerManager>("PointerManager", windows.transform);
+			Set(pointers, "arrow", new GameObject("PointerArrow"));
+			Set(pointers, "hand", new GameObject("PointerHand"));
+			((GameObject)Get(pointers, "arrow")).transform.SetParent(pointers.transform);
+			((GameObject)Get(pointers, "hand")).transform.SetParent(pointers.transform);
+			GameObject left = GameObject.Find("Left");
+			if (left == null)
+			{
+				left = new GameObject("Left");
+				left.transform.SetParent(windows.transform);
+			}
+			foreach (string button in new[] { "Freemod_SwitchFaction", "Freemod_Attack", "Freemod_ChooseFaction" })
+			{
+				GameObject go = new GameObject(button);
+				go.transform.SetParent(left.transform);
+				go.SetActive(false);
+			}
 		}
 
 		// The settings window: the news tab (shown first) and the settings tab, switched by the tab

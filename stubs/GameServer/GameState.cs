@@ -78,6 +78,8 @@ namespace GameServer
 		public readonly List<ClanRecord> GlobalChat = new List<ClanRecord>();
 		public readonly Dictionary<int, Fight> Fights = new Dictionary<int, Fight>();
 		public readonly Dictionary<int, JsonObject> EditedMaps = new Dictionary<int, JsonObject>();
+		/// <summary>New accounts start past the tutorial (tutorial_finish 1), as one that finished it elsewhere.</summary>
+		public bool TutorialDone;
 		/// <summary>A client older than this gets "update required" (103) at hi.</summary>
 		public int MinClientVersion;
 		readonly Random random = new Random(7);
@@ -118,6 +120,7 @@ namespace GameServer
 		public Player NewPlayer(bool bot = false)
 		{
 			var p = new Player { Id = NewId(), AuthKey = Guid.NewGuid().ToString("N"), Gold = 1000, Elixir = 1000, Gems = 500, Bot = bot };
+			if (TutorialDone && !bot) p.TutorialFinish = 1;
 			long now = Now();
 			AddBuilding(p, 18, 1, 19, 19);
 			AddBuilding(p, 19, 0, 25, 19);

@@ -8,7 +8,9 @@ namespace GameServer
 		{
 			int port = args.Length > 0 && int.TryParse(args[0], out var p) ? p : 8080;
 			string resources = args.Length > 1 ? args[1] : FindResources();
-			StandInServer.Start(port, resources);
+			StandInServer server = StandInServer.Start(port, resources);
+			// GAME_TUTORIAL_DONE=1: new accounts start past the tutorial, as the tests' player does.
+			server.State.TutorialDone = Environment.GetEnvironmentVariable("GAME_TUTORIAL_DONE") == "1";
 			Thread.Sleep(Timeout.Infinite);
 		}
 

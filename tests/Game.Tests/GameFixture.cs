@@ -20,6 +20,8 @@ namespace Game.Tests
 		{
 			string root = Program.FindRoot();
 			Server = StandInServer.Start(FreePort(), Path.Combine(root, "Resources"));
+			// The tests' player has finished the tutorial (StartPathsTests plays it with TutorialDone off).
+			Server.State.TutorialDone = true;
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl ?? Server.BaseUrl);
 			Persistent = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 			Start();

@@ -47,6 +47,7 @@ namespace Game.Tests
 				game.Tap("ServerConnectionErrorWindow.ReconnectButton");
 				game.RunUntil(() => Panel("_unreachableServerErrorPanel").activeSelf);
 				StandInServer later = StandInServer.Start(port, Path.Combine(Host.Program.FindRoot(), "Resources"));
+				later.State.TutorialDone = true;
 				try
 				{
 					game.Tap("ServerConnectionErrorWindow.ReconnectButton");
@@ -253,6 +254,119 @@ namespace Game.Tests
 				{
 					Application.systemLanguage = SystemLanguage.English;
 				}
+			}
+		}
+
+		static string Step { get { return TutorialManager.Instance.curentCommandName; } }
+
+		// A new player who has not played the tutorial joins: its first step sends him to the faction choice.
+		static void NewPlayerJoins(GameFixture game)
+		{
+			lock (game.Server.Sync) game.Server.State.TutorialDone = false;
+			GameObject join = Panel("_joinTheWarButton");
+			game.RunUntil(() => join.activeSelf);
+			game.Tap("Preloader.OnJoinTheWar");
+			game.RunUntil(() => Application.loadedLevelName == "SelectingFactionAndNameScene");
+		}
+
+		[Fact]
+		public void TheTutorialLeadsANewPlayerFromTheFactionToTheFirstBuildingWithItsProgressSynced()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				NewPlayerJoins(game);
+				// First step: the faction, tried locally (not yet sent).
+				game.RunUntil(() => game.Player.TutorialStep == 100);
+				game.Tap("FactionAndNameWindow.FactionButtonClick 1");
+				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene" && Step == "SelectGoldMine");
+				Assert.True(UserData.isPirateFaction);
+				Assert.Equal(0, game.Player.Faction);
+				game.RunUntil(() => game.Player.TutorialStep == 450);
+
+				// The arrow over the gold mine; tapping the mine goes on to the shop, where the hand points.
+				GameObject arrow = (GameObject)Host.Scenes.Get(Mine.Gold, "arrow");
+				Assert.True(arrow.activeSelf);
+				game.Tap("touch Mine#" + Mine.Gold.id);
+				game.RunUntil(() => Step == "GoToShop");
+				Assert.False(arrow.activeSelf);
+				GameObject hand = (GameObject)Host.Scenes.Get(PointerManager.Instance, "hand");
+				Assert.True(hand.activeSelf);
+				Assert.Equal(0.92f * (Screen.width - 1), hand.transform.position.x, 1);
+				game.RunUntil(() => game.Player.TutorialStep == 1505);
+
+				game.Tap("HeadUpDisplay.OnShopButtonClick");
+				game.RunUntil(() => Step == "SelectBuildingInShop");
+				Assert.False(hand.activeSelf);
+				game.RunUntil(() => game.Player.TutorialStep == 1506);
+				// The shop shows the cannon tower's card; picking it starts placing the tower.
+				game.RunUntil(() => Live<ShopItemLocationObject>() != null);
+				game.Tap("ShopItemLocationObject.OnCardClickUI");
+				game.RunUntil(() => Step == "StartBuild" && game.Player.TutorialStep == 1507);
+			}
+		}
+
+		[Fact]
+		public void FreeModeThenTheFinalFactionAndTheNameFinishTheTutorial()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				NewPlayerJoins(game);
+				game.Tap("FactionAndNameWindow.FactionButtonClick 1");
+				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene" && Step == "SelectGoldMine");
+				// Past the first battle (the step the game moves to, as after a lost connection).
+				TutorialManager.Instance.FixTutorial(6000);
+				Assert.True(TutorialManager.Instance.isFreemode());
+				Assert.True(GameObject.Find("Freemod_ChooseFaction").activeSelf);
+
+				// Free mode: switch faction, the village comes back in the other one, still in free mode.
+				game.Tap("HeadUpDisplay.OnChangeFactionClick");
+				game.RunUntil(() => Application.loadedLevelName == "LoadingScene");
+				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
+				Assert.True(UserData.isNinjaFaction);
+				Assert.True(TutorialManager.Instance.isFreemode());
+				game.RunUntil(() => GameObject.Find("Freemod_SwitchFaction") != null);
+
+				// Choose the faction for good: sent to the server this time.
+				game.Tap("HeadUpDisplay.OnSelectFactionClick");
+				game.RunUntil(() => Application.loadedLevelName == "SelectingFactionAndNameScene");
+				game.Tap("FactionAndNameWindow.FactionButtonClick 1");
+				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene" && Step == "EnterName");
+				game.RunUntil(() => game.Player.Faction == 1);
+
+				// The name: too short is refused with a message, then a good one is registered.
+				PopUpWindow popup = WindowsManager.findInstance.popUpWindow;
+				Assert.True(popup.gameObject.activeSelf);
+				game.Tap("PopUpWindow.SetCustomParams Send No Abc");
+				game.Tap("PopUpWindow.ClickButton 0");
+				Assert.True(popup.gameObject.activeSelf);
+				Assert.Equal("", game.Player.Name);
+				game.Tap("PopUpWindow.SetCustomParams Send No Shogun");
+				game.Tap("PopUpWindow.ClickButton 0");
+				game.RunUntil(() => !popup.gameObject.activeSelf && !TutorialManager.Instance.isTutorial());
+				game.RunUntil(() => game.Player.TutorialFinish == 1);
+				Assert.Equal("Shogun", game.Player.Name);
+
+				// The next start goes straight to the village.
+				game.Start();
+				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
+				Assert.False(TutorialManager.Instance.isTutorial());
+				Assert.Equal("Shogun", UserData.Instance.villageName);
+			}
+		}
+
+		[Fact]
+		public void FreeModeAttackStartsTheFirstSingleplayerBattleWithTheTutorialsTroops()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				NewPlayerJoins(game);
+				game.Tap("FactionAndNameWindow.FactionButtonClick 0");
+				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene" && Step == "SelectGoldMine");
+				TutorialManager.Instance.FixTutorial(6000);
+				game.Tap("HeadUpDisplay.OnAttackClick");
+				game.RunUntil(() => Application.loadedLevelName == "WarScene");
+				Assert.True(WarController.Instance.warIsSingleplayer);
+				Assert.True(TutorialManager.Instance.isFreemode());
 			}
 		}
 	}
