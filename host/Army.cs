@@ -26,6 +26,18 @@ namespace Host
 			SpellsWindow spells = Add<SpellsWindow>("SpellsWindow", parent, false);
 			Set(spells, "_itemPrefab", Item<SpellItem>("_buttonElements", "_inProgressElements", "_readyElements"));
 			windows.createSpellWindow = spells;
+
+			LaboratoryWindow laboratory = Add<LaboratoryWindow>("LaboratoryWindow", parent, false);
+			Set(laboratory, "_itemPrefab", Item<LaboratoryUpgradeItem>());
+			windows.troopsUpgradeWindow = laboratory;
+
+			UnitInfoWindow info = Add<UnitInfoWindow>("UnitInfoWindow", parent, false);
+			foreach (string group in new[] { "_infoElements", "_upgradeElements", "_spellElements" })
+				Set(info, group, Blanks(info, group));
+			// A portrait a unit type, by its id.
+			foreach (string portraits in new[] { "_unitImagesNinja", "_unitImagesPirates" })
+				Set(info, portraits, Blanks(info, portraits, Enum.GetValues(typeof(EUnitTypeID)).Length));
+			windows.unitInfoWindow = info;
 		}
 
 		// A list item prefab: its element groups (arrays of objects the item shows or hides) hold one blank each.
@@ -37,14 +49,17 @@ namespace Host
 			return prefab;
 		}
 
-		// One blank object of the array's element type, made as a part of the owner.
-		static Array Blanks(Component owner, string field)
+		// Blank objects of the array's element type, made as parts of the owner.
+		static Array Blanks(Component owner, string field, int count = 1)
 		{
 			Type element = FieldType(owner, field).GetElementType();
-			Array blanks = Array.CreateInstance(element, 1);
-			GameObject go = Engine.IsPrefab(owner.gameObject) ? Engine.CreatePrefab(field) : new GameObject(field);
-			go.transform.SetParent(owner.transform);
-			blanks.SetValue(element == typeof(GameObject) ? (object)go : go.AddComponent(element), 0);
+			Array blanks = Array.CreateInstance(element, count);
+			for (int i = 0; i < count; i++)
+			{
+				GameObject go = Engine.IsPrefab(owner.gameObject) ? Engine.CreatePrefab(field + i) : new GameObject(field + i);
+				go.transform.SetParent(owner.transform);
+				blanks.SetValue(element == typeof(GameObject) ? (object)go : go.AddComponent(element), i);
+			}
 			return blanks;
 		}
 

@@ -406,9 +406,8 @@ public class BuildingUpgradePanel : Window
                 upgradeManager.HideAll();
                 var level = building.level;
 
-                // Starts from index level + 1 instead of 0, so lower-indexed units are never
-                // checked. Unit levels are read from 1 up to and including GetLevelsCount().
-                for (int i = level + 1; i < StaticData.Instance.unitsStaticData.Count; i++)
+                // Unit levels are read from 1 up to and including GetLevelsCount().
+                for (int i = 0; i < StaticData.Instance.unitsStaticData.Count; i++)
                 {
                     for (int j = 1; j <= StaticData.Instance.unitsStaticData[i].GetLevelsCount(); j++)
                     {
@@ -426,7 +425,7 @@ public class BuildingUpgradePanel : Window
 
                 // Spell levels are read from 0 up to GetLevelsCount() - 1, a different range from
                 // the unit loop above.
-                for (int i = level + 1; i < StaticData.Instance.spellsStaticData.Count; i++)
+                for (int i = 0; i < StaticData.Instance.spellsStaticData.Count; i++)
                 {
                     for (int j = 0; j < StaticData.Instance.spellsStaticData[i].GetLevelsCount(); j++)
                     {

@@ -167,8 +167,8 @@ public class ResearcesManager : SingletonMonoBehaviour<ResearcesManager>
                 actionUnitList [0].UpdateLevel (unitResearces [currentUnitResearch.type].level);
             }
         }
-        // Sends level + 1 to the handlers; this throws if no handler is subscribed.
-        finishUnitResearch(currentUnitResearch.type, currentUnitResearch.level + 1);
+        // Sends level + 1 to the handlers, if any (the laboratory window listens while it is open).
+        if (finishUnitResearch != null) finishUnitResearch(currentUnitResearch.type, currentUnitResearch.level + 1);
         currentUnitResearch = null;
     }
 
@@ -272,8 +272,9 @@ public class ResearcesManager : SingletonMonoBehaviour<ResearcesManager>
     public void DoFinishResearchSpell()
     {
         // Unlike the unit path, the event fires before the timer is cleared, and the stored level
-        // is returned without the minus-one adjustment used for units.
-        finishSpellResearch(currentSpellResearch.type, currentSpellResearch.level + 1);
+        // is the current one (no minus-one adjustment as for units), so it rises to the researched one.
+        if (finishSpellResearch != null) finishSpellResearch(currentSpellResearch.type, currentSpellResearch.level + 1);
+        spellResearces[currentSpellResearch.type].level++;
         spellResearces[currentSpellResearch.type].productionTimeStamp = 0L;
         currentSpellResearch = null;
     }

@@ -1,6 +1,5 @@
 /// <summary>
-/// Finishes spell upgrades at once for a cost; it sends the same request as the all-spells instant
-/// finish command.
+/// Finishes spell upgrades at once for a cost.
 /// </summary>
 public class ServerSpellUpgradeFinishinstantCommand : ICommand {
     private NetworkButton networkButton;
@@ -21,8 +20,7 @@ public class ServerSpellUpgradeFinishinstantCommand : ICommand {
     
     public void Execute()
     {
-        // Same call as ServerInstantFinishCreateAllSpellsCommand with the same arguments.
-        SingletonMonoBehaviour<ClientServerManager>.Instance.InstantFinishCreateAllSpells(cost,  networkButton, callback); 
+        SingletonMonoBehaviour<ClientServerManager>.Instance.SpellUpgradeFinishinstant(networkButton, cost, callback);
     }
     
     public void UnExecute()

@@ -1,6 +1,5 @@
 /// <summary>
-/// Finishes unit upgrades at once for a cost, using the same server call as the spell instant
-/// finish commands.
+/// Finishes unit upgrades at once for a cost.
 /// </summary>
 public class ServerUnitUpgradeFinishinstantCommand : ICommand {
     private NetworkButton networkButton;
@@ -21,8 +20,7 @@ public class ServerUnitUpgradeFinishinstantCommand : ICommand {
     
     public void Execute()
     {
-        // Calls the all-spells instant finish, the same request as the spell commands.
-        SingletonMonoBehaviour<ClientServerManager>.Instance.InstantFinishCreateAllSpells(cost,  networkButton, callback);
+        SingletonMonoBehaviour<ClientServerManager>.Instance.UnitUpgradeFinishinstant(networkButton, cost, callback);
     }
     
     public void UnExecute()

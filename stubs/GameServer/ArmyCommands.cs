@@ -129,7 +129,7 @@ namespace GameServer
 		{
 			var p = Me(r);
 			int type = r.Int("unit_type_id");
-			if (p.UnitResearch != null) throw new Fail(1, "laboratory is busy");
+			if (p.UnitResearch != null || p.SpellResearch != null) throw new Fail(1, "laboratory is busy");
 			int target = p.UnitLevel(type) + 1;
 			var next = data.UnitLevel(type, target);
 			if (next == null) throw new Fail(1, "maximum level reached");
@@ -234,7 +234,7 @@ namespace GameServer
 		{
 			var p = Me(r);
 			int type = r.Int("spell_type_id");
-			if (p.SpellResearch != null) throw new Fail(1, "laboratory is busy");
+			if (p.UnitResearch != null || p.SpellResearch != null) throw new Fail(1, "laboratory is busy");
 			int level = p.SpellLevel(type);
 			var next = data.SpellLevel(type, level + 1);
 			if (next == null) throw new Fail(1, "maximum level reached");

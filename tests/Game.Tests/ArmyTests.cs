@@ -66,6 +66,12 @@ namespace Game.Tests
 				Unit barbarian = ElementRegistrator.Instance.activeUnits[EUnitTypeID.Barbarian].Single();
 				Assert.Equal(camp, barbarian.AttachedBuilding);
 				Assert.Equal(game.Player.Units[0].Id, barbarian.UnitData.UnitID);
+
+				// Job 50: a unit's info from its training button.
+				Button(EUnitTypeID.Archer).OnInfoButtonClick();
+				Assert.True(WindowsManager.findInstance.unitInfoWindow.gameObject.activeSelf);
+				Assert.False(WindowsManager.findInstance.trainingUnitsPanel.gameObject.activeSelf);
+				Assert.Equal(EUnitTypeID.Archer, (EUnitTypeID)Host.Scenes.Get(WindowsManager.findInstance.unitInfoWindow, "_unitType"));
 			}
 		}
 	
@@ -123,13 +129,14 @@ namespace Game.Tests
 	
 
 		// The player's elixir storage at its top level, holding what brewing and research cost (the
-		// starting one holds too little); the game starts again to read it.
+		// starting one holds too little), and gems; the game starts again to read it.
 		static void Stocked(GameFixture game, int elixir)
 		{
 			lock (game.Server.Sync)
 			{
 				game.Player.Buildings.Single(b => b.Type == 4).Level = 8;
 				game.Player.Elixir = elixir;
+				game.Player.Gems = 5000;
 			}
 			game.Start();
 			game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
@@ -183,9 +190,14 @@ namespace Game.Tests
 				Assert.True(game.Player.Gems < gems);
 				Assert.DoesNotContain(game.Player.Spells, s => s.Queued);
 
+				// Job 50: a spell's info from its button.
+				SpellButton(SpellTypeID.SmokeBomb).OnInfoClick();
+				Assert.True(WindowsManager.findInstance.unitInfoWindow.gameObject.activeSelf);
+				Assert.Equal(SpellTypeID.SmokeBomb, (SpellTypeID)Host.Scenes.Get(WindowsManager.findInstance.unitInfoWindow, "_spellType"));
+				game.Tap("UnitInfoWindow.CloseWindow");
+
 				// Job 47: the factory is boosted for gems; the reply closes the buy popup through the
 				// windows manager, which lets go of the back key (S38).
-				game.Tap("SpellsWindow.CloseWindow");
 				game.Tap("touch SpellFactory#" + factory.id);
 				game.Tap("BottomButtonsManager.BoostButton");
 				Assert.True(WindowsManager.findInstance.buyPopUpWindow.gameObject.activeSelf);
@@ -195,6 +207,92 @@ namespace Game.Tests
 				Assert.True(game.Player.Gems < gems);
 				Assert.True(game.Player.Buildings.Single(b => b.Id == factory.id).BoostTs > GameServer.Reply.Now());
 				Assert.Null(Host.Scenes.Get(WindowsManager.findInstance, "KeyBackPressFunc"));
+			}
+		}
+	
+
+		static LaboratoryUpgradeItem Research(bool unit, int type)
+		{
+			List<LaboratoryUpgradeItem> items = (List<LaboratoryUpgradeItem>)Host.Scenes.Get(WindowsManager.findInstance.troopsUpgradeWindow, "_items");
+			return items.First(i => (bool)Host.Scenes.Get(i, "_isUnit") == unit
+				&& (unit ? (int)(EUnitTypeID)Host.Scenes.Get(i, "_unitTypeId") : (int)(SpellTypeID)Host.Scenes.Get(i, "_spellTypeId")) == type);
+		}
+
+		static void OpenLaboratory(GameFixture game)
+		{
+			game.Tap("touch Laboratory#" + Own(SceneBuilder.BuildingTypeID.Laboratory).id);
+			game.Tap("BottomButtonsManager.ResearchButton");
+		}
+
+		[Fact]
+		public void ResearchRaisesAUnitsAndASpellsLevelOnItsTimerOrForGemsOneAtATime()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				Stocked(game, 500000);
+				// Job 49: the laboratory lists every unit and the faction's spells.
+				OpenLaboratory(game);
+				Window laboratory = WindowsManager.findInstance.troopsUpgradeWindow;
+				Assert.True(laboratory.gameObject.activeSelf);
+				Assert.Equal(StaticData.Instance.unitsStaticData.Count + StaticData.Instance.spellsStaticData.Count(s => s.faction == 2),
+					((List<LaboratoryUpgradeItem>)Host.Scenes.Get(laboratory, "_items")).Count);
+
+				// Jobs 50 and 51: the barbarian's upgrade info, research started, finished by its timer.
+				Research(true, (int)EUnitTypeID.Barbarian).OnClick();
+				Assert.True(WindowsManager.findInstance.unitInfoWindow.gameObject.activeSelf);
+				game.Tap("UnitInfoWindow.OnUpgradeClick");
+				game.RunUntil(() => ResearcesManager.Instance.currentUnitResearch != null);
+				Assert.NotNull(game.Player.UnitResearch);
+
+				// Busy: while it runs, no other research can start.
+				OpenLaboratory(game);
+				Assert.False((bool)Host.Scenes.Get(Research(false, (int)SpellTypeID.RejuvenatingWind), "_isEnabled"));
+				Research(false, (int)SpellTypeID.RejuvenatingWind).OnClick();
+				Assert.False(WindowsManager.findInstance.unitInfoWindow.gameObject.activeSelf);
+				Assert.Null(game.Player.SpellResearch);
+
+				// It finishes with the laboratory window closed.
+				game.Tap("LaboratoryWindow.CloseWindow");
+				Later(21600);
+				game.RunUntil(() => ResearcesManager.Instance.currentUnitResearch == null);
+				Assert.Equal(2, ResearcesManager.Instance.GetCurrentUnitLevel(EUnitTypeID.Barbarian));
+				Assert.Equal(2, game.Player.UnitLevel((int)EUnitTypeID.Barbarian));
+				Assert.Null(game.Player.UnitResearch);
+
+				// Job 52: a spell's research the same way.
+				OpenLaboratory(game);
+				Research(false, (int)SpellTypeID.RejuvenatingWind).OnClick();
+				game.Tap("UnitInfoWindow.OnUpgradeClick");
+				game.RunUntil(() => ResearcesManager.Instance.currentSpellResearch != null);
+				Assert.NotNull(game.Player.SpellResearch);
+				game.Tap("LaboratoryWindow.CloseWindow");
+				Later(86400);
+				game.RunUntil(() => ResearcesManager.Instance.currentSpellResearch == null);
+				Assert.Equal(2, ResearcesManager.Instance.GetCurrentSpellLevel(SpellTypeID.RejuvenatingWind));
+				Assert.Equal(2, game.Player.SpellLevel((int)SpellTypeID.RejuvenatingWind));
+
+				// Job 53: the barbarian's next research is finished at once for gems.
+				OpenLaboratory(game);
+				Research(true, (int)EUnitTypeID.Barbarian).OnClick();
+				game.Tap("UnitInfoWindow.OnUpgradeClick");
+				game.RunUntil(() => ResearcesManager.Instance.currentUnitResearch != null);
+				int gems = game.Player.Gems;
+				game.Tap("LaboratoryWindow.OnSpeedUpButtonClick");
+				game.RunUntil(() => ResearcesManager.Instance.currentUnitResearch == null);
+				Assert.Equal(3, ResearcesManager.Instance.GetCurrentUnitLevel(EUnitTypeID.Barbarian));
+				Assert.Equal(3, game.Player.UnitLevel((int)EUnitTypeID.Barbarian));
+				Assert.True(game.Player.Gems < gems);
+
+				// S20: the speed-up's retry (the command ClientServerManager.RepeatOperation runs) finishes the research.
+				OpenLaboratory(game);
+				Research(true, (int)EUnitTypeID.Barbarian).OnClick();
+				game.Tap("UnitInfoWindow.OnUpgradeClick");
+				game.RunUntil(() => ResearcesManager.Instance.currentUnitResearch != null);
+				new ServerUnitUpgradeFinishinstantCommand(2000, null, result => ResearcesManager.Instance.DoFinishResearchUnit(), null).Execute();
+				game.RunUntil(() => ResearcesManager.Instance.currentUnitResearch == null);
+				Assert.Equal(4, game.Player.UnitLevel((int)EUnitTypeID.Barbarian));
+				Assert.Equal(4, ResearcesManager.Instance.GetCurrentUnitLevel(EUnitTypeID.Barbarian));
 			}
 		}
 	}
