@@ -13,6 +13,39 @@ namespace Host
 			ChatPanel(windows);
 			if (windows.popUpWindow == null) windows.popUpWindow = Add<PopUpWindow>("PopUpWindow", windows.transform, false);
 			windows.profileWindow = ProfileWindow(windows);
+			windows.inBoxWindow = InboxWindow(windows);
+		}
+
+		// The inbox: three tabs (defence log, attack log, messages), the fight rows with their unit
+		// cells, and the rows of the messages tab (invitation, leader mail, join request).
+		static InboxWindow InboxWindow(WindowsManager windows)
+		{
+			InboxWindow inbox = Add<InboxWindow>("InboxWindow", windows.transform, false);
+			InBoxTabController tabs = Own<InBoxTabController>(inbox, "tabsController");
+			GameObject fight = Engine.CreatePrefab("InboxElement", typeof(InboxElement));
+			Own<QuaravelUserAvatar>(fight.GetComponent<InboxElement>(), "quaravelAvatar");
+			Set(fight.GetComponent<InboxElement>(), "unitCellPrefab", Engine.CreatePrefab("InboxUnitCell", typeof(InboxUnitCell)));
+			InboxAttackTabManager defences = Add<InBoxDefenceTapManager>("DefenceLog", inbox.transform, false);
+			InboxAttackTabManager attacks = Add<InboxAttackTabManager>("AttackLog", inbox.transform, false);
+			defences.itemPrefab = attacks.itemPrefab = fight;
+			InboxTab messages = Add<InboxTab>("Messages", inbox.transform, false);
+			messages.itemInvitedToClanPrefab = Engine.CreatePrefab("InboxInvite", typeof(InboxElementInvitedToClan));
+			messages.clanLeaderMessagePrefab = Engine.CreatePrefab("InboxLeaderMessage", typeof(InBoxClanLeaderMSG));
+			Own<QuaravelUserAvatar>(messages.clanLeaderMessagePrefab.GetComponent<InBoxClanLeaderMSG>(), "_userAvatar");
+			messages.clanRequestItemPrefab = Engine.CreatePrefab("InboxClanRequest", typeof(InboxClanRequest));
+			Own<QuaravelUserAvatar>(messages.clanRequestItemPrefab.GetComponent<InboxClanRequest>(), "avatar");
+			Set(inbox, "defencesTab", defences);
+			Set(inbox, "attacksTab", attacks);
+			Set(inbox, "messagesTab", messages);
+			tabs.content = new[] { defences.gameObject, attacks.gameObject, messages.gameObject };
+			tabs.tabBgImagesSelected = new GameObject[3];
+			tabs.tabBgImagesUnselected = new GameObject[3];
+			for (int i = 0; i < 3; i++)
+			{
+				tabs.tabBgImagesSelected[i] = Add<RectTransform>("Selected" + i, tabs.transform).gameObject;
+				tabs.tabBgImagesUnselected[i] = Add<RectTransform>("Unselected" + i, tabs.transform).gameObject;
+			}
+			return inbox;
 		}
 
 		// The profile of a player: avatar, and the achievements list with its row prefab.

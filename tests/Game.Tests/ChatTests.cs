@@ -225,5 +225,66 @@ namespace Game.Tests
 				Assert.Equal(game.Player.Level.ToString(), ((Text)Host.Scenes.Get(profile, "_playerLevelText")).text);
 			}
 		}
+
+		static T[] LiveAll<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectsOfType<T>(); }
+
+		// A fight the server saved: the attacker's units and a result.
+		static GameServer.Fight Fight(GameServer.GameState state, GameServer.Player attacker, GameServer.Player defender, int rating)
+		{
+			GameServer.Fight f = new GameServer.Fight { Id = state.NewId(), AttackerId = attacker.Id, DefenderId = defender.Id, GoldGrabbed = 300,
+				ElixirGrabbed = 200, Rating = rating, AttackerDelta = 10, DefenderDelta = -10, Finished = true, Timestamp = state.Now() - 60 };
+			f.AttackerUnits.Add(new System.Text.Json.Nodes.JsonObject { ["unit_id"] = 1, ["level"] = 1, ["position_x"] = 3, ["position_y"] = 3, ["time"] = 1 });
+			state.Fights[f.Id] = f;
+			return f;
+		}
+
+		[Fact]
+		public void TheInboxShowsTheFightLogsAndTheMessagesTab()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				GameServer.Player ninja, pirate;
+				lock (game.Server.Sync)
+				{
+					GameServer.GameState state = game.Server.State;
+					ninja = state.Players.Values.First(p => p.Bot && p.Faction == 2);
+					pirate = state.Players.Values.First(p => p.Bot && p.Faction == 1);
+					Fight(state, ninja, game.Player, 60);
+					Fight(state, game.Player, pirate, 100);
+					GameServer.Clan jade = state.Clans.Values.First(c => c.Name == "Jade Garden");
+					state.Invites.Add(new GameServer.Invite { Id = state.NewId(), ClanId = jade.Id, ReceiverId = game.Player.Id, SenderId = jade.LeaderId, Message = "Join us", Ts = state.Now() });
+				}
+
+				// 104, 106: the inbox opens on the defence log: the ninja's attack, with revenge and replay.
+				game.Tap("HeadUpDisplay.OnInboxButtonClick");
+				Assert.True(WindowsManager.findInstance.inBoxWindow.gameObject.activeSelf);
+				game.RunUntil(() => LiveAll<InboxElement>().Length == 1);
+				InboxElement defence = LiveAll<InboxElement>()[0];
+				Assert.Equal(ninja.Name, defence.opponentName.text);
+				Assert.True(defence.revenge.gameObject.activeSelf);
+
+				game.Tap("InBoxTabController.Click 1");
+				game.RunUntil(() => LiveAll<InboxElement>().Length == 1 && LiveAll<InboxElement>()[0].opponentName.text == pirate.Name);
+				Assert.False(LiveAll<InboxElement>()[0].revenge.gameObject.activeSelf);
+
+				// 105: the messages tab without a clan: the invitation (clan_invite_get).
+				game.Tap("InBoxTabController.Click 2");
+				game.RunUntil(() => LiveAll<InboxElementInvitedToClan>().Length == 1);
+				Assert.Equal("Jade Garden", LiveAll<InboxElementInvitedToClan>()[0].clanName.text);
+				game.Tap("InboxWindow.ExitButton");
+				Assert.False(WindowsManager.findInstance.inBoxWindow.gameObject.activeSelf);
+
+				// In a clan: the leader's mail (clan_message_get) and the join requests (clan_request_get).
+				GameServer.Clan wolves = JoinSeaWolves(game);
+				lock (game.Server.Sync)
+					wolves.Requests.Add(new GameServer.ClanRecord { Id = game.Server.State.NewId(), UserId = pirate.Id, Message = "Let me in", Ts = game.Server.State.Now() });
+				game.Tap("HeadUpDisplay.OnInboxButtonClick");
+				game.Tap("InBoxTabController.Click 2");
+				game.RunUntil(() => LiveAll<InBoxClanLeaderMSG>().Length == 1 && LiveAll<InboxClanRequest>().Length == 1);
+				Assert.Equal(pirate.Name, LiveAll<InboxClanRequest>()[0].userName.text);
+				Assert.Equal("Attack twice a day.", ((Text)Host.Scenes.Get(LiveAll<InBoxClanLeaderMSG>()[0], "_message")).text);
+			}
+		}
 	}
 }
