@@ -31,6 +31,12 @@ namespace Host
 					}
 					b.prefab.layer = 11;
 				}
+				// A trap looks for troops on their layer.
+				foreach (BuildingForScene t in ((SceneBuilder)UnityEngine.Object.FindObjectOfType(typeof(SceneBuilder))).trapsForScene)
+				{
+					Trap trap = t.prefab.GetComponent<Trap>();
+					if (string.IsNullOrEmpty(trap.maskName)) trap.maskName = "Unit";
+				}
 				// "Cannot attack" and the like (another part may add it too).
 				if (UnityEngine.Object.FindObjectOfType(typeof(MessagesManager)) == null) Add<MessagesManager>("MessagesManager", windows.transform);
 				BattleWindowManager battle = Add<BattleWindowManager>("BattleWindow", windows.transform, false);

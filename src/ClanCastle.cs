@@ -236,7 +236,7 @@ public class ClanCastle : Building
             var currentUnit = unitsToSpawn.Dequeue();
             Vector3 spawnPosition = transform.position;
 
-            WarUnitSpawner.Instance.SpawnEnemyWarrior(currentUnit.Key, spawnPosition, currentUnit.Value.id, UserData.isNinjaFaction ? EFractionType.ninja : EFractionType.pirates, currentUnit.Value.DonatedLevel);
+            WarUnitSpawner.Instance.SpawnEnemyWarrior(currentUnit.Key, spawnPosition, currentUnit.Value.id, faction == Faction.ninja ? EFractionType.ninja : EFractionType.pirates, currentUnit.Value.DonatedLevel);
         }
         else
         {

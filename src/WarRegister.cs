@@ -24,14 +24,13 @@ public class SpawnedWarrior
         spawnMiliseconds = (int)(_spawnSeconds * 1000);
         spawnPosition = _spawnPosition;
 
-        // During a replay the units are re-created from recorded data, so nothing is sent to the
-        // server for them.
-        if (!SingletonMonoBehaviour<ReplyManager>.Instance.reply)
+        // During a replay the units are re-created from recorded data, and the defender's units
+        // are not the player's, so nothing is sent to the server for them.
+        if (!SingletonMonoBehaviour<ReplyManager>.Instance.reply && warrior.UnitAttachment == EUnitAttachment.Ally)
         {
-            // Only warrior-category units in a multiplayer fight are reported as spawned; every
-            // other case removes the unit by its id instead, so the server-side count is still
-            // updated.
-            if (!SingletonMonoBehaviour<WarController>.Instance.warIsSingleplayer && warrior.UnitAttachment == EUnitAttachment.Ally)
+            // The player's units in a multiplayer fight are reported as spawned; in singleplayer
+            // the unit is removed by its id instead, so the server-side count is still updated.
+            if (!SingletonMonoBehaviour<WarController>.Instance.warIsSingleplayer)
             {
                 WarRegister.warResult.AddUsedUnit(this);
                 SingletonMonoBehaviour<ClientServerManager>.Instance.FightSpawnUnit(this, (errorId) =>

@@ -408,6 +408,8 @@ public class WarUnitSpawner : MonoBehaviour
 			if (data.Count > 0)
 			{
 				Unit unit = pools[arrayIndex].GetGameObject(pos).GetComponentInChildren<Unit>();
+				// A defender from the start, so the spawn listeners see it as one.
+				unit.UnitAttachment = EUnitAttachment.Enemy;
 
 				if (data[0].id != -1)
 				{
@@ -429,8 +431,6 @@ public class WarUnitSpawner : MonoBehaviour
 					firstUnitSpawnedEvent();
 				}
 				isFirstSpawned = true;
-
-				unit.UnitAttachment = EUnitAttachment.Enemy;
 
 				spawnedWarrior.Add(unit);
 				unit.SetupData( faction );

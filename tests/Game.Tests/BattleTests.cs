@@ -228,5 +228,61 @@ namespace Game.Tests
 				Assert.Equal(storageDamage, mineOnMap.totalHealth - mineOnMap.health);
 			}
 		}
+
+		[Fact]
+		public void ABombTrapFiresOnATroopWalkingOverIt()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				Army(game, 1);
+				NoTowers(game);
+				FindOpponent(game);
+				GameServer.Player enemy = game.Server.State.Find(WarEnemyData.Instance.id);
+				GameServer.Item trap = enemy.Traps.Single();
+				Trap onMap = Object.FindObjectsOfType(typeof(Trap)).Cast<Trap>().Single(t => t.id == trap.Id);
+
+				// 61: a barbarian dropped on the hidden bomb sets it off; the server disarms it; the blast hurts him.
+				game.Tap("BattleUnitElement.PressButton");
+				game.Tap("field " + (trap.X - 0.5f).ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + (trap.Y - 0.5f).ToString(System.Globalization.CultureInfo.InvariantCulture));
+				game.RunUntil(() => { lock (game.Server.Sync) return !trap.Armed; });
+				Assert.False(onMap.isArmed);
+				Warrior barbarian = (Warrior)WarUnitSpawner.Instance.spawnedWarrior.First(u => u.UnitAttachment == EUnitAttachment.Ally);
+				game.RunUntil(() => barbarian.UnitData.Health < barbarian.UnitData.TotalHealth || !barbarian.isAlive);
+			}
+		}
+
+		[Fact]
+		public void TheEnemyCastleReleasesItsDefendersAtTheNearestTroop()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				Army(game, 2);
+				NoTowers(game);
+				FindOpponent(game);
+				GameServer.Player enemy = game.Server.State.Find(WarEnemyData.Instance.id);
+				GameServer.Item castle = enemy.Buildings.Single(b => b.Type == 19);
+
+				// 73: a barbarian comes near the castle, another waits far away; the castle's barbarian comes out
+				// on the enemy's side with the enemy's faction (S32) and goes for the nearer one (S3).
+				game.Tap("BattleUnitElement.PressButton");
+				game.Tap("field 2 2");
+				game.Tap("field " + (castle.X + 4) + " " + (castle.Y - 1));
+				game.RunUntil(() => WarUnitSpawner.Instance.spawnedWarrior.Any(u => u.UnitAttachment == EUnitAttachment.Enemy));
+				Warrior defender = (Warrior)WarUnitSpawner.Instance.spawnedWarrior.Single(u => u.UnitAttachment == EUnitAttachment.Enemy);
+				Warrior near = (Warrior)WarUnitSpawner.Instance.spawnedWarrior[1];
+				Assert.True(UserData.isNinjaFaction);
+				Assert.Equal(Building.Faction.pirate, IsometricObject.mapArray[castle.X - 1, castle.Y - 1].faction);
+				Assert.Equal(EFractionType.pirates, defender.CurrentFaction);
+				game.RunUntil(() => defender.unitAI != null && ((AI.WarriorAI)defender.unitAI).currentTarget != null);
+				Assert.Same(near, ((AI.WarriorAI)defender.unitAI).currentTarget);
+				game.RunUntil(() => near.UnitData.Health < near.UnitData.TotalHealth);
+
+				// Only the player's own troops are reported and recorded.
+				Assert.Empty(game.Player.Units);
+				Assert.Equal(2, WarRegister.warResult.usedUnits["attacker_units"].Count);
+			}
+		}
 	}
 }
