@@ -354,5 +354,37 @@ namespace Game.Tests
 				}
 			}
 		}
+		[Fact]
+		public void TheClanWindowOpensFromTheProfileAndAPlayerInChatIsInvited()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				JoinWithACastle(game);
+				lock (game.Server.Sync) game.Player.Gold = 45000;
+				// 83 (profile): the player's own profile offers the clan window.
+				game.Tap("HeadUpDisplay.OnUserInfoClick");
+				game.RunUntil(() => (int)Host.Scenes.Get(WindowsManager.findInstance.profileWindow, "userId") == game.Player.Id);
+				game.Tap("UserProfileScreen.OpenClanWindow");
+				Assert.False(WindowsManager.findInstance.profileWindow.gameObject.activeSelf);
+				Assert.True(ClanWindow.Instance.gameObject.activeSelf);
+				game.RunUntil(() => TabPanel.Instance.createClan.gameObject.activeSelf);
+				game.Tap("ClanWindow.SetName Storm_Riders");
+				game.Tap("ClanWindow.CreateClanButton");
+				game.RunUntil(() => UserData.Instance.clanId != 0);
+				game.Tap("WindowsManager.CloseCreateClanWindow");
+
+				// 91: a clanless player's message in the global chat; its menu invites him.
+				GameServer.Player recruit = Other(game, "Recruit");
+				As(game, recruit, "chat_global_send", "message", "Any clan for me?");
+				game.Tap("ChatScreen.OnChatButtonClickUI");
+				List<ChatMessageElement> rows = (List<ChatMessageElement>)Host.Scenes.Get(UnityEngine.Object.FindObjectOfType(typeof(ChatPageGlobal)), "_elements");
+				game.RunUntil(() => rows.Any(r => r.chatMessage.user_id == recruit.Id));
+				rows.First(r => r.chatMessage.user_id == recruit.Id).OnMessageClickUI();
+				ChatContextMenu menu = (ChatContextMenu)UnityEngine.Object.FindObjectOfType(typeof(ChatContextMenu));
+				Assert.True(((Button)Host.Scenes.Get(menu, "_inviteClanButton")).gameObject.activeSelf);
+				game.Tap("ChatContextMenu.OnInviteClanUI");
+				game.RunUntil(() => { lock (game.Server.Sync) return game.Server.State.Invites.Any(i => i.ReceiverId == recruit.Id && i.ClanId == UserData.Instance.clanId); });
+			}
+		}
 	}
 }
