@@ -24,7 +24,29 @@ namespace Host
 			bar.bottomButtons = new System.Collections.Generic.List<BottomButton>();
 			foreach (string name in BottomButtonNames)
 				bar.bottomButtons.Add(Add<BottomButton>(name, bar.transform, false));
+			// The buttons that send a command are network buttons too.
+			foreach (var pair in new[] { ("clearNetworkButton", 1), ("rearmNetworkButton", 8), ("cancelNetworkButton", 13), ("instantFinishNetworkButton", 14),
+				("upgradeRowNetworkButton", 18), ("sellNetworkButton", 19), ("rearmAllNetworkButton", 23) })
+				Set(bar, pair.Item1, bar.bottomButtons[pair.Item2].gameObject.AddComponent<NetworkButton>());
 			PlacingButtons(UnityEngine.Object.FindObjectsOfType<BuildingsPartsCollection>()[0].ButtonsPrefab.GetComponent<BuildingButtons>());
+
+			// The upgrade window: the stat bars, the list of what the next level unlocks, its button.
+			BuildingUpgradePanel upgrade = Add<BuildingUpgradePanel>("BuildingUpgradePanel", windows.transform, false);
+			Set(upgrade, "_prefab", StatBar());
+			Own<NetworkButton>(upgrade, "upgradeNetworkButton");
+			BuildingUpgradeManager unlocks = Own<BuildingUpgradeManager>(upgrade, "upgradeManager");
+			Set(unlocks, "upgradeObject", Engine.CreatePrefab("BuildingUpgradeElement", typeof(BuildingUpgradeElement)).GetComponent<BuildingUpgradeElement>());
+			windows.upgradeBuildingWindow = upgrade;
+
+			// The info window: the stat bars of the building's level.
+			BuildingInfoPanel info = Add<BuildingInfoPanel>("BuildingInfoPanel", windows.transform, false);
+			Set(info, "_prefab", StatBar());
+			windows.buildingInfoWindow = info;
+		}
+
+		static MPoolObject StatBar()
+		{
+			return Engine.CreatePrefab("SliderObject", typeof(SliderObject)).GetComponent<SliderObject>();
 		}
 
 		// The effect a finished construction or upgrade shows (unless another part has put it there).

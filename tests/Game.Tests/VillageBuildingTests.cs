@@ -157,5 +157,88 @@ namespace Game.Tests
 				Assert.Equal(gold - 1650, game.Player.Gold);
 			}
 		}
+
+		// Jobs 18 and 19: a construction cancelled (its price back), another finished at once for gems.
+		[Fact]
+		public void AConstructionIsCancelledOrFinishedNowForGems()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				int gold = game.Player.Gold, gems = game.Player.Gems;
+				var at = Free(3);
+				Place(game, "CategoryDefenses", "CannonTower", "CannonTower", at.x, at.z);
+				game.RunUntil(() => IsometricObject.mapArray[at.x, at.z] is CannonTower);
+				int id = Server(game, 5).Id;
+				game.Tap("touch CannonTower#" + id);
+				Assert.Contains("Cancel", Shown());
+				Assert.Contains("FinishNow", Shown());
+				game.Tap("BottomButtonsManager.CancleButton");
+				game.Tap("PopUpWindow.ClickButton 0");
+				game.RunUntil(() => IsometricObject.mapArray[at.x, at.z] == null);
+				Assert.DoesNotContain(game.Player.Buildings, b => b.Id == id);
+				Assert.Equal(gold, game.Player.Gold);
+				game.RunUntil(() => UserData.Instance.CurrentGold == gold);
+
+				Place(game, "CategoryDefenses", "CannonTower", "CannonTower", at.x, at.z);
+				game.RunUntil(() => IsometricObject.mapArray[at.x, at.z] is CannonTower);
+				CannonTower tower = (CannonTower)IsometricObject.mapArray[at.x, at.z];
+				game.Tap("touch CannonTower#" + tower.id);
+				game.Tap("BottomButtonsManager.FinishNowButton");
+				game.RunUntil(() => !tower.isBeingBuild);
+				Assert.Equal(1, Server(game, 5).Level);
+				Assert.Equal(0, Server(game, 5).BuildingTs);
+				Assert.True(game.Player.Gems < gems);
+				game.RunUntil(() => UserData.Instance.Gems == game.Player.Gems);
+			}
+		}
+
+		// Jobs 20, 21 and 22: an upgrade started and cancelled (its price back), one finished on its
+		// timer (level + 1), one finished at once for gems.
+		[Fact]
+		public void AnUpgradeIsCancelledFinishedOnItsTimerOrFinishedNow()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				Item gold = Server(game, 1), oil = Server(game, 2);
+				Mine mine = Live<Mine>(gold.Id);
+				int elixir = game.Player.Elixir;
+				game.Tap("touch Mine#" + gold.Id);
+				game.Tap("BottomButtonsManager.UpgradeButton");
+				Assert.True(WindowsManager.findInstance.upgradeBuildingWindow.gameObject.activeSelf);
+				game.Tap("BuildingUpgradePanel.UpgradeButtonPressed");
+				game.RunUntil(() => mine.isBeingUpgraded);
+				Assert.True(Server(game, 1).BuildingTs > 0);
+				Assert.Equal(elixir - 600, game.Player.Elixir);
+
+				game.Tap("touch Mine#" + gold.Id);
+				game.Tap("BottomButtonsManager.CancleButton");
+				game.Tap("PopUpWindow.ClickButton 0");
+				game.RunUntil(() => !mine.isBeingUpgraded);
+				Assert.Equal(0, Server(game, 1).BuildingTs);
+				Assert.Equal(elixir, game.Player.Elixir);
+
+				game.Tap("touch Mine#" + gold.Id);
+				game.Tap("BottomButtonsManager.UpgradeButton");
+				game.Tap("BuildingUpgradePanel.UpgradeButtonPressed");
+				game.RunUntil(() => mine.isBeingUpgraded);
+				Wait(60);
+				game.RunUntil(() => mine.level == 2 && !mine.isBeingUpgraded);
+				Assert.Equal(2, Server(game, 1).Level);
+
+				Mine generator = Live<Mine>(oil.Id);
+				int gems = game.Player.Gems;
+				game.Tap("touch Mine#" + oil.Id);
+				game.Tap("BottomButtonsManager.UpgradeButton");
+				game.Tap("BuildingUpgradePanel.UpgradeButtonPressed");
+				game.RunUntil(() => generator.isBeingUpgraded);
+				game.Tap("touch Mine#" + oil.Id);
+				game.Tap("BottomButtonsManager.FinishNowButton");
+				game.RunUntil(() => generator.level == 2 && !generator.isBeingUpgraded);
+				Assert.Equal(2, Server(game, 2).Level);
+				Assert.True(game.Player.Gems < gems);
+			}
+		}
 	}
 }
