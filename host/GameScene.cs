@@ -92,8 +92,7 @@ namespace Host
 			List<BuildingLevelTexture> list = new List<BuildingLevelTexture>();
 			for (int level = 1; level <= levels; level++)
 			{
-				// Drawn by a renderer of its own, which the upgrade and info windows' preview measures.
-				GameObject texture = Engine.CreatePrefab(type.Name + level, typeof(MeshRenderer), type);
+				GameObject texture = Engine.CreatePrefab(type.Name + level, type);
 				texture.transform.SetParent(visuals.transform);
 				texture.SetActive(false);
 				list.Add((BuildingLevelTexture)texture.GetComponent(type));
