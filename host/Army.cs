@@ -38,6 +38,12 @@ namespace Host
 			foreach (string portraits in new[] { "_unitImagesNinja", "_unitImagesPirates" })
 				Set(info, portraits, Blanks(info, portraits, Enum.GetValues(typeof(EUnitTypeID)).Length));
 			windows.unitInfoWindow = info;
+
+			// The clan castle's troop request: a popup with its message input.
+			PopUpWindow request = Add<PopUpWindow>("TroopsRequestPopup", parent, false);
+			foreach (string button in new[] { "okNetworkButton", "yesNetworkButton", "noNetworkButton" })
+				Own<NetworkButton>(request, button);
+			windows.troopsRequestPopup = request;
 		}
 
 		// A list item prefab: its element groups (arrays of objects the item shows or hides) hold one blank each.

@@ -295,5 +295,53 @@ namespace Game.Tests
 				Assert.Equal(4, ResearcesManager.Instance.GetCurrentUnitLevel(EUnitTypeID.Barbarian));
 			}
 		}
+	
+
+		// The player in the server's first clan with a built clan castle; the game starts again to read it.
+		static GameServer.Clan InAClan(GameFixture game)
+		{
+			GameServer.Clan clan;
+			lock (game.Server.Sync)
+			{
+				clan = game.Server.State.Clans.Values.First(c => c.Members.Count > 1);
+				game.Server.State.AddMember(clan, game.Player, 1);
+				game.Player.Buildings.Single(b => b.Type == 19).Level = 1;
+			}
+			game.Start();
+			game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
+			Engine.Tick(1f / 60f);
+			return clan;
+		}
+
+		[Fact]
+		public void TroopsAreRequestedFromTheClanFreeThenForGems()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				GameServer.Clan clan = InAClan(game);
+				int castle = Own(SceneBuilder.BuildingTypeID.ClanCastle).id;
+				game.Tap("touch ClanCastle#" + castle);
+				game.Tap("BottomButtonsManager.TroopsRequestButton");
+				Assert.True(WindowsManager.findInstance.troopsRequestPopup.gameObject.activeSelf);
+				((PopUpWindow)WindowsManager.findInstance.troopsRequestPopup).inputField.text = "Archers please";
+				game.Tap("PopUpWindow.OnSendMessageClick");
+				game.RunUntil(() => !WindowsManager.findInstance.troopsRequestPopup.gameObject.activeSelf);
+				GameServer.ClanRecord request;
+				lock (game.Server.Sync) request = clan.Donations.Single(d => d.UserId == game.Player.Id);
+				Assert.Equal("Archers please", request.Message);
+				Assert.Equal((long)UserData.Instance.user_clan_request_timestamp, game.Player.ClanRequestTs);
+
+				// Within 20 minutes, the next request costs gems.
+				int gems = game.Player.Gems;
+				game.Tap("touch ClanCastle#" + castle);
+				game.Tap("BottomButtonsManager.TroopsRequestButton");
+				game.Tap("PopUpWindow.OnSendMessageClick");
+				Assert.True(WindowsManager.findInstance.buyPopUpWindow.gameObject.activeSelf);
+				game.Tap("BuyPopUpWindow.ClickButton " + (int)WindowsManager.ButtonType.buy);
+				game.RunUntil(() => game.Player.Gems < gems);
+				lock (game.Server.Sync) Assert.NotEqual(request.Id, clan.Donations.Single(d => d.UserId == game.Player.Id).Id);
+			}
+		}
 	}
 }
