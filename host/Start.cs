@@ -17,6 +17,16 @@ namespace Host
 				Own<InputField>(windows.popUpWindow, "inputField").textComponent = Own<Text>(windows.popUpWindow, "inputText");
 			Settings(windows);
 			Tutorial(windows);
+			SignIn(windows);
+		}
+
+		// The sign-in service's primer and reward windows, and the HUD's button that opens its app.
+		static void SignIn(WindowsManager windows)
+		{
+			if (windows.quaravelWindow == null) windows.quaravelWindow = Add<QuaravelWindow>("QuaravelWindow", windows.transform, false);
+			if (windows.quaravelRewardBigWindow == null) windows.quaravelRewardBigWindow = Add<QuaravelBigRewardWindow>("QuaravelBigRewardWindow", windows.transform, false);
+			if (windows.quaravelRewardSmallWindow == null) windows.quaravelRewardSmallWindow = Add<QuaravelSmallRewardWindow>("QuaravelSmallRewardWindow", windows.transform, false);
+			Add<QuaravelUIController>("QuaravelUIController", windows.transform);
 		}
 
 		// What the tutorial's commands show: the pointer arrow and hand, and the free-mode buttons in

@@ -369,5 +369,112 @@ namespace Game.Tests
 				Assert.True(TutorialManager.Instance.isFreemode());
 			}
 		}
+
+		[Fact]
+		public void VerifyingFromSettingsGivesTheRewardOnBothSidesAndTheRewardWindowOpensTheStoreOrApp()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				Assert.False(QuaravelManager.Instance.IsUserVerified());
+				game.Tap("HeadUpDisplay.OnSettingsButtonClick");
+				game.Tap("SettingsWindowTabController.Click 1");
+				game.Tap("SettingsWindowSettingsTab.ProgressBtnClick");
+				game.RunUntil(() => game.Player.QuaravelBonus == 1);
+				game.RunUntil(() => UserData.Instance.Gems == game.Player.Gems);
+				Assert.Equal(600, game.Player.Gems);
+				Assert.True(QuaravelManager.Instance.IsUserVerified());
+				Assert.True(UserData.Instance.IsQuaravelBonusRecieved);
+				// The reward window; its button goes to the store, as the app is not installed.
+				Assert.True(WindowsManager.findInstance.quaravelRewardBigWindow.gameObject.activeSelf);
+				game.Tap("QuaravelBigRewardWindow.OnAcceptClick");
+				Assert.Equal("store", Quaravel.Connect.Opened.Last());
+				Assert.False(WindowsManager.findInstance.quaravelRewardBigWindow.gameObject.activeSelf);
+
+				// The HUD's button: the store, then the app once it is installed.
+				game.Tap("QuaravelUIController.QuaravelConnectMethod");
+				Assert.Equal("store", Quaravel.Connect.Opened.Last());
+				QuaravelManager.GetQuaravelConnect.IsClientInstalled = true;
+				game.Tap("QuaravelUIController.QuaravelConnectMethod");
+				Assert.Equal("app", Quaravel.Connect.Opened.Last());
+			}
+		}
+
+		[Fact]
+		public void InstallingTheAppGivesTheDownloadBonusAndItsWindowVerifies()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				// The player installs the service's app while the game is in the background.
+				game.Tap("pause true");
+				QuaravelManager.GetQuaravelConnect.IsClientInstalled = true;
+				game.Tap("pause false");
+				game.RunUntil(() => game.Player.QuaravelDownloadBonus == 1);
+				game.RunUntil(() => WindowsManager.findInstance.quaravelRewardBigWindow.gameObject.activeSelf);
+				Assert.Equal(550, game.Player.Gems);
+				Assert.True(UserData.Instance.IsQuaravelDownloadBonusReceived);
+				// Not verified yet: the window's button verifies, with its own reward.
+				game.Tap("QuaravelBigRewardWindow.OnAcceptClick");
+				game.RunUntil(() => game.Player.QuaravelBonus == 1);
+				game.RunUntil(() => UserData.Instance.Gems == 650);
+				Assert.True(QuaravelManager.Instance.IsUserVerified());
+			}
+		}
+
+		[Fact]
+		public void SigningOutShowsJoinTheWarAtTheNextStart()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				game.Tap("QuaravelManager.DeauthorizationButtton");
+				Assert.False(QuaravelManager.Instance.isAuthorizated);
+				game.Start();
+				game.RunUntil(() => Panel("_joinTheWarButton").activeSelf);
+				Assert.False(QuaravelManager.Instance.IsPrefsAuthorized());
+			}
+		}
+
+		static ShopItemSheild Shield(GameFixture game, int id)
+		{
+			game.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ShopItemSheild>().Any(c => (int)Host.Scenes.Get(c, "ItemID") == id));
+			return UnityEngine.Object.FindObjectsOfType<ShopItemSheild>().First(c => (int)Host.Scenes.Get(c, "ItemID") == id);
+		}
+
+		[Fact]
+		public void LowGemsAndDecliningToBuyGemsPromptToVerifyAndThePromptVerifies()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				Window primer = WindowsManager.findInstance.quaravelWindow;
+				// A shield leaves 10 gems: the low-gems prompt.
+				lock (game.Server.Sync) game.Player.Gems = 110;
+				game.Tap("HeadUpDisplay.OnAddSheildClickUI");
+				Shield(game, 1).OnCardClickUI();
+				game.Tap("PopUpWindow.ClickButton 0");
+				game.RunUntil(() => UserData.Instance.Gems == 10);
+				Assert.True(primer.gameObject.activeSelf);
+				game.Tap("QuaravelWindow.CloseWindowsFromButton");
+				Assert.False(primer.gameObject.activeSelf);
+
+				// Too few gems for the next shield; declining to buy gems prompts again.
+				game.Tap("HeadUpDisplay.OnAddSheildClickUI");
+				Shield(game, 2).OnCardClickUI();
+				game.Tap("PopUpWindow.ClickButton 0");
+				PopUpWindow popup = WindowsManager.findInstance.popUpWindow;
+				game.RunUntil(() => popup.gameObject.activeSelf && popup.descriptionText.text == LanguageController.Instance.GetString("Popup.NoGems"));
+				game.Tap("PopUpWindow.ClickButton 1");
+				Assert.True(primer.gameObject.activeSelf);
+
+				// The prompt's button verifies the account, with the reward on both sides.
+				game.Tap("QuaravelWindow.QuaravelConnect");
+				game.RunUntil(() => game.Player.QuaravelBonus == 1);
+				Assert.True(QuaravelManager.Instance.IsUserVerified());
+				Assert.False(primer.gameObject.activeSelf);
+				game.RunUntil(() => UserData.Instance.Gems == 110);
+			}
+		}
 	}
 }

@@ -114,19 +114,21 @@ namespace Quaravel
 			return group;
 		}
 
-		/// <summary>The SDK's own app is not on this machine.</summary>
-		public bool IsClientInstalled
-		{
-			get { return false; }
-		}
+		/// <summary>The SDK's own app is not on this machine; a test's own call may install it (not part of the SDK).</summary>
+		public bool IsClientInstalled { get; set; }
+
+		/// <summary>Not part of the SDK: what was opened, "app" (OpenQuaravel) or "store" (OpenAppStore), in order.</summary>
+		public static readonly List<string> Opened = new List<string>();
 
 		public void OpenQuaravel()
 		{
+			Opened.Add("app");
 			Log("OpenQuaravel: no client app here");
 		}
 
 		public void OpenAppStore()
 		{
+			Opened.Add("store");
 			Log("OpenAppStore: no store here");
 		}
 

@@ -99,6 +99,14 @@ namespace UnityEngine
 			return true;
 		}
 
+		// Resumes the coroutines waiting on this operation.
+		internal static void ResumeWaitingOn(AsyncOperation op)
+		{
+			foreach (Coroutine c in s_Running.ToArray())
+				if (!c.m_Done && ReferenceEquals(c.m_Wait, op)) Step(c);
+			s_Running.RemoveAll(c => c.m_Done);
+		}
+
 		// Resumes every coroutine whose wait is over; endOfFrame selects the WaitForEndOfFrame ones.
 		internal static void Resume(bool endOfFrame)
 		{

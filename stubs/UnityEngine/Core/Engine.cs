@@ -209,7 +209,8 @@ namespace UnityEngine
 				s_PendingScene = null;
 				s_PendingOperation = null;
 				DoLoadScene(name, true);
-				if (op != null) { op.progress = 1f; op.isDone = true; }
+				// A coroutine waiting on the load goes on at once, before the new scene's Start, as in the engine.
+				if (op != null) { op.progress = 1f; op.isDone = true; Coroutines.ResumeWaitingOn(op); }
 			}
 		}
 
