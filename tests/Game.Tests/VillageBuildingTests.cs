@@ -240,5 +240,85 @@ namespace Game.Tests
 				Assert.True(game.Player.Gems < gems);
 			}
 		}
+
+		// Job 23: with the one builder busy an upgrade gets 204; the popup finishes the running job
+		// for gems, which frees the builder, and the upgrade goes on.
+		[Fact]
+		public void WithNoFreeBuilderThePopupFinishesTheRunningJobForGems()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				Item gold = Server(game, 1), oil = Server(game, 2);
+				int gems = game.Player.Gems;
+				game.Tap("touch Mine#" + gold.Id);
+				game.Tap("BottomButtonsManager.UpgradeButton");
+				game.Tap("BuildingUpgradePanel.UpgradeButtonPressed");
+				game.RunUntil(() => Live<Mine>(gold.Id).isBeingUpgraded);
+
+				game.Tap("touch Mine#" + oil.Id);
+				game.Tap("BottomButtonsManager.UpgradeButton");
+				game.Tap("BuildingUpgradePanel.UpgradeButtonPressed");
+				game.RunUntil(() => WindowsManager.findInstance.buyPopUpWindow.gameObject.activeSelf);
+				Assert.Equal(0, Server(game, 2).BuildingTs);
+				game.Tap("BuyPopUpWindow.ClickButton " + (int)WindowsManager.ButtonType.buy);
+				game.RunUntil(() => Live<Mine>(oil.Id).isBeingUpgraded);
+				Assert.Equal(2, Server(game, 1).Level);
+				Assert.Equal(2, Live<Mine>(gold.Id).level);
+				Assert.True(Server(game, 2).BuildingTs > 0);
+				Assert.True(game.Player.Gems < gems);
+			}
+		}
+
+		// Job 24: one mine boosted, then every barracks, for gems on both sides.
+		[Fact]
+		public void BoostingAMineOrAllBarracksCostsGems()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				Item gold = Server(game, 1), barracks = Server(game, 14);
+				int gems = game.Player.Gems;
+				game.Tap("touch Mine#" + gold.Id);
+				game.Tap("BottomButtonsManager.BoostButton");
+				game.Tap("BuyPopUpWindow.ClickButton " + (int)WindowsManager.ButtonType.buy);
+				game.RunUntil(() => Live<Mine>(gold.Id).IsBoosted());
+				Assert.True(Server(game, 1).BoostTs > GameServer.Reply.Now());
+				Assert.True(game.Player.Gems < gems);
+				Assert.False(WindowsManager.findInstance.buyPopUpWindow.gameObject.activeSelf);
+
+				gems = game.Player.Gems;
+				game.Tap("touch Barracks#" + barracks.Id);
+				game.Tap("BottomButtonsManager.BoostAllButton");
+				game.Tap("BuyPopUpWindow.ClickButton " + (int)WindowsManager.ButtonType.buy);
+				game.RunUntil(() => Live<Barracks>(barracks.Id).IsBoosted());
+				Assert.All(game.Player.Buildings.Where(b => b.Type == 14), b => Assert.True(b.BoostTs > GameServer.Reply.Now()));
+				Assert.True(game.Player.Gems < gems);
+				game.RunUntil(() => UserData.Instance.Gems == game.Player.Gems);
+			}
+		}
+
+		// Job 25: the info panel shows the headquarters' stats of its level from the static data.
+		[Fact]
+		public void TheInfoPanelShowsTheBuildingsStats()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				Item hq = Server(game, 18);
+				game.Tap("touch Headquarter#" + hq.Id);
+				game.Tap("BottomButtonsManager.InfoButton");
+				BuildingInfoPanel info = (BuildingInfoPanel)WindowsManager.findInstance.buildingInfoWindow;
+				Assert.True(info.gameObject.activeSelf);
+				Assert.False(BottomButtonsManager.Instance.gameObject.activeSelf);
+				BuildingsStaticData data = StaticData.Instance.GetBuildingDataForId(18);
+				Headquarter building = Live<Headquarter>(hq.Id);
+				Assert.Equal(data.GetLevelsData(hq.Level - 1).hitpoints, building.totalHealth);
+				Assert.Equal(data.GetLevelsData(hq.Level - 1).capacityGold, building.totalGold);
+				// Health, gold and oil capacity, each bar filled as the headquarters is.
+				float[] bars = info.GetComponentsInChildren<SliderObject>().Select(b => ((UnityEngine.UI.Slider)Host.Scenes.Get(b, "mainSlider")).value).ToArray();
+				Assert.Equal(new[] { building.health / building.totalHealth, (float)building.currentGold / building.totalGold, (float)building.currentOil / building.totalOil }, bars);
+			}
+		}
 	}
 }
