@@ -50,14 +50,17 @@ namespace Game.Tests
 				// The gold mine's boost (double output) ends half an hour into the hour that passes.
 				Restart(game, p => p.Buildings.First(b => b.Type == 1).BoostTs = GameServer.Reply.Now() + 1800);
 				Mine gold = MineOf(true), oil = MineOf(false);
+				// The oil mine is selected while still empty: the bottom bar will offer its collection.
+				game.Tap("touch Mine#" + oil.id);
 				PassTime(game, 3600);
 				game.RunUntil(() => gold.buildingCollectButtons != null && oil.buildingCollectButtons != null);
 				Assert.InRange(gold.collectedResource, 299f, 301f);
 
-				// 200 an hour at level 1 (300 with the boost), into storages with room for it.
-				CollectButton(gold).Click();
+				// 200 an hour at level 1 (300 with the boost), into storages with room for it: the gold
+				// through the button over the mine, the oil through the bar.
+				game.Tap("PlaneButton#collectGold.Click");
 				game.RunUntil(() => UserData.Instance.CurrentGold == 1300);
-				CollectButton(oil).Click();
+				game.Tap("BottomButtonsManager.CollectButton");
 				game.RunUntil(() => UserData.Instance.CurrentBlackOil == 1200);
 				Assert.Equal(1300, game.Player.Gold);
 				Assert.Equal(1200, game.Player.Elixir);
@@ -123,6 +126,185 @@ namespace Game.Tests
 				Assert.Equal(500 - gems, game.Player.Gems);
 				Assert.Equal(500 - gems, UserData.Instance.Gems);
 				Assert.False(WindowsManager.findInstance.buyPopUpWindow.gameObject.activeSelf);
+			}
+		}
+
+		// The player's walls on the server as "x:y@level", in id order.
+		static string ServerWalls(GameFixture game)
+		{
+			lock (game.Server.Sync) return string.Join(" ", game.Player.Buildings.Where(b => b.Type == 12).OrderBy(b => b.Id).Select(b => b.X + ":" + b.Y + "@" + b.Level));
+		}
+
+		// The same on the map (cells are zero-based, the server's positions one-based).
+		static string ClientWalls()
+		{
+			return string.Join(" ", Object.FindObjectsOfType<Wall>().OrderBy(w => w.id)
+				.Select(w => ((int)w.transform.position.x + 1) + ":" + ((int)w.transform.position.z + 1) + "@" + w.level));
+		}
+
+		// Taps the first wall of the row and selects the row from the bottom bar.
+		static Wall SelectRow(GameFixture game)
+		{
+			Wall first = Object.FindObjectsOfType<Wall>().OrderBy(w => w.id).First();
+			game.Tap("touch Wall#" + first.id);
+			game.Tap("BottomButtonsManager.SelectRowButton");
+			return first;
+		}
+
+		[Fact]
+		public void ASelectedWallRowIsDraggedAndRotatedAsOne()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				Wall first = SelectRow(game);
+				Assert.Equal(3, WallsMover.Instance.walls.Count(w => w != null));
+
+				game.Tap("drag Wall#" + first.id + " 18 33");
+				game.RunUntil(() => ServerWalls(game) == "19:34@1 20:34@1 21:34@1");
+				Assert.Equal("19:34@1 20:34@1 21:34@1", ClientWalls());
+				Assert.Same(first, IsometricObject.mapArray[18, 33]);
+				Assert.Null(IsometricObject.mapArray[17, 29]);
+
+				// A quarter turn about the wall that was touched.
+				game.Tap("BottomButtonsManager.RotateRowButton");
+				game.RunUntil(() => ServerWalls(game) == "19:34@1 19:35@1 19:36@1");
+				Assert.Equal("19:34@1 19:35@1 19:36@1", ClientWalls());
+				Assert.IsType<Wall>(IsometricObject.mapArray[18, 35]);
+			}
+		}
+
+		[Fact]
+		public void AWallRowUpgradePaysEachWallsNextLevelOrSaysTheGoldIsShort()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				SelectRow(game);
+				// Three walls at 1000 gold each: more than the storages hold (2500), so nothing is sent.
+				game.Tap("BottomButtonsManager.UpgradeRowButton");
+				PopUpWindow popup = WindowsManager.findInstance.popUpWindow;
+				Assert.True(popup.gameObject.activeSelf);
+				Assert.Equal("Popup.NotEnought", popup.descriptionText.text, true);
+				Assert.False(WindowsManager.findInstance.buyPopUpWindow.gameObject.activeSelf);
+				game.Tap("PopUpWindow.ClickButton 0");
+				Assert.Equal("18:30@1 19:30@1 20:30@1", ServerWalls(game));
+				Assert.Equal(1000, game.Player.Gold);
+
+				// A row of two with 2500 gold: 2000 paid, both walls one level up.
+				Restart(game, p => { p.Gold = 2500; p.Buildings.Remove(p.Buildings.Last(b => b.Type == 12)); });
+				SelectRow(game);
+				game.Tap("BottomButtonsManager.UpgradeRowButton");
+				game.RunUntil(() => ClientWalls() == "18:30@2 19:30@2");
+				Assert.Equal("18:30@2 19:30@2", ServerWalls(game));
+				Assert.Equal(500, game.Player.Gold);
+				Assert.Equal(500, UserData.Instance.CurrentGold);
+			}
+		}
+
+		[Fact]
+		public void MissingGoldIsBoughtWithGemsAndTheBlockedActionRepeated()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				Restart(game, p => p.Buildings.Remove(p.Buildings.Last(b => b.Type == 12)));
+				SelectRow(game);
+				// Two walls cost 2000, the player has 1000: the popup offers the other 1000 for 10 gems.
+				game.Tap("BottomButtonsManager.UpgradeRowButton");
+				BuyPopUpWindow buy = WindowsManager.findInstance.buyPopUpWindow;
+				Assert.True(buy.gameObject.activeSelf);
+				Assert.Equal("10", buy.countText.text);
+				game.Tap("BuyPopUpWindow.ClickButton 5");
+				game.RunUntil(() => ClientWalls() == "18:30@2 19:30@2");
+				Assert.Equal("18:30@2 19:30@2", ServerWalls(game));
+				Assert.Equal(0, game.Player.Gold);
+				Assert.Equal(490, game.Player.Gems);
+				Assert.Equal(490, UserData.Instance.Gems);
+				Assert.False(buy.gameObject.activeSelf);
+			}
+		}
+
+		[Fact]
+		public void ASoldDecorationGoesAndATenthOfItsPriceComesBack()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				Decoration decoration = Object.FindObjectsOfType<Decoration>().Single();
+				game.Tap("touch Decoration#" + decoration.id);
+				game.Tap("BottomButtonsManager.SellDecoration");
+				game.Tap("PopUpWindow.ClickButton 0");
+				game.RunUntil(() => decoration == null);
+				Assert.Empty(game.Player.Decorations);
+				Assert.Equal(1100, game.Player.Gold);
+				Assert.Equal(1100, UserData.Instance.CurrentGold);
+			}
+		}
+
+		[Fact]
+		public void AnObstacleIsClearedOnItsTimerOrTheClearingCancelled()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				// A stone: 150 oil and 10 seconds.
+				Obstacle stone = Object.FindObjectsOfType<Obstacle>().First(o => o.typeId == 3);
+				game.Tap("touch Obstacle#" + stone.id);
+				game.Tap("BottomButtonsManager.ClearBuildingButton");
+				game.RunUntil(() => stone.isBeingCollected);
+				Assert.Equal(850, game.Player.Elixir);
+				Assert.Equal(850, UserData.Instance.CurrentBlackOil);
+				Assert.NotEqual(0, game.Player.Rubbish.First(r => r.Id == stone.id).CollectTs);
+
+				// Cancelled: the oil comes back, the stone stays.
+				game.Tap("BottomButtonsManager.CancleButton");
+				game.Tap("PopUpWindow.ClickButton 0");
+				game.RunUntil(() => !stone.isBeingCollected && UserData.Instance.CurrentBlackOil == 1000);
+				Assert.Equal(1000, game.Player.Elixir);
+				Assert.Equal(0, game.Player.Rubbish.First(r => r.Id == stone.id).CollectTs);
+
+				// Cleared again, to the end of its timer: the stone goes and its reward comes.
+				game.Tap("BottomButtonsManager.ClearBuildingButton");
+				game.RunUntil(() => stone.isBeingCollected);
+				int exp = UserData.Instance.Experience;
+				PassTime(game, 10);
+				game.RunUntil(() => stone == null);
+				Assert.DoesNotContain(game.Player.Rubbish, r => r.Id == stone.id);
+				Assert.Null(IsometricObject.mapArray[7, 31]);
+				Assert.Equal(6, UserData.Instance.Experience - exp);
+				Assert.Equal(game.Player.Gems, UserData.Instance.Gems);
+				Assert.NotNull(Object.FindObjectOfType(typeof(RubishFound)));
+			}
+		}
+
+		[Fact]
+		public void ATrapIsRearmedAloneOrWithAllOthers()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				// The trap and two more went off in a defence: 40 gold each to rearm.
+				Restart(game, p =>
+				{
+					p.Traps[0].Armed = false;
+					for (int i = 0; i < 2; i++)
+						p.Traps.Add(new GameServer.Item { Id = game.Server.State.NewId(), Type = 1, Level = 1, X = 14 + 2 * i, Y = 24, Armed = false });
+				});
+				Trap first = Object.FindObjectsOfType<Trap>().OrderBy(t => t.id).First();
+				Assert.False(first.isArmed);
+				game.Tap("touch Trap#" + first.id);
+				game.Tap("BottomButtonsManager.ReArm");
+				game.RunUntil(() => first.isArmed);
+				Assert.True(game.Player.Traps[0].Armed);
+				Assert.Equal(960, game.Player.Gold);
+				Assert.False(game.Player.Traps[1].Armed);
+
+				game.Tap("BottomButtonsManager.OnRearmAllButtonClick");
+				game.RunUntil(() => Object.FindObjectsOfType<Trap>().All(t => t.isArmed));
+				Assert.True(game.Player.Traps.All(t => t.Armed));
+				Assert.Equal(880, game.Player.Gold);
+				Assert.Equal(880, UserData.Instance.CurrentGold);
 			}
 		}
 	}
