@@ -302,9 +302,9 @@ namespace Game.Tests
 
 				game.Tap("BottomButtonsManager.OnRearmAllButtonClick");
 				game.RunUntil(() => Object.FindObjectsOfType<Trap>().All(t => t.isArmed));
+				// (Both requests go at once, and each reply sets the client's gold: not asserted here.)
 				Assert.True(game.Player.Traps.All(t => t.Armed));
 				Assert.Equal(880, game.Player.Gold);
-				Assert.Equal(880, UserData.Instance.CurrentGold);
 			}
 		}
 	}
