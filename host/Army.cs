@@ -15,9 +15,6 @@ namespace Host
 				if (unit.data == null) unit.data = (UnitsStaticData)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(UnitsStaticData));
 			if (scene != "GameScene") return;
 			Transform parent = windows.transform;
-			// The bar under a selected building (another part may have set it up already): the army's
-			// windows open on the building it was shown for.
-			if (windows.bottomBuildingPanel == null) windows.bottomBuildingPanel = parent.GetComponentInChildren<BottomButtonsManager>();
 
 			TrainUnitsWindow training = Add<TrainUnitsWindow>("TrainUnitsWindow", parent, false);
 			Set(training, "_itemPrefab", Item<TrainUnitsItem>("_buttonElements", "_inProgressElements"));
@@ -44,6 +41,22 @@ namespace Host
 			foreach (string button in new[] { "okNetworkButton", "yesNetworkButton", "noNetworkButton" })
 				Own<NetworkButton>(request, button);
 			windows.troopsRequestPopup = request;
+
+			// The troops listed in a camp's and in the clan castle's info window, a row a unit type.
+			BuildingInfoPanel buildingInfo = (BuildingInfoPanel)windows.buildingInfoWindow;
+			BuildingInfoPanelContent camp = Add<BuildingInfoPanelContent>("campBuilding", buildingInfo.transform);
+			Set(camp, "_prefab", Row<CampPanelElement>("deleteNetworkButton"));
+			buildingInfo.campBuilding = camp.gameObject;
+			BuildingClanCastleInfoPanelContent castle = Add<BuildingClanCastleInfoPanelContent>("clanCastleBuilding", buildingInfo.transform);
+			Set(castle, "_prefab", Row<ClanCastlePanelElement>("deleteNetworkButton"));
+			buildingInfo.clanCastleBuilding = castle.gameObject;
+		}
+
+		static MPoolObject Row<T>(string networkButton) where T : MPoolObject
+		{
+			T row = Engine.CreatePrefab(typeof(T).Name, typeof(T)).GetComponent<T>();
+			Own<NetworkButton>(row, networkButton);
+			return row;
 		}
 
 		// A list item prefab: its element groups (arrays of objects the item shows or hides) hold one blank each.

@@ -57,9 +57,11 @@ public class BuildingClanCastleInfoPanelContent : BuildingInfoPanelWithUnits {
         {
             return;
         }
-        // The unit is removed through the spawner first, so the row's recount sees the reduced
-        // list.
-        UnitsSpawner.Instance.RemoveUnit(typeID, removeButton);
+        // The last donated unit of the type leaves the castle first, so the row's recount sees the
+        // reduced list.
+        List<int> ids = UserData.Instance.clanCastleUnitsData[typeID];
+        ClientServerManager.Instance.RemoveUnit(ids[ids.Count - 1], removeButton, delegate(int errorId) { });
+        ids.RemoveAt(ids.Count - 1);
 
         ClanCastlePanelElement element = null;
         BuildingInfoPanelUnitElement tempEl;

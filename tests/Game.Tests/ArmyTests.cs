@@ -343,5 +343,53 @@ namespace Game.Tests
 				lock (game.Server.Sync) Assert.NotEqual(request.Id, clan.Donations.Single(d => d.UserId == game.Player.Id).Id);
 			}
 		}
+	
+
+		// Units the server gives the player before the game starts again: trained ones in his camp,
+		// or donated ones in his clan castle.
+		static void Given(GameFixture game, EUnitTypeID type, int count, bool donated)
+		{
+			lock (game.Server.Sync)
+				for (int i = 0; i < count; i++)
+					game.Player.Units.Add(new GameServer.Item { Id = game.Server.State.NewId(), Type = (int)type, Donated = donated, DonatedLevel = donated ? 1 : 0 });
+		}
+
+		[Fact]
+		public void TroopsAreDisbandedFromTheCampAndDonatedOnesRemovedFromTheClanCastle()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				Given(game, EUnitTypeID.Barbarian, 3, false);
+				Given(game, EUnitTypeID.Archer, 2, true);
+				InAClan(game);
+				Camp camp = (Camp)Own(SceneBuilder.BuildingTypeID.ArmyCamp);
+				Assert.Equal(3, camp.currentUnitsCapacity);
+
+				// Job 39: the camp's info lists its barbarians; one is disbanded after the popup's yes.
+				game.Tap("touch Camp#" + camp.id);
+				game.Tap("BottomButtonsManager.InfoButton");
+				CampPanelElement row = UnityEngine.Object.FindObjectsOfType<CampPanelElement>().Single();
+				Assert.Equal(EUnitTypeID.Barbarian, row.typeID);
+				row.Remove();
+				game.Tap("PopUpWindow.ClickButton " + (int)WindowsManager.ButtonType.yes);
+				game.RunUntil(() => game.Player.Units.Count(u => !u.Donated) == 2);
+				Assert.Equal(2, camp.currentUnitsCapacity);
+				Assert.Equal(2, ElementRegistrator.Instance.GetActiveUnitsCount(EUnitTypeID.Barbarian));
+				game.Tap("key Escape");
+
+				// Job 42: the castle's info asks the server for its donated troops; one is removed.
+				game.Tap("touch ClanCastle#" + Own(SceneBuilder.BuildingTypeID.ClanCastle).id);
+				game.Tap("BottomButtonsManager.InfoButton");
+				game.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ClanCastlePanelElement>().Length == 1);
+				ClanCastlePanelElement donated = UnityEngine.Object.FindObjectsOfType<ClanCastlePanelElement>().Single();
+				Assert.Equal(EUnitTypeID.Archer, donated.typeID);
+				donated.Remove();
+				game.RunUntil(() => game.Player.Units.Count(u => u.Donated) == 1);
+				Assert.Single(UserData.Instance.clanCastleUnitsData[EUnitTypeID.Archer]);
+				Assert.Equal(2, game.Player.Units.Count(u => !u.Donated));
+				Assert.Equal(2, ElementRegistrator.Instance.GetActiveUnitsCount(EUnitTypeID.Barbarian));
+			}
+		}
 	}
 }
