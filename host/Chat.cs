@@ -14,6 +14,48 @@ namespace Host
 			if (windows.popUpWindow == null) windows.popUpWindow = Add<PopUpWindow>("PopUpWindow", windows.transform, false);
 			windows.profileWindow = ProfileWindow(windows);
 			windows.inBoxWindow = InboxWindow(windows);
+			windows.leagueWindow = LeagueWindow(windows);
+		}
+
+		// The league window: my league (the leagues' info, or my league with its ranking and the
+		// leagues passed), the clan leaderboard and tournament, the top players, the friends.
+		static LeagueWindow LeagueWindow(WindowsManager windows)
+		{
+			LeagueWindow league = Add<LeagueWindow>("LeagueWindow", windows.transform, false);
+			league.popup = Add<PopupController>("PlayerPopup", league.transform, false);
+
+			MyLeagueTab mine = Add<MyLeagueTab>("MyLeagueTab", league.transform, false);
+			mine.leaguesInfo = Add<LeaguesInfoPanel>("LeaguesInfo", mine.transform, false);
+			mine.leaguesInfo.leaguesTropheyNeedCount = new UnityEngine.UI.Text[5];
+			for (int i = 0; i < 5; i++) mine.leaguesInfo.leaguesTropheyNeedCount[i] = Add<UnityEngine.UI.Text>("Trophies" + i, mine.leaguesInfo.transform);
+			mine.myLeagueDetails = Add<MyLeagueDetailsInfoPanel>("MyLeagueDetails", mine.transform, false);
+			mine.myLeagueDetails.clanElementPrefab = Engine.CreatePrefab("UserLeagueItem", typeof(UserLeagueItem));
+			mine.myLeagueDetails.passedLeaguePrefab = Engine.CreatePrefab("PassedLeague", typeof(PassedLeagueElement));
+
+			TopClansTab clans = Add<TopClansTab>("TopClansTab", league.transform, false);
+			Set(clans, "leagueWindow", league);
+			clans.clanElementPrefab = Engine.CreatePrefab("TopClanElement", typeof(TopClanElement));
+			clans.filters = new UnityEngine.UI.Image[3];
+			clans.factions = new UnityEngine.UI.Image[3];
+			for (int i = 0; i < 3; i++)
+			{
+				clans.filters[i] = Add<UnityEngine.UI.Image>("Filter" + (i + 1), clans.transform);
+				clans.factions[i] = Add<UnityEngine.UI.Image>("Faction" + (i + 1), clans.transform);
+			}
+
+			WindowTab players = Add<WindowTab>("TopPlayersTab", league.transform, false);
+
+			FriendsTab friends = Add<FriendsTab>("FriendsTab", league.transform, false);
+			friends.popup = league.popup;
+			friends.connect = Add<ConnectToQuaravelPanel>("ConnectToQuaravel", friends.transform, false);
+			friends.friends = Add<TopFriendsPanel>("TopFriends", friends.transform, false);
+			friends.friends.friendPopup = league.popup;
+			GameObject friend = Engine.CreatePrefab("FriendElement", typeof(FriendElement));
+			Own<QuaravelUserAvatar>(friend.GetComponent<FriendElement>(), "avatar");
+			Set(friends.friends, "friendElementPrefab", friend);
+
+			league.tabs = new WindowTab[] { mine, clans, players, friends };
+			return league;
 		}
 
 		// The inbox: three tabs (defence log, attack log, messages), the fight rows with their unit

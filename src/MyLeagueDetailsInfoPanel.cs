@@ -109,8 +109,9 @@ public class MyLeagueDetailsInfoPanel : WindowPanel
 		LeagueStaticData curLeague = SingletonMonoBehaviour<StaticData>.Instance.GetLeague(SingletonMonoBehaviour<UserData>.Instance.league);
 
 		leagueName.text = SingletonMonoBehaviour<LanguageController>.Instance.GetString(curLeague.name);
-		// The top league has no upper border, so it shows e.g. "3200+" instead of a range.
-		if(curLeague.id == SingletonMonoBehaviour<StaticData>.Instance.LeaguesCount)
+		// The top league has no upper border, so it shows e.g. "3200+" instead of a range. The
+		// count includes the empty league 0, so the top id is one less.
+		if(curLeague.id == SingletonMonoBehaviour<StaticData>.Instance.LeaguesCount - 1)
 		{
 			leaguetropheysCount.SetValueText(LanguageController.GetArabicIndicNumeralsIsRTL(curLeague.borderBottom + "+"));
 		}

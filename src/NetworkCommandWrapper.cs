@@ -2398,7 +2398,7 @@ public class NetworkCommandWrapper : SingletonMonoBehaviour<NetworkCommandWrappe
 		jsonObject.Add("cmd_id", "leaderboards_clan_getpirates");
 		jsonObject.Add("cmd_index", (++commandIndex).ToString());
 		jsonObject.Add("user_id", UserData.Instance.UserId.ToString());
-		jsonObject.Add("auth_key", filter.ToString());
+		jsonObject.Add("auth_key", authorizationKey);
 		
 		if(jsonObject == null)
 		{

@@ -13,9 +13,9 @@ namespace GameServer
 			handlers["leaderboards_user_getninja"] = r => { Me(r); return Leaders(p => p.Faction == 2); };
 			handlers["leaderboards_user_getleague"] = LeadersLeague;
 			handlers["leaderboards_user_getquaravel"] = r => Leaders(p => true);
-			handlers["leaderboards_clan_get"] = r => { Me(r); return ClanLeaders(c => true); };
-			handlers["leaderboards_clan_getpirates"] = r => ClanLeaders(c => c.Faction == 1);
-			handlers["leaderboards_clan_getninja"] = r => { Me(r); return ClanLeaders(c => c.Faction == 2); };
+			handlers["leaderboards_clan_get"] = r => { Authed(r); return ClanLeaders(c => true); };
+			handlers["leaderboards_clan_getpirates"] = r => { Authed(r); return ClanLeaders(c => c.Faction == 1); };
+			handlers["leaderboards_clan_getninja"] = r => { Authed(r); return ClanLeaders(c => c.Faction == 2); };
 
 			handlers["purchase_shop_shield"] = ShopShield;
 			handlers["purchase_shop_gold"] = r => ShopResource(r, true);
@@ -34,6 +34,14 @@ namespace GameServer
 		}
 
 		// ---- leaderboards ----
+
+		// A signed-in player with his own auth key (error 1 otherwise).
+		Player Authed(Request r)
+		{
+			var p = Me(r);
+			if (r.Str("auth_key") != p.AuthKey) throw new Fail(1, "wrong auth key");
+			return p;
+		}
 
 		JsonObject Leaders(Func<Player, bool> filter)
 		{

@@ -143,6 +143,8 @@ namespace Game.Tests
 				// 102: the menu of the message tapped; its profile (111: user_get), its clan, a report.
 				row.OnMessageClickUI();
 				Assert.True(body.activeSelf);
+				// The menu learns the author's sign-in id from the server (user_get).
+				game.RunUntil(() => ((int)Host.Scenes.Get(menu, "quaravelId")).ToString() == author.QuaravelId);
 				Assert.Equal(author.Name, ((Text)Host.Scenes.Get(menu, "_userName")).text);
 				game.Tap("ChatContextMenu.OnProfileUI");
 				UserProfileScreen profile = (UserProfileScreen)WindowsManager.findInstance.profileWindow;
@@ -284,6 +286,96 @@ namespace Game.Tests
 				game.RunUntil(() => LiveAll<InBoxClanLeaderMSG>().Length == 1 && LiveAll<InboxClanRequest>().Length == 1);
 				Assert.Equal(pirate.Name, LiveAll<InboxClanRequest>()[0].userName.text);
 				Assert.Equal("Attack twice a day.", ((Text)Host.Scenes.Get(LiveAll<InBoxClanLeaderMSG>()[0], "_message")).text);
+			}
+		}
+
+		// The player's trophies and league set on the server, then the game started again to read them.
+		static void RestartWithTrophies(GameFixture game, int trophies)
+		{
+			lock (game.Server.Sync)
+			{
+				GameServer.Player me = game.Server.State.Find(UserData.Instance.UserId);
+				me.Trophies = trophies;
+				me.League = game.Server.State.Static.LeagueFor(trophies);
+			}
+			game.Start();
+			game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
+			Engine.Tick(1f / 60f);
+		}
+
+		static string[] ClanRows() { return LiveAll<TopClanElement>().Select(e => e.clanName.text).OrderBy(n => n).ToArray(); }
+
+		[Fact]
+		public void TheLeagueWindowShowsMyLeagueTheClanLeaderboardsAndMyFriends()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				RestartWithTrophies(game, 400);
+				string[] all, pirates, ninjas;
+				lock (game.Server.Sync)
+				{
+					IEnumerable<GameServer.Clan> clans = game.Server.State.Clans.Values;
+					all = clans.Select(c => c.Name).OrderBy(n => n).ToArray();
+					pirates = clans.Where(c => c.Faction == 1).Select(c => c.Name).OrderBy(n => n).ToArray();
+					ninjas = clans.Where(c => c.Faction == 2).Select(c => c.Name).OrderBy(n => n).ToArray();
+				}
+
+				// 108: the window opens on the clan leaderboard; by faction (the pirates' with the
+				// player's auth key, S17) and by filter.
+				game.Tap("HeadUpDisplay.OnLeagueButtonClick");
+				Assert.True(WindowsManager.findInstance.leagueWindow.gameObject.activeSelf);
+				game.RunUntil(() => ClanRows().SequenceEqual(all));
+				game.Tap("TopClansTab.SetFaction 2");
+				game.RunUntil(() => ClanRows().SequenceEqual(pirates));
+				game.Tap("TopClansTab.SetFaction 3");
+				game.RunUntil(() => ClanRows().SequenceEqual(ninjas));
+				game.Tap("TopClansTab.SetFilter 2");
+				game.RunUntil(() => ClanRows().SequenceEqual(ninjas));
+
+				// 107: my league (Bronze3, 300 - 499) and its players ranked by trophies.
+				game.Tap("LeagueWindow.SelectTab MyLeague");
+				MyLeagueDetailsInfoPanel details = MyLeagueDetailsInfoPanel.Instance;
+				Assert.True(details.gameObject.activeInHierarchy);
+				Assert.Equal("300 - 499", details.leaguetropheysCount.text);
+				string[] ranking;
+				lock (game.Server.Sync)
+					ranking = game.Server.State.Players.Values.Where(p => p.League == 1).OrderByDescending(p => p.Trophies).Select(p => p.Trophies.ToString()).ToArray();
+				game.RunUntil(() => details.userLeagueItems.Count == ranking.Length);
+				Assert.Equal(ranking, details.userLeagueItems.Select(i => i.trophiesText.text));
+				Assert.Single(details.userLeagueItems, i => i.ownRowHighlight.activeSelf);
+
+				// 110: the friends tab (signed in again, the account is a verified one) lists the
+				// player's friends with their game data (quaravel_parsefriends): none yet.
+				game.Tap("LeagueWindow.SelectTab Friends");
+				Assert.True(TopFriendsPanel.Instance.gameObject.activeInHierarchy);
+				Assert.Empty(LiveAll<FriendElement>());
+				game.Tap("LeagueWindow.CloseWindow");
+				GameServer.Player author;
+				lock (game.Server.Sync)
+					author = game.Server.State.Find(game.Server.State.GlobalChat.First(l => l.Message == "Looking for clan members").UserId);
+				game.Tap("ChatScreen.OnChatButtonClickUI");
+				game.RunUntil(() => Rows(Live<ChatPageGlobal>()).Any(r => r.chatMessage.user_id == author.Id));
+				Rows(Live<ChatPageGlobal>()).First(r => r.chatMessage.user_id == author.Id).OnMessageClickUI();
+				// The menu learns the author's sign-in id from the server (user_get) before the tap.
+				game.RunUntil(() => ((int)Host.Scenes.Get(Live<ChatContextMenu>(), "quaravelId")).ToString() == author.QuaravelId);
+				game.Tap("ChatContextMenu.OnInviteFriendUI");
+				game.Tap("ChatScreen.OnChatButtonClickUI");
+				// The friends are read at sign-in: the player signs out and in again.
+				game.Tap("QuaravelManager.DeauthorizationButtton");
+				game.Tap("QuaravelManager.AuthorizationButtton");
+				game.RunUntil(() => QuaravelManager.Instance.GetUserContacts != null && QuaravelManager.Instance.GetUserContacts.Count == 1);
+				game.Tap("HeadUpDisplay.OnLeagueButtonClick");
+				game.Tap("LeagueWindow.SelectTab Friends");
+				game.RunUntil(() => LiveAll<FriendElement>().Length == 1);
+				Assert.Equal(author.Name, LiveAll<FriendElement>()[0].userName.text);
+				game.Tap("LeagueWindow.CloseWindow");
+
+				// The top league shows its lower border and "+" (S16).
+				RestartWithTrophies(game, 3200);
+				game.Tap("HeadUpDisplay.OnLeagueButtonClick");
+				game.Tap("LeagueWindow.SelectTab MyLeague");
+				Assert.Equal("3100+", MyLeagueDetailsInfoPanel.Instance.leaguetropheysCount.text);
 			}
 		}
 	}
