@@ -146,7 +146,9 @@ namespace UnityEngine
 		/// <summary>Destroys every object and forgets every scene, for a fresh start in one process.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in s_GameObjects.ToArray()) if (!go.m_Destroyed && go.m_Transform.m_Parent == null) DestroyNow(go);
+			// What an OnDestroy makes while everything goes (a singleton looked up again) goes too.
+			for (int pass = 0; pass < 3; pass++)
+				foreach (GameObject go in s_GameObjects.ToArray()) if (!go.m_Destroyed && go.m_Transform.m_Parent == null) DestroyNow(go);
 			s_GameObjects.Clear();
 			s_Behaviours.Clear();
 			s_DestroyQueue.Clear();
