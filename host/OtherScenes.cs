@@ -81,6 +81,8 @@ namespace Host
 			EditorGUI gui = Add<EditorGUI>("EditorGUI");
 			windows.warUnitHUD = BattleBar(windows.transform);
 			Add<TouchOnEnemyField>("TouchOnEnemyField");
+			// Troops placed on the edited map to try it (the bar's editor slots bind to it).
+			Add<EditorUnitSpawner>("EditorUnitSpawner");
 			AttackInEditor attack = Add<AttackInEditor>("AttackInEditor");
 			attack.editorGUI = gui.gameObject;
 			Parts(windows, "EditorScene");

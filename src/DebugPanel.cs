@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Developer panel drawn over the game while the component is enabled; WindowsManager adds it on
-/// first use and then toggles it. Its one action wipes the local data and restarts the game.
+/// first use and then toggles it. It shows or hides the log overlay that WindowsManager draws, and
+/// wipes the local data and restarts the game.
 /// </summary>
 public class DebugPanel : MonoBehaviour
 {
@@ -13,6 +14,11 @@ public class DebugPanel : MonoBehaviour
 		if (GUI.Button(button, "Delete all & restart"))
 		{
 			DeleteAllRestartGame();
+		}
+		Rect logs = new Rect(button.x, button.y + button.height, button.width, button.height);
+		if (GUI.Button(logs, WindowsManager.isShowConsoleLogs ? "Hide logs" : "Show logs"))
+		{
+			WindowsManager.isShowConsoleLogs = !WindowsManager.isShowConsoleLogs;
 		}
 	}
 

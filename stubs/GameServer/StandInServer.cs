@@ -21,6 +21,9 @@ namespace GameServer
 
 		public object Sync { get { return sync; } }
 
+		/// <summary>The cmd_id of each command run, in order, with its reply's status; lock Sync while reading it.</summary>
+		public readonly List<string> Received = new List<string>();
+
 		StandInServer(int port, string resourcesDir)
 		{
 			this.resourcesDir = resourcesDir;
@@ -74,7 +77,11 @@ namespace GameServer
 					string cmd = fields.TryGetValue("cmd_id", out var c) ? c : "";
 					Console.WriteLine("[server] <- " + path + " " + string.Join(" ", fields.Select(kv => kv.Key + "=" + kv.Value)));
 					string reply;
-					lock (sync) reply = commands.Run(cmd, fields);
+					lock (sync)
+					{
+						reply = commands.Run(cmd, fields);
+						Received.Add(cmd + (reply.Contains("\"status\":\"error\"") ? " error" : " ok"));
+					}
 					Console.WriteLine("[server] -> " + cmd + " " + reply);
 					body = Encoding.UTF8.GetBytes(reply);
 				}

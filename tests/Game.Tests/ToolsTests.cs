@@ -98,5 +98,68 @@ namespace Game.Tests
 				game.RunUntil(() => ElementRegistrator.Instance.activeBuilds[SceneBuilder.BuildingTypeID.Wall].Count == walls.Count - 1);
 			}
 		}
+
+		[Fact]
+		public void TheEditedMapIsTestAttackedWithAFixedArmyAndTheEditorComesBack()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				OpenEditor(game);
+				game.Tap("gui id:1");
+				int buildings = Map(1)["buildings"].Count;
+				game.RunUntil(() => Buildings() == buildings);
+				game.Tap("AttackInEditor.PressAttack");
+				game.RunUntil(() => Application.loadedLevelName == "WarScene" && SceneBuilder.IsBuildFinished);
+				Assert.True(WarController.Instance.warIsEditor);
+				game.RunUntil(() => Buildings() == buildings);
+				Assert.Equal(240, ElementRegistrator.Instance.userUnits[EUnitTypeID.Barbarian].Count);
+
+				// A troop dropped starts the battle; the F key adds a star to the damage panel.
+				game.Tap("field 2 2");
+				game.RunUntil(() => WarController.Instance.warWasStarted);
+				OverallDamagePanel damage = (OverallDamagePanel)Object.FindObjectOfType(typeof(OverallDamagePanel));
+				game.RunUntil(() => damage.gameObject.activeInHierarchy);
+				game.Tap("key F");
+				game.RunUntil(() => damage.stars.Count(s => s.activeSelf) == 1);
+
+				// Home goes back to the editor with the edited map.
+				game.Tap("WarController.GoHome");
+				game.RunUntil(() => Application.loadedLevelName == "EditorScene" && SceneBuilder.IsBuildFinished && Buildings() == buildings);
+				Assert.Equal("Default", EditorState());
+			}
+		}
+
+		[Fact]
+		public void TheDebugPanelTogglesTheLogOverlayAndRestartsAndTheSKeySearchesClans()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				game.Tap("HeadUpDisplay.OnDebugButtonClick");
+				DebugPanel panel = WindowsManager.findInstance.GetComponent<DebugPanel>();
+				Assert.True(panel.enabled);
+				game.Tap("gui Show logs");
+				Assert.True(WindowsManager.isShowConsoleLogs);
+				game.Tap("gui Hide logs");
+				Assert.False(WindowsManager.isShowConsoleLogs);
+				game.Tap("HeadUpDisplay.OnDebugButtonClick");
+				Assert.False(panel.enabled);
+
+				int sent;
+				lock (game.Server.Sync) sent = game.Server.Received.Count;
+				game.Tap("key S");
+				game.RunUntil(() => { lock (game.Server.Sync) return game.Server.Received.Skip(sent).Count() == 2; });
+				lock (game.Server.Sync) Assert.Equal(new[] { "clan_search ok", "clan_searchlist ok" }, game.Server.Received.Skip(sent).OrderBy(c => c));
+
+				// Delete all & restart: the local data is gone and the preloader asks to join again.
+				game.Tap("HeadUpDisplay.OnDebugButtonClick");
+				game.Tap("gui Delete all & restart");
+				game.RunUntil(() => Application.loadedLevelName == "Preloader");
+				Assert.False(PlayerPrefs.HasKey("QuaravelIsAuthorize"));
+				GameObject join = (GameObject)Get(Object.FindObjectOfType(typeof(Preloader)), "_joinTheWarButton");
+				game.RunUntil(() => join.activeSelf);
+			}
+		}
 	}
 }

@@ -12,6 +12,7 @@ namespace UnityEngine
 		static Touch[] s_Touches = s_None;
 		static readonly List<KeyCode> s_KeysToPress = new List<KeyCode>();
 		static KeyCode[] s_KeysDown = new KeyCode[0];
+		static KeyCode[] s_KeysUp = new KeyCode[0];
 		static readonly Gyroscope s_Gyro = new Gyroscope();
 
 		/// <summary>
@@ -20,7 +21,7 @@ namespace UnityEngine
 		/// </summary>
 		public static void Play(IEnumerable<Touch[]> touchFrames) { s_Script = touchFrames.GetEnumerator(); }
 
-		/// <summary>Not a Unity API: presses a key down in the next frame.</summary>
+		/// <summary>Not a Unity API: presses a key down in the next frame; it comes up the frame after.</summary>
 		public static void PressKey(KeyCode key) { s_KeysToPress.Add(key); }
 
 		/// <summary>Not a Unity API: whether touches or keys are still to be played in.</summary>
@@ -34,6 +35,7 @@ namespace UnityEngine
 				if (s_Script.MoveNext()) s_Touches = s_Script.Current ?? s_None;
 				else s_Script = null;
 			}
+			s_KeysUp = s_KeysDown;
 			s_KeysDown = s_KeysToPress.ToArray();
 			s_KeysToPress.Clear();
 		}
@@ -44,6 +46,7 @@ namespace UnityEngine
 			s_Touches = s_None;
 			s_KeysToPress.Clear();
 			s_KeysDown = new KeyCode[0];
+			s_KeysUp = new KeyCode[0];
 		}
 
 		public static int touchCount { get { return s_Touches.Length; } }
@@ -56,7 +59,7 @@ namespace UnityEngine
 
 		public static bool GetKeyDown(KeyCode key) { return Array.IndexOf(s_KeysDown, key) >= 0; }
 
-		public static bool GetKeyUp(KeyCode key) { return false; }
+		public static bool GetKeyUp(KeyCode key) { return Array.IndexOf(s_KeysUp, key) >= 0; }
 
 		public static Gyroscope gyro { get { return s_Gyro; } }
 	}
