@@ -161,27 +161,5 @@ namespace Game.Tests
 				game.RunUntil(() => join.activeSelf);
 			}
 		}
-
-		static List<string> Java(int from) { return AndroidJavaObject.StaticCalls.Skip(from).Select(c => c.Key + "(" + string.Join(",", c.Value) + ")").ToList(); }
-
-		[Fact]
-		public void Scratch()
-		{
-			using (GameFixture game = new GameFixture())
-			{
-				game.JoinTheWar();
-				for (int i = 0; i < 20; i++) Engine.Tick(0.5f);
-				System.Console.WriteLine("DBG full " + NotificationTimeHandler.StoragesFullTime + " units " + NotificationTimeHandler.TotalUnitsSpawnTime);
-				int n = AndroidJavaObject.StaticCalls.Count;
-				game.Tap("pause true");
-				System.Console.WriteLine("DBG after pause: " + string.Join(" | ", Java(n)));
-				n = AndroidJavaObject.StaticCalls.Count;
-				game.Tap("pause false");
-				System.Console.WriteLine("DBG after resume: " + string.Join(" | ", Java(n)));
-				n = AndroidJavaObject.StaticCalls.Count;
-				game.Tap("pause true");
-				System.Console.WriteLine("DBG after pause2: " + string.Join(" | ", Java(n)));
-			}
-		}
 	}
 }
