@@ -16,6 +16,7 @@ namespace Host
 			if (windows.popUpWindow == null) windows.popUpWindow = Add<PopUpWindow>("PopUpWindow", windows.transform, false);
 			if (UnityEngine.Object.FindObjectOfType(typeof(MessagesManager)) == null) Add<MessagesManager>("MessagesManager", windows.transform);
 			windows.SendClanMessage = Add<ClanSendMessageWindow>("ClanSendMessageWindow", windows.transform, false);
+			Set(windows.SendClanMessage, "inputField", Add<UnityEngine.UI.InputField>("ClanMessageField", windows.SendClanMessage.transform));
 
 			ClanWindow clan = Add<ClanWindow>("ClanWindow", windows.transform, false);
 			windows.createClanWindow = clan;
@@ -25,6 +26,7 @@ namespace Host
 			SeachClanTab search = Tab<SeachClanTab>(tabs, "SearchTab");
 			search.clanElement = Engine.CreatePrefab("ClanElement", typeof(ClanElement));
 			search.contentParent = search.transform;
+			search.inputField = Add<UnityEngine.UI.InputField>("SearchField", search.transform);
 			CreateClanTab create = CreateTab(tabs);
 			MyClanTab my = ClanTab(tabs);
 			SymbolWindow symbol = SymbolTab(tabs);
@@ -49,6 +51,7 @@ namespace Host
 
 		// The create/edit form: name and description fields, the join type and minimum trophies
 		// selectors (options as the form's rows), each control wired through its CreateClanComands.
+		// The text fields are named, so a tap line can type into one (Text#ClanNameText.set_text ...).
 		static CreateClanTab CreateTab(TabPanel tabs)
 		{
 			CreateClanTab create = Tab<CreateClanTab>(tabs, "CreateClanTab");
@@ -60,8 +63,9 @@ namespace Host
 			create.minimumTrophiesSelect.IsNumbers = true;
 			create.minimumTrophiesSelect.Options = new List<string>();
 			for (int trophies = 0; trophies <= 1000; trophies += 100) create.minimumTrophiesSelect.Options.Add(trophies.ToString());
-			CreateClanComands name = Add<CreateClanComands>("NameField", create.transform);
-			Add<CreateClanComands>("DescriptionField", create.transform);
+			create.clanDescriptionField = Add<UnityEngine.UI.InputField>("ClanDescriptionField", create.transform);
+			Add<CreateClanComands>("NameField", create.transform).name = Add<UnityEngine.UI.Text>("ClanNameText", create.transform);
+			Add<CreateClanComands>("DescriptionField", create.transform).desc = Add<UnityEngine.UI.Text>("ClanDescriptionText", create.transform);
 			Add<CreateClanComands>("JoinTypeSelect", create.transform).panel = create.joinTypeSelect;
 			Add<CreateClanComands>("TrophiesSelect", create.transform).panel = create.minimumTrophiesSelect;
 			return create;

@@ -106,7 +106,8 @@ namespace Host
 		public static UnityEngine.Object Find(string name, out string error)
 		{
 			string[] typeAndId = name.Split('#');
-			Type type = typeof(EntryPoint).Assembly.GetTypes().FirstOrDefault(t => t.FullName == typeAndId[0] || t.Name == typeAndId[0]);
+			// The game's types first, then the engine's (a Text or InputField typed into by its setter).
+			Type type = typeof(EntryPoint).Assembly.GetTypes().Concat(typeof(GameObject).Assembly.GetTypes()).FirstOrDefault(t => t.FullName == typeAndId[0] || t.Name == typeAndId[0]);
 			error = null;
 			if (type == null) { error = "no type " + typeAndId[0]; return null; }
 			UnityEngine.Object target = typeAndId.Length == 1 ? UnityEngine.Object.FindObjectOfType(type)

@@ -81,7 +81,7 @@ namespace Game.Tests
 				// 84: the search tab lists the top clans, then a search.
 				game.Tap("TabPanel.OnClick Search");
 				game.RunUntil(() => Row("Sea Wolves") != null && Row("Jade Garden") != null);
-				SeachClanTab.Instance.inputField.text = "jade";
+				game.Tap("InputField#SearchField.set_text jade");
 				game.Tap("SeachClanTab.SearchButtonClick");
 				game.RunUntil(() => Row("Jade Garden") != null && Row("Sea Wolves") == null);
 
@@ -116,10 +116,10 @@ namespace Game.Tests
 				Row("Jade Garden").OnClick();
 				game.RunUntil(() => tab.clanName.text == "Jade Garden" && tab.joinButton.activeSelf);
 				game.Tap("ClanWindow.JoinClanButton");
-				WindowsManager.findInstance.popUpWindow.inputText.text = "Let me in";
+				game.Tap("InputField#inputField.set_text Let_me_in");
 				game.Tap("PopUpWindow.ClickButton 0");
 				GameServer.Clan jade = ServerClan(game, "Jade Garden");
-				game.RunUntil(() => { lock (game.Server.Sync) return jade.Requests.Any(r => r.Message == "Let me in"); });
+				game.RunUntil(() => { lock (game.Server.Sync) return jade.Requests.Any(r => r.Message == "Let_me_in"); });
 				Assert.Equal(0, game.Player.ClanId);
 			}
 		}
@@ -134,11 +134,13 @@ namespace Game.Tests
 				game.RunUntil(() => TabPanel.Instance.createClan.gameObject.activeSelf);
 
 				// 86: name, description (S8: from its own field), invite-only, 400 trophies.
-				CreateClanComands name = Named<CreateClanComands>("NameField"), desc = Named<CreateClanComands>("DescriptionField");
-				name.name.text = "Storm Riders";
-				name.ChangeName();
-				desc.desc.text = "We sail at dawn";
-				desc.ChangeDesc();
+				game.Tap("Text#ClanNameText.set_text Storm");
+				game.Tap("CreateClanComands#NameField.ChangeName");
+				Named<CreateClanComands>("DescriptionField").desc.text = "We sail at dawn";
+				game.Tap("CreateClanComands#DescriptionField.ChangeDesc");
+				Assert.Equal("Storm", ClanWindow.Instance.name);
+				Named<CreateClanComands>("NameField").name.text = "Storm Riders";
+				game.Tap("CreateClanComands#NameField.ChangeName");
 				CreateClanComands type = Named<CreateClanComands>("JoinTypeSelect"), trophies = Named<CreateClanComands>("TrophiesSelect");
 				type.panel.Next();
 				type.ChangeType();
@@ -186,10 +188,10 @@ namespace Game.Tests
 				// 90: a message to the whole clan.
 				game.Tap("MyClanTab.OnSendMessageClick");
 				ClanSendMessageWindow send = (ClanSendMessageWindow)WindowsManager.findInstance.SendClanMessage;
-				((InputField)Host.Scenes.Get(send, "inputField")).text = "Raid at eight";
+				game.Tap("InputField#ClanMessageField.set_text Raid_at_eight");
 				game.Tap("ClanSendMessageWindow.OnSendMessageClick");
 				game.RunUntil(() => !send.gameObject.activeSelf);
-				lock (game.Server.Sync) Assert.Equal("Raid at eight", clan.Messages.Single().Message);
+				lock (game.Server.Sync) Assert.Equal("Raid_at_eight", clan.Messages.Single().Message);
 				Assert.NotEqual(0, UserData.Instance.LastSendMessageTime);
 			}
 		}
