@@ -57,7 +57,11 @@ namespace Host
 			WarRegister register = Add<WarRegister>("WarRegister");
 			Set(register, "winWindow", Add<WinWindow>("WinWindow", windows.transform, false));
 			Set(register, "battleHud", battleHud);
-			Add<WarUnitSpawner>("WarUnitSpawner").flagStandPrefab = Engine.CreatePrefab("FlagStand", typeof(FlagStand));
+			GameObject flagStand = Engine.CreatePrefab("FlagStand", typeof(FlagStand));
+			// The clan flag that the castle's troops come out of: its stand, shaft and emblem sprites by faction.
+			foreach (string sprites in new[] { "baseImages", "shaftImagesNinja", "shaftImagesPirate", "backImagesNinja", "backImagesPirate", "paternsNinja", "paternsPirate", "colorsNinja", "colorsPirate" })
+				Set(flagStand.GetComponent<FlagStand>(), sprites, Sprites(FlagSprites));
+			Add<WarUnitSpawner>("WarUnitSpawner").flagStandPrefab = flagStand;
 			Add<TouchOnEnemyField>("TouchOnEnemyField");
 
 			ReplyStarter replay = Add<ReplyStarter>("ReplyStarter");

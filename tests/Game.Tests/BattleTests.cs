@@ -284,5 +284,36 @@ namespace Game.Tests
 				Assert.Equal(2, WarRegister.warResult.usedUnits["attacker_units"].Count);
 			}
 		}
+
+		[Fact]
+		public void TheClanCastleTroopsGoDownBehindTheirFlag()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				int donated;
+				lock (game.Server.Sync)
+				{
+					GameServer.Player p = game.Player;
+					GameServer.GameState state = game.Server.State;
+					state.AddMember(state.Clans.Values.First(c => c.Name == "Sea Wolves"), p, 1);
+					p.Buildings.First(b => b.Type == 19).Level = 1;
+					donated = state.NewId();
+					p.Units.Add(new GameServer.Item { Id = donated, Type = 1, Donated = true, DonatedLevel = 1 });
+				}
+				Army(game, 1);
+				NoTowers(game);
+				FindOpponent(game);
+
+				// 72: the castle's slot, then a touch: the flag stands there and the clan's barbarian comes out of it.
+				game.Tap("BattleClanCastleUnitsElement.PressButton");
+				game.Tap("field 2 2");
+				game.RunUntil(() => WarUnitSpawner.Instance.spawnedWarrior.Any(u => u.UnitData.UnitID == donated));
+				Assert.Equal(EUnitAttachment.Ally, WarUnitSpawner.Instance.spawnedWarrior.Single().UnitAttachment);
+				game.RunUntil(() => game.Player.Units.All(u => u.Id != donated));
+				Assert.Empty(UserData.Instance.clanCastleUnitsData);
+				Assert.Single(game.Player.Units);
+			}
+		}
 	}
 }
