@@ -15,8 +15,7 @@ public class DonationData
     {
         id = node["id"].AsInt;
         userId = node["user_id"].AsInt;
-        // This is the node's JSON text form, not AsString.
-        message = node["message"].ToString();
+        message = node["message"].Value;
         donatedCurrent = node["donated_current"].AsInt;
         donatedTotal = node["donated_total"].AsInt;
     }

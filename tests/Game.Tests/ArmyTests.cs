@@ -297,8 +297,9 @@ namespace Game.Tests
 		}
 	
 
-		// The player in the server's first clan with a built clan castle; the game starts again to read it.
-		static GameServer.Clan InAClan(GameFixture game)
+		// The player in the server's first clan with a built clan castle, maybe with a clan-mate's
+		// troop request; the game starts again to read it.
+		static GameServer.Clan InAClan(GameFixture game, string mateAsks = null)
 		{
 			GameServer.Clan clan;
 			lock (game.Server.Sync)
@@ -306,6 +307,9 @@ namespace Game.Tests
 				clan = game.Server.State.Clans.Values.First(c => c.Members.Count > 1);
 				game.Server.State.AddMember(clan, game.Player, 1);
 				game.Player.Buildings.Single(b => b.Type == 19).Level = 1;
+				// A clan-mate's troop request, as clan_troops_request stores it.
+				if (mateAsks != null)
+					clan.Donations.Add(new GameServer.ClanRecord { Id = game.Server.State.NewId(), UserId = clan.LeaderId, Message = mateAsks, Total = 10, Ts = game.Server.State.ChatTs() });
 			}
 			game.Start();
 			game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
@@ -319,7 +323,7 @@ namespace Game.Tests
 			using (GameFixture game = new GameFixture())
 			{
 				game.JoinTheWar();
-				GameServer.Clan clan = InAClan(game);
+				GameServer.Clan clan = InAClan(game, "Need troops");
 				int castle = Own(SceneBuilder.BuildingTypeID.ClanCastle).id;
 				game.Tap("touch ClanCastle#" + castle);
 				game.Tap("BottomButtonsManager.TroopsRequestButton");
@@ -341,6 +345,13 @@ namespace Game.Tests
 				game.Tap("BuyPopUpWindow.ClickButton " + (int)WindowsManager.ButtonType.buy);
 				game.RunUntil(() => game.Player.Gems < gems);
 				lock (game.Server.Sync) Assert.NotEqual(request.Id, clan.Donations.Single(d => d.UserId == game.Player.Id).Id);
+
+				// S13: a clan-mate's request shows its text without JSON quotes in the donate popup (job 41).
+				game.Tap("BottomButtonsManager.ClanButton");
+				Func<ClanUserElement> mate = () => UnityEngine.Object.FindObjectsOfType<ClanUserElement>().FirstOrDefault(e => e.user != null && e.user.donationRequest != null && e.user.donationRequest.donatedTotal > 0 && e.user.userId != game.Player.Id);
+				game.RunUntil(() => mate() != null);
+				mate().ShowDonatePopup();
+				Assert.Equal("Need troops", MyClanTab.Instance.donatePopup.donateDescText.text);
 			}
 		}
 	
