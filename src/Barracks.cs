@@ -204,12 +204,12 @@ public class Barracks : Building
     }
 
     /// <summary>
-    /// Sets the level to 9 directly and reloads static data before finishing the upgrade, so
-    /// capacity matches the new level.
+    /// Sets the level to 8 directly and reloads static data before finishing the upgrade, which
+    /// adds one, so the barracks ends at level 9.
     /// </summary>
     public void UpgradeAsQuaravelBonus()
     {
-        level = 9;
+        level = 8;
         LoadStaticData(typeId);
         FinishUpgradeBuilding();
     }

@@ -23,7 +23,7 @@ namespace GameServer
 			handlers["purchase_boost_barrack"] = r => Boost(r, 0, true);
 			handlers["purchase_boost_resource"] = r => Boost(r, 0, true);
 			handlers["purchase_boost_spell"] = r => Boost(r, 16, true);
-			handlers["quaravel_bonus_barracks"] = r => Boost(r, 0, false);
+			handlers["quaravel_bonus_barracks"] = QuaravelBonusBarracks;
 			handlers["walls_move"] = WallsMove;
 			handlers["walls_upgrade"] = WallsUpgrade;
 			handlers["purchase_donate_gold"] = r => Donate(r, true);
@@ -125,8 +125,8 @@ namespace GameServer
 			if (time > 0) Freeze(p);
 			Pay(p, StaticTable.I(next, "condition_gold"), StaticTable.I(next, "condition_elixir"), StaticTable.I(next, "condition_gem"));
 			var reply = Ok(p);
-			if (time > 0) b.BuildingTs = state.Now() + time;
-			else Upgraded(p, b);
+			// An upgrade with no time (the clan castle's rebuild) is due at once: the client finishes it.
+			b.BuildingTs = state.Now() + time;
 			reply["user_building_model"] = new JsonObject { ["time_left"] = time };
 			return reply;
 		}
@@ -204,6 +204,17 @@ namespace GameServer
 			var reply = Ok(p);
 			reply["user_building_model"] = model;
 			return reply;
+		}
+
+		// The bonus of a verified account: the barracks goes up to level 9 for free.
+		JsonObject QuaravelBonusBarracks(Request r)
+		{
+			var p = Me(r);
+			var b = Get(p.Buildings, r.Int("user_building_id"), "building");
+			if (b.Type != 14) throw new Fail(215, "not a barracks");
+			b.Level = Math.Max(b.Level, 9);
+			b.BuildingTs = 0;
+			return Ok(p);
 		}
 
 		JsonObject WallsMove(Request r)

@@ -320,5 +320,33 @@ namespace Game.Tests
 				Assert.Equal(new[] { building.health / building.totalHealth, (float)building.currentGold / building.totalGold, (float)building.currentOil / building.totalOil }, bars);
 			}
 		}
+
+		// Jobs 26 and 27: the destroyed clan castle rebuilt (its upgrade started and finished), and
+		// the verified account's bonus barracks at level 9 (S5: not 10).
+		[Fact]
+		public void TheClanCastleIsRebuiltAndTheBonusBarracksReachesLevelNine()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				Grow(game, 3, 20000);
+				Item castle = Server(game, 19), barracks = Server(game, 14);
+				ClanCastle onMap = Live<ClanCastle>(castle.Id);
+				Assert.True(onMap.castleIsDestroyed);
+				game.Tap("touch ClanCastle#" + castle.Id);
+				Assert.Contains("Rebuild", Shown());
+				game.Tap("BottomButtonsManager.RebuildClanCastleButton");
+				game.RunUntil(() => !onMap.castleIsDestroyed);
+				Assert.Equal(1, onMap.level);
+				Assert.Equal(1, Server(game, 19).Level);
+				Assert.Equal(10000, game.Player.Gold);
+
+				game.Tap("touch Barracks#" + barracks.Id);
+				game.Tap("BottomButtonsManager.UpgradeQuaravelBarrackUI");
+				game.RunUntil(() => UserData.Instance.IsQuaravelBarrakUpdate);
+				Assert.Equal(9, Live<Barracks>(barracks.Id).level);
+				Assert.Equal(9, Server(game, 14).Level);
+			}
+		}
 	}
 }
