@@ -265,6 +265,10 @@ namespace Game.Tests
 				InboxElement defence = LiveAll<InboxElement>()[0];
 				Assert.Equal(ninja.Name, defence.opponentName.text);
 				Assert.True(defence.revenge.gameObject.activeSelf);
+				// The attacker's units with his faction's icons: a ninja's barbarian (S14).
+				InboxUnitCell cell = defence.GetComponentInChildren<InboxUnitCell>();
+				Assert.Same(ScriptableSingleton<UnitsSettings>.Instance.GetSmallIcon(EUnitTypeID.Barbarian, true), cell.unitIcon.sprite);
+				Assert.NotSame(ScriptableSingleton<UnitsSettings>.Instance.GetSmallIcon(EUnitTypeID.Barbarian, false), cell.unitIcon.sprite);
 
 				game.Tap("InBoxTabController.Click 1");
 				game.RunUntil(() => LiveAll<InboxElement>().Length == 1 && LiveAll<InboxElement>()[0].opponentName.text == pirate.Name);
