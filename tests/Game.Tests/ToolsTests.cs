@@ -152,6 +152,16 @@ namespace Game.Tests
 				game.RunUntil(() => { lock (game.Server.Sync) return game.Server.Received.Skip(sent).Count() == 2; });
 				lock (game.Server.Sync) Assert.Equal(new[] { "clan_search ok", "clan_searchlist ok" }, game.Server.Received.Skip(sent).OrderBy(c => c));
 
+				// The U key unlocks every campaign map on the battle window (opened with the console's troops).
+				game.Tap("console tutorial getunits");
+				game.Tap("HeadUpDisplay.OnAttackButtonClick");
+				BattleMapElement third = null;
+				game.RunUntil(() => (third = (BattleMapElement)Host.Taps.Find("BattleMapElement#Map3", out _)) != null && third.lockIcon.activeSelf);
+				game.Tap("key U");
+				Assert.False(third.lockIcon.activeSelf);
+				Assert.False(((BattleMapElement)Host.Taps.Find("BattleMapElement#Map50", out _)).lockIcon.activeSelf);
+				game.Tap("BattleWindowManager.CloseWindow");
+
 				// Delete all & restart: the local data is gone and the preloader asks to join again.
 				game.Tap("HeadUpDisplay.OnDebugButtonClick");
 				game.Tap("gui Delete all & restart");
