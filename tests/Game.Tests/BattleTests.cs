@@ -222,8 +222,9 @@ namespace Game.Tests
 				Assert.True(WarController.Instance.warWasStarted);
 
 				// Its strikes land on both (S1: its hit texts do not throw); the first strike is banded for every building (S27).
-				game.RunUntil(() => storageOnMap.health < storageOnMap.totalHealth && mineOnMap.health < mineOnMap.totalHealth);
-				Run(5f);
+				System.Collections.IList spells = (System.Collections.IList)Host.Scenes.Get(SpellsManager.Instance, "activeSpells");
+				game.RunUntil(() => spells.Count == 1);
+				game.RunUntil(() => spells.Count == 0);
 				float storageDamage = storageOnMap.totalHealth - storageOnMap.health;
 				Assert.Equal(storageDamage, mineOnMap.totalHealth - mineOnMap.health);
 			}
