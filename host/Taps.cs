@@ -5,7 +5,8 @@
 // Touches on the field go through the stand-in input to the game's own touch code:
 // "touch Type#id" taps the object, "press Type#id" long-presses it, "drag Type#id x z" long-presses it
 // and drags it to map cell (x, z); "key Name" presses a key (KeyCode name); "field x z" taps the
-// ground at map cell (x, z) (a troop or spell dropped in battle), "field x z s" holds it s seconds.
+// ground at map cell (x, z) (a troop or spell dropped in battle), "field x z s" holds it s seconds;
+// "ad" watches the rewarded video the ads stand-in was last asked to show.
 // "pause true" / "pause false" sends the app to the background and back (OnApplicationPause).
 // "gui Label" presses the immediate-mode GUI button with that label in the next frame, "type text" types
 // into its first text field; "console command args" runs a line of the game's debug console.
@@ -59,6 +60,7 @@ namespace Host
 				{
 					case "touch": case "press": case "drag": return Touch(parts);
 					case "field": return Field(parts);
+					case "ad": return ChartboostSDK.Chartboost.WatchRewardedVideo() ? "done" : "no video offered";
 					case "pan": case "zoom": Input.Play(Fingers(parts)); return "done";
 					case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), parts[1])); return "done";
 					case "pause": Engine.Pause(bool.Parse(parts[1])); return "done";

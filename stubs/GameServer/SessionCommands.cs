@@ -21,7 +21,8 @@ namespace GameServer
 			handlers["user_visit"] = Visit;
 			handlers["achievment_claim"] = AchievementClaim;
 			handlers["clan_tournament_finish"] = TournamentFinish;
-			handlers["ads_chartboost_get"] = r => { Me(r); return Reply.Ok(); };
+			// After a battle: a rewarded video is offered (ad type 1), worth 5 gems when watched.
+			handlers["ads_chartboost_get"] = r => { Me(r); var reply = Reply.Ok(); reply["ad_type"] = new JsonObject { ["id"] = 1, ["rewarded_video"] = 1 }; return reply; };
 			handlers["ads_chartboost_reward"] = AdsReward;
 			handlers["inapp_android"] = InappAndroid;
 		}

@@ -131,7 +131,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void NoOpponentOrNoTroopsDeployed()
+		public void NoOpponentOrNoTroopsDeployedThenTheAd()
 		{
 			using (GameFixture game = new GameFixture())
 			{
@@ -158,6 +158,14 @@ namespace Game.Tests
 				Assert.Empty(game.Server.State.Fights);
 				Assert.Equal(2, game.Player.Units.Count);
 				game.RunUntil(() => ElementRegistrator.Instance.HasUnitsForBattle());
+
+				// 78: back from a battle the village asks for an ad; the rewarded video offered is watched.
+				TrackingManager tracking = (TrackingManager)Object.FindObjectOfType(typeof(TrackingManager));
+				game.RunUntil(() => (string)Host.Scenes.Get(tracking, "ad_type_id") == "1");
+				int gems = game.Player.Gems;
+				game.Tap("ad");
+				game.RunUntil(() => UserData.Instance.Gems == gems + 5);
+				Assert.Equal(gems + 5, game.Player.Gems);
 			}
 		}
 

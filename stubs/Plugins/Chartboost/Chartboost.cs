@@ -97,10 +97,27 @@ namespace ChartboostSDK
 				didFailToLoadInterstitial(location, CBImpressionError.NoAdFound);
 		}
 
+		private static CBLocation s_OfferedVideo;
+
 		public static void showRewardedVideo(CBLocation location)
 		{
+			s_OfferedVideo = location;
 			if (didFailToLoadRewardedVideo != null)
 				didFailToLoadRewardedVideo(location, CBImpressionError.NoAdFound);
+		}
+
+		/// <summary>
+		/// Not a Chartboost API: the stand-in's hook for a player who watched the last rewarded video
+		/// offered to the end; false when none was offered.
+		/// </summary>
+		public static bool WatchRewardedVideo()
+		{
+			CBLocation location = s_OfferedVideo;
+			s_OfferedVideo = null;
+			if (location == null) return false;
+			if (didCompleteRewardedVideo != null)
+				didCompleteRewardedVideo(location, 1);
+			return true;
 		}
 
 		public static void showMoreApps(CBLocation location)
