@@ -1,5 +1,6 @@
 // The village's part for resources, walls, traps, decorations and obstacles: the collect buttons
-// over a mine, the reward label of a cleared obstacle and the flag animator of a decoration. (The
+// over a mine, the reward label of a cleared obstacle, the flag animator of a decoration and a trap's
+// look per level. (The
 // popups that ask yes or no and buy missing gold or oil with gems are the shop part's.)
 using UnityEngine;
 
@@ -14,6 +15,19 @@ namespace Host
 			if (builder != null && builder.decorPrefab.GetComponent<DecorationFlagAnimator>() == null)
 				Set(builder.decorPrefab.AddComponent<DecorationFlagAnimator>(), "_decoration", builder.decorPrefab.GetComponent<Decoration>());
 			if (scene != "GameScene") return;
+			// A trap's blank look per level (a mesh), which the upgrade panel's preview shows.
+			foreach (BuildingForScene t in builder.trapsForScene)
+			{
+				BuildingVisuals visuals = t.prefab.GetComponent<Trap>().buildingVisuals;
+				if (visuals._ninjaLevelTextures.Count > 0) continue;
+				for (int level = 1; level <= Entry("traps", t.typeId)["upgrades"].Count; level++)
+				{
+					GameObject look = Engine.CreatePrefab("TrapLevel" + level, typeof(MeshRenderer), typeof(BuildingLevelTexture));
+					look.transform.SetParent(visuals.transform);
+					look.SetActive(false);
+					visuals._ninjaLevelTextures.Add(look.GetComponent<BuildingLevelTexture>());
+				}
+			}
 			// The collect buttons over a mine: 3D buttons that a touch clicks (tag "3DButton").
 			BuildingCollectButtons collect = ((BuildingsPartsCollection)UnityEngine.Object.FindObjectOfType(typeof(BuildingsPartsCollection))).CollectButtonsPrefab.GetComponent<BuildingCollectButtons>();
 			foreach (string field in new[] { "collectGold", "collectOil" })

@@ -279,6 +279,57 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ATrapUpgradeIsCancelledFinishedForGemsOrFinishedOnItsTimer()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				// Headquarters at level 5 allow a dynamite trap levels 2 (1600 gold, 5 minutes) and 3 (3600, 15).
+				Restart(game, p => { p.Buildings.First(b => b.Type == 18).Level = 5; p.Gold = 6000; });
+				Trap trap = Object.FindObjectsOfType<Trap>().Single();
+				game.Tap("touch Trap#" + trap.id);
+				game.Tap("BottomButtonsManager.UpgradeButton");
+				game.Tap("BuildingUpgradePanel.UpgradeButtonPressed");
+				game.RunUntil(() => trap.isBeingUpgraded);
+				GameServer.Item onServer = game.Player.Traps.Single();
+				Assert.Equal(4400, game.Player.Gold);
+				Assert.NotEqual(0, onServer.BuildingTs);
+
+				// Cancelled: the gold comes back.
+				game.Tap("BottomButtonsManager.CancleButton");
+				game.Tap("PopUpWindow.ClickButton 0");
+				game.RunUntil(() => !trap.isBeingUpgraded && UserData.Instance.CurrentGold == 6000);
+				Assert.Equal(6000, game.Player.Gold);
+				Assert.Equal(0, onServer.BuildingTs);
+				Assert.Equal(1, onServer.Level);
+
+				// Started again and finished at once for gems.
+				game.Tap("touch Trap#" + trap.id);
+				game.Tap("BottomButtonsManager.UpgradeButton");
+				game.Tap("BuildingUpgradePanel.UpgradeButtonPressed");
+				game.RunUntil(() => trap.isBeingUpgraded);
+				int gems = game.Player.Gems;
+				game.Tap("BottomButtonsManager.FinishNowButton");
+				game.RunUntil(() => trap.level == 2);
+				Assert.Equal(2, onServer.Level);
+				Assert.Equal(0, onServer.BuildingTs);
+				Assert.Equal(gems - 5, game.Player.Gems);
+				Assert.Equal(game.Player.Gems, UserData.Instance.Gems);
+
+				// Level 3, to the end of its timer.
+				game.Tap("touch Trap#" + trap.id);
+				game.Tap("BottomButtonsManager.UpgradeButton");
+				game.Tap("BuildingUpgradePanel.UpgradeButtonPressed");
+				game.RunUntil(() => trap.isBeingUpgraded);
+				Assert.Equal(800, game.Player.Gold);
+				PassTime(game, 900);
+				game.RunUntil(() => trap.level == 3);
+				Assert.Equal(3, onServer.Level);
+				Assert.Equal(0, onServer.BuildingTs);
+			}
+		}
+
+		[Fact]
 		public void ATrapIsRearmedAloneOrWithAllOthers()
 		{
 			using (GameFixture game = new GameFixture())
