@@ -153,6 +153,10 @@ namespace Game.Tests
 				game.RunUntil(() => name.text == author.Name);
 				Assert.Equal(clan.Name, ((Text)Host.Scenes.Get(profile, "_playerClanText")).text);
 				Assert.Equal(author.Trophies.ToString(), ((Text)Host.Scenes.Get(profile, "_playerTrophiesCount")).text);
+				// His avatar and name in the sign-in service (user_get gives his sign-in id).
+				RawImage avatar = (RawImage)Host.Scenes.Get(Host.Scenes.Get(profile, "_userAvatar"), "_avatarPlase");
+				game.RunUntil(() => avatar.texture != null && avatar.texture.name == "Avatar " + author.QuaravelId);
+				Assert.Equal(author.QuaravelId, ((Text)Host.Scenes.Get(profile, "_playerQuaravelNameText")).text);
 				game.Tap("UserProfileScreen.OnCloseClickUI");
 				Assert.False(profile.gameObject.activeSelf);
 

@@ -39,10 +39,14 @@ namespace Quaravel
 			return new Request<UserInfo>(_connect.GetOrAddUser(_userId));
 		}
 
-		/// <summary>No avatars are kept here, so the answer is null.</summary>
+		/// <summary>A blank picture named after the user stands for his avatar.</summary>
 		public Request<TextureContainer> GetAvatar()
 		{
-			return new Request<TextureContainer>(null);
+			Texture2D picture = new Texture2D(1, 1);
+			picture.name = "Avatar " + _userId;
+			TextureContainer avatar = new TextureContainer();
+			avatar.Texture = picture;
+			return new Request<TextureContainer>(avatar);
 		}
 
 		public Request<bool> SendContactRequest()
