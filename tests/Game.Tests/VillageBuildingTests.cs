@@ -348,5 +348,50 @@ namespace Game.Tests
 				Assert.Equal(9, Server(game, 14).Level);
 			}
 		}
+
+		// Error path: too little gold for a cannon; the server answers 205 and the game offers the
+		// missing gold for gems; bought, the cannon is built.
+		[Fact]
+		public void TooLittleGoldOffersTheMissingGoldForGems()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				Grow(game, 1, 100);
+				int buildings = game.Player.Buildings.Count, gems = game.Player.Gems;
+				var at = Free(3);
+				Place(game, "CategoryDefenses", "CannonTower", "CannonTower", at.x, at.z);
+				game.RunUntil(() => WindowsManager.findInstance.buyPopUpWindow.gameObject.activeSelf);
+				Assert.Equal(buildings, game.Player.Buildings.Count);
+				Assert.Equal(100, game.Player.Gold);
+				game.Tap("BuyPopUpWindow.ClickButton " + (int)WindowsManager.ButtonType.buy);
+				game.RunUntil(() => game.Player.Buildings.Count > buildings);
+				Assert.Equal(0, game.Player.Gold);
+				Assert.True(game.Player.Gems < gems);
+				game.RunUntil(() => IsometricObject.mapArray[at.x, at.z] is CannonTower);
+			}
+		}
+
+		// Job 29: the back key closes the open window, and on the village asks whether to quit.
+		[Fact]
+		public void TheBackKeyClosesTheWindowThenAsksToQuit()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				game.Tap("touch Headquarter#" + Server(game, 18).Id);
+				game.Tap("BottomButtonsManager.InfoButton");
+				Window info = WindowsManager.findInstance.buildingInfoWindow;
+				Assert.True(info.gameObject.activeSelf);
+				game.Tap("key Escape");
+				Assert.False(info.gameObject.activeSelf);
+				Assert.True(BottomButtonsManager.Instance.gameObject.activeSelf);
+				game.Tap("key Escape");
+				Assert.True(WindowsManager.findInstance.popUpWindow.gameObject.activeSelf);
+				game.Tap("PopUpWindow.ClickButton " + (int)WindowsManager.ButtonType.no);
+				Assert.False(WindowsManager.findInstance.popUpWindow.gameObject.activeSelf);
+				Assert.Equal("GameScene", Application.loadedLevelName);
+			}
+		}
 	}
 }
