@@ -259,6 +259,15 @@ namespace Game.Tests
 
 		static string Step { get { return TutorialManager.Instance.curentCommandName; } }
 
+		// The lowest free square of that size on the map.
+		static (int x, int z) FreeCell(int size)
+		{
+			for (int z = 1; z < 39 - size; z++)
+				for (int x = 1; x < 39 - size; x++)
+					if (Enumerable.Range(0, size * size).All(i => IsometricObject.mapArray[x + i % size, z + i / size] == null)) return (x, z);
+			throw new InvalidOperationException("the map is full");
+		}
+
 		// A new player who has not played the tutorial joins: its first step sends him to the faction choice.
 		static void NewPlayerJoins(GameFixture game)
 		{
@@ -270,7 +279,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheTutorialLeadsANewPlayerFromTheFactionToTheFirstBuildingWithItsProgressSynced()
+		public void TheTutorialLeadsANewPlayerFromTheFactionThroughBuildingAndTrainingToTheFirstBattleWithItsProgressSynced()
 		{
 			using (GameFixture game = new GameFixture())
 			{
@@ -302,6 +311,44 @@ namespace Game.Tests
 				game.RunUntil(() => Live<ShopItemLocationObject>() != null);
 				game.Tap("ShopItemLocationObject.OnCardClickUI");
 				game.RunUntil(() => Step == "StartBuild" && game.Player.TutorialStep == 1507);
+				(int x, int z) cell = FreeCell(3);
+				game.Tap("drag CannonTower#0 " + cell.x + " " + cell.z);
+				game.Tap("PlaneButton#OK.Click");
+				game.RunUntil(() => Step == "CannonTower_Building" && game.Player.TutorialStep == 1508);
+				Assert.Contains(game.Player.Buildings, b => b.Type == 5);
+				// Finishing the tower leads on to the barracks, where the arrow points.
+				int tower = game.Player.Buildings.Last(b => b.Type == 5).Id;
+				game.Tap("touch CannonTower#" + tower);
+				game.Tap("BottomButtonsManager.FinishNowButton");
+				game.RunUntil(() => Step == "SelectBaracks" && game.Player.TutorialStep == 4700);
+				Assert.True(((GameObject)Host.Scenes.Get(Barracks.Instance, "arrow")).activeSelf);
+				game.Tap("touch Barracks#" + Barracks.Instance.id);
+				game.Tap("BottomButtonsManager.TrainButton");
+				game.RunUntil(() => Step == "TraningUnits" && game.Player.TutorialStep == 4805);
+
+				// Twenty barbarians; the next tap ends the step, then they are trained and the battle window opens.
+				TrainUnitsItem barbarian = ((List<TrainUnitsItem>)Host.Scenes.Get(TrainUnitsUI.Instance, "_buttons"))
+					.First(b => ((UnitsStaticData)Host.Scenes.Get(b, "_info")).id == (int)EUnitTypeID.Barbarian);
+				for (int i = 0; i < 25 && Step == "TraningUnits"; i++)
+				{
+					int queued = game.Player.Units.Count;
+					barbarian.OnTrainClick();
+					game.RunUntil(() => Step != "TraningUnits" || game.Player.Units.Count > queued);
+				}
+				Assert.Equal("OpenBattleWindow", Step);
+				Assert.Equal(20, game.Player.Units.Count);
+				GameServer.Reply.Skew += 3600;
+				UserData.Instance.serverTimestamp += 3600;
+				game.RunUntil(() => ElementRegistrator.Instance.HasUnitsForBattle() && game.Player.Units.All(u => !u.Queued));
+				game.Tap("HeadUpDisplay.OnAttackButtonClick");
+				game.RunUntil(() => Step == "StartSigleplayer" && game.Player.TutorialStep == 4901);
+				// The first campaign map: the battle, ended before a troop is out, then home in free mode.
+				game.Tap("BattleMapElement#Map1.Click");
+				game.Tap("BattleMapElement#Map1.AttackClick");
+				game.RunUntil(() => Application.loadedLevelName == "WarScene" && Step == "GonaBattle" && Live<BattleUnitElement>() != null);
+				game.Tap("BattleHudController.OnEndBattleButtonPressed");
+				game.RunUntil(() => Application.loadedLevelName == "GameScene" && TutorialManager.Instance.isFreemode());
+				game.RunUntil(() => game.Player.TutorialStep == 6000);
 			}
 		}
 
