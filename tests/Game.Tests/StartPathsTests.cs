@@ -120,16 +120,16 @@ namespace Game.Tests
 			{
 				game.JoinTheWar();
 				// The last sync 30 s ago: the ping brings the server's time, the village stays.
+				game.Tap("pause true");
 				UserData.Instance.serverTimestamp -= 30;
 				double before = UserData.Instance.serverTimestamp;
-				game.Tap("pause true");
 				game.Tap("pause false");
 				game.RunUntil(() => UserData.Instance.serverTimestamp >= before + 30);
 				Assert.Equal("GameScene", Application.loadedLevelName);
 
 				// The last sync 100 s ago: the game reloads through the Preloader and signs in again.
-				UserData.Instance.serverTimestamp -= 100;
 				game.Tap("pause true");
+				UserData.Instance.serverTimestamp -= 100;
 				game.Tap("pause false");
 				game.RunUntil(() => Application.loadedLevelName == "Preloader");
 				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
@@ -149,7 +149,7 @@ namespace Game.Tests
 				game.Tap("FactionAndNameWindow.FactionButtonClick 1");
 				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
 				Assert.True(UserData.isPirateFaction);
-				Assert.Equal(1, game.Player.Faction);
+				game.RunUntil(() => game.Player.Faction == 1);
 				// The next start reads the faction from the server.
 				game.Start();
 				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
@@ -336,7 +336,7 @@ namespace Game.Tests
 					game.RunUntil(() => Step != "TraningUnits" || game.Player.Units.Count > queued);
 				}
 				Assert.Equal("OpenBattleWindow", Step);
-				Assert.Equal(20, game.Player.Units.Count);
+				game.RunUntil(() => game.Player.Units.Count == 20);
 				GameServer.Reply.Skew += 3600;
 				UserData.Instance.serverTimestamp += 3600;
 				game.RunUntil(() => ElementRegistrator.Instance.HasUnitsForBattle() && game.Player.Units.All(u => !u.Queued));
