@@ -231,6 +231,13 @@ namespace Game.Tests
 			{
 				game.JoinTheWar();
 				Stocked(game, 500000);
+				// S7: the level 3 laboratory's upgrade lists what level 4 unlocks, every unit and the faction's spells.
+				game.Tap("touch Laboratory#" + Own(SceneBuilder.BuildingTypeID.Laboratory).id);
+				game.Tap("BottomButtonsManager.UpgradeButton");
+				Assert.Equal(StaticData.Instance.unitsStaticData.Count + StaticData.Instance.spellsStaticData.Count(s => s.faction == 2),
+					UnityEngine.Object.FindObjectsOfType<BuildingUpgradeElement>().Length);
+				game.Tap("key Escape");
+
 				// Job 49: the laboratory lists every unit and the faction's spells.
 				OpenLaboratory(game);
 				Window laboratory = WindowsManager.findInstance.troopsUpgradeWindow;
