@@ -388,5 +388,50 @@ namespace Game.Tests
 				game.RunUntil(() => { lock (game.Server.Sync) return game.Server.State.Invites.Any(i => i.ReceiverId == recruit.Id && i.ClanId == UserData.Instance.clanId); });
 			}
 		}
+		[Fact]
+		public void InvitationsAndJoinRequestsAreAnsweredFromTheInbox()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				JoinWithACastle(game);
+				// Two leaders invite the player to their clans; two players ask to join the first.
+				GameServer.Player red = Other(game, "Red"), blue = Other(game, "Blue"), rookie = Other(game, "Rookie"), loner = Other(game, "Loner");
+				lock (game.Server.Sync) red.Gold = blue.Gold = 45000;
+				As(game, red, "clan_create", "name", "Red Sails", "join_type", "2");
+				As(game, blue, "clan_create", "name", "Blue Sails", "join_type", "2");
+				As(game, red, "clan_invite_send", "reciever_user_id", game.Player.Id.ToString(), "message", "Join us");
+				As(game, blue, "clan_invite_send", "reciever_user_id", game.Player.Id.ToString(), "message", "Join us");
+				GameServer.Clan redSails = ServerClan(game, "Red Sails");
+				foreach (GameServer.Player p in new[] { rookie, loner })
+					As(game, p, "clan_request_send", "clan_id", redSails.Id.ToString(), "message", "Take me");
+
+				// 92: the invitations in the inbox; one declined, one accepted.
+				game.Tap("HeadUpDisplay.OnInboxButtonClick");
+				game.Tap("InBoxTabController.Click 2");
+				System.Func<string, InboxElementInvitedToClan> invite = clan => UnityEngine.Object.FindObjectsOfType<InboxElementInvitedToClan>().FirstOrDefault(e => e.clanName.text == clan);
+				game.RunUntil(() => invite("Red Sails") != null && invite("Blue Sails") != null);
+				invite("Blue Sails").OnRejectButtonClick();
+				game.RunUntil(() => invite("Blue Sails") == null);
+				game.RunUntil(() => { lock (game.Server.Sync) return !game.Server.State.Invites.Any(i => i.SenderId == blue.Id); });
+				invite("Red Sails").OnAcceptButtonClick();
+				game.RunUntil(() => UserData.Instance.clanId == redSails.Id);
+				Assert.Equal(redSails.Id, game.Player.ClanId);
+				Assert.Equal("Red Sails", UserData.Instance.myClanInfo.clanName);
+
+				// 93 (inbox): once an elder, the player answers the join requests his tab now lists.
+				int member;
+				lock (game.Server.Sync) member = redSails.Members.First(m => m.UserId == game.Player.Id).Id;
+				As(game, red, "clan_member_promote", "clan_member_id", member.ToString());
+				System.Func<string, InboxClanRequest> request = who => UnityEngine.Object.FindObjectsOfType<InboxClanRequest>().FirstOrDefault(e => e.userName.text == who);
+				game.RunUntil(() => request("Rookie") != null && request("Loner") != null);
+				request("Rookie").OnAcceptButtonClick();
+				game.RunUntil(() => { lock (game.Server.Sync) return rookie.ClanId == redSails.Id; });
+				game.RunUntil(() => request("Rookie") == null && request("Loner") != null);
+				request("Loner").OnRejectButtonClick();
+				game.RunUntil(() => request("Loner") == null);
+				game.RunUntil(() => { lock (game.Server.Sync) return redSails.Requests.Count == 0; });
+				Assert.Equal(0, loner.ClanId);
+			}
+		}
 	}
 }
