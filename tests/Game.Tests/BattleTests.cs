@@ -324,5 +324,38 @@ namespace Game.Tests
 				Assert.Single(game.Player.Units);
 			}
 		}
+
+		[Fact]
+		public void RevengeFromTheDefenceLog()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				Army(game, 1);
+				GameServer.Player attacker;
+				GameServer.Fight defence;
+				lock (game.Server.Sync)
+				{
+					GameServer.GameState state = game.Server.State;
+					attacker = state.Players.Values.Last(p => p.Bot);
+					defence = new GameServer.Fight { Id = state.NewId(), AttackerId = attacker.Id, DefenderId = game.Player.Id, Rating = 60,
+						AttackerDelta = 10, DefenderDelta = -10, Finished = true, Timestamp = state.Now() - 60 };
+					state.Fights[defence.Id] = defence;
+				}
+
+				// 66: the defence log's revenge button: that attacker's base in WarScene, the result saved as a revenge.
+				game.Tap("HeadUpDisplay.OnInboxButtonClick");
+				game.RunUntil(() => Object.FindObjectOfType(typeof(InboxElement)) != null);
+				game.Tap("InboxElement.OnRevengeButton");
+				game.RunUntil(() => Application.loadedLevelName == "WarScene" && Object.FindObjectOfType(typeof(BattleUnitElement)) != null);
+				Assert.Equal(attacker.Id, WarEnemyData.Instance.id);
+				Assert.True(WarController.Instance.isRevenge);
+				game.Tap("BattleUnitElement.PressButton");
+				game.Tap("field 2 2");
+				game.RunUntil(() => game.Player.Units.Count == 0);
+				game.Tap("BattleHudController.OnEndBattleButtonPressed");
+				game.RunUntil(() => { lock (game.Server.Sync) return defence.Revenged; });
+			}
+		}
 	}
 }
