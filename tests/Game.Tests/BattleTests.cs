@@ -230,9 +230,10 @@ namespace Game.Tests
 				Assert.True(WarController.Instance.warWasStarted);
 
 				// Its strikes land on both (S1: its hit texts do not throw); the first strike is banded for every building (S27).
-				System.Collections.IList spells = (System.Collections.IList)Host.Scenes.Get(SpellsManager.Instance, "activeSpells");
-				game.RunUntil(() => spells.Count == 1);
-				game.RunUntil(() => spells.Count == 0);
+				System.Func<int> spells = () => ((System.Collections.IList)Host.Scenes.Get(SpellsManager.Instance, "activeSpells")).Count;
+				game.RunUntil(() => spells() == 1);
+				game.RunUntil(() => spells() == 0);
+				Assert.True(storageOnMap.health < storageOnMap.totalHealth);
 				float storageDamage = storageOnMap.totalHealth - storageOnMap.health;
 				Assert.Equal(storageDamage, mineOnMap.totalHealth - mineOnMap.health);
 			}
