@@ -542,8 +542,14 @@ public class ReplyManager : SingletonMonoBehaviour<ReplyManager>
     public void LoadReply(int id)
     {
         ID = id;
-        reply = true;
-        LoadingCanvas.Instance.StartLoadingScene("WarScene", false, true);
+        // The replay's data comes first, as for the inbox's replay button.
+        SingletonMonoBehaviour<ClientServerManager>.Instance.GetReplyById(id, data =>
+        {
+            if (data != null)
+            {
+                LoadReply(data);
+            }
+        });
     }
 
     public void BuildDefenderBuilding()

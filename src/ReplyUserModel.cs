@@ -42,13 +42,10 @@ public class ReplyUserModel{
 		league=node["league"].AsInt;
 
 
-		// ToString returns the JSON form, so a string value keeps its quotes, unlike name, which
-		// uses Value.
-		clan_name=node["clan_name"].ToString();
+		clan_name=node["clan_name"].Value;
 		clan_back=node["clan_emblem_back"].AsInt;
 		clan_shape=node["clan_emblem_shape"].AsInt;
-		// clan_image reads the same key as clan_shape.
-		clan_image=node["clan_emblem_shape"].AsInt;
+		clan_image=node["clan_emblem_image"].AsInt;
 
 
 	}

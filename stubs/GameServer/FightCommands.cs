@@ -28,7 +28,7 @@ namespace GameServer
 				["id"] = p.Id, ["name"] = p.Name, ["faction"] = p.Faction, ["exp"] = p.Exp, ["level"] = p.Level, ["gold"] = p.Gold,
 				["elixir"] = p.Elixir, ["total_gold"] = state.Capacity(p, "capacity_gold"), ["total_elixir"] = state.Capacity(p, "capacity_elixir"),
 				["trophies"] = p.Trophies, ["league"] = p.League, ["clan_name"] = clan?.Name ?? "",
-				["clan_emblem_back"] = clan?.EmblemBack ?? 0, ["clan_emblem_shape"] = clan?.EmblemShape ?? 0
+				["clan_emblem_back"] = clan?.EmblemBack ?? 0, ["clan_emblem_shape"] = clan?.EmblemShape ?? 0, ["clan_emblem_image"] = clan?.EmblemImage ?? 0
 			};
 		}
 

@@ -358,5 +358,65 @@ namespace Game.Tests
 				game.RunUntil(() => { lock (game.Server.Sync) return defence.Revenged; });
 			}
 		}
+
+		[Fact]
+		public void TheReplayOfAnAttackFromTheInbox()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				Army(game, 2);
+				NoTowers(game);
+				GameServer.Clan mine;
+				lock (game.Server.Sync)
+				{
+					game.Server.State.Clans.Values.First(c => c.Name == "Sea Wolves").EmblemImage = 3;
+					mine = game.Server.State.Clans.Values.First(c => c.Name == "Jade Garden");
+					game.Server.State.AddMember(mine, game.Player, 1);
+				}
+				game.Start();
+				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
+				FindOpponent(game);
+				int opponent = WarEnemyData.Instance.id;
+				game.Tap("BattleUnitElement.PressButton");
+				game.Tap("field 9 11 1");
+				game.RunUntil(() => game.Player.Units.Count == 0);
+				game.Tap("BattleHudController.OnEndBattleButtonPressed");
+				game.RunUntil(() => LoadingCanvas.Instance.canStartLoading && game.Server.State.Fights.Count == 1);
+				game.Tap("WinWindow.OnReturnHomeClick");
+				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
+
+				// 79: the attack log's replay: the same base, the troops coming down again as they did.
+				game.Tap("HeadUpDisplay.OnInboxButtonClick");
+				game.Tap("InBoxTabController.Click 1");
+				game.RunUntil(() => Object.FindObjectOfType(typeof(InboxElement)) != null && ((InboxElement)Object.FindObjectOfType(typeof(InboxElement))).opponentId == opponent);
+				game.Tap("InboxElement.ReplyOnClick");
+				game.RunUntil(() => Application.loadedLevelName == "WarScene" && WarUnitSpawner.Instance != null && WarUnitSpawner.Instance.spawnedWarrior.Count == 2);
+				Assert.True(ReplyManager.Instance.reply);
+				// S21: the defender's clan name without quotes, its emblem image from its own field.
+				Assert.Equal("Sea Wolves", ReplyManager.Instance.reply_Data.defenderModel.clan_name);
+				Assert.Equal(3, ReplyManager.Instance.reply_Data.defenderModel.clan_image);
+				game.Tap("ReplyUI.ChangeReplaySpeed");
+				Assert.Equal(2f, Time.timeScale);
+				game.Tap("ReplyUI.SetPause");
+				Assert.Equal(0f, Time.timeScale);
+				game.Tap("ReplyUI.BackToBase");
+				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
+
+				// 81: shared to the clan's chat as a replay.
+				int fight = game.Server.State.Fights.Keys.Single();
+				game.Tap("HeadUpDisplay.OnInboxButtonClick");
+				game.Tap("InBoxTabController.Click 1");
+				game.RunUntil(() => Object.FindObjectOfType(typeof(InboxElement)) != null && ((InboxElement)Object.FindObjectOfType(typeof(InboxElement))).opponentId == opponent);
+				game.Tap("InboxElement.SendReply");
+				game.RunUntil(() => { lock (game.Server.Sync) return mine.Chat.Any(m => m.Message == "{replay_id:" + fight + "}"); });
+				game.Tap("WindowsManager.CloseInBoxWindow");
+
+				// 80: the same replay by its id (S22: its data is loaded first).
+				game.Tap("SettingsWindow.LoadReply " + fight);
+				game.RunUntil(() => Application.loadedLevelName == "WarScene" && WarUnitSpawner.Instance != null && WarUnitSpawner.Instance.spawnedWarrior.Count == 2);
+				Assert.Equal(opponent, ReplyManager.Instance.reply_Data.defenderModel.id);
+			}
+		}
 	}
 }
