@@ -523,5 +523,32 @@ namespace Game.Tests
 				game.RunUntil(() => UserData.Instance.Gems == 110);
 			}
 		}
+
+		[Fact]
+		public void HeadquartersReachingLevel2PromptsToVerify()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				// Gold enough for the upgrade, as a fresh login reads it.
+				lock (game.Server.Sync) game.Player.Gold = 100000;
+				game.Tap("LoadingCanvas.StartLoadingScene GameScene true false");
+				game.RunUntil(() => Application.loadedLevelName == "LoadingScene");
+				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
+				int hq = game.Player.Buildings.First(b => b.Type == 18).Id;
+				game.RunUntil(() => UnityEngine.Object.FindObjectsOfType<Headquarter>().Any(b => b.id == hq) && UserData.Instance.CurrentGold > 10000);
+				Headquarter building = UnityEngine.Object.FindObjectsOfType<Headquarter>().First(b => b.id == hq);
+				game.Tap("touch Headquarter#" + hq);
+				game.Tap("BottomButtonsManager.UpgradeButton");
+				game.Tap("BuildingUpgradePanel.UpgradeButtonPressed");
+				game.RunUntil(() => building.isBeingUpgraded);
+				Assert.False(WindowsManager.findInstance.quaravelWindow.gameObject.activeSelf);
+				game.Tap("touch Headquarter#" + hq);
+				game.Tap("BottomButtonsManager.FinishNowButton");
+				game.RunUntil(() => building.level == 2 && !building.isBeingUpgraded);
+				Assert.True(WindowsManager.findInstance.quaravelWindow.gameObject.activeSelf);
+				Assert.Equal(2, game.Player.HqLevel);
+			}
+		}
 	}
 }
