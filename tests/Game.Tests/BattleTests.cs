@@ -65,6 +65,8 @@ namespace Game.Tests
 				}
 				foreach (GameServer.Item t in enemy.Traps)
 					Assert.Contains(Object.FindObjectsOfType(typeof(Trap)).Cast<Trap>(), x => x.id == t.Id && x.transform.position == new Vector3(t.X - 1, 0f, t.Y - 1));
+				foreach (GameServer.Item d in enemy.Decorations.Concat(enemy.Rubbish))
+					Assert.Equal(d.Id, IsometricObject.mapArray[d.X - 1, d.Y - 1].id);
 
 				// 71: the barbarians go down by a long press on the field, each reported to the server.
 				game.Tap("BattleUnitElement.PressButton");
