@@ -42,6 +42,10 @@ namespace Host
 			BuildingInfoPanel info = Add<BuildingInfoPanel>("BuildingInfoPanel", windows.transform, false);
 			Set(info, "_prefab", StatBar());
 			windows.buildingInfoWindow = info;
+
+			// The HUD of a visited base, with its way home (unless another part has put it there).
+			if (windows.VisitHUD == null || windows.VisitHUD.GetComponent<VisitUI>() == null)
+				windows.VisitHUD = Add<VisitUI>("VisitHUD", windows.transform, false).gameObject;
 		}
 
 		static MPoolObject StatBar()

@@ -351,10 +351,9 @@ public class SceneBuilder : SingletonMonoBehaviour<SceneBuilder> {
 					buildingScript.lastCollectTime = userBuildings[i]["production_timestamp"].AsDouble;
                 }
             }			
-			// ToString keeps the JSON quotes, so the destroyed flag matches only the quoted string
-			// "1", not the number 1.
-			string isDestroyed = userBuildings[i]["is_destroyed"].ToString();
-			if(isDestroyed == "\"1\"") {
+			// Value reads the destroyed flag as sent, the string "1" or the number 1.
+			string isDestroyed = userBuildings[i]["is_destroyed"].Value;
+			if(isDestroyed == "1") {
 				hasDeadBuildings = true;
 				build.Destroyed = true;
                 build.ShowDestroyedTexture();
@@ -376,7 +375,7 @@ public class SceneBuilder : SingletonMonoBehaviour<SceneBuilder> {
             Vector3 spawnPosition = new Vector3(userTraps[i]["position_x"].AsFloat - 1, 0, userTraps[i]["position_y"].AsFloat - 1);
 
             Trap sc;
-            sc = BuildIsometricObject(id, trapID, spawnPosition, Building.Type.Trap) as Trap;
+            sc = BuildIsometricObject(id, trapID, spawnPosition, Building.Type.Trap, faction) as Trap;
 			
 			sc.SetArmedState(userTraps[i]["is_armed"].AsInt == 1);
             if (userTraps[i]["level"] != null) {				
@@ -408,7 +407,7 @@ public class SceneBuilder : SingletonMonoBehaviour<SceneBuilder> {
 
             Vector3 spawnPosition = new Vector3(userDecorations[i]["position_x"].AsFloat - 1, 0, userDecorations[i]["position_y"].AsFloat - 1);
 
-            Decoration sc = BuildIsometricObject(id, decorationID, spawnPosition, Building.Type.Decoration) as Decoration;
+            Decoration sc = BuildIsometricObject(id, decorationID, spawnPosition, Building.Type.Decoration, faction) as Decoration;
 			// Adding the loop index gives each instance a distinct name.
 			sc.name = sc.name + i;
         }
@@ -430,7 +429,7 @@ public class SceneBuilder : SingletonMonoBehaviour<SceneBuilder> {
 				spawnPosition.z = 38;
 			}
 			
-            Obstacle sc = (Obstacle) BuildIsometricObject(id, trapID, spawnPosition, Building.Type.Obstacle);
+            Obstacle sc = (Obstacle) BuildIsometricObject(id, trapID, spawnPosition, Building.Type.Obstacle, faction);
 
 			if(userRubbish[i]["collect_timestamp"] != null) {
 				sc.serverCollectTimestamp = userRubbish[i]["collect_timestamp"].AsDouble;

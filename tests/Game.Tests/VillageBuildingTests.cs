@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
 using UnityEngine;
 using Xunit;
 using EShopCategory = LanguageKeys.EShopCategory;
@@ -391,6 +393,49 @@ namespace Game.Tests
 				game.Tap("PopUpWindow.ClickButton " + (int)WindowsManager.ButtonType.no);
 				Assert.False(WindowsManager.findInstance.popUpWindow.gameObject.activeSelf);
 				Assert.Equal("GameScene", Application.loadedLevelName);
+			}
+		}
+
+		// Job 28: another player's base visited from his chat message, then home again.
+		[Fact]
+		public void AVisitBuildsTheOtherBaseAndGoesHome()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				GameServer.Player other;
+				lock (game.Server.Sync)
+				{
+					other = game.Server.State.NewPlayer();
+					other.Name = "Neighbour";
+					// Of the other faction, with a trap and a fallen mine (its flag sent as a number).
+					other.Faction = game.Player.Faction == 1 ? 2 : 1;
+					other.Traps.Add(new Item { Id = 99001, Type = 1, Level = 1, X = 3, Y = 3 });
+					other.Buildings.First(b => b.Type == 1).Destroyed = true;
+				}
+				Dictionary<string, string> form = new Dictionary<string, string> { ["cmd_id"] = "chat_global_send", ["cmd_index"] = "1",
+					["user_id"] = other.Id.ToString(), ["auth_key"] = other.AuthKey, ["message"] = "Come and see" };
+				using (HttpClient http = new HttpClient())
+					http.PostAsync(game.Server.BaseUrl + "index.php", new FormUrlEncodedContent(form)).Wait();
+				game.Tap("ChatScreen.OnChatButtonClickUI");
+				List<ChatMessageElement> rows = (List<ChatMessageElement>)Host.Scenes.Get(UnityEngine.Object.FindObjectOfType(typeof(ChatPageGlobal)), "_elements");
+				game.RunUntil(() => rows.Any(r => r.chatMessage.user_id == other.Id));
+				rows.First(r => r.chatMessage.user_id == other.Id).OnMessageClickUI();
+				game.Tap("ChatContextMenu.OnVisitButtonUI");
+				Item theirs = other.Buildings.First(b => b.Type == 18);
+				game.RunUntil(() => VisitManager.Instance.isVisiting && IsometricObject.mapArray[theirs.X - 1, theirs.Y - 1] != null
+					&& IsometricObject.mapArray[theirs.X - 1, theirs.Y - 1].id == theirs.Id);
+				foreach (Item b in other.Buildings)
+					Assert.Equal(b.Id, IsometricObject.mapArray[b.X - 1, b.Y - 1].id);
+				Assert.True(WindowsManager.findInstance.VisitHUD.activeSelf);
+				// S24: the trap is built with its owner's faction; S25: the fallen mine shows destroyed.
+				Assert.Equal(game.Player.Faction == 1 ? Building.Faction.ninja : Building.Faction.pirate, IsometricObject.mapArray[2, 2].faction);
+				Item mine = other.Buildings.First(b => b.Type == 1);
+				Assert.True(IsometricObject.mapArray[mine.X - 1, mine.Y - 1].Destroyed);
+
+				game.Tap("VisitUI.GoToBaseButton");
+				Item hq = Server(game, 18);
+				game.RunUntil(() => IsometricObject.mapArray[hq.X - 1, hq.Y - 1] != null && IsometricObject.mapArray[hq.X - 1, hq.Y - 1].id == hq.Id);
 			}
 		}
 	}
