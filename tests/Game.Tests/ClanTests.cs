@@ -377,6 +377,7 @@ namespace Game.Tests
 
 				// 91: a clanless player's message in the global chat; its menu invites him.
 				GameServer.Player recruit = Other(game, "Recruit");
+				lock (game.Server.Sync) recruit.QuaravelId = "955555";
 				As(game, recruit, "chat_global_send", "message", "Any clan for me?");
 				game.Tap("ChatScreen.OnChatButtonClickUI");
 				List<ChatMessageElement> rows = (List<ChatMessageElement>)Host.Scenes.Get(UnityEngine.Object.FindObjectOfType(typeof(ChatPageGlobal)), "_elements");
@@ -385,7 +386,25 @@ namespace Game.Tests
 				ChatContextMenu menu = (ChatContextMenu)UnityEngine.Object.FindObjectOfType(typeof(ChatContextMenu));
 				Assert.True(((Button)Host.Scenes.Get(menu, "_inviteClanButton")).gameObject.activeSelf);
 				game.Tap("ChatContextMenu.OnInviteClanUI");
-				game.RunUntil(() => { lock (game.Server.Sync) return game.Server.State.Invites.Any(i => i.ReceiverId == recruit.Id && i.ClanId == UserData.Instance.clanId); });
+				System.Func<int> invites = () => { lock (game.Server.Sync) return game.Server.State.Invites.Count(i => i.ReceiverId == recruit.Id && i.ClanId == UserData.Instance.clanId); };
+				game.RunUntil(() => invites() == 1);
+
+				// 91 (friends): made a friend (signed in again to read the friends), he is invited from
+				// his row in the league window's friends tab.
+				rows.First(r => r.chatMessage.user_id == recruit.Id).OnMessageClickUI();
+				game.RunUntil(() => ((int)Host.Scenes.Get(menu, "quaravelId")).ToString() == recruit.QuaravelId);
+				game.Tap("ChatContextMenu.OnInviteFriendUI");
+				game.Tap("ChatScreen.OnChatButtonClickUI");
+				game.Tap("QuaravelManager.DeauthorizationButtton");
+				game.Tap("QuaravelManager.AuthorizationButtton");
+				game.RunUntil(() => QuaravelManager.Instance.GetUserContacts != null && QuaravelManager.Instance.GetUserContacts.Count == 1);
+				game.Tap("HeadUpDisplay.OnLeagueButtonClick");
+				game.Tap("LeagueWindow.SelectTab Friends");
+				game.RunUntil(() => UnityEngine.Object.FindObjectsOfType<FriendElement>().Length == 1);
+				UnityEngine.Object.FindObjectsOfType<FriendElement>()[0].SetPopUpPosition();
+				Assert.True(TopFriendsPanel.Instance.friendPopup.inviteClanButton.gameObject.activeSelf);
+				game.Tap("PopupController.SendInvite");
+				game.RunUntil(() => invites() == 2);
 			}
 		}
 		[Fact]
