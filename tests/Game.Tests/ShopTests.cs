@@ -10,6 +10,16 @@ namespace Game.Tests
 {
 	public class ShopTests
 	{
+		// Frames for a reply the server has sent to reach the game.
+		internal static void Settle()
+		{
+			for (int i = 0; i < 30; i++)
+			{
+				Engine.Tick(0.05f);
+				System.Threading.Thread.Sleep(5);
+			}
+		}
+
 		static List<ShopItem> Cards()
 		{
 			return UnityEngine.Object.FindObjectsOfType<ShopItem>().Where(c => c.gameObject.activeInHierarchy).ToList();
@@ -229,7 +239,8 @@ namespace Game.Tests
 				// server refuses, as it cannot check the store's signature.
 				int sent = Analytics("transaction").Count;
 				GoogleIABManager.RaisePurchaseSucceeded(new GooglePurchase { purchaseState = GooglePurchase.GooglePurchaseState.Purchased, signed_data = "{}", receipt = "x" });
-				for (int i = 0; i < 30; i++) Engine.Tick(0.1f);
+				game.RunUntil(() => { lock (game.Server.Sync) return game.Server.Received.Contains("inapp_android error"); });
+				Settle();
 				// Sent (funnel step 2) but never received by the server (step 3).
 				List<string> funnel = Analytics("transaction").Skip(sent).ToList();
 				Assert.Contains(funnel, e => e.Contains("transFunnelStep=2"));
@@ -301,7 +312,8 @@ namespace Game.Tests
 
 				// An achievement not reached yet has nothing to claim: the server refuses, nothing changes.
 				hqRow.OnClaimReward();
-				for (int i = 0; i < 20; i++) Engine.Tick(0.1f);
+				game.RunUntil(() => { lock (game.Server.Sync) return game.Server.Received.Contains("achievment_claim error"); });
+				Settle();
 				Assert.Equal(0, hq.Claimed);
 				Assert.Equal(gems + reward, game.Player.Gems);
 				Assert.Equal(gems + reward, UserData.Instance.Gems);

@@ -47,7 +47,8 @@ namespace Game.Tests
 				game.RunUntil(() => Buildings() == other.Buildings.Count);
 				game.Tap("type 999999");
 				game.Tap("gui Load 999999");
-				for (int i = 0; i < 30; i++) Engine.Tick(0.05f);
+				game.RunUntil(() => { lock (game.Server.Sync) return game.Server.Received.Contains("fight_get_user error"); });
+				ShopTests.Settle();
 				Assert.Equal(other.Buildings.Count, Buildings());
 
 				// Saved as map 12 (editor_save_singleplayer); the next start's campaign file holds it.
@@ -169,6 +170,103 @@ namespace Game.Tests
 				Assert.False(PlayerPrefs.HasKey("QuaravelIsAuthorize"));
 				GameObject join = (GameObject)Get(Object.FindObjectOfType(typeof(Preloader)), "_joinTheWarButton");
 				game.RunUntil(() => join.activeSelf);
+			}
+		}
+
+		[Fact]
+		public void LocalNotificationsAreScheduledOnPauseAndTheEarlierOnesCancelledOnTheNextPause()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				// The manager works out when the storages are full (every 5 s while the game runs).
+				game.RunUntil(() => NotificationTimeHandler.StoragesFullTime > 10);
+				int full = (int)NotificationTimeHandler.StoragesFullTime;
+				int from = AndroidJavaObject.StaticCalls.Count;
+				game.Tap("pause true");
+				List<KeyValuePair<string, object[]>> set = AndroidJavaObject.StaticCalls.Skip(from).ToList();
+				KeyValuePair<string, object[]> storages = Assert.Single(set);
+				Assert.Equal("com.quaravel.eternalenemies.LocalNotify.SetNotification", storages.Key);
+				Assert.InRange((long)storages.Value[1], (full - 5) * 1000L, full * 1000L);
+				Assert.Equal(LanguageController.Instance.GetString("Push.StoragesFull"), storages.Value[3]);
+
+				// Back in the game and paused again: the one set before is cancelled, then set anew.
+				game.Tap("pause false");
+				from = AndroidJavaObject.StaticCalls.Count;
+				game.Tap("pause true");
+				Assert.Equal(new[] { "com.quaravel.eternalenemies.LocalNotify.CancelNotification", "com.quaravel.eternalenemies.LocalNotify.SetNotification" },
+					AndroidJavaObject.StaticCalls.Skip(from).Select(c => c.Key));
+				Assert.Equal(storages.Value[0], AndroidJavaObject.StaticCalls[from].Value[0]);
+			}
+		}
+
+		[Fact]
+		public void TheDebugConsoleRunsItsCommandsAndRefusesAnUnknownOne()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				// gui: the HUD's buttons hidden, one free-mode button shown, then all shown back.
+				Transform left = GameObject.Find("Left").transform;
+				GameObject attack = left.Find("Freemod_Attack").gameObject, faction = left.Find("Freemod_SwitchFaction").gameObject;
+				game.Tap("console gui hideall");
+				game.Tap("console gui show Freemod_Attack");
+				Assert.True(attack.activeSelf);
+				Assert.False(faction.activeSelf);
+				game.Tap("console gui showall");
+				Assert.True(faction.activeSelf);
+				// pointer: the arrow shown, then all pointers hidden.
+				GameObject arrow = (GameObject)Get(PointerManager.Instance, "arrow");
+				game.Tap("console pointer arrow 2d 1 1 0 0");
+				Assert.True(arrow.activeSelf);
+				game.Tap("console pointer hideall");
+				Assert.False(arrow.activeSelf);
+				// camera: set, then moved.
+				game.Tap("console camera setpos 5 4");
+				Assert.Equal(new Vector3(5f, 4f, 0f), CameraManager.Instance.transform.localPosition);
+				game.Tap("console camera movepos 2 1 0.5");
+				game.RunUntil(() => Vector3.Distance(CameraManager.Instance.transform.localPosition, new Vector3(2f, 1f, 0f)) <= 1f);
+
+				// The tutorial's commands save the step on the server (user_tutorial).
+				game.Tap("console tutorial load 3");
+				game.RunUntil(() => game.Player.TutorialStep == 3);
+				Assert.Equal(3, UserData.Instance.tutorialStep);
+
+				Assert.Equal("no console command nosuch thing", Host.Taps.Tap("console nosuch thing"));
+				Assert.Equal("no console command gui", Host.Taps.Tap("console gui"));
+
+				game.Tap("console faction select");
+				game.RunUntil(() => Application.loadedLevelName == "SelectingFactionAndNameScene");
+			}
+		}
+
+		static List<Dictionary<string, object>> Events(string name)
+		{
+			return QuaravelManager.GetQuaravelConnect.Analytics.Sent.Where(e => e.Key == name).Select(e => e.Value).ToList();
+		}
+
+		[Fact]
+		public void TheJobsAnalyticsEventsReachTheAnalyticsStandInWithTheirParameters()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				game.Tap("HeadUpDisplay.OnAddGemsClickUI");
+				Dictionary<string, object> quick = Events("transaction").Last(e => e.ContainsKey("transReason"));
+				Assert.Equal("quick_IAP", quick["transReason"]);
+				Assert.Equal("0", quick["transFunnelStep"]);
+				Assert.Equal(UserData.Instance.Gems, System.Convert.ToInt32(quick["userGems"]));
+
+				// A resource pack bought with gems: the gems spent, with the reason.
+				game.RunUntil(() => Object.FindObjectsOfType<ShopItemTreasures>().Any(c => c.gameObject.activeInHierarchy && !(bool)Get(c, "IsPaid")));
+				ShopItemTreasures pack = Object.FindObjectsOfType<ShopItemTreasures>().First(c => c.gameObject.activeInHierarchy && !(bool)Get(c, "IsPaid"));
+				int gold = game.Player.Gold, elixir = game.Player.Elixir;
+				pack.OnCardClickUI();
+				game.Tap("BuyPopUpWindow.ClickButton " + (int)WindowsManager.ButtonType.buy);
+				game.RunUntil(() => game.Player.Gold > gold || game.Player.Elixir > elixir);
+				Dictionary<string, object> spent = Events("transaction").Last(e => e.ContainsKey("transGemsUsed"));
+				Assert.Contains(spent["transGemsUsed"].ToString(), new[] { "gold_miss", "ess_miss" });
+				Assert.Equal(((CCoast)Get(pack, "CoastValue")).Coast.ToString(), spent["transGemsUsedAmount"].ToString());
 			}
 		}
 	}
