@@ -242,7 +242,9 @@ namespace Game.Tests
 
 		static List<Dictionary<string, object>> Events(string name)
 		{
-			return QuaravelManager.GetQuaravelConnect.Analytics.Sent.Where(e => e.Key == name).Select(e => e.Value).ToList();
+			// The sign-in stand-in that the analytics manager sends to.
+			Quaravel.Connect analytics = (Quaravel.Connect)Get(DeltaDNAManager.Instance, "connectObject");
+			return analytics.Analytics.Sent.Where(e => e.Key == name).Select(e => e.Value).ToList();
 		}
 
 		[Fact]
@@ -264,6 +266,7 @@ namespace Game.Tests
 				pack.OnCardClickUI();
 				game.Tap("BuyPopUpWindow.ClickButton " + (int)WindowsManager.ButtonType.buy);
 				game.RunUntil(() => game.Player.Gold > gold || game.Player.Elixir > elixir);
+				game.RunUntil(() => Events("transaction").Any(e => e.ContainsKey("transGemsUsed")));
 				Dictionary<string, object> spent = Events("transaction").Last(e => e.ContainsKey("transGemsUsed"));
 				Assert.Contains(spent["transGemsUsed"].ToString(), new[] { "gold_miss", "ess_miss" });
 				Assert.Equal(((CCoast)Get(pack, "CoastValue")).Coast.ToString(), spent["transGemsUsedAmount"].ToString());
