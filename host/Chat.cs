@@ -109,7 +109,7 @@ namespace Host
 			QuaravelWebViewChatController web = Own<QuaravelWebViewChatController>(chat, "_webChatController");
 			ChatContextMenu menu = Own<ChatContextMenu>(chat, "ContextMenu");
 			Set(menu, "_quaravelWebView", web);
-			Own<ChatPopupDonateUnits>(chat, "DonateMenu");
+			chat.DonateMenu = DonatePopup(chat.transform);
 
 			GameObject message = Engine.CreatePrefab("ChatMessage", typeof(ChatMessageElement));
 			Own<QuaravelUserAvatar>(message.GetComponent<ChatMessageElement>(), "ParlingoAvatarTexture");

@@ -354,6 +354,22 @@ namespace Game.Tests
 					Assert.Single(drifter.Units, u => u.Donated);
 					Assert.Equal(1, wolves.Donations.Single().Current);
 				}
+
+				// 41 (chat): his request's line in the clan chat opens the chat's donate popup; a second barbarian goes.
+				game.Tap("WindowsManager.CloseCreateClanWindow");
+				game.Tap("ChatScreen.OnChatButtonClickUI");
+				List<ChatMessageElement> rows = (List<ChatMessageElement>)Host.Scenes.Get(ChatPageClan.instance, "_elements");
+				System.Func<ChatMessageElement> line = () => rows.FirstOrDefault(r => r.chatMessage.troopsRequest && r.chatMessage.user_name == "Drifter");
+				game.RunUntil(() => line() != null);
+				line().OnDonateButtonClickUI();
+				ChatScreen chat = (ChatScreen)UnityEngine.Object.FindObjectOfType(typeof(ChatScreen));
+				chat.DonateMenu.donateElements.First(e => e.type == EUnitTypeID.Barbarian).OnClickButton();
+				game.RunUntil(() => ElementRegistrator.Instance.activeUnits[EUnitTypeID.Barbarian].Count == 1);
+				lock (game.Server.Sync)
+				{
+					Assert.Equal(2, drifter.Units.Count(u => u.Donated));
+					Assert.Equal(2, wolves.Donations.Single().Current);
+				}
 			}
 		}
 		[Fact]
