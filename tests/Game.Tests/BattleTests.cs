@@ -420,5 +420,32 @@ namespace Game.Tests
 				Assert.Equal(opponent, ReplyManager.Instance.reply_Data.defenderModel.id);
 			}
 		}
-	}
+	
+		[Fact]
+		public void TheScriptedTutorialBattleIsFoughtOnThePlayersOwnBase()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				// A new player in the tutorial, with a cannon tower (the attack needs one).
+				lock (game.Server.Sync) game.Server.State.TutorialDone = false;
+				GameObject join = (GameObject)Host.Scenes.Get(Object.FindObjectOfType(typeof(Preloader)), "_joinTheWarButton");
+				game.RunUntil(() => join.activeSelf);
+				game.Tap("Preloader.OnJoinTheWar");
+				game.RunUntil(() => Application.loadedLevelName == "SelectingFactionAndNameScene");
+				game.RunUntil(() => game.Player.TutorialStep == 100);
+				game.Tap("FactionAndNameWindow.FactionButtonClick 1");
+				game.RunUntil(() => game.Player.TutorialStep == 450);
+				lock (game.Server.Sync) game.Server.State.AddBuilding(game.Player, 5, 1, 2, 30);
+				game.Start();
+				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
+				Assert.True(TutorialManager.Instance.isTutorial());
+
+				// 82: "tutorial attackbase" stages the scripted attack on his own base, whose troops come on.
+				game.Tap("console tutorial attackbase");
+				game.RunUntil(() => Application.loadedLevelName == "WarScene" && IsometricObject.mapArray[1, 29] is CannonTower);
+				Assert.True(ReplyManager.Instance.battleForTutorial);
+				game.RunUntil(() => WarUnitSpawner.Instance.spawnedWarrior.Count > 0);
+			}
+		}
+}
 }
