@@ -9,10 +9,6 @@ namespace Host
 	{
 		static partial void ArmyWindows(WindowsManager windows, string scene)
 		{
-			// A serialized class is never null in a scene: the units' static data is blank until
-			// WarriorSpawner first fills it from StaticData.
-			foreach (UnitsSpawner.UnitInfo unit in ((UnitsSpawner)UnityEngine.Object.FindObjectOfType(typeof(UnitsSpawner))).units)
-				if (unit.data == null) unit.data = (UnitsStaticData)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(UnitsStaticData));
 			if (scene != "GameScene") return;
 			Transform parent = windows.transform;
 

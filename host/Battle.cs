@@ -8,8 +8,6 @@ namespace Host
 	{
 		static partial void BattleWindows(WindowsManager windows, string scene)
 		{
-			// The battle window turns the camera's input off and on (another part may have set it too).
-			if (windows.cameraManager == null) windows.cameraManager = (CameraManager)UnityEngine.Object.FindObjectOfType(typeof(CameraManager));
 			// A building that falls leaves debris, one of its sprites picked at random.
 			PartDebrisObject debris = (PartDebrisObject)((BuildingsPartsCollection)UnityEngine.Object.FindObjectOfType(typeof(BuildingsPartsCollection))).DerbisPrefab;
 			Sprite[] textures = (Sprite[])Get(debris, "_textures");
@@ -37,8 +35,6 @@ namespace Host
 					Trap trap = t.prefab.GetComponent<Trap>();
 					if (string.IsNullOrEmpty(trap.maskName)) trap.maskName = "Unit";
 				}
-				// "Cannot attack" and the like (another part may add it too).
-				if (UnityEngine.Object.FindObjectOfType(typeof(MessagesManager)) == null) Add<MessagesManager>("MessagesManager", windows.transform);
 				BattleWindowManager battle = Add<BattleWindowManager>("BattleWindow", windows.transform, false);
 				Set(battle, "searchOpponentNetworkButton", Add<NetworkButton>("SearchOpponentButton", battle.transform));
 				windows.battleWindow = battle;

@@ -43,9 +43,8 @@ namespace Host
 			Set(info, "_prefab", StatBar());
 			windows.buildingInfoWindow = info;
 
-			// The HUD of a visited base, with its way home (unless another part has put it there).
-			if (windows.VisitHUD == null || windows.VisitHUD.GetComponent<VisitUI>() == null)
-				windows.VisitHUD = Add<VisitUI>("VisitHUD", windows.transform, false).gameObject;
+			// The HUD of a visited base, with its way home.
+			windows.VisitHUD = Add<VisitUI>("VisitHUD", windows.transform, false).gameObject;
 		}
 
 		static MPoolObject StatBar()
@@ -53,12 +52,11 @@ namespace Host
 			return Engine.CreatePrefab("SliderObject", typeof(SliderObject)).GetComponent<SliderObject>();
 		}
 
-		// The effect a finished construction or upgrade shows (unless another part has put it there).
+		// The effect a finished construction or upgrade shows.
 		static void Effect(EEffectType type, System.Type script)
 		{
 			EffectPool pool = UnityEngine.Object.FindObjectsOfType<EffectPool>()[0];
 			if (pool.Effectslist == null) pool.Effectslist = new System.Collections.Generic.List<CPoolListObject>();
-			if (pool.Effectslist.Exists(e => e.EffectType == type)) return;
 			MPoolObject effect = (MPoolObject)Engine.CreatePrefab(type.ToString(), script).GetComponent(script);
 			pool.Effectslist.Add(new CPoolListObject { EffectObject = effect, EffectType = type });
 		}

@@ -11,7 +11,6 @@ namespace Host
 		{
 			if (scene != "GameScene") return;
 			ChatPanel(windows);
-			if (windows.popUpWindow == null) windows.popUpWindow = Add<PopUpWindow>("PopUpWindow", windows.transform, false);
 			windows.profileWindow = ProfileWindow(windows);
 			windows.inBoxWindow = InboxWindow(windows);
 			windows.leagueWindow = LeagueWindow(windows);

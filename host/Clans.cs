@@ -12,9 +12,6 @@ namespace Host
 		static partial void ClanWindows(WindowsManager windows, string scene)
 		{
 			if (scene != "GameScene") return;
-			if (windows.cameraManager == null) windows.cameraManager = (CameraManager)UnityEngine.Object.FindObjectOfType(typeof(CameraManager));
-			if (windows.popUpWindow == null) windows.popUpWindow = Add<PopUpWindow>("PopUpWindow", windows.transform, false);
-			if (UnityEngine.Object.FindObjectOfType(typeof(MessagesManager)) == null) Add<MessagesManager>("MessagesManager", windows.transform);
 			windows.SendClanMessage = Add<ClanSendMessageWindow>("ClanSendMessageWindow", windows.transform, false);
 			Set(windows.SendClanMessage, "inputField", Add<UnityEngine.UI.InputField>("ClanMessageField", windows.SendClanMessage.transform));
 

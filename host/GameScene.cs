@@ -154,6 +154,8 @@ namespace Host
 			builder.obstaclesForScene = Prefabs(obstacles, "rubbish");
 			builder.decorPrefab = BuildingPrefab(typeof(Decoration), "Decoration", 1);
 			builder.decorPrefab.GetComponent<Decoration>().isDraggable = true;
+			// Every decoration's look may be a flag: the decoration prefab carries the flag's animator.
+			Set(builder.decorPrefab.AddComponent<DecorationFlagAnimator>(), "_decoration", builder.decorPrefab.GetComponent<Decoration>());
 			return builder;
 		}
 
@@ -202,6 +204,16 @@ namespace Host
 				flags.Colors = Sprites(FlagSprites);
 				flags.Backgrounds = Sprites(FlagSprites);
 			}
+			// The windows turn the camera's input off and on.
+			windows.cameraManager = (CameraManager)UnityEngine.Object.FindObjectOfType(typeof(CameraManager));
+			// The popups: yes/no (shield, no gems, a name typed in its field) and buy with gems.
+			windows.popUpWindow = Add<PopUpWindow>("PopUpWindow", windows.transform, false);
+			foreach (string button in new[] { "okNetworkButton", "yesNetworkButton", "noNetworkButton" })
+				Own<NetworkButton>(windows.popUpWindow, button);
+			// What is typed in the popup's field shows in its input text, which the name window reads.
+			Own<UnityEngine.UI.InputField>(windows.popUpWindow, "inputField").textComponent = Own<UnityEngine.UI.Text>(windows.popUpWindow, "inputText");
+			windows.buyPopUpWindow = Add<BuyPopUpWindow>("BuyPopUpWindow", windows.transform, false);
+			Own<NetworkButton>(windows.buyPopUpWindow, "buyNetworkButton");
 			return windows;
 		}
 
@@ -230,6 +242,8 @@ namespace Host
 			Add<RubishController>("RubishController");
 			Set(Add<WallsMover>("WallsMover"), "arrowsPrefab", Engine.CreatePrefab("GroundArrows", typeof(GroundArrows)));
 			Add<WallsUpgrader>("WallsUpgrader");
+			// "Cannot attack" and the like.
+			Add<MessagesManager>("MessagesManager", windows.transform);
 			Parts(windows, "GameScene");
 		}
 
@@ -295,7 +309,10 @@ namespace Host
 				pool.prefab = prefab;
 				pool.totalAmount = 2;
 				pool.amountPerFrame = 2;
-				units.Add(new UnitsSpawner.UnitInfo { typeID = pair.Key, unitPool = pool, unit = unit });
+				// A serialized class is never null in a scene: the unit's static data is blank until
+				// WarriorSpawner first fills it from StaticData.
+				units.Add(new UnitsSpawner.UnitInfo { typeID = pair.Key, unitPool = pool, unit = unit,
+					data = (UnitsStaticData)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(UnitsStaticData)) });
 			}
 			spawner.units = units.ToArray();
 			return main;

@@ -76,10 +76,7 @@ namespace Host
 		static void EditorScene()
 		{
 			Common();
-			SceneBuilder builder = SceneBuilderWithPrefabs();
-			// A decoration with a flag animation texture hands it to its flag animator.
-			if (builder.decorPrefab.GetComponent<DecorationFlagAnimator>() == null)
-				Set(builder.decorPrefab.AddComponent<DecorationFlagAnimator>(), "_decoration", builder.decorPrefab.GetComponent<Decoration>());
+			SceneBuilderWithPrefabs();
 			Add<EditorSceneBuilder>("EditorSceneBuilder");
 			WindowsManager windows = WindowsWithShop();
 			EditorGUI gui = Add<EditorGUI>("EditorGUI");

@@ -10,11 +10,8 @@ namespace Host
 	{
 		static partial void ResourceWindows(WindowsManager windows, string scene)
 		{
-			// Every decoration's look may be a flag: the decoration prefab carries the flag's animator.
-			SceneBuilder builder = (SceneBuilder)UnityEngine.Object.FindObjectOfType(typeof(SceneBuilder));
-			if (builder != null && builder.decorPrefab.GetComponent<DecorationFlagAnimator>() == null)
-				Set(builder.decorPrefab.AddComponent<DecorationFlagAnimator>(), "_decoration", builder.decorPrefab.GetComponent<Decoration>());
 			if (scene != "GameScene") return;
+			SceneBuilder builder = (SceneBuilder)UnityEngine.Object.FindObjectOfType(typeof(SceneBuilder));
 			// A trap's blank look per level (a mesh), which the upgrade panel's preview shows.
 			foreach (BuildingForScene t in builder.trapsForScene)
 			{

@@ -27,20 +27,6 @@ namespace Host
 			// The shop is closed until shown (its Awake has set it up).
 			windows.Shop.gameObject.SetActive(false);
 
-			// The popups: yes/no (shield, no gems) and buy with gems (resource packs). Another part may
-			// have placed them already.
-			if (windows.popUpWindow == null)
-			{
-				windows.popUpWindow = Add<PopUpWindow>("PopUpWindow", windows.transform, false);
-				foreach (string button in new[] { "okNetworkButton", "yesNetworkButton", "noNetworkButton" })
-					Own<NetworkButton>(windows.popUpWindow, button);
-			}
-			if (windows.buyPopUpWindow == null)
-			{
-				windows.buyPopUpWindow = Add<BuyPopUpWindow>("BuyPopUpWindow", windows.transform, false);
-				Own<NetworkButton>(windows.buyPopUpWindow, "buyNetworkButton");
-			}
-
 			// The achievements window, inactive until first shown (its Awake fills the row pool).
 			AchievementsScreen achievements = Add<AchievementsScreen>("AchievementsScreen", windows.transform, false);
 			AchievementElement row = Engine.CreatePrefab("AchievementElement", typeof(AchievementElement)).GetComponent<AchievementElement>();

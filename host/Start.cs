@@ -11,10 +11,6 @@ namespace Host
 		static partial void StartWindows(WindowsManager windows, string scene)
 		{
 			if (scene != "GameScene") return;
-			if (windows.popUpWindow == null) windows.popUpWindow = Add<PopUpWindow>("PopUpWindow", windows.transform, false);
-			// What is typed in the popup's field shows in its input text, which the name window reads.
-			if (windows.popUpWindow.inputField == null)
-				Own<InputField>(windows.popUpWindow, "inputField").textComponent = Own<Text>(windows.popUpWindow, "inputText");
 			Settings(windows);
 			Tutorial(windows);
 			SignIn(windows);
