@@ -1,6 +1,7 @@
 // Stand-in for the sign-in and chat SDK's entry point (namespace Quaravel: Connect, Connect.Users, Connect.Chat,
 // Connect.Analytics, Connect.AppsFlyer and the handles whose .Wait(Action<T>) hands back an answer).
-// No sign-in service is rebuilt here: authorization grants a local user, and user info, contacts,
+// No sign-in service is rebuilt here: authorization grants a local user (a new one on an install's first
+// sign-up, its session kept in the install's persistent folder for later starts), and user info, contacts,
 // achievements, groups, membership and chat views answer from this object's own memory.
 // Analytics and attribution events are written to the log. Every answer is given at once, inside Wait.
 using System;
@@ -60,13 +61,13 @@ namespace Quaravel
 			AppsFlyer = new ConnectAppsFlyer();
 		}
 
-		/// <summary>Always granted: a local user is made on the first call (a simple-signup one when asked for).</summary>
+		/// <summary>Always granted: the install's user, made on its first call (a simple-signup one when asked for).</summary>
 		public Request<AuthorizationResult> Authorize(AuthorizeOptions options)
 		{
 			if (LocalUser == null)
 			{
 				LocalUser = new UserInfo();
-				LocalUser.UserId = "100001";
+				LocalUser.UserId = SessionUserId();
 				LocalUser.Nickname = "Player";
 				LocalUser.AccountType = (options & AuthorizeOptions.SimpleSignup) != 0 ? UserAccountType.SimpleSignup : UserAccountType.Verified;
 				LocalUser.ReputationLevel = 1;
@@ -79,6 +80,19 @@ namespace Quaravel
 			IsAuthorized = true;
 			Log("Authorize " + options + ": Granted, user " + LocalUser.UserId);
 			return new Request<AuthorizationResult>(AuthorizationResult.Granted);
+		}
+
+		// The session kept on the device: the user id of this install, a new random one (the game reads it as an int)
+		// on its first sign-up, so that installs on one server never share a user.
+		private static string SessionUserId()
+		{
+			string path = System.IO.Path.Combine(Application.persistentDataPath, "quaravel_session.txt");
+			if (!System.IO.File.Exists(path))
+			{
+				System.IO.Directory.CreateDirectory(Application.persistentDataPath);
+				System.IO.File.WriteAllText(path, new System.Random().Next(1000000, int.MaxValue).ToString());
+			}
+			return System.IO.File.ReadAllText(path);
 		}
 
 		public void Deauthorize()
