@@ -213,6 +213,8 @@ namespace Host
 			// What is typed in the popup's field shows in its input text, which the name window reads.
 			Own<UnityEngine.UI.InputField>(windows.popUpWindow, "inputField").textComponent = Own<UnityEngine.UI.Text>(windows.popUpWindow, "inputText");
 			windows.buyPopUpWindow = Add<BuyPopUpWindow>("BuyPopUpWindow", windows.transform, false);
+			// The popup a login shows when buildings of the base fell in a defence.
+			windows.attackedPopupWindow = Add<Window>("AttackedPopupWindow", windows.transform, false);
 			Own<NetworkButton>(windows.buyPopUpWindow, "buyNetworkButton");
 			return windows;
 		}
@@ -328,6 +330,7 @@ namespace Host
 				a.ArrowsOffsetBySize = SizeRows(false);
 			}
 			parts.TimebarPrefab = Part<BuildingTimebar>();
+			Own<UISilderAnimator>(parts.TimebarPrefab, "sliderAnimator");
 			parts.ButtonsPrefab = Part<BuildingButtons>();
 			parts.GridPrefab = Part<BuildingGrid>();
 			parts.CollectButtonsPrefab = Part<BuildingCollectButtons>();

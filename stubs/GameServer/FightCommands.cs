@@ -151,7 +151,8 @@ namespace GameServer
 			if (rating >= 40) o.Shield = Math.Max(o.Shield, state.Now() + (rating >= 90 ? 16 : 12) * 3600);
 			if (r.Flag("is_revenge"))
 				foreach (var old in state.Fights.Values.Where(x => x.AttackerId == o.Id && x.DefenderId == p.Id)) old.Revenged = true;
-			foreach (var b in o.Buildings) b.Destroyed = false;
+			// A bot's base stands again at once; a player sees what fell at his next login (the attacked popup).
+			if (o.Bot) foreach (var b in o.Buildings) b.Destroyed = false;
 			state.Fights[f.Id] = f;
 			p.CurrentFight = null;
 			state.Settle(p);

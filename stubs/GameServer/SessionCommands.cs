@@ -43,6 +43,7 @@ namespace GameServer
 			var reply = Reply.Ok();
 			reply["auth_key"] = p.AuthKey;
 			reply["gamestate"] = state.Gamestate(p);
+			foreach (var b in p.Buildings) b.Destroyed = false;
 			return reply;
 		}
 

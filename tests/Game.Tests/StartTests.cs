@@ -44,9 +44,17 @@ namespace Game.Tests
 			{
 				game.JoinTheWar();
 				int userId = UserData.Instance.UserId;
+				// A mine fell in a defence meanwhile (job 12): the login shows the attacked popup and the mine is restored.
+				GameServer.Item mine = game.Player.Buildings.First(b => b.Type == 1);
+				lock (game.Server.Sync) mine.Destroyed = true;
 				game.Start();
 				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
 				Assert.Equal(userId, UserData.Instance.UserId);
+				Assert.True(WindowsManager.findInstance.attackedPopupWindow.gameObject.activeSelf);
+				Building onMap = IsometricObject.mapArray[mine.X - 1, mine.Y - 1];
+				Assert.True(onMap.Destroyed);
+				game.RunUntil(() => !onMap.Destroyed);
+				Assert.Empty(Engine.Exceptions);
 			}
 		}
 
