@@ -371,9 +371,9 @@ public class ClanCastle : Building
         else if(ReplyManager.Instance.reply && ReplyManager.Instance.GetOtherUserClanInfo() != null)
         {
             if (ReplyManager.Instance.GetOtherUnitFaction() == Faction.pirate)
-                pirateFlagInfo.Set(WarEnemyData.Instance.clanInfo.symbol);
+                pirateFlagInfo.Set(ReplyManager.Instance.GetOtherUserClanInfo().symbol);
             else
-                ninjaFlagInfo.Set(WarEnemyData.Instance.clanInfo.symbol);
+                ninjaFlagInfo.Set(ReplyManager.Instance.GetOtherUserClanInfo().symbol);
         }
         else
         {

@@ -413,6 +413,17 @@ namespace Game.Tests
 				game.Tap("InboxElement.SendReply");
 				game.RunUntil(() => { lock (game.Server.Sync) return mine.Chat.Any(m => m.Message == "{replay_id:" + fight + "}"); });
 				game.Tap("WindowsManager.CloseInBoxWindow");
+				// Opened from the clan chat after a new start, with no battle fought since.
+				game.Start();
+				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
+				game.Tap("ChatScreen.OnChatButtonClickUI");
+				System.Func<ChatMessageElement> line = () => Object.FindObjectsOfType<ChatMessageElement>().FirstOrDefault(e => e.chatMessage.replay_id == fight);
+				game.RunUntil(() => line() != null);
+				line().OnViewReplyUI();
+				game.RunUntil(() => Application.loadedLevelName == "WarScene" && WarUnitSpawner.Instance != null && WarUnitSpawner.Instance.spawnedWarrior.Count == 2);
+				Assert.Empty(Engine.Exceptions);
+				game.Tap("ReplyUI.BackToBase");
+				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
 
 				// 80: the same replay by its id (S22: its data is loaded first).
 				game.Tap("SettingsWindow.LoadReply " + fight);
