@@ -240,7 +240,7 @@ public class NetworkCommandWrapper : SingletonMonoBehaviour<NetworkCommandWrappe
 		JSONClass jsonObject = new JSONClass();
 		jsonObject.Add("cmd_id", "register");
 		jsonObject.Add("cmd_index", (++commandIndex).ToString());
-		jsonObject.Add(" verified_on_register", QuaravelManager.Instance.IsUserVerified()?"1":"0");
+		jsonObject.Add("verified_on_register", QuaravelManager.Instance.IsUserVerified()?"1":"0");
 		
 		if(jsonObject == null)
 		{

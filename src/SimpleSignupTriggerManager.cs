@@ -32,7 +32,7 @@ class SimpleSignupTriggerManager : SingletonMonoBehaviour<SimpleSignupTriggerMan
 		SceneBuilder.onSceneBuilt -= OnSceneBuilt;
 		_isQuaravelAppInstaled = QuaravelManager.GetQuaravelConnect.IsClientInstalled;
 		// A null user info counts as unverified, so verify prompts are added.
-		if (SingletonMonoBehaviour<QuaravelManager>.Instance.GetUserInfo == null || SingletonMonoBehaviour<QuaravelManager>.Instance.GetUserInfo.AccountType != Quaravel.UserAccountType.VERIFIED)
+		if (SingletonMonoBehaviour<QuaravelManager>.Instance.GetUserInfo == null || SingletonMonoBehaviour<QuaravelManager>.Instance.GetUserInfo.AccountType != Quaravel.UserAccountType.Verified)
 			AddVerifyTriggers();
 		else if (!_isQuaravelAppInstaled)
 			AddDownloadTriggers();

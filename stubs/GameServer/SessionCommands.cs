@@ -56,7 +56,7 @@ namespace GameServer
 		JsonObject Register(Request r)
 		{
 			var p = state.NewPlayer();
-			p.VerifiedOnRegister = r.Flag(" verified_on_register") || r.Flag("verified_on_register") ? 1 : 0;
+			p.VerifiedOnRegister = r.Flag("verified_on_register") ? 1 : 0;
 			var reply = Reply.Ok();
 			reply["user_id"] = p.Id;
 			return reply;

@@ -20,12 +20,10 @@ namespace Quaravel
 		Cancelled
 	}
 
-	/// <summary>Callers spell the verified type two ways; both names share one value.</summary>
 	public enum UserAccountType
 	{
 		SimpleSignup = 0,
 		Verified = 1,
-		VERIFIED = 1,
 		SilverMembership = 2
 	}
 
