@@ -124,7 +124,7 @@ public class ChatPage : MonoBehaviour
             {
                 resElement.Init(_cs, res);
                 _elements.Add(resElement);
-                // Records the message so later polls with the same timestamp and text add no
+                // Records the message so later polls with the same timestamp, id and text add no
                 // second row.
                 _messagesHolder.Add(HolderKey(res), res.message);
             }

@@ -184,7 +184,7 @@ public class ChatPageClan : ChatPage
                         }
                     }
 
-                    // For an unseen timestamp TryGetValue leaves msg null, so any non-null text
+                    // For an unseen timestamp and id TryGetValue leaves msg null, so any non-null text
                     // counts as new.
                     for (int i = 0; i < res.Count; i++)
                     {

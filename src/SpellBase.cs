@@ -96,7 +96,7 @@ public class SpellBase
 
 	protected void OnWarriorAffectedBySpellEvent(Warrior obj, string text, Color color)
 	{
-		// Throws if no handler is subscribed, because the event is invoked without a null check.
+		// Invoked without a null check; HitManager subscribes to it when it is created.
 		SpellBase.warriorAffectedBySpellEvent(obj, text, color);
 	}
 

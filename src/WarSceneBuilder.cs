@@ -177,7 +177,7 @@ public class WarSceneBuilder : MonoBehaviour
 		{
 			building.id = id;
 			building.typeId = typeID;
-			// Faction 0 in the enemy data maps to War; any other value maps to Enemy.
+			// Faction 0 in the enemy data maps to ninja; any other value maps to pirate.
 			building.SetFaction(WarController.Instance.warEnemyData.faction == 0 ? Building.Faction.ninja : Building.Faction.pirate);
 		}
 		return building;
