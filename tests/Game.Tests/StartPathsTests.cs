@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
 using GameServer;
 using UnityEngine;
@@ -18,13 +19,18 @@ namespace Game.Tests
 			using (GameFixture game = new GameFixture())
 			{
 				// Plays before bin/sounds.json arrives: the default is cached under the faction's key.
-				Sounds.Building_Wall();
+				Sounds.Unit_BarbarianSpawnSound();
 				Dictionary<string, string[]> cfg = (Dictionary<string, string[]>)Host.Scenes.Get(SingletonMonoBehaviour<Sounds>.Instance, "soundsCfgData");
-				Assert.Contains(cfg.Values, v => v[0] == "Sound/SFX/BUILDINGS/PIRATE/building_invisible_tower_intro");
+				string key = "Unit_BarbarianSpawnSound_" + (UserData.isNinjaFaction ? "ninja" : "pirate");
+				string[] cached = cfg[key];
 				game.RunUntil(() => cfg.ContainsKey("UiOnClick_ninja"));
 				Assert.DoesNotContain(Engine.Exceptions, e => e is ArgumentException && e.StackTrace.Contains("installSoundsConfiguration"));
-				Assert.Equal("Sound/SFX/BUILDINGS/PIRATE/building_invisible_tower_intro", cfg["Building_Wall_pirate"][0]);
-				Assert.Equal("Sound/SFX/BUILDINGS/PIRATE/building_invisible_tower_intro", cfg["Building_Trap_ninja"][0]);
+				// The server's list replaces the cached default, with the paths it served.
+				string served;
+				using (HttpClient http = new HttpClient())
+					served = (string)System.Text.Json.Nodes.JsonNode.Parse(http.GetStringAsync(game.Server.BaseUrl + "bin/sounds.json").Result)[key];
+				Assert.NotEqual(cached, cfg[key]);
+				Assert.Equal(served, string.Join(",", cfg[key]));
 			}
 		}
 

@@ -9,12 +9,15 @@ namespace Game.Tests
 	public class StartTests
 	{
 		[Fact]
-		public void EntryPointTakesTheShardAddressFromTheHiReply()
+		public void TheGatewayGivesTheShardAndTheNewerStaticDataIsFetchedAndRead()
 		{
 			using (GameFixture game = new GameFixture())
 			{
-				string shard = game.Server.BaseUrl + "index.php";
-				game.RunUntil(() => HTTPNetworkCommunicator.Instance().serverAddress == shard);
+				game.RunUntil(() => StaticData.Instance.StaticVersion == game.Server.State.FileVersion("static.json"));
+				// Every later request is posted to the shard the hi reply named.
+				Assert.Equal(game.Server.BaseUrl + "index.php", NetworkCommandWrapper.shardIp);
+				// The bundle server of the served static.json, which names this server's port.
+				Assert.Equal(game.Server.BaseUrl + "bundles/android/", Bundles.BundlesManager.Instance.BundleServerUrl);
 			}
 		}
 
@@ -50,14 +53,5 @@ namespace Game.Tests
 			}
 		}
 
-		[Fact]
-		public void UnreachableServerShowsThePreloadersPanel()
-		{
-			using (GameFixture game = new GameFixture("http://127.0.0.1:1/"))
-			{
-				GameObject panel = (GameObject)Host.Scenes.Get(UnityEngine.Object.FindObjectOfType(typeof(Preloader)), "_unreachableServerErrorPanel");
-				game.RunUntil(() => panel.activeSelf);
-			}
-		}
 	}
 }

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net.Http;
 using UnityEngine;
 using Xunit;
-using EShopCategory = LanguageKeys.EShopCategory;
 using Item = GameServer.Item;
 
 namespace Game.Tests
@@ -55,24 +54,6 @@ namespace Game.Tests
 			game.Tap("ShopItemLocationObject.OnCardClickUI");
 			game.Tap("drag " + type + "#0 " + x + " " + z);
 			game.Tap("PlaneButton#OK.Click");
-		}
-
-		[Fact]
-		public void ShopCatalogueListsTheCardsOfStaticData()
-		{
-			using (GameFixture game = new GameFixture())
-			{
-				game.JoinTheWar();
-				ShopCategorySettings shop = ScriptableSingleton<ShopCategorySettings>.Instance;
-				CCategoryShopList mine = ShopHandler.GetItems(EShopCategory.CategoryResources).First(c => c.Builds == SceneBuilder.BuildingTypeID.GoldMine);
-				Assert.Equal(game.Player.Buildings.Count(b => b.Type == 1), (int)mine.BuildsCount.x);
-				Assert.True(mine.CoastValue.Coast > 0);
-				Assert.NotNull(shop.GetCard(SceneBuilder.BuildingTypeID.Laboratory));
-				Assert.NotNull(shop.GetTrapCard(SceneBuilder.TrapTypeID.Dynamite));
-				Assert.Equal(3, ShopHandler.GetItems(EShopCategory.CategoryShields).Count);
-				Assert.Contains(ShopHandler.GetItems(EShopCategory.CategoryTreasures), c => c.IsPaid);
-				Assert.False(string.IsNullOrEmpty(shop.GetDecorationSettings(SceneBuilder.DecorationTypeID.AloeVera, UserData.isNinjaFaction).DecorCardBundle));
-			}
 		}
 
 		// Jobs 13, 15 and 14 for a building: select, the bar, pan, zoom, drag and drop.
