@@ -1,7 +1,9 @@
 // Button taps typed on standard input: the scene files that wire buttons to methods are missing, so a
 // line "Type.Method [arguments]" calls that public method on the live object of that type, as a tap on
-// the button wired to it would. "Type#id.Method" picks the live object of that type with that id
-// (its name for a type with no id).
+// the button wired to it would, if it is shown. "Type#key.Method" picks the shown object of that type
+// whose id or name is key (a name may be "Parent/Name"), or, with key "member=value", whose field or
+// property (a dotted path) reads value; "Type[N].Method" picks the N-th (from 0) in its list.
+// "hold Type#key s" presses a UI element and lifts the finger s seconds later (its pointer handlers).
 // Touches on the field go through the stand-in input to the game's own touch code:
 // "touch Type#id" taps the object, "press Type#id" long-presses it, "drag Type#id x z" long-presses it
 // and drags it to map cell (x, z); "key Name" presses a key (KeyCode name); "field x z" taps the
@@ -19,6 +21,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace Host
 {
@@ -60,6 +63,7 @@ namespace Host
 				{
 					case "touch": case "press": case "drag": return Touch(parts);
 					case "field": return Field(parts);
+					case "hold": return Hold(parts);
 					case "ad": return ChartboostSDK.Chartboost.WatchRewardedVideo() ? "done" : "no video offered";
 					case "pan": case "zoom": Input.Play(Fingers(parts)); return "done";
 					case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), parts[1])); return "done";
@@ -104,22 +108,65 @@ namespace Host
 			return run ? "done" : "no console command " + command;
 		}
 
-		/// <summary>The live object named "Type" or "Type#id" (its id field or property, else its name).</summary>
+		/// <summary>The shown object named "Type", "Type#key" or "Type[N]" (see the top of this file).</summary>
 		public static UnityEngine.Object Find(string name, out string error)
 		{
-			string[] typeAndId = name.Split('#');
+			string[] typeAndKey = name.Split(new[] { '#' }, 2);
+			string[] typeAndPlace = typeAndKey[0].TrimEnd(']').Split('[');
 			// The game's types first, then the engine's (a Text or InputField typed into by its setter).
-			Type type = typeof(EntryPoint).Assembly.GetTypes().Concat(typeof(GameObject).Assembly.GetTypes()).FirstOrDefault(t => t.FullName == typeAndId[0] || t.Name == typeAndId[0]);
+			Type type = typeof(EntryPoint).Assembly.GetTypes().Concat(typeof(GameObject).Assembly.GetTypes()).FirstOrDefault(t => t.FullName == typeAndPlace[0] || t.Name == typeAndPlace[0]);
 			error = null;
-			if (type == null) { error = "no type " + typeAndId[0]; return null; }
-			UnityEngine.Object target = typeAndId.Length == 1 ? UnityEngine.Object.FindObjectOfType(type)
-				: UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault(o => Convert.ToString(Id(o), CultureInfo.InvariantCulture) == typeAndId[1]);
-			// A button may call a hidden object (a tab under the one shown): one under a live root.
-			if (target == null && typeAndId.Length == 1)
-				target = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null)
-					.SelectMany(t => t.GetComponentsInChildren<Component>(true)).FirstOrDefault(c => type.IsInstanceOfType(c));
-			if (target == null) error = "no live " + name;
-			return target;
+			if (type == null) { error = "no type " + typeAndPlace[0]; return null; }
+			Func<UnityEngine.Object, bool> fits = o => typeAndKey.Length == 1 || Fits(o, typeAndKey[1]);
+			UnityEngine.Object[] shown = UnityEngine.Object.FindObjectsOfType(type).Where(fits).OrderBy(o => Place(((Component)o).transform)).ToArray();
+			int place = typeAndPlace.Length > 1 ? int.Parse(typeAndPlace[1], CultureInfo.InvariantCulture) : 0;
+			if (place < shown.Length) return shown[place];
+			Component[] hidden = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null)
+				.SelectMany(t => t.GetComponentsInChildren<Component>(true)).Where(c => type.IsInstanceOfType(c) && fits(c)).ToArray();
+			// A tab under the one shown in the clan window's stack: the shown tab's buttons call it.
+			TabPanel tabs = (TabPanel)UnityEngine.Object.FindObjectOfType(typeof(TabPanel));
+			Component under = tabs == null ? null : hidden.FirstOrDefault(c => ((Stack<WindowTab>)Scenes.Get(tabs, "history")).Contains(c as WindowTab));
+			if (under != null) return under;
+			// Any other that is there but hidden (a closed window or popup) is not touched.
+			error = (hidden.Length > 0 ? "not shown: " : "no live ") + name;
+			return null;
+		}
+
+		// An object's own key: its id or name ("Parent/Name" too), or "member.member=value".
+		static bool Fits(UnityEngine.Object o, string key)
+		{
+			int equals = key.IndexOf('=');
+			if (equals < 0)
+			{
+				Transform parent = ((Component)o).transform.parent;
+				return Convert.ToString(Id(o), CultureInfo.InvariantCulture) == key || o.name == key || (parent != null && parent.name + "/" + o.name == key);
+			}
+			object value = o;
+			foreach (string member in key.Substring(0, equals).Split('.'))
+				value = value == null ? null : Member(value, member);
+			return Convert.ToString(value, CultureInfo.InvariantCulture) == key.Substring(equals + 1);
+		}
+
+		static object Member(object o, string name)
+		{
+			for (Type t = o.GetType(); t != null; t = t.BaseType)
+			{
+				const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+				FieldInfo f = t.GetField(name, all);
+				if (f != null) return f.GetValue(o);
+				PropertyInfo p = t.GetProperty(name, all);
+				if (p != null) return p.GetValue(o);
+			}
+			return null;
+		}
+
+		// Its place in its list: the row's index among its parent's children.
+		static int Place(Transform t)
+		{
+			if (t.parent == null) return 0;
+			int i = 0;
+			while (t.parent.GetChild(i) != t) i++;
+			return i;
 		}
 
 		static object Id(object o)
@@ -171,6 +218,25 @@ namespace Host
 			Vector3 world = box != null ? box.transform.TransformPoint(box.center) + Vector3.up * box.size.y * 0.5f : target.transform.position;
 			Vector3 screen = Camera.main.WorldToScreenPoint(world + offset);
 			return new Vector2(screen.x, screen.y);
+		}
+
+		// A press on a UI element through its pointer handlers; the finger comes up after the seconds given.
+		static string Hold(string[] parts)
+		{
+			string error;
+			UnityEngine.Object target = Find(parts[1], out error);
+			if (target == null) return error;
+			IPointerUpHandler up = target as IPointerUpHandler;
+			if (!(target is IPointerDownHandler) || up == null) return "no pointer handlers on " + parts[1];
+			((IPointerDownHandler)target).OnPointerDown(new PointerEventData(EventSystem.current));
+			Input.Play(HoldFrames(up, Time.time + float.Parse(parts[2], CultureInfo.InvariantCulture)));
+			return "done";
+		}
+
+		static IEnumerable<Touch[]> HoldFrames(IPointerUpHandler up, float until)
+		{
+			while (Time.time < until) yield return null;
+			up.OnPointerUp(new PointerEventData(EventSystem.current));
 		}
 
 		// A finger on the ground at a map cell, lifted at once or after the seconds given.

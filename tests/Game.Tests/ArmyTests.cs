@@ -198,7 +198,6 @@ namespace Game.Tests
 
 				// Job 47: the factory is boosted for gems; the reply closes the buy popup through the
 				// windows manager, which lets go of the back key (S38).
-				game.Tap("touch SpellFactory#" + factory.id);
 				game.Tap("BottomButtonsManager.BoostButton");
 				Assert.True(WindowsManager.findInstance.buyPopUpWindow.gameObject.activeSelf);
 				gems = game.Player.Gems;
@@ -220,7 +219,8 @@ namespace Game.Tests
 
 		static void OpenLaboratory(GameFixture game)
 		{
-			game.Tap("touch Laboratory#" + Own(SceneBuilder.BuildingTypeID.Laboratory).id);
+			// Still selected from the last time, its bar is shown: a touch would deselect it.
+			if (!BottomButtonsManager.Instance.gameObject.activeInHierarchy) game.Tap("touch Laboratory#" + Own(SceneBuilder.BuildingTypeID.Laboratory).id);
 			game.Tap("BottomButtonsManager.ResearchButton");
 		}
 
@@ -345,7 +345,6 @@ namespace Game.Tests
 
 				// Within 20 minutes, the next request costs gems.
 				int gems = game.Player.Gems;
-				game.Tap("touch ClanCastle#" + castle);
 				game.Tap("BottomButtonsManager.TroopsRequestButton");
 				game.Tap("PopUpWindow.OnSendMessageClick");
 				Assert.True(WindowsManager.findInstance.buyPopUpWindow.gameObject.activeSelf);

@@ -415,6 +415,7 @@ namespace Game.Tests
 				game.Tap("WindowsManager.CloseInBoxWindow");
 
 				// 80: the same replay by its id (S22: its data is loaded first).
+				game.Tap("HeadUpDisplay.OnSettingsButtonClick");
 				game.Tap("SettingsWindow.LoadReply " + fight);
 				game.RunUntil(() => Application.loadedLevelName == "WarScene" && WarUnitSpawner.Instance != null && WarUnitSpawner.Instance.spawnedWarrior.Count == 2);
 				Assert.Equal(opponent, ReplyManager.Instance.reply_Data.defenderModel.id);

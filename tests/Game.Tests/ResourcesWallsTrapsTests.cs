@@ -304,7 +304,6 @@ namespace Game.Tests
 				Assert.Equal(1, onServer.Level);
 
 				// Started again and finished at once for gems.
-				game.Tap("touch Trap#" + trap.id);
 				game.Tap("BottomButtonsManager.UpgradeButton");
 				game.Tap("BuildingUpgradePanel.UpgradeButtonPressed");
 				game.RunUntil(() => trap.isBeingUpgraded);
@@ -317,7 +316,6 @@ namespace Game.Tests
 				Assert.Equal(game.Player.Gems, UserData.Instance.Gems);
 
 				// Level 3, to the end of its timer.
-				game.Tap("touch Trap#" + trap.id);
 				game.Tap("BottomButtonsManager.UpgradeButton");
 				game.Tap("BuildingUpgradePanel.UpgradeButtonPressed");
 				game.RunUntil(() => trap.isBeingUpgraded);

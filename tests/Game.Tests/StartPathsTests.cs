@@ -549,7 +549,6 @@ namespace Game.Tests
 				game.Tap("BuildingUpgradePanel.UpgradeButtonPressed");
 				game.RunUntil(() => building.isBeingUpgraded);
 				Assert.False(WindowsManager.findInstance.quaravelWindow.gameObject.activeSelf);
-				game.Tap("touch Headquarter#" + hq);
 				game.Tap("BottomButtonsManager.FinishNowButton");
 				game.RunUntil(() => building.level == 2 && !building.isBeingUpgraded);
 				Assert.True(WindowsManager.findInstance.quaravelWindow.gameObject.activeSelf);

@@ -195,14 +195,12 @@ namespace Game.Tests
 				Assert.True(Server(game, 1).BuildingTs > 0);
 				Assert.Equal(elixir - 600, game.Player.Elixir);
 
-				game.Tap("touch Mine#" + gold.Id);
 				game.Tap("BottomButtonsManager.CancleButton");
 				game.Tap("PopUpWindow.ClickButton 0");
 				game.RunUntil(() => !mine.isBeingUpgraded);
 				Assert.Equal(0, Server(game, 1).BuildingTs);
 				Assert.Equal(elixir, game.Player.Elixir);
 
-				game.Tap("touch Mine#" + gold.Id);
 				game.Tap("BottomButtonsManager.UpgradeButton");
 				game.Tap("BuildingUpgradePanel.UpgradeButtonPressed");
 				game.RunUntil(() => mine.isBeingUpgraded);
@@ -216,7 +214,6 @@ namespace Game.Tests
 				game.Tap("BottomButtonsManager.UpgradeButton");
 				game.Tap("BuildingUpgradePanel.UpgradeButtonPressed");
 				game.RunUntil(() => generator.isBeingUpgraded);
-				game.Tap("touch Mine#" + oil.Id);
 				game.Tap("BottomButtonsManager.FinishNowButton");
 				game.RunUntil(() => generator.level == 2 && !generator.isBeingUpgraded);
 				Assert.Equal(2, Server(game, 2).Level);

@@ -32,8 +32,13 @@ namespace UnityEngine
 			s_Touches = s_None;
 			if (s_Script != null)
 			{
-				if (s_Script.MoveNext()) s_Touches = s_Script.Current ?? s_None;
-				else s_Script = null;
+				// A gesture that fails is logged and dropped; the frame goes on.
+				try
+				{
+					if (s_Script.MoveNext()) s_Touches = s_Script.Current ?? s_None;
+					else s_Script = null;
+				}
+				catch (Exception e) { s_Script = null; Engine.LogException(e); }
 			}
 			s_KeysUp = s_KeysDown;
 			s_KeysDown = s_KeysToPress.ToArray();
