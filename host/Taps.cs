@@ -2,7 +2,8 @@
 // line "Type.Method [arguments]" calls that public method on the live object of that type, as a tap on
 // the button wired to it would, if it is shown. "Type#key.Method" picks the shown object of that type
 // whose id or name is key (a name may be "Parent/Name"), or, with key "member=value", whose field or
-// property (a dotted path) reads value; "Type[N].Method" picks the N-th (from 0) in its list.
+// property (a dotted path) reads value (several such joined by ','); a text argument last takes the
+// rest of the line; "Type[N].Method" picks the N-th (from 0) in its list.
 // "hold Type#key s" presses a UI element and lifts the finger s seconds later (its pointer handlers).
 // Touches on the field go through the stand-in input to the game's own touch code:
 // "touch Type#id" taps the object, "press Type#id" long-presses it, "drag Type#id x z" long-presses it
@@ -79,9 +80,13 @@ namespace Host
 				if (target == null) return error;
 				string methodName = parts[0].Substring(dot + 1);
 				string[] args = parts.Skip(1).ToArray();
+				// A text argument last takes the rest of the line (a message with spaces).
 				MethodInfo method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-					.FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length && m.GetParameters().All(p => Typed(p.ParameterType)));
+					.FirstOrDefault(m => m.Name == methodName && m.GetParameters().All(p => Typed(p.ParameterType)) && (m.GetParameters().Length == args.Length
+						|| (m.GetParameters().Length > 0 && m.GetParameters().Length < args.Length && m.GetParameters().Last().ParameterType == typeof(string))));
 				if (method == null) return "no public " + methodName + " with " + args.Length + " arguments";
+				int count = method.GetParameters().Length;
+				if (count < args.Length) args = args.Take(count - 1).Concat(new[] { string.Join(" ", args.Skip(count - 1)) }).ToArray();
 				object[] values = method.GetParameters()
 					.Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i]) : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture))
 					.ToArray();
@@ -132,9 +137,10 @@ namespace Host
 			return null;
 		}
 
-		// An object's own key: its id or name ("Parent/Name" too), or "member.member=value".
+		// An object's own key: its id or name ("Parent/Name" too), or "member.member=value" (several joined by ',').
 		static bool Fits(UnityEngine.Object o, string key)
 		{
+			if (key.Contains(",")) return key.Split(',').All(k => Fits(o, k));
 			int equals = key.IndexOf('=');
 			if (equals < 0)
 			{

@@ -87,19 +87,15 @@ namespace Game.Tests
 				Camp camp = (Camp)Own(SceneBuilder.BuildingTypeID.ArmyCamp);
 
 				// Job 36: holding the barbarian fills the barracks' free space, sent as one group.
-				TrainUnitsItem barbarian = Button(EUnitTypeID.Barbarian);
-				barbarian.OnPointerDown(null);
-				game.RunUntil(() => (bool)Host.Scenes.Get(barbarian, "_blockHold"));
-				barbarian.OnPointerUp(null);
-				game.RunUntil(() => !(bool)Host.Scenes.Get(barbarian, "_blockHold"));
+				game.Tap("hold TrainUnitsItem#_unitTypeId=Barbarian,_itemType=Button 6");
+				game.RunUntil(() => UnitsSpawner.Instance.warriorQueue.ContainsKey(barracks.id));
 				Assert.Equal(barracks.totalCapacity, game.Player.Units.Count(u => u.Queued));
 				Assert.Equal(barracks.totalCapacity, UnitsSpawner.Instance.warriorQueue[barracks.id][EUnitTypeID.Barbarian].Count);
 				Assert.Equal(barracks.totalCapacity, barracks.capacity);
 
 				// Job 37: removing one from the queue cancels it and gives its elixir back.
 				int elixir = game.Player.Elixir;
-				TrainUnitsItem queued = ((List<TrainUnitsItem>)Host.Scenes.Get(TrainUnitsUI.Instance, "_inProgress")).Single();
-				queued.OnRemoveButtonClick();
+				game.Tap("TrainUnitsItem#_itemType=InProgress.OnRemoveButtonClick");
 				game.RunUntil(() => game.Player.Units.Count == barracks.totalCapacity - 1);
 				Assert.Equal(elixir + 20, game.Player.Elixir);
 				game.RunUntil(() => UserData.Instance.CurrentBlackOil == elixir + 20);
@@ -116,7 +112,7 @@ namespace Game.Tests
 				// Camps full: of two more, one fills the camp, the other waits in the barracks.
 				for (int count = 1; count <= 2; count++)
 				{
-					barbarian.OnTrainClick();
+					game.Tap("TrainUnitsItem#_unitTypeId=Barbarian,_itemType=Button.OnTrainClick");
 					game.RunUntil(() => game.Player.Units.Count(u => u.Queued) == count && UserData.Instance.CurrentBlackOil == game.Player.Elixir);
 				}
 				Later(60);
@@ -176,8 +172,7 @@ namespace Game.Tests
 				int elixir = game.Player.Elixir;
 				SpellButton(SpellTypeID.RejuvenatingWind).OnClick();
 				game.RunUntil(() => SpellsManager.Instance.GetSpellsQueue.Count == 1);
-				Dictionary<SpellTypeID, SpellItem> inProgress = (Dictionary<SpellTypeID, SpellItem>)Host.Scenes.Get(window, "_itemsInProgress");
-				inProgress[SpellTypeID.RejuvenatingWind].OnRemoveClick();
+				game.Tap("SpellItem#_itemType=InProgress,_spellTypeId=RejuvenatingWind.OnRemoveClick");
 				game.RunUntil(() => game.Player.Spells.Count == 1 && SpellsManager.Instance.GetSpellsQueue.Count == 0);
 				Assert.Equal(elixir, game.Player.Elixir);
 

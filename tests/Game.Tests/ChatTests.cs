@@ -91,7 +91,7 @@ namespace Game.Tests
 				game.Tap("ChatPageClan.Parse");
 				game.RunUntil(() => Rows(page).Any(r => r.chatMessage.message == "Welcome aboard!"));
 
-				Type(page, "Ready to attack");
+				game.Tap("InputField#ClanPage/_input.set_text Ready to attack");
 				game.Tap("ChatPageClan.SendMessageUI");
 				game.RunUntil(() => Rows(page).Any(r => r.chatMessage.message == "Ready to attack"));
 				lock (game.Server.Sync) Assert.Contains(clan.Chat, l => l.Message == "Ready to attack" && l.UserId == game.Player.Id);

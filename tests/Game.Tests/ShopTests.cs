@@ -303,7 +303,7 @@ namespace Game.Tests
 				// Claiming: the first star's gems on both sides, the row shows it claimed.
 				int gems = UserData.Instance.Gems;
 				int reward = Static("achievments", 6)["condition_1_reward"].AsInt;
-				castleRow.OnClaimReward();
+				game.Tap("AchievementElement#_data.AchievementID=6.OnClaimReward");
 				game.RunUntil(() => !ClaimShown(castleRow));
 				Assert.Equal(gems + reward, UserData.Instance.Gems);
 				Assert.Equal(gems + reward, game.Player.Gems);
