@@ -305,6 +305,17 @@ namespace Host
 				unit.PathFinderControl = path;
 				unit.MeshAnimatorComponent = prefab.GetComponent<UnitAnimator>();
 				Set(unit.MeshAnimatorComponent, "_unit", unit);
+				// Its looks (Units/TexturesConfig), as the project's prefabs: one level, a blank frame for each facing.
+				foreach (string faction in new[] { "Ninja", "Pirate" })
+				{
+					TexturesConfig looks = Engine.CreatePrefab("Textures" + pair.Key + faction, typeof(TexturesConfig)).GetComponent<TexturesConfig>();
+					List<CPostitionsOfLevel> facings = new List<CPostitionsOfLevel>();
+					foreach (EUnitAnimationPosition facing in Enum.GetValues(typeof(EUnitAnimationPosition)))
+						facings.Add(new CPostitionsOfLevel { AnimationPositionID = facing, TexturePath = "Units/" + pair.Key + faction, MaskPath = "", Meshes = new List<Mesh> { new Mesh() } });
+					looks.UnitLevelData.Add(new CUnitLevelData { Level = 1, Data = new List<CTypeOfLevel> { new CTypeOfLevel { Data = facings, AnimationSpeed = 1f,
+						AnimationTypeList = new List<EUnitAnimationType> { EUnitAnimationType.Idle, EUnitAnimationType.Walk, EUnitAnimationType.Action } } } });
+					Resources.RegisterAsset("Units/TexturesConfig/Textures" + pair.Key + faction, looks);
+				}
 				Pooler pool = Add<Pooler>("Pool" + pair.Key, spawner.transform);
 				pool.prefab = prefab;
 				pool.totalAmount = 2;

@@ -242,6 +242,31 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheWindHealsTheTroopsInItsCircleAndEnds()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				Army(game, 2, (int)SpellTypeID.RejuvenatingWind);
+				NoTowers(game);
+				FindOpponent(game);
+
+				// 48: the ninja's wind over two hurt barbarians lights their looks, heals both and ends.
+				game.Tap("BattleUnitElement.PressButton");
+				game.Tap("field 2 2");
+				game.Tap("field 2 2");
+				Unit[] troops = WarUnitSpawner.Instance.spawnedWarrior.ToArray();
+				foreach (Unit troop in troops) troop.UnitData.Health = troop.UnitData.TotalHealth - 50;
+				game.Tap("BattleSpellElement.PressButton");
+				game.Tap("field 2 2");
+				System.Func<int> spells = () => ((System.Collections.IList)Host.Scenes.Get(SpellsManager.Instance, "activeSpells")).Count;
+				game.RunUntil(() => spells() == 1);
+				game.RunUntil(() => spells() == 0);
+				Assert.All(troops, t => Assert.Equal(t.UnitData.TotalHealth, t.UnitData.Health));
+			}
+		}
+
+		[Fact]
 		public void ABombTrapFiresOnATroopWalkingOverIt()
 		{
 			using (GameFixture game = new GameFixture())
