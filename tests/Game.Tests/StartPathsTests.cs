@@ -127,9 +127,11 @@ namespace Game.Tests
 				game.RunUntil(() => UserData.Instance.serverTimestamp >= before + 30);
 				Assert.Equal("GameScene", Application.loadedLevelName);
 
-				// The last sync 100 s ago: the game reloads through the Preloader and signs in again.
+				// 96 s in the background, where the loop runs no frames while the server's clock goes on:
+				// the game reloads through the Preloader and signs in again.
 				game.Tap("pause true");
-				UserData.Instance.serverTimestamp -= 100;
+				GameServer.Reply.Skew += 96;
+				for (int i = 0; i < 96; i++) Engine.Tick(1f);
 				game.Tap("pause false");
 				game.RunUntil(() => Application.loadedLevelName == "Preloader");
 				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");

@@ -18,6 +18,7 @@ namespace UnityEngine
 		static string s_PendingScene;
 		static AsyncOperation s_PendingOperation;
 		static float s_FixedAccumulator;
+		static bool s_Paused;
 		internal static bool s_DeferAwake;
 		internal static readonly List<MonoBehaviour> s_PendingAwake = new List<MonoBehaviour>();
 		internal static bool CreatingAssets;
@@ -62,9 +63,10 @@ namespace UnityEngine
 		/// <summary>Loads a scene at once, as the engine does for the first scene.</summary>
 		public static void LoadScene(string name) { DoLoadScene(name, false); }
 
-		/// <summary>Runs one frame of dt seconds (scaled by Time.timeScale).</summary>
+		/// <summary>Runs one frame of dt seconds (scaled by Time.timeScale); none while the app is in the background.</summary>
 		public static void Tick(float dt)
 		{
+			if (s_Paused) return;
 			Time.BeginFrame(dt);
 			Input.BeginFrame();
 			// Start runs before the first Update, also for objects that a Start creates.
@@ -137,9 +139,10 @@ namespace UnityEngine
 			PlayerPrefs.Save();
 		}
 
-		/// <summary>Not a Unity API: the app goes to the background (true) or comes back (false); sends OnApplicationPause as the engine does.</summary>
+		/// <summary>Not a Unity API: the app goes to the background (true), where it runs no frames, or comes back (false); sends OnApplicationPause as the engine does.</summary>
 		public static void Pause(bool paused)
 		{
+			s_Paused = paused;
 			Each("OnApplicationPause", true, paused);
 		}
 
@@ -156,6 +159,7 @@ namespace UnityEngine
 			s_SceneNames.Clear();
 			s_PendingScene = null;
 			s_PendingOperation = null;
+			s_Paused = false;
 			Coroutines.s_Running.Clear();
 			Invokes.Clear();
 			Exceptions.Clear();
