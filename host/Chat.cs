@@ -40,7 +40,12 @@ namespace Host
 			{
 				clans.filters[i] = Add<UnityEngine.UI.Image>("Filter" + (i + 1), clans.transform);
 				clans.factions[i] = Add<UnityEngine.UI.Image>("Faction" + (i + 1), clans.transform);
+				// The tournament's reward row for place i + 1; the sprites by reward type (gold, elixir, gems).
+				TopClanDetailedElement reward = Add<TopClanDetailedElement>("Reward" + (i + 1), clans.transform);
+				reward.Position = i + 1;
+				clans.RewardPosition.Add(reward);
 			}
+			clans.WinRecources = Sprites(3);
 
 			WindowTab players = Add<WindowTab>("TopPlayersTab", league.transform, false);
 

@@ -334,6 +334,10 @@ namespace Game.Tests
 				game.Tap("HeadUpDisplay.OnLeagueButtonClick");
 				Assert.True(WindowsManager.findInstance.leagueWindow.gameObject.activeSelf);
 				game.RunUntil(() => ClanRows().SequenceEqual(all));
+				// The tournament's rewards by place, from the static data: gems, the last reward set, with their icon.
+				TopClanDetailedElement[] rewards = LiveAll<TopClanDetailedElement>().OrderBy(r => r.Position).ToArray();
+				Assert.Equal(new[] { "100", "50", "20" }, rewards.Select(r => r.Count.text));
+				Assert.All(rewards, r => Assert.Same(LiveAll<TopClansTab>()[0].WinRecources[(int)ReplyReward.GEMS], r.Icon.sprite));
 				game.Tap("TopClansTab.SetFaction 2");
 				game.RunUntil(() => ClanRows().SequenceEqual(pirates));
 				game.Tap("TopClansTab.SetFaction 3");
