@@ -60,7 +60,7 @@ namespace Host
 				{
 					case "touch": case "press": case "drag": return Touch(parts);
 					case "field": return Field(parts);
-					case "ad": return ChartboostSDK.Chartboost.WatchRewardedVideo() ? "done" : "no video offered";
+					case "ad": return ChartboostSDK.Chartboost.ClickShownAd() ? "done" : "no ad shown";
 					case "pan": case "zoom": Input.Play(Fingers(parts)); return "done";
 					case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), parts[1])); return "done";
 					case "pause": Engine.Pause(bool.Parse(parts[1])); return "done";

@@ -27,7 +27,7 @@ namespace GameServer
 		public int Faction, Gold, Elixir, Gems, Exp, Level = 1, Trophies, League, TutorialStep, TutorialFinish;
 		public long Shield, ClanRequestTs;
 		public int ClanId, AttacksWon, DefencesWon, TroopsDonated, TroopsRecieved, FriendRequests, VerifiedOnRegister;
-		public int FirstPurchase, QuaravelBonus, QuaravelDownloadBonus, QuaravelFirstBinded, RatingDelta;
+		public int FirstPurchase, QuaravelBonus, QuaravelDownloadBonus, QuaravelFirstBinded, RatingDelta, AdOffered;
 		public bool Bot;
 		public List<Item> Buildings = new List<Item>(), Traps = new List<Item>(), Decorations = new List<Item>(),
 			Rubbish = new List<Item>(), Units = new List<Item>(), Spells = new List<Item>();

@@ -21,8 +21,8 @@ namespace GameServer
 			handlers["user_visit"] = Visit;
 			handlers["achievment_claim"] = AchievementClaim;
 			handlers["clan_tournament_finish"] = TournamentFinish;
-			// After a battle: a rewarded video is offered (ad type 1), worth 5 gems when watched.
-			handlers["ads_chartboost_get"] = r => { Me(r); var reply = Reply.Ok(); reply["ad_type"] = new JsonObject { ["id"] = 1, ["rewarded_video"] = 1 }; return reply; };
+			// After a battle: an interstitial is offered (ad type 1), the one format the game shows; 5 gems once when clicked.
+			handlers["ads_chartboost_get"] = r => { Me(r).AdOffered = 1; var reply = Reply.Ok(); reply["ad_type"] = new JsonObject { ["id"] = 1, ["interstitial"] = 1 }; return reply; };
 			handlers["ads_chartboost_reward"] = AdsReward;
 			handlers["inapp_android"] = InappAndroid;
 		}
@@ -151,6 +151,8 @@ namespace GameServer
 		JsonObject AdsReward(Request r)
 		{
 			var p = Me(r);
+			if (p.AdOffered == 0 || r.Int("ad_type_id") != p.AdOffered) throw new Fail(1, "no ad offered");
+			p.AdOffered = 0;
 			p.Gems += 5;
 			var reply = Reply.Ok();
 			reply["user_model"] = new JsonObject { ["gems"] = p.Gems };

@@ -161,12 +161,18 @@ namespace Game.Tests
 				Assert.Equal(2, game.Player.Units.Count);
 				game.RunUntil(() => ElementRegistrator.Instance.HasUnitsForBattle());
 
-				// 78: back from a battle the village asks for an ad; the rewarded video offered is watched.
+				// 78: back from a battle the village asks for an ad; the interstitial offered is shown and clicked.
 				TrackingManager tracking = (TrackingManager)Object.FindObjectOfType(typeof(TrackingManager));
 				game.RunUntil(() => (string)Host.Scenes.Get(tracking, "ad_type_id") == "1");
 				int gems = game.Player.Gems;
 				game.Tap("ad");
 				game.RunUntil(() => UserData.Instance.Gems == gems + 5);
+				Assert.Equal(gems + 5, game.Player.Gems);
+				// A rewarded video, which the game refuses, is not shown; the ad offered is paid once.
+				tracking.ChartboostShow(TrackingManager.typeChartboost.RewardedVideo);
+				Assert.Equal("no ad shown", Host.Taps.Tap("ad"));
+				NetworkCommandWrapper.Instance.SendAdsChartboostReward("1");
+				game.RunUntil(() => { lock (game.Server.Sync) return game.Server.Received.Contains("ads_chartboost_reward error"); });
 				Assert.Equal(gems + 5, game.Player.Gems);
 			}
 		}

@@ -1,6 +1,7 @@
 // Stand-in for the ads SDK (namespace ChartboostSDK: Chartboost, CBLocation, CBInPlay, CBImpressionError,
-// CBClickError and the SDK's static events). Nothing is cached or shown: every show call reports that no ad
-// was found through the matching didFailToLoad event, and getInPlay answers null.
+// CBClickError and the SDK's static events). An interstitial, rewarded video or more-apps page is shown at
+// once unless a shouldDisplay handler refuses it; the tap `ad` clicks the one shown (ClickShownAd). No in-play
+// ad is cached: getInPlay reports that none was found and answers null.
 using System;
 
 namespace ChartboostSDK
@@ -91,39 +92,45 @@ namespace ChartboostSDK
 		{
 		}
 
-		public static void showInterstitial(CBLocation location)
+		private static CBLocation s_Shown;
+		private static Action<CBLocation> s_Click;
+
+		private static void Show(CBLocation location, Func<CBLocation, bool> shouldDisplay, Action<CBLocation> didDisplay, Action<CBLocation> click)
 		{
-			if (didFailToLoadInterstitial != null)
-				didFailToLoadInterstitial(location, CBImpressionError.NoAdFound);
+			if (shouldDisplay != null)
+				foreach (Func<CBLocation, bool> handler in shouldDisplay.GetInvocationList())
+					if (!handler(location)) return;
+			s_Shown = location;
+			s_Click = click;
+			if (didDisplay != null)
+				didDisplay(location);
 		}
 
-		private static CBLocation s_OfferedVideo;
+		public static void showInterstitial(CBLocation location)
+		{
+			Show(location, shouldDisplayInterstitial, didDisplayInterstitial, l => { if (didClickInterstitial != null) didClickInterstitial(l); });
+		}
 
 		public static void showRewardedVideo(CBLocation location)
 		{
-			s_OfferedVideo = location;
-			if (didFailToLoadRewardedVideo != null)
-				didFailToLoadRewardedVideo(location, CBImpressionError.NoAdFound);
+			Show(location, shouldDisplayRewardedVideo, didDisplayRewardedVideo, l => { if (didClickRewardedVideo != null) didClickRewardedVideo(l); });
 		}
 
 		/// <summary>
-		/// Not a Chartboost API: the stand-in's hook for a player who watched the last rewarded video
-		/// offered to the end; false when none was offered.
+		/// Not a Chartboost API: the stand-in's hook for a player who clicks the ad shown; false when none is.
 		/// </summary>
-		public static bool WatchRewardedVideo()
+		public static bool ClickShownAd()
 		{
-			CBLocation location = s_OfferedVideo;
-			s_OfferedVideo = null;
+			CBLocation location = s_Shown;
+			s_Shown = null;
 			if (location == null) return false;
-			if (didCompleteRewardedVideo != null)
-				didCompleteRewardedVideo(location, 1);
+			s_Click(location);
 			return true;
 		}
 
 		public static void showMoreApps(CBLocation location)
 		{
-			if (didFailToLoadMoreApps != null)
-				didFailToLoadMoreApps(location, CBImpressionError.NoAdFound);
+			Show(location, shouldDisplayMoreApps, didDisplayMoreApps, l => { if (didClickMoreApps != null) didClickMoreApps(l); });
 		}
 
 		public static CBInPlay getInPlay(CBLocation location)
