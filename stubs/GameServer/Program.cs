@@ -11,6 +11,8 @@ namespace GameServer
 			StandInServer server = StandInServer.Start(port, resources);
 			// GAME_TUTORIAL_DONE=1: new accounts start past the tutorial, as the tests' player does.
 			server.State.TutorialDone = Environment.GetEnvironmentVariable("GAME_TUTORIAL_DONE") == "1";
+			// GAME_MIN_CLIENT_VERSION=19: the lowest client version served (the game is 18), so hi asks for an update.
+			int.TryParse(Environment.GetEnvironmentVariable("GAME_MIN_CLIENT_VERSION"), out server.State.MinClientVersion);
 			Thread.Sleep(Timeout.Infinite);
 		}
 

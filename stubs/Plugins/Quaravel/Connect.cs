@@ -114,8 +114,8 @@ namespace Quaravel
 			return group;
 		}
 
-		/// <summary>The SDK's own app is not on this machine; a test's own call may install it (not part of the SDK).</summary>
-		public bool IsClientInstalled { get; set; }
+		/// <summary>The SDK's own app is on this machine when GAME_QUARAVEL_INSTALLED=1; a test's own call may install it (not part of the SDK).</summary>
+		public bool IsClientInstalled { get; set; } = Environment.GetEnvironmentVariable("GAME_QUARAVEL_INSTALLED") == "1";
 
 		/// <summary>Not part of the SDK: what was opened, "app" (OpenQuaravel) or "store" (OpenAppStore), in order.</summary>
 		public static readonly List<string> Opened = new List<string>();

@@ -28,7 +28,8 @@ namespace UnityEngine
 		public static string persistentDataPath { get { return s_PersistentDataPath; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+		// GAME_OFFLINE=1: the device has no network.
+		public static NetworkReachability internetReachability { get; set; } = Environment.GetEnvironmentVariable("GAME_OFFLINE") == "1" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static bool isPlaying { get { return true; } }
 		public static int targetFrameRate { get; set; }
 		public static string loadedLevelName { get { return s_LoadedLevelName; } }
