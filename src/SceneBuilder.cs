@@ -244,6 +244,10 @@ public class SceneBuilder : SingletonMonoBehaviour<SceneBuilder> {
 		Vector3 newPosition = new Vector3(mySpawnPosition.x, 0f, mySpawnPosition.y);
 		
 		Building building = BuildIsometricObject(buildingNode["id"].AsInt, typeID, newPosition, type);						
+		// A new building is at level 1, as MakeFirstSceneSetup reads a level-0 one.
+		if(type == Building.Type.Building) {
+			building.level = 1;
+		}
 		building.StartCreatingBuilding(buildingNode["building_timestamp"].AsDouble);
 		
 		BuildBuilding.prevBuiltBuilding = building;

@@ -126,6 +126,7 @@ namespace Game.Tests
 				game.RunUntil(() => IsometricObject.mapArray[at.x, at.z] == tower, 3);
 				Wait(10);
 				game.RunUntil(() => !tower.isBeingBuild && Server(game, 5).Level == 1);
+				Assert.Equal(1, tower.level);
 
 				int traps = game.Player.Traps.Count, decorations = game.Player.Decorations.Count;
 				at = Free(1);
@@ -188,6 +189,7 @@ namespace Game.Tests
 				game.Tap("touch CannonTower#" + tower.id);
 				game.Tap("BottomButtonsManager.FinishNowButton");
 				game.RunUntil(() => !tower.isBeingBuild);
+				Assert.Equal(1, tower.level);
 				Assert.Equal(1, Server(game, 5).Level);
 				Assert.Equal(0, Server(game, 5).BuildingTs);
 				Assert.True(game.Player.Gems < gems);
