@@ -332,6 +332,9 @@ public class ClanCastle : Building
     public void UpgradeAsQuaravelBonus()
     {
         castleIsDestroyed = false;
+        // A castle rebuilt from level 0 was left out of the registry; it joins it now.
+        if (level == 0)
+            ElementRegistrator.Instance.Register(this);
         isDraggable = true;
         // The bottom buttons are told about the rebuild only at level 0.
         if (BottomButtonsManager.Instance != null && level == 0)

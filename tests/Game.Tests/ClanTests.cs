@@ -20,19 +20,23 @@ namespace Game.Tests
 		}
 
 		// The start, with the clan castle rebuilt (a new account's castle lies in ruins, and a clan
-		// needs it): the server's castle is raised to level 1 and the game started again.
+		// needs it): the game started again with the headquarters at 3 and the castle's 10000 gold
+		// more, and the castle rebuilt (job 26).
 		static void JoinWithACastle(GameFixture game, System.Action<GameServer.Player> before = null)
 		{
 			game.JoinTheWar();
 			lock (game.Server.Sync)
 			{
-				game.Player.Buildings.First(b => b.Type == 19).Level = 1;
+				game.Player.Buildings.First(b => b.Type == 18).Level = 3;
+				game.Player.Gold += 10000;
 				if (before != null) before(game.Player);
 			}
 			game.Start();
 			game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
 			Engine.Tick(1f / 60f);
-			Assert.False(ClanCastle.Instance.castleIsDestroyed);
+			game.Tap("touch ClanCastle#" + ClanCastle.Instance.id);
+			game.Tap("BottomButtonsManager.RebuildClanCastleButton");
+			game.RunUntil(() => !ClanCastle.Instance.castleIsDestroyed);
 		}
 
 		// Another player, made on the server, who acts through the server's commands.
@@ -109,6 +113,7 @@ namespace Game.Tests
 				game.RunUntil(() => UserData.Instance.clanId == 0 && TabPanel.Instance.createClan.gameObject.activeSelf);
 				Assert.Equal(0, game.Player.ClanId);
 				Assert.Equal(2, wolves.Members.Count);
+				Assert.False(((GameObject)Host.Scenes.Get(ClanCastle.Instance, "flagObject")).activeSelf);
 
 				// 88: the invite-only clan gets a join request with the popup's text.
 				game.Tap("TabPanel.OnClick Search");
@@ -184,6 +189,9 @@ namespace Game.Tests
 					Assert.Equal(500, clan.MinTrophies);
 				}
 				Assert.Equal(3, UserData.Instance.myClanInfo.symbol.emblem_shape);
+				// The castle's flag shows the new symbol.
+				object flagInfo = Host.Scenes.Get(ClanCastle.Instance, UserData.isPirateFaction ? "pirateFlagInfo" : "ninjaFlagInfo");
+				Assert.Same(BaseWindow.GetFlags().Paterns[3], ((SpriteRenderer)Host.Scenes.Get(flagInfo, "paternSprite")).sprite);
 
 				// 90: a message to the whole clan.
 				game.Tap("MyClanTab.OnSendMessageClick");
