@@ -536,7 +536,7 @@ public class WarRegister : MonoBehaviour
             // The local attack log is updated at once, without waiting for the server reply.
             TrySaveFightLocaly();
         }
-        else if (!SingletonMonoBehaviour<TutorialManager>.Instance.isTutorial())
+        else if (!SingletonMonoBehaviour<ReplyManager>.Instance.reply && !SingletonMonoBehaviour<TutorialManager>.Instance.isTutorial())
         {
             SingletonMonoBehaviour<ClientServerManager>.Instance.SaveSinglepayerFight((errorId) => 
                 {

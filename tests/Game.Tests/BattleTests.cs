@@ -402,6 +402,12 @@ namespace Game.Tests
 				Assert.Equal(2f, Time.timeScale);
 				game.Tap("ReplyUI.SetPause");
 				Assert.Equal(0f, Time.timeScale);
+				// Resumed and run to its end, it saves nothing.
+				game.Tap("ReplyUI.SetPause");
+				int sent;
+				lock (game.Server.Sync) sent = game.Server.Received.Count;
+				game.RunUntil(() => (bool)Host.Scenes.Get(WarRegister.Instance, "warWasEnded") && LoadingCanvas.Instance.canStartLoading, 300);
+				lock (game.Server.Sync) Assert.DoesNotContain(game.Server.Received.Skip(sent), c => c.StartsWith("fight_save"));
 				game.Tap("ReplyUI.BackToBase");
 				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
 
