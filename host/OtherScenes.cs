@@ -70,9 +70,8 @@ namespace Host
 			Parts(windows, "WarScene");
 		}
 
-		// The level editor: the village SceneBuilder (its Start builds the player's base, which the
-		// EditorSceneBuilder's Start then clears), the editor GUI, troop placement for tests and the
-		// test attack.
+		// The level editor: the village SceneBuilder (its prefab tables; its Start builds nothing
+		// here), the editor GUI, troop placement for tests and the test attack.
 		static void EditorScene()
 		{
 			Common();

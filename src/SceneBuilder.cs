@@ -140,9 +140,9 @@ public class SceneBuilder : SingletonMonoBehaviour<SceneBuilder> {
 		
 		/*-------------------BUILD SECENE---------------------------*/
 		
-		if(UserData.Instance.gamestateNode != null && !GameManagers.Instance.isBattle && !VisitManager.Instance.isVisiting && !ReplyManager.Instance.reply) {
+		if(UserData.Instance.gamestateNode != null && !GameManagers.Instance.isBattle && !GameManagers.Instance.isEditor && !VisitManager.Instance.isVisiting && !ReplyManager.Instance.reply) {
 			// Only the player's own base is built here. A visit builds from the visited player's
-			// gamestate, and battles and replays build nothing in Start.
+			// gamestate; battles, replays and the level editor build nothing in Start.
 			MakeFirstSceneSetup(UserData.Instance.gamestateNode);
         } else if (UserData.Instance.gamestateNode != null && !GameManagers.Instance.isBattle && VisitManager.Instance.isVisiting && !ReplyManager.Instance.reply) {
 			MakeFirstSceneSetup(VisitManager.Instance.visitData.gamestateNode); 

@@ -19,7 +19,9 @@ namespace Game.Tests
 		static void OpenEditor(GameFixture game)
 		{
 			game.Tap("EditorButton.PressButton");
-			game.RunUntil(() => Application.loadedLevelName == "EditorScene" && SceneBuilder.IsBuildFinished && Buildings() == 1);
+			game.RunUntil(() => Application.loadedLevelName == "EditorScene" && Buildings() == 1);
+			// The editor's headquarters alone: none of the player's own village.
+			Assert.Single(Object.FindObjectsOfType<Building>());
 			game.Tap("gui Load");
 			Assert.Equal("Load", EditorState());
 		}
@@ -111,7 +113,7 @@ namespace Game.Tests
 				int buildings = Map(1)["buildings"].Count;
 				game.RunUntil(() => Buildings() == buildings);
 				game.Tap("AttackInEditor.PressAttack");
-				game.RunUntil(() => Application.loadedLevelName == "WarScene" && SceneBuilder.IsBuildFinished);
+				game.RunUntil(() => Application.loadedLevelName == "WarScene");
 				Assert.True(WarController.Instance.warIsEditor);
 				game.RunUntil(() => Buildings() == buildings);
 				Assert.Equal(240, ElementRegistrator.Instance.userUnits[EUnitTypeID.Barbarian].Count);
@@ -126,8 +128,9 @@ namespace Game.Tests
 
 				// Home goes back to the editor with the edited map.
 				game.Tap("WarController.GoHome");
-				game.RunUntil(() => Application.loadedLevelName == "EditorScene" && SceneBuilder.IsBuildFinished && Buildings() == buildings);
+				game.RunUntil(() => Application.loadedLevelName == "EditorScene" && Buildings() == buildings);
 				Assert.Equal("Default", EditorState());
+				Assert.Equal(buildings + Map(1)["rubbish"].Count + Map(1)["decorations"].Count, Object.FindObjectsOfType<Building>().Length);
 			}
 		}
 
