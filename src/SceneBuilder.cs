@@ -140,9 +140,9 @@ public class SceneBuilder : SingletonMonoBehaviour<SceneBuilder> {
 		
 		/*-------------------BUILD SECENE---------------------------*/
 		
-		if(UserData.Instance.gamestateNode != null && !GameManagers.Instance.isBattle && !VisitManager.Instance.isVisiting && !ReplyManager.Instance.reply) {
+		if(UserData.Instance.gamestateNode != null && !GameManagers.Instance.isBattle && !GameManagers.Instance.isEditor && !VisitManager.Instance.isVisiting && !ReplyManager.Instance.reply) {
 			// Only the player's own base is built here. A visit builds from the visited player's
-			// gamestate, and battles and replays build nothing in Start.
+			// gamestate; battles, replays and the level editor build nothing in Start.
 			MakeFirstSceneSetup(UserData.Instance.gamestateNode);
         } else if (UserData.Instance.gamestateNode != null && !GameManagers.Instance.isBattle && VisitManager.Instance.isVisiting && !ReplyManager.Instance.reply) {
 			MakeFirstSceneSetup(VisitManager.Instance.visitData.gamestateNode); 
@@ -244,6 +244,10 @@ public class SceneBuilder : SingletonMonoBehaviour<SceneBuilder> {
 		Vector3 newPosition = new Vector3(mySpawnPosition.x, 0f, mySpawnPosition.y);
 		
 		Building building = BuildIsometricObject(buildingNode["id"].AsInt, typeID, newPosition, type);						
+		// A new building is at level 1, as MakeFirstSceneSetup reads a level-0 one.
+		if(type == Building.Type.Building) {
+			building.level = 1;
+		}
 		building.StartCreatingBuilding(buildingNode["building_timestamp"].AsDouble);
 		
 		BuildBuilding.prevBuiltBuilding = building;
