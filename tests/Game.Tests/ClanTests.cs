@@ -274,7 +274,6 @@ namespace Game.Tests
 				game.Tap("ChatScreen.OnChatButtonClickUI");
 
 				// 94: the new member is promoted to elder, then demoted, from his row's popup.
-				game.Tap("touch ClanCastle#" + ClanCastle.Instance.id);
 				game.Tap("BottomButtonsManager.ClanButton");
 				game.RunUntil(() => MemberRow("Drifter") != null);
 				System.Func<int> rank = () => UserData.Instance.myClanInfo.clanMembers.First(m => m.userName == "Drifter").permission;
