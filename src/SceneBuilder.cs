@@ -244,8 +244,8 @@ public class SceneBuilder : SingletonMonoBehaviour<SceneBuilder> {
 		Vector3 newPosition = new Vector3(mySpawnPosition.x, 0f, mySpawnPosition.y);
 		
 		Building building = BuildIsometricObject(buildingNode["id"].AsInt, typeID, newPosition, type);						
-		// A new building is at level 1, as MakeFirstSceneSetup reads a level-0 one.
-		if(type == Building.Type.Building) {
+		// A new building or trap is at level 1, as MakeFirstSceneSetup reads a level-0 one.
+		if(type == Building.Type.Building || type == Building.Type.Trap) {
 			building.level = 1;
 		}
 		building.StartCreatingBuilding(buildingNode["building_timestamp"].AsDouble);

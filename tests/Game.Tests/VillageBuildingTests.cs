@@ -113,6 +113,7 @@ namespace Game.Tests
 				at = Free(1);
 				Place(game, "CategoryDefenses", "1", "BombTrap", at.x, at.z);
 				game.RunUntil(() => game.Player.Traps.Count > traps && IsometricObject.mapArray[at.x, at.z] is BombTrap);
+				Assert.Equal(1, ((BombTrap)IsometricObject.mapArray[at.x, at.z]).level);
 				var from = Free(1);
 				Place(game, "CategoryDecorations", "1", "Decoration", from.x, from.z);
 				game.RunUntil(() => game.Player.Decorations.Count > decorations);
