@@ -161,12 +161,18 @@ namespace Game.Tests
 				Assert.Equal(2, game.Player.Units.Count);
 				game.RunUntil(() => ElementRegistrator.Instance.HasUnitsForBattle());
 
-				// 78: back from a battle the village asks for an ad; the rewarded video offered is watched.
+				// 78: back from a battle the village asks for an ad; the interstitial offered is shown and clicked.
 				TrackingManager tracking = (TrackingManager)Object.FindObjectOfType(typeof(TrackingManager));
 				game.RunUntil(() => (string)Host.Scenes.Get(tracking, "ad_type_id") == "1");
 				int gems = game.Player.Gems;
 				game.Tap("ad");
 				game.RunUntil(() => UserData.Instance.Gems == gems + 5);
+				Assert.Equal(gems + 5, game.Player.Gems);
+				// A rewarded video, which the game refuses, is not shown; the ad offered is paid once.
+				tracking.ChartboostShow(TrackingManager.typeChartboost.RewardedVideo);
+				Assert.Equal("no ad shown", Host.Taps.Tap("ad"));
+				NetworkCommandWrapper.Instance.SendAdsChartboostReward("1");
+				game.RunUntil(() => { lock (game.Server.Sync) return game.Server.Received.Contains("ads_chartboost_reward error"); });
 				Assert.Equal(gems + 5, game.Player.Gems);
 			}
 		}
@@ -238,6 +244,31 @@ namespace Game.Tests
 				Assert.True(storageOnMap.health < storageOnMap.totalHealth);
 				float storageDamage = storageOnMap.totalHealth - storageOnMap.health;
 				Assert.Equal(storageDamage, mineOnMap.totalHealth - mineOnMap.health);
+			}
+		}
+
+		[Fact]
+		public void TheWindHealsTheTroopsInItsCircleAndEnds()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				Army(game, 2, (int)SpellTypeID.RejuvenatingWind);
+				NoTowers(game);
+				FindOpponent(game);
+
+				// 48: the ninja's wind over two hurt barbarians lights their looks, heals both and ends.
+				game.Tap("BattleUnitElement.PressButton");
+				game.Tap("field 2 2");
+				game.Tap("field 2 2");
+				Unit[] troops = WarUnitSpawner.Instance.spawnedWarrior.ToArray();
+				foreach (Unit troop in troops) troop.UnitData.Health = troop.UnitData.TotalHealth - 50;
+				game.Tap("BattleSpellElement.PressButton");
+				game.Tap("field 2 2");
+				System.Func<int> spells = () => ((System.Collections.IList)Host.Scenes.Get(SpellsManager.Instance, "activeSpells")).Count;
+				game.RunUntil(() => spells() == 1);
+				game.RunUntil(() => spells() == 0);
+				Assert.All(troops, t => Assert.Equal(t.UnitData.TotalHealth, t.UnitData.Health));
 			}
 		}
 
@@ -402,6 +433,12 @@ namespace Game.Tests
 				Assert.Equal(2f, Time.timeScale);
 				game.Tap("ReplyUI.SetPause");
 				Assert.Equal(0f, Time.timeScale);
+				// Resumed and run to its end, it saves nothing.
+				game.Tap("ReplyUI.SetPause");
+				int sent;
+				lock (game.Server.Sync) sent = game.Server.Received.Count;
+				game.RunUntil(() => (bool)Host.Scenes.Get(WarRegister.Instance, "warWasEnded") && LoadingCanvas.Instance.canStartLoading, 300);
+				lock (game.Server.Sync) Assert.DoesNotContain(game.Server.Received.Skip(sent), c => c.StartsWith("fight_save"));
 				game.Tap("ReplyUI.BackToBase");
 				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
 
@@ -426,6 +463,7 @@ namespace Game.Tests
 				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
 
 				// 80: the same replay by its id (S22: its data is loaded first).
+				game.Tap("HeadUpDisplay.OnSettingsButtonClick");
 				game.Tap("SettingsWindow.LoadReply " + fight);
 				game.RunUntil(() => Application.loadedLevelName == "WarScene" && WarUnitSpawner.Instance != null && WarUnitSpawner.Instance.spawnedWarrior.Count == 2);
 				Assert.Equal(opponent, ReplyManager.Instance.reply_Data.defenderModel.id);

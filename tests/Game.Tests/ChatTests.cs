@@ -91,7 +91,7 @@ namespace Game.Tests
 				game.Tap("ChatPageClan.Parse");
 				game.RunUntil(() => Rows(page).Any(r => r.chatMessage.message == "Welcome aboard!"));
 
-				Type(page, "Ready to attack");
+				game.Tap("InputField#ClanPage/_input.set_text Ready to attack");
 				game.Tap("ChatPageClan.SendMessageUI");
 				game.RunUntil(() => Rows(page).Any(r => r.chatMessage.message == "Ready to attack"));
 				lock (game.Server.Sync) Assert.Contains(clan.Chat, l => l.Message == "Ready to attack" && l.UserId == game.Player.Id);
@@ -334,6 +334,10 @@ namespace Game.Tests
 				game.Tap("HeadUpDisplay.OnLeagueButtonClick");
 				Assert.True(WindowsManager.findInstance.leagueWindow.gameObject.activeSelf);
 				game.RunUntil(() => ClanRows().SequenceEqual(all));
+				// The tournament's rewards by place, from the static data: gems, the last reward set, with their icon.
+				TopClanDetailedElement[] rewards = LiveAll<TopClanDetailedElement>().OrderBy(r => r.Position).ToArray();
+				Assert.Equal(new[] { "100", "50", "20" }, rewards.Select(r => r.Count.text));
+				Assert.All(rewards, r => Assert.Same(LiveAll<TopClansTab>()[0].WinRecources[(int)ReplyReward.GEMS], r.Icon.sprite));
 				game.Tap("TopClansTab.SetFaction 2");
 				game.RunUntil(() => ClanRows().SequenceEqual(pirates));
 				game.Tap("TopClansTab.SetFaction 3");

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
 using GameServer;
 using UnityEngine;
@@ -18,13 +19,18 @@ namespace Game.Tests
 			using (GameFixture game = new GameFixture())
 			{
 				// Plays before bin/sounds.json arrives: the default is cached under the faction's key.
-				Sounds.Building_Wall();
+				Sounds.Unit_BarbarianSpawnSound();
 				Dictionary<string, string[]> cfg = (Dictionary<string, string[]>)Host.Scenes.Get(SingletonMonoBehaviour<Sounds>.Instance, "soundsCfgData");
-				Assert.Contains(cfg.Values, v => v[0] == "Sound/SFX/BUILDINGS/PIRATE/building_invisible_tower_intro");
+				string key = "Unit_BarbarianSpawnSound_" + (UserData.isNinjaFaction ? "ninja" : "pirate");
+				string[] cached = cfg[key];
 				game.RunUntil(() => cfg.ContainsKey("UiOnClick_ninja"));
 				Assert.DoesNotContain(Engine.Exceptions, e => e is ArgumentException && e.StackTrace.Contains("installSoundsConfiguration"));
-				Assert.Equal("Sound/SFX/BUILDINGS/PIRATE/building_invisible_tower_intro", cfg["Building_Wall_pirate"][0]);
-				Assert.Equal("Sound/SFX/BUILDINGS/PIRATE/building_invisible_tower_intro", cfg["Building_Trap_ninja"][0]);
+				// The server's list replaces the cached default, with the paths it served.
+				string served;
+				using (HttpClient http = new HttpClient())
+					served = (string)System.Text.Json.Nodes.JsonNode.Parse(http.GetStringAsync(game.Server.BaseUrl + "bin/sounds.json").Result)[key];
+				Assert.NotEqual(cached, cfg[key]);
+				Assert.Equal(served, string.Join(",", cfg[key]));
 			}
 		}
 
@@ -127,9 +133,11 @@ namespace Game.Tests
 				game.RunUntil(() => UserData.Instance.serverTimestamp >= before + 30);
 				Assert.Equal("GameScene", Application.loadedLevelName);
 
-				// The last sync 100 s ago: the game reloads through the Preloader and signs in again.
+				// 96 s in the background, where the loop runs no frames while the server's clock goes on:
+				// the game reloads through the Preloader and signs in again.
 				game.Tap("pause true");
-				UserData.Instance.serverTimestamp -= 100;
+				GameServer.Reply.Skew += 96;
+				for (int i = 0; i < 96; i++) Engine.Tick(1f);
 				game.Tap("pause false");
 				game.RunUntil(() => Application.loadedLevelName == "Preloader");
 				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
@@ -543,7 +551,6 @@ namespace Game.Tests
 				game.Tap("BuildingUpgradePanel.UpgradeButtonPressed");
 				game.RunUntil(() => building.isBeingUpgraded);
 				Assert.False(WindowsManager.findInstance.quaravelWindow.gameObject.activeSelf);
-				game.Tap("touch Headquarter#" + hq);
 				game.Tap("BottomButtonsManager.FinishNowButton");
 				game.RunUntil(() => building.level == 2 && !building.isBeingUpgraded);
 				Assert.True(WindowsManager.findInstance.quaravelWindow.gameObject.activeSelf);

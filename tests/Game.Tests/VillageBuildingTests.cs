@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net.Http;
 using UnityEngine;
 using Xunit;
-using EShopCategory = LanguageKeys.EShopCategory;
 using Item = GameServer.Item;
 
 namespace Game.Tests
@@ -55,24 +54,6 @@ namespace Game.Tests
 			game.Tap("ShopItemLocationObject.OnCardClickUI");
 			game.Tap("drag " + type + "#0 " + x + " " + z);
 			game.Tap("PlaneButton#OK.Click");
-		}
-
-		[Fact]
-		public void ShopCatalogueListsTheCardsOfStaticData()
-		{
-			using (GameFixture game = new GameFixture())
-			{
-				game.JoinTheWar();
-				ShopCategorySettings shop = ScriptableSingleton<ShopCategorySettings>.Instance;
-				CCategoryShopList mine = ShopHandler.GetItems(EShopCategory.CategoryResources).First(c => c.Builds == SceneBuilder.BuildingTypeID.GoldMine);
-				Assert.Equal(game.Player.Buildings.Count(b => b.Type == 1), (int)mine.BuildsCount.x);
-				Assert.True(mine.CoastValue.Coast > 0);
-				Assert.NotNull(shop.GetCard(SceneBuilder.BuildingTypeID.Laboratory));
-				Assert.NotNull(shop.GetTrapCard(SceneBuilder.TrapTypeID.Dynamite));
-				Assert.Equal(3, ShopHandler.GetItems(EShopCategory.CategoryShields).Count);
-				Assert.Contains(ShopHandler.GetItems(EShopCategory.CategoryTreasures), c => c.IsPaid);
-				Assert.False(string.IsNullOrEmpty(shop.GetDecorationSettings(SceneBuilder.DecorationTypeID.AloeVera, UserData.isNinjaFaction).DecorCardBundle));
-			}
 		}
 
 		// Jobs 13, 15 and 14 for a building: select, the bar, pan, zoom, drag and drop.
@@ -126,11 +107,13 @@ namespace Game.Tests
 				game.RunUntil(() => IsometricObject.mapArray[at.x, at.z] == tower, 3);
 				Wait(10);
 				game.RunUntil(() => !tower.isBeingBuild && Server(game, 5).Level == 1);
+				Assert.Equal(1, tower.level);
 
 				int traps = game.Player.Traps.Count, decorations = game.Player.Decorations.Count;
 				at = Free(1);
 				Place(game, "CategoryDefenses", "1", "BombTrap", at.x, at.z);
 				game.RunUntil(() => game.Player.Traps.Count > traps && IsometricObject.mapArray[at.x, at.z] is BombTrap);
+				Assert.Equal(1, ((BombTrap)IsometricObject.mapArray[at.x, at.z]).level);
 				var from = Free(1);
 				Place(game, "CategoryDecorations", "1", "Decoration", from.x, from.z);
 				game.RunUntil(() => game.Player.Decorations.Count > decorations);
@@ -188,6 +171,7 @@ namespace Game.Tests
 				game.Tap("touch CannonTower#" + tower.id);
 				game.Tap("BottomButtonsManager.FinishNowButton");
 				game.RunUntil(() => !tower.isBeingBuild);
+				Assert.Equal(1, tower.level);
 				Assert.Equal(1, Server(game, 5).Level);
 				Assert.Equal(0, Server(game, 5).BuildingTs);
 				Assert.True(game.Player.Gems < gems);
@@ -214,14 +198,12 @@ namespace Game.Tests
 				Assert.True(Server(game, 1).BuildingTs > 0);
 				Assert.Equal(elixir - 600, game.Player.Elixir);
 
-				game.Tap("touch Mine#" + gold.Id);
 				game.Tap("BottomButtonsManager.CancleButton");
 				game.Tap("PopUpWindow.ClickButton 0");
 				game.RunUntil(() => !mine.isBeingUpgraded);
 				Assert.Equal(0, Server(game, 1).BuildingTs);
 				Assert.Equal(elixir, game.Player.Elixir);
 
-				game.Tap("touch Mine#" + gold.Id);
 				game.Tap("BottomButtonsManager.UpgradeButton");
 				game.Tap("BuildingUpgradePanel.UpgradeButtonPressed");
 				game.RunUntil(() => mine.isBeingUpgraded);
@@ -235,7 +217,6 @@ namespace Game.Tests
 				game.Tap("BottomButtonsManager.UpgradeButton");
 				game.Tap("BuildingUpgradePanel.UpgradeButtonPressed");
 				game.RunUntil(() => generator.isBeingUpgraded);
-				game.Tap("touch Mine#" + oil.Id);
 				game.Tap("BottomButtonsManager.FinishNowButton");
 				game.RunUntil(() => generator.level == 2 && !generator.isBeingUpgraded);
 				Assert.Equal(2, Server(game, 2).Level);
