@@ -234,8 +234,8 @@ namespace Game.Tests
 				// 48: the spell picked and dropped between the gold storage and the mine; the server takes it.
 				game.Tap("BattleSpellElement.PressButton");
 				game.Tap("field 13 16.5");
-				game.RunUntil(() => game.Player.Spells.Count == 0);
-				Assert.True(WarController.Instance.warWasStarted);
+				// The server takes it on the request, the client starts the war on the reply.
+				game.RunUntil(() => game.Player.Spells.Count == 0 && WarController.Instance.warWasStarted);
 
 				// Its strikes land on both (S1: its hit texts do not throw); the first strike is banded for every building (S27).
 				System.Func<int> spells = () => ((System.Collections.IList)Host.Scenes.Get(SpellsManager.Instance, "activeSpells")).Count;
