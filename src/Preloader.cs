@@ -225,7 +225,8 @@ public class Preloader : SingletonMonoBehaviour<Preloader>
             yield return null;
         }
 
-        // The loop exits without refreshing on its last pass, so refresh once more.
+        // The loop exits without refreshing on its last pass, so refresh once more with the final progress.
+        _bundlesPreloadPart.Progress = BundlesManager.Instance.progress;
         RefreshProgress();
 
 

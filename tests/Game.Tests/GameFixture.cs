@@ -35,10 +35,10 @@ namespace Game.Tests
 			Program.Boot(Program.FindRoot(), Persistent);
 		}
 
-		/// <summary>Runs frames until the condition holds; fails the test after the timeout.</summary>
+		/// <summary>Runs frames until the condition holds (read while the server answers nothing); fails the test after the timeout.</summary>
 		public void RunUntil(Func<bool> condition, float seconds = 30f)
 		{
-			if (!UnityEngine.Engine.RunUntil(condition, seconds))
+			if (!UnityEngine.Engine.RunUntil(() => { lock (Server.Sync) return condition(); }, seconds))
 				throw new TimeoutException("condition not reached; exceptions: " + string.Join(" | ", UnityEngine.Engine.Exceptions));
 		}
 
