@@ -34,6 +34,7 @@ namespace Host
 			BuildingUpgradePanel upgrade = Add<BuildingUpgradePanel>("BuildingUpgradePanel", windows.transform, false);
 			Set(upgrade, "_prefab", StatBar());
 			Own<NetworkButton>(upgrade, "upgradeNetworkButton");
+			Own<UnityEngine.UI.RawImage>(upgrade, "currentBuildingIcon");
 			BuildingUpgradeManager unlocks = Own<BuildingUpgradeManager>(upgrade, "upgradeManager");
 			Set(unlocks, "upgradeObject", Engine.CreatePrefab("BuildingUpgradeElement", typeof(BuildingUpgradeElement)).GetComponent<BuildingUpgradeElement>());
 			windows.upgradeBuildingWindow = upgrade;

@@ -92,7 +92,8 @@ namespace Host
 			List<BuildingLevelTexture> list = new List<BuildingLevelTexture>();
 			for (int level = 1; level <= levels; level++)
 			{
-				GameObject texture = Engine.CreatePrefab(type.Name + level, type);
+				// A blank mesh: the upgrade panel's preview measures the look's renderers.
+				GameObject texture = Engine.CreatePrefab(type.Name + level, typeof(MeshRenderer), type);
 				texture.transform.SetParent(visuals.transform);
 				texture.SetActive(false);
 				list.Add((BuildingLevelTexture)texture.GetComponent(type));

@@ -193,6 +193,8 @@ namespace Game.Tests
 				game.Tap("touch Mine#" + gold.Id);
 				game.Tap("BottomButtonsManager.UpgradeButton");
 				Assert.True(WindowsManager.findInstance.upgradeBuildingWindow.gameObject.activeSelf);
+				// Its preview of the next level is on the UI camera.
+				Assert.True(CameraForUI.Instance.GetComponent<UnityEngine.Camera>().enabled);
 				game.Tap("BuildingUpgradePanel.UpgradeButtonPressed");
 				game.RunUntil(() => mine.isBeingUpgraded);
 				Assert.True(Server(game, 1).BuildingTs > 0);
