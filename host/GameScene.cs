@@ -74,6 +74,8 @@ namespace Host
 			bool gold = storage.storageType == Storage.StorageType.gold;
 			visuals._ninjaLevelTextures = LevelTextures(visuals, gold ? typeof(StorageLevelTexture) : typeof(EssenceStorageLevelTextureNinja), levels);
 			visuals._pirateLevelTextures = LevelTextures(visuals, gold ? typeof(StorageLevelTexture) : typeof(EssenceStorageLevelTexturePirates), levels);
+			// The prefab shows its first level, also while one bought in the shop is being placed (level 0).
+			visuals._currentLevelTexture = visuals._ninjaLevelTextures[0];
 		}
 
 		// A wall's links to its neighbours, and the path cost of crossing it by level (index = level,
