@@ -42,6 +42,7 @@ namespace Host
 			// The info window: the stat bars of the building's level.
 			BuildingInfoPanel info = Add<BuildingInfoPanel>("BuildingInfoPanel", windows.transform, false);
 			Set(info, "_prefab", StatBar());
+			Own<UnityEngine.UI.RawImage>(info, "currentBuildingIcon");
 			windows.buildingInfoWindow = info;
 
 			// The HUD of a visited base, with its way home.
