@@ -16,14 +16,8 @@ namespace Host
 			foreach (BuildingForScene t in builder.trapsForScene)
 			{
 				BuildingVisuals visuals = t.prefab.GetComponent<Trap>().buildingVisuals;
-				if (visuals._ninjaLevelTextures.Count > 0) continue;
-				for (int level = 1; level <= Entry("traps", t.typeId)["upgrades"].Count; level++)
-				{
-					GameObject look = Engine.CreatePrefab("TrapLevel" + level, typeof(MeshRenderer), typeof(BuildingLevelTexture));
-					look.transform.SetParent(visuals.transform);
-					look.SetActive(false);
-					visuals._ninjaLevelTextures.Add(look.GetComponent<BuildingLevelTexture>());
-				}
+				if (visuals._ninjaLevelTextures.Count == 0)
+					visuals._ninjaLevelTextures = LevelTextures(visuals, typeof(BuildingLevelTexture), Entry("traps", t.typeId)["upgrades"].Count);
 			}
 			// The collect buttons over a mine: 3D buttons that a touch clicks (tag "3DButton").
 			BuildingCollectButtons collect = ((BuildingsPartsCollection)UnityEngine.Object.FindObjectOfType(typeof(BuildingsPartsCollection))).CollectButtonsPrefab.GetComponent<BuildingCollectButtons>();
