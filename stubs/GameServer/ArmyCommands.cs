@@ -113,7 +113,10 @@ namespace GameServer
 			if (queue.Count == 0) throw new Fail(215, "queue is empty");
 			PayGems(p, GemsFor(Left(queue.Last().ProductionTs, state.Now())));
 			foreach (var u in queue) { u.Queued = false; u.BarrackId = 0; }
-			return Ok(p);
+			var reply = Ok(p);
+			var ach = state.Progress(p, 4, p.Units.Count(x => !x.Queued && !x.Donated));
+			if (ach.Count > 0) reply["user_achievments"] = ach;
+			return reply;
 		}
 
 		JsonObject UnitRemove(Request r)

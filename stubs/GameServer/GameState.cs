@@ -82,6 +82,8 @@ namespace GameServer
 		public bool TutorialDone;
 		/// <summary>A client older than this gets "update required" (103) at hi.</summary>
 		public int MinClientVersion;
+		/// <summary>What a new account starts with.</summary>
+		public int StartGold = 1000, StartElixir = 1000, StartGems = 500, StartTrophies;
 		readonly Random random = new Random(7);
 		int nextId = 1000;
 		long lastChatTs;
@@ -120,6 +122,7 @@ namespace GameServer
 		public Player NewPlayer(bool bot = false)
 		{
 			var p = new Player { Id = NewId(), AuthKey = Guid.NewGuid().ToString("N"), Gold = 1000, Elixir = 1000, Gems = 500, Bot = bot };
+			if (!bot) { p.Gold = StartGold; p.Elixir = StartElixir; p.Gems = StartGems; p.Trophies = StartTrophies; }
 			if (TutorialDone && !bot) p.TutorialFinish = 1;
 			long now = Now();
 			AddBuilding(p, 18, 1, 19, 19);

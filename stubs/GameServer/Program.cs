@@ -13,7 +13,20 @@ namespace GameServer
 			server.State.TutorialDone = Environment.GetEnvironmentVariable("GAME_TUTORIAL_DONE") == "1";
 			// GAME_MIN_CLIENT_VERSION=19: the lowest client version served (the game is 18), so hi asks for an update.
 			int.TryParse(Environment.GetEnvironmentVariable("GAME_MIN_CLIENT_VERSION"), out server.State.MinClientVersion);
+			// GAME_START_GOLD, GAME_START_ELIXIR, GAME_START_GEMS, GAME_START_TROPHIES: what a new account starts with.
+			Setting("GAME_START_GOLD", ref server.State.StartGold);
+			Setting("GAME_START_ELIXIR", ref server.State.StartElixir);
+			Setting("GAME_START_GEMS", ref server.State.StartGems);
+			Setting("GAME_START_TROPHIES", ref server.State.StartTrophies);
+			// GAME_TOURNAMENT_REWARD_IN=60: the clan tournament's rewards are handed out that many seconds after the start.
+			if (long.TryParse(Environment.GetEnvironmentVariable("GAME_TOURNAMENT_REWARD_IN"), out var rewardIn))
+				server.State.TournamentRewardTs = server.State.Now() + rewardIn;
 			Thread.Sleep(Timeout.Infinite);
+		}
+
+		static void Setting(string name, ref int value)
+		{
+			if (int.TryParse(Environment.GetEnvironmentVariable(name), out var v)) value = v;
 		}
 
 		static string FindResources()

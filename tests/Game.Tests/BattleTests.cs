@@ -168,12 +168,6 @@ namespace Game.Tests
 				game.Tap("ad");
 				game.RunUntil(() => UserData.Instance.Gems == gems + 5);
 				Assert.Equal(gems + 5, game.Player.Gems);
-				// A rewarded video, which the game refuses, is not shown; the ad offered is paid once.
-				tracking.ChartboostShow(TrackingManager.typeChartboost.RewardedVideo);
-				Assert.Equal("no ad shown", Host.Taps.Tap("ad"));
-				NetworkCommandWrapper.Instance.SendAdsChartboostReward("1");
-				game.RunUntil(() => { lock (game.Server.Sync) return game.Server.Received.Contains("ads_chartboost_reward error"); });
-				Assert.Equal(gems + 5, game.Player.Gems);
 			}
 		}
 

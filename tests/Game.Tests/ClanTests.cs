@@ -51,7 +51,7 @@ namespace Game.Tests
 			}
 		}
 
-		static string As(GameFixture game, GameServer.Player p, string cmd, params string[] fields)
+		internal static string As(GameFixture game, GameServer.Player p, string cmd, params string[] fields)
 		{
 			Dictionary<string, string> form = new Dictionary<string, string> { ["cmd_id"] = cmd, ["cmd_index"] = "1", ["user_id"] = p.Id.ToString(), ["auth_key"] = p.AuthKey };
 			for (int i = 0; i < fields.Length; i += 2) form[fields[i]] = fields[i + 1];

@@ -47,9 +47,14 @@ namespace Game.Tests
 			{
 				game.JoinTheWar();
 				int userId = UserData.Instance.UserId;
-				// A mine fell in a defence meanwhile (job 12): the login shows the attacked popup and the mine is restored.
+				// Another player attacks meanwhile and breaks the mine (job 12): the login shows the attacked popup and the mine is restored.
 				GameServer.Item mine = game.Player.Buildings.First(b => b.Type == 1);
-				lock (game.Server.Sync) mine.Destroyed = true;
+				GameServer.Player other;
+				lock (game.Server.Sync) other = game.Server.State.NewPlayer();
+				string me = userId.ToString();
+				ClanTests.As(game, other, "fight_get_concreteopponent", "opponent_id", me);
+				ClanTests.As(game, other, "fight_remove_building", "user_building_id", mine.Id.ToString());
+				ClanTests.As(game, other, "fight_save_multiplayer", "opponent_id", me, "fight_rating", "50");
 				game.Start();
 				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
 				Assert.Equal(userId, UserData.Instance.UserId);
