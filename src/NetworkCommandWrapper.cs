@@ -1604,16 +1604,17 @@ public class NetworkCommandWrapper : SingletonMonoBehaviour<NetworkCommandWrappe
 		ClanWindow window = ClanWindow.Instance;
 		jsonObject.Add("name", window.name);
 		jsonObject.Add("description", window.desc);
+		SymbolManager symbol = CreateClanTab.instance.symbolManager;
 		
 		// With no emblem chosen, all three emblem parts are sent as 0.
-		if (window.symbol == null) {
+		if (symbol == null) {
 			jsonObject.Add("emblem_shape", "0");
 			jsonObject.Add("emblem_back", "0");
 			jsonObject.Add("emblem_image", "0");
 		} else {
-			jsonObject.Add("emblem_shape", window.symbol.emblem_shape.ToString());
-			jsonObject.Add("emblem_back", window.symbol.emblem_back.ToString());
-			jsonObject.Add("emblem_image", window.symbol.emblem_image.ToString());
+			jsonObject.Add("emblem_shape", symbol.emblem_shape.ToString());
+			jsonObject.Add("emblem_back", symbol.emblem_back.ToString());
+			jsonObject.Add("emblem_image", symbol.emblem_image.ToString());
 		}
 		
 		jsonObject.Add("join_type", ((int)window.joinType).ToString());

@@ -319,6 +319,10 @@ namespace Game.Tests
 			using (GameFixture game = new GameFixture())
 			{
 				game.JoinTheWar();
+				// The friends tab (110) is a verified account's: he verifies from the clan chat page.
+				game.Tap("ChatScreen.OnChatButtonClickUI");
+				game.Tap("ChatPageClan.OnQuaravelConnect");
+				game.RunUntil(() => QuaravelManager.Instance.IsUserVerified());
 				RestartWithTrophies(game, 400);
 				string[] all, pirates, ninjas;
 				lock (game.Server.Sync)
@@ -357,7 +361,7 @@ namespace Game.Tests
 				Assert.Equal(ranking, details.userLeagueItems.Select(i => i.trophiesText.text));
 				Assert.Single(details.userLeagueItems, i => i.ownRowHighlight.activeSelf);
 
-				// 110: the friends tab (signed in again, the account is a verified one) lists the
+				// 110: the friends tab (of the verified account) lists the
 				// player's friends with their game data (quaravel_parsefriends): none yet.
 				game.Tap("LeagueWindow.SelectTab Friends");
 				Assert.True(TopFriendsPanel.Instance.gameObject.activeInHierarchy);

@@ -151,9 +151,14 @@ namespace Game.Tests
 				type.ChangeType();
 				for (int i = 0; i < 4; i++) trophies.panel.Next();
 				trophies.ChangeTrophiesCount();
+				game.Tap("CreateClanTab.OnEditSymbolClicked");
+				FlagCreator flag = (FlagCreator)Host.Scenes.Get(SymbolWindow.Instance, "flagCreator");
+				((CustomSlider)Host.Scenes.Get(flag, "paternSlider")).Select(2);
+				game.Tap("CreateClanTab.OnClanSymbolEditSaved");
 				game.Tap("ClanWindow.CreateClanButton");
 				game.RunUntil(() => UserData.Instance.clanId != 0);
 				GameServer.Clan clan = ServerClan(game, "Storm Riders");
+				Assert.Equal(2, clan.EmblemShape);
 				Assert.Equal(clan.Id, UserData.Instance.clanId);
 				Assert.Equal("We sail at dawn", clan.Description);
 				Assert.Equal(2, clan.JoinType);
@@ -172,7 +177,6 @@ namespace Game.Tests
 				Assert.Equal("400", form.minimumTrophiesSelect.CurrentSelectedContent);
 				Assert.Equal("We sail at dawn", form.clanDescriptionField.text);
 				game.Tap("CreateClanTab.OnEditSymbolClicked");
-				FlagCreator flag = (FlagCreator)Host.Scenes.Get(SymbolWindow.Instance, "flagCreator");
 				((CustomSlider)Host.Scenes.Get(flag, "paternSlider")).Select(3);
 				((CustomSlider)Host.Scenes.Get(flag, "colorSlider")).Select(5);
 				((CustomSlider)Host.Scenes.Get(flag, "backgroundSlider")).Select(2);
@@ -413,8 +417,10 @@ namespace Game.Tests
 				System.Func<int> invites = () => { lock (game.Server.Sync) return game.Server.State.Invites.Count(i => i.ReceiverId == recruit.Id && i.ClanId == UserData.Instance.clanId); };
 				game.RunUntil(() => invites() == 1);
 
-				// 91 (friends): made a friend (signed in again to read the friends), he is invited from
-				// his row in the league window's friends tab.
+				// 91 (friends): made a friend (verified from the clan chat page, signed in again to read the
+				// friends), he is invited from his row in the league window's friends tab.
+				game.Tap("ChatPageClan.OnQuaravelConnect");
+				game.RunUntil(() => QuaravelManager.Instance.IsUserVerified());
 				rows.First(r => r.chatMessage.user_id == recruit.Id).OnMessageClickUI();
 				game.RunUntil(() => ((int)Host.Scenes.Get(menu, "quaravelId")).ToString() == recruit.QuaravelId);
 				game.Tap("ChatContextMenu.OnInviteFriendUI");

@@ -431,6 +431,9 @@ namespace Game.Tests
 			using (GameFixture game = new GameFixture())
 			{
 				game.JoinTheWar();
+				// A quick-signup account stays one at the install's next start.
+				game.Start();
+				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
 				Assert.False(QuaravelManager.Instance.IsUserVerified());
 				game.Tap("HeadUpDisplay.OnSettingsButtonClick");
 				game.Tap("SettingsWindowTabController.Click 1");

@@ -1,7 +1,7 @@
 // Stand-in for the sign-in and chat SDK's entry point (namespace Quaravel: Connect, Connect.Users, Connect.Chat,
 // Connect.Analytics, Connect.AppsFlyer and the handles whose .Wait(Action<T>) hands back an answer).
 // No sign-in service is rebuilt here: authorization grants a local user (a new one on an install's first
-// sign-up, its session kept in the install's persistent folder for later starts), and user info, contacts,
+// sign-up, its session and account type kept in the install's persistent folder for later starts), and user info, contacts,
 // achievements, groups, membership and chat views answer from this object's own memory.
 // Analytics and attribution events are written to the log. Every answer is given at once, inside Wait.
 using System;
@@ -66,10 +66,11 @@ namespace Quaravel
 		{
 			if (LocalUser == null)
 			{
+				string[] session = Session((options & AuthorizeOptions.SimpleSignup) != 0 ? UserAccountType.SimpleSignup : UserAccountType.Verified);
 				LocalUser = new UserInfo();
-				LocalUser.UserId = SessionUserId();
+				LocalUser.UserId = session[0];
 				LocalUser.Nickname = "Player";
-				LocalUser.AccountType = (options & AuthorizeOptions.SimpleSignup) != 0 ? UserAccountType.SimpleSignup : UserAccountType.Verified;
+				LocalUser.AccountType = (UserAccountType)Enum.Parse(typeof(UserAccountType), session[1]);
 				LocalUser.ReputationLevel = 1;
 				LocalUser.GameUniqueIdentifier = SystemInfo.deviceUniqueIdentifier;
 				LocalUser.ProgressToNextLevel = 0f;
@@ -83,16 +84,22 @@ namespace Quaravel
 		}
 
 		// The session kept on the device: the user id of this install, a new random one (the game reads it as an int)
-		// on its first sign-up, so that installs on one server never share a user.
-		private static string SessionUserId()
+		// on its first sign-up, so that installs on one server never share a user, and its account type.
+		private static string[] Session(UserAccountType signup)
 		{
-			string path = System.IO.Path.Combine(Application.persistentDataPath, "quaravel_session.txt");
-			if (!System.IO.File.Exists(path))
+			if (!System.IO.File.Exists(SessionPath))
 			{
 				System.IO.Directory.CreateDirectory(Application.persistentDataPath);
-				System.IO.File.WriteAllText(path, new System.Random().Next(1000000, int.MaxValue).ToString());
+				System.IO.File.WriteAllLines(SessionPath, new[] { new System.Random().Next(1000000, int.MaxValue).ToString(), signup.ToString() });
 			}
-			return System.IO.File.ReadAllText(path);
+			return System.IO.File.ReadAllLines(SessionPath);
+		}
+
+		private static string SessionPath { get { return System.IO.Path.Combine(Application.persistentDataPath, "quaravel_session.txt"); } }
+
+		internal void SaveSession()
+		{
+			System.IO.File.WriteAllLines(SessionPath, new[] { LocalUser.UserId, LocalUser.AccountType.ToString() });
 		}
 
 		public void Deauthorize()
@@ -137,7 +144,7 @@ namespace Quaravel
 		public void OpenQuaravel()
 		{
 			Opened.Add("app");
-			Log("OpenQuaravel: no client app here");
+			Log(IsClientInstalled ? "OpenQuaravel: the app is opened" : "OpenQuaravel: no client app here");
 		}
 
 		public void OpenAppStore()
@@ -205,7 +212,10 @@ namespace Quaravel
 		public Request<SimpleSignupUpgradeResult> UpgradeSimpleSignupAccount()
 		{
 			if (_connect.LocalUser != null)
+			{
 				_connect.LocalUser.AccountType = UserAccountType.Verified;
+				_connect.SaveSession();
+			}
 			return new Request<SimpleSignupUpgradeResult>(SimpleSignupUpgradeResult.Upgraded);
 		}
 
