@@ -113,6 +113,10 @@ namespace Host
 			BuildingVisuals v = visuals.GetComponent<BuildingVisuals>();
 			v.parentBuilding = building;
 			Set(building, "_buildingVisuals", v);
+			// The tutorial's arrow over the building, hidden until a pointer command shows it.
+			building.arrow = Engine.CreatePrefab("arrow");
+			building.arrow.transform.SetParent(prefab.transform);
+			building.arrow.SetActive(false);
 			// What a touch hits: a flat box over the footprint, tagged for ObjectsTouchController.
 			prefab.tag = "IsometricObject";
 			GameObject touchable = Engine.CreatePrefab("IsometricCollider", typeof(BoxCollider), typeof(IsometricCollider));
@@ -136,6 +140,8 @@ namespace Host
 				// A player moves what he built; obstacles stay where they grew.
 				b.isDraggable = section != "rubbish";
 				if (b is Storage) ((Storage)b).storageType = pair.Key == 3 ? Storage.StorageType.gold : Storage.StorageType.blackOil;
+				// The elixir generator's prefab produces oil, not the script's default gold: its OnEnable names the mine by it.
+				if (b is Mine && pair.Key == 2) { ((Mine)b).collectingGoldPerHour = 0; ((Mine)b).collectingOilPerHour = 200; }
 				if (b is Headquarter || b is Camp) Own<BuildingLevelPosition>(b, "_flagPosition");
 				if (b is Camp) Own<BuildingNavMeshObstacles>(b, "navMeshObstacles");
 				if (b is Storage) StorageTextures((Storage)b, LevelsOf(pair.Key));
@@ -219,6 +225,11 @@ namespace Host
 			// The popup a login shows when buildings of the base fell in a defence.
 			windows.attackedPopupWindow = Add<Window>("AttackedPopupWindow", windows.transform, false);
 			Own<NetworkButton>(windows.buyPopUpWindow, "buyNetworkButton");
+			// The panel a failed request shows outside Preloader carries the game's window with its reconnect, as Preloader's does.
+			windows.NoInternetConnectionWindow = new GameObject("NoInternetConnectionWindow");
+			windows.NoInternetConnectionWindow.transform.SetParent(windows.transform);
+			windows.NoInternetConnectionWindow.SetActive(false);
+			Add<NoInternetConnectionErrorWindow>("NoInternetConnectionErrorWindow", windows.NoInternetConnectionWindow.transform);
 			return windows;
 		}
 
@@ -236,6 +247,8 @@ namespace Host
 		{
 			Common();
 			SceneBuilderWithPrefabs();
+			// Started after the builder: the base stands when its Start moves the tutorial on to the pointers.
+			Add<LoadingCanvas>("LoadingCanvas");
 
 			WindowsManager windows = WindowsWithShop();
 			HeadUpDisplay hud = Add<HeadUpDisplay>("HeadUpDisplay", windows.transform);
@@ -253,7 +266,7 @@ namespace Host
 		}
 
 		// What the village, the battle and the editor scenes share: camera, event system, touches,
-		// ground, loading canvas, building parts, effects and the unit pools.
+		// ground, building parts, effects and the unit pools.
 		static Camera Common()
 		{
 			// The isometric view: a holder turned as the camera looks (LookAtBuilding's offset, from the
@@ -286,7 +299,6 @@ namespace Host
 			ground.gameObject.layer = 9;
 			ground.size = new Vector3(40f, 0.01f, 40f);
 			ground.center = new Vector3(20f, 0f, 20f);
-			Add<LoadingCanvas>("LoadingCanvas");
 			BuildingsParts(Add<BuildingsPartsCollection>("BuildingsPartsCollection"));
 			Add<EffectPool>("EffectPool");
 			UnitsSpawner spawner = Add<UnitsSpawner>("UnitsSpawner");

@@ -20,6 +20,7 @@ namespace Host
 		static void WarScene()
 		{
 			Camera main = Common();
+			Add<LoadingCanvas>("LoadingCanvas");
 			// In battle a unit is a body on layer 10 that towers, castles and splash damage find.
 			foreach (UnitsSpawner.UnitInfo unit in ((UnitsSpawner)UnityEngine.Object.FindObjectOfType(typeof(UnitsSpawner))).units)
 			{
@@ -75,6 +76,7 @@ namespace Host
 		static void EditorScene()
 		{
 			Common();
+			Add<LoadingCanvas>("LoadingCanvas");
 			SceneBuilderWithPrefabs();
 			Add<EditorSceneBuilder>("EditorSceneBuilder");
 			WindowsManager windows = WindowsWithShop();

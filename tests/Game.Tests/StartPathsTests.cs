@@ -60,6 +60,16 @@ namespace Game.Tests
 					game.JoinTheWar();
 					Assert.NotNull(later.State.Find(UserData.Instance.UserId));
 
+					// The network lost while the village is open: a request shows the no-internet window,
+					// whose reconnect reloads Preloader and signs in again.
+					Application.internetReachability = NetworkReachability.NotReachable;
+					game.Tap("HeadUpDisplay.OnLeagueButtonClick");
+					game.RunUntil(() => WindowsManager.findInstance.NoInternetConnectionWindow.activeSelf);
+					Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+					game.Tap("NoInternetConnectionErrorWindow.ReconnectButton");
+					game.RunUntil(() => Application.loadedLevelName == "Preloader");
+					game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
+
 					// No internet at the next start; reconnect once it is back signs in again.
 					Application.internetReachability = NetworkReachability.NotReachable;
 					game.Start();
@@ -303,6 +313,7 @@ namespace Game.Tests
 				// The arrow over the gold mine; tapping the mine goes on to the shop, where the hand points.
 				GameObject arrow = (GameObject)Host.Scenes.Get(Mine.Gold, "arrow");
 				Assert.True(arrow.activeSelf);
+				Assert.False(((GameObject)Host.Scenes.Get(Barracks.Instance, "arrow")).activeSelf);
 				game.Tap("touch Mine#" + Mine.Gold.id);
 				game.RunUntil(() => Step == "GoToShop");
 				Assert.False(arrow.activeSelf);

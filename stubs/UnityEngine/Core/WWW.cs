@@ -42,6 +42,8 @@ namespace UnityEngine
 		{
 			try
 			{
+				// A device with no network gets no answer.
+				if (Application.internetReachability == NetworkReachability.NotReachable) throw new HttpRequestException("no network");
 				HttpRequestMessage request = new HttpRequestMessage(form == null ? HttpMethod.Get : HttpMethod.Post, m_Url);
 				if (form != null) request.Content = new FormUrlEncodedContent(form.m_Fields);
 				// Each request on its own connection, so none is sent on a connection its server closed.
