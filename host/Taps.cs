@@ -9,7 +9,8 @@
 // "touch Type#id" taps the object, "press Type#id" long-presses it, "drag Type#id x z" long-presses it
 // and drags it to map cell (x, z); "key Name" presses a key (KeyCode name); "field x z" taps the
 // ground at map cell (x, z) (a troop or spell dropped in battle), "field x z s" holds it s seconds;
-// "ad" clicks the ad the ads stand-in is showing.
+// "ad" clicks the ad the ads stand-in is showing; "chatview member <id>" / "chatview group <id>" touches a
+// member (his sign-in id) or a group in the sign-in SDK's chat view shown.
 // "pause true" / "pause false" sends the app to the background and back (OnApplicationPause).
 // "gui Label" presses the immediate-mode GUI button with that label in the next frame, "type text" types
 // into its first text field; "console command args" runs a line of the game's debug console.
@@ -66,6 +67,7 @@ namespace Host
 					case "field": return Field(parts);
 					case "hold": return Hold(parts);
 					case "ad": return ChartboostSDK.Chartboost.ClickShownAd() ? "done" : "no ad shown";
+					case "chatview": return QuaravelManager.GetQuaravelConnect.Chat.Touch(parts[1], parts[2]) ? "done" : "no chat view shown";
 					case "pan": case "zoom": Input.Play(Fingers(parts)); return "done";
 					case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), parts[1])); return "done";
 					case "pause": Engine.Pause(bool.Parse(parts[1])); return "done";

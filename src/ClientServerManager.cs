@@ -102,6 +102,7 @@ public class ClientServerManager : SingletonMonoBehaviour<ClientServerManager>
 			{
 				if (!wwwResult.error.hasError)
 				{
+					AchievementHandler.UpdateAchievements(wwwResult.jsonNode["user_achievments"]);
 					SingletonMonoBehaviour<UserData>.Instance.serverTimestamp = wwwResult.jsonNode["timestamp"].AsDouble;
 					SingletonMonoBehaviour<UserData>.Instance.UpdateModel(wwwResult.jsonNode["user_model"]);
 

@@ -105,7 +105,7 @@ namespace Game.Tests
 
 				// A group's profile tapped in the group chat view: the player joins it and its chat shows;
 				// back to the clan chat, then back to that group (ShowDiscoveryChat).
-				sdk.Chat.RaiseGameSpecificEvent("game", Quaravel.QuaravelWebViewChatEvents.SHOW_GROUP_PROFILE, new Dictionary<string, string> { { "group_id", "harbour" } });
+				game.Tap("chatview group harbour");
 				Assert.Equal("harbour", web.GroupID);
 				Assert.Equal("harbour", web.SavedGlobalGroupID);
 				game.Tap("QuaravelWebViewChatController.ShowClanChat");
@@ -200,10 +200,14 @@ namespace Game.Tests
 				game.Tap("ChatScreen.OnChatButtonClickUI");
 				game.RunUntil(() => Rows(global).Any(r => r.chatMessage.user_id == author.Id));
 
-				// A message tapped, then a member's profile in the group chat view: the menu acts on
-				// that member (user_context), not on the message tapped before.
+				// A group picked in the discovery view, a message tapped, then a member's profile in the group's
+				// chat view: the menu acts on that member (user_context), not on the message tapped before.
+				Quaravel.Connect sdk = QuaravelManager.GetQuaravelConnect;
+				game.RunUntil(() => sdk.Chat.IsViewVisible(Quaravel.ChatViewType.kChatViewTypeDiscovery));
+				game.Tap("chatview group harbour");
+				game.RunUntil(() => sdk.Chat.IsViewVisible(Quaravel.ChatViewType.kChatViewTypeGroupChat));
 				Rows(global).First(r => r.chatMessage.user_id == author.Id).OnMessageClickUI();
-				game.Tap("ChatContextMenu.ShowForGroupChat " + other.QuaravelId);
+				game.Tap("chatview member " + other.QuaravelId);
 				UserProfileScreen profile = (UserProfileScreen)WindowsManager.findInstance.profileWindow;
 				Text name = (Text)Host.Scenes.Get(profile, "_playerNameText");
 				game.RunUntil(() => ((Button)Host.Scenes.Get(Live<ChatContextMenu>(), "_profileButton")).gameObject.activeSelf);

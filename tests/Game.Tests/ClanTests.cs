@@ -247,6 +247,7 @@ namespace Game.Tests
 				JoinWithACastle(game);
 				lock (game.Server.Sync) game.Player.Gold = 45000;
 				game.Tap("BottomButtonsManager.ClanButton");
+				game.RunUntil(() => TabPanel.Instance.createClan.gameObject.activeSelf);
 				game.Tap("ClanWindow.SetName Storm_Riders");
 				game.Tap("ClanWindow.CreateClanButton");
 				game.RunUntil(() => UserData.Instance.clanId != 0);

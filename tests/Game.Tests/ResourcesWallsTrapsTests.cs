@@ -248,6 +248,8 @@ namespace Game.Tests
 			using (GameFixture game = new GameFixture())
 			{
 				game.JoinTheWar();
+				// Four obstacles cleared before (the achievement's first star needs five).
+				lock (game.Server.Sync) game.Server.State.Progress(game.Player, 3, 4);
 				// A stone: 150 oil and 10 seconds.
 				Obstacle stone = Object.FindObjectsOfType<Obstacle>().First(o => o.typeId == 3);
 				game.Tap("touch Obstacle#" + stone.id);
@@ -275,6 +277,12 @@ namespace Game.Tests
 				Assert.Equal(6, UserData.Instance.Experience - exp);
 				Assert.Equal(game.Player.Gems, UserData.Instance.Gems);
 				Assert.NotNull(Object.FindObjectOfType(typeof(RubishFound)));
+
+				// 118: the fifth obstacle's star is claimed in the same session.
+				game.Tap("HeadUpDisplay.OnAchievementsButtonClick");
+				game.RunUntil(() => ShopTests.Row(3) != null);
+				game.Tap("AchievementElement#_data.AchievementID=3.OnClaimReward");
+				game.RunUntil(() => game.Player.Achievements.Single(a => a.AchievementId == 3).Claimed == 1);
 			}
 		}
 

@@ -251,7 +251,7 @@ namespace Game.Tests
 			}
 		}
 
-		static AchievementElement Row(int achievementId)
+		internal static AchievementElement Row(int achievementId)
 		{
 			return UnityEngine.Object.FindObjectsOfType<AchievementElement>().FirstOrDefault(r => r.gameObject.activeInHierarchy
 				&& ((CUIAchievementData)Get(r, "_data")).AchievementID == achievementId);

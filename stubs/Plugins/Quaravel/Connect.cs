@@ -239,6 +239,18 @@ namespace Quaravel
 				GameSpecificEvent(eventNamespace, eventName, eventParams);
 		}
 
+		/// <summary>
+		/// Not part of the SDK: a touch in the chat view shown, on a member ("member", his sign-in id: his profile;
+		/// a group's chat view) or a group ("group", its id: its profile); false while no such view is shown.
+		/// </summary>
+		public bool Touch(string what, string id)
+		{
+			if (!IsViewVisible(ChatViewType.kChatViewTypeGroupChat) && (what == "member" || !IsViewVisible(ChatViewType.kChatViewTypeDiscovery))) return false;
+			if (what == "member") RaiseGameSpecificEvent("game", "show_subscriber_profile", new Dictionary<string, string> { { "subscriber_id", id } });
+			else RaiseGameSpecificEvent("game", "show_group_profile", new Dictionary<string, string> { { "group_id", id } });
+			return true;
+		}
+
 		/// <summary>Not part of the SDK: whether a chat view of the type is shown.</summary>
 		public bool IsViewVisible(ChatViewType type)
 		{

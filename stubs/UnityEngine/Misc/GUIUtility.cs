@@ -3,7 +3,13 @@ namespace UnityEngine
 {
 	public static class GUIUtility
 	{
-		// The system clipboard, kept in memory.
-		public static string systemCopyBuffer { get; set; } = "";
+		static string s_CopyBuffer = "";
+
+		// The system clipboard, kept in memory; what is copied is logged.
+		public static string systemCopyBuffer
+		{
+			get { return s_CopyBuffer; }
+			set { s_CopyBuffer = value; Debug.Log("Copied: " + value); }
+		}
 	}
 }
