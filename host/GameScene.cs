@@ -113,9 +113,7 @@ namespace Host
 			BuildingVisuals v = visuals.GetComponent<BuildingVisuals>();
 			v.parentBuilding = building;
 			Set(building, "_buildingVisuals", v);
-			// The tutorial's arrow over the building, hidden until a pointer command shows it.
-			building.arrow = Engine.CreatePrefab("arrow");
-			building.arrow.transform.SetParent(prefab.transform);
+			// The tutorial's arrow over the building (a blank placeholder) is hidden until a pointer command shows it.
 			building.arrow.SetActive(false);
 			// What a touch hits: a flat box over the footprint, tagged for ObjectsTouchController.
 			prefab.tag = "IsometricObject";
