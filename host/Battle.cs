@@ -14,7 +14,8 @@ namespace Host
 			if (textures == null || textures.Length == 0) Set(debris, "_textures", Sprites(1));
 
 			if (scene == "WarScene") SpellCircles();
-			if (scene == "GameScene")
+			// The village's prefab tables, and the editor's own, from which their battles build the map.
+			if (scene == "GameScene" || scene == "EditorScene")
 			{
 				// A building's body (its battle collider) is on layer 11, which splash damage and spells
 				// find and touches pass through.
@@ -35,6 +36,9 @@ namespace Host
 					Trap trap = t.prefab.GetComponent<Trap>();
 					if (string.IsNullOrEmpty(trap.maskName)) trap.maskName = "Unit";
 				}
+			}
+			if (scene == "GameScene")
+			{
 				BattleWindowManager battle = Add<BattleWindowManager>("BattleWindow", windows.transform, false);
 				Set(battle, "searchOpponentNetworkButton", Add<NetworkButton>("SearchOpponentButton", battle.transform));
 				windows.battleWindow = battle;

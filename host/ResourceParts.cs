@@ -10,15 +10,21 @@ namespace Host
 	{
 		static partial void ResourceWindows(WindowsManager windows, string scene)
 		{
-			if (scene != "GameScene") return;
+			if (scene != "GameScene" && scene != "EditorScene") return;
 			SceneBuilder builder = (SceneBuilder)UnityEngine.Object.FindObjectOfType(typeof(SceneBuilder));
-			// A trap's blank look per level (a mesh), which the upgrade panel's preview shows.
+			// A trap's blank look per level (a mesh), which the upgrade panel's preview shows; the thorn
+			// trap's script reads its look as a wall's, a quad of two frames.
 			foreach (BuildingForScene t in builder.trapsForScene)
 			{
-				BuildingVisuals visuals = t.prefab.GetComponent<Trap>().buildingVisuals;
-				if (visuals._ninjaLevelTextures.Count == 0)
-					visuals._ninjaLevelTextures = LevelTextures(visuals, typeof(BuildingLevelTexture), Entry("traps", t.typeId)["upgrades"].Count);
+				Trap trap = t.prefab.GetComponent<Trap>();
+				BuildingVisuals visuals = trap.buildingVisuals;
+				if (visuals._ninjaLevelTextures.Count > 0) continue;
+				visuals._ninjaLevelTextures = LevelTextures(visuals, trap is ThornTrap ? typeof(BuildingLevelTextureWall) : typeof(BuildingLevelTexture), Entry("traps", t.typeId)["upgrades"].Count);
+				if (trap is ThornTrap)
+					foreach (BuildingLevelTextureWall look in visuals._ninjaLevelTextures)
+						look.meshFilter.mesh = new Mesh { vertices = new Vector3[4] };
 			}
+			if (scene != "GameScene") return;
 			// The collect buttons over a mine: 3D buttons that a touch clicks (tag "3DButton").
 			BuildingCollectButtons collect = ((BuildingsPartsCollection)UnityEngine.Object.FindObjectOfType(typeof(BuildingsPartsCollection))).CollectButtonsPrefab.GetComponent<BuildingCollectButtons>();
 			foreach (string field in new[] { "collectGold", "collectOil" })

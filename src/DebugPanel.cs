@@ -28,6 +28,8 @@ public class DebugPanel : MonoBehaviour
 	/// </summary>
 	public static void DeleteAllRestartGame()
 	{
+		// The sign-in manager outlives the reload: sign out, so that Join the war signs up anew.
+		SingletonMonoBehaviour<QuaravelManager>.Instance.DeauthorizationButtton();
 		PlayerPrefs.DeleteAll();
 		PlayerPrefs.Save();
 

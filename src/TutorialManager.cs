@@ -60,6 +60,7 @@ public class TutorialManager : SingletonMonoBehaviour<TutorialManager>
 	private int m_version;
 	private bool m_running;
 	private bool m_startPending;
+	private bool m_nextPending;
 	private TutorialStep m_timerStep;
 	private float m_timerLeft;
 
@@ -101,7 +102,8 @@ public class TutorialManager : SingletonMonoBehaviour<TutorialManager>
 		{
 			m_timerStep = null;
 		}
-		RunSteps();
+		// The next step begins in the next frame, once what this one created has started.
+		m_nextPending = true;
 	}
 
 	/// <summary>
@@ -189,6 +191,11 @@ public class TutorialManager : SingletonMonoBehaviour<TutorialManager>
 
 	private void Update()
 	{
+		if (m_nextPending)
+		{
+			m_nextPending = false;
+			RunSteps();
+		}
 		if (m_timerStep == null)
 		{
 			return;

@@ -244,7 +244,8 @@ namespace GameServer
 			int capacity = CastleCapacity(p);
 			if (capacity <= 0) throw new Fail(1, "clan castle is not built");
 			long now = state.Now();
-			if (instant) PayGems(p, GemsFor(Left(p.ClanRequestTs + 1200, now)));
+			// The game's price: 40 gems, one less for each full 30 seconds since the last request.
+			if (instant) PayGems(p, 40 - (int)((now - p.ClanRequestTs) / 30));
 			c.Donations.RemoveAll(d => d.UserId == p.Id);
 			int free = Math.Max(1, capacity - CastleUsed(p));
 			c.Donations.Add(new ClanRecord { Id = state.NewId(), UserId = p.Id, Message = r.Str("message"), Total = free, Ts = state.ChatTs() });

@@ -343,8 +343,10 @@ namespace Game.Tests
 				game.Tap("BottomButtonsManager.TroopsRequestButton");
 				game.Tap("PopUpWindow.OnSendMessageClick");
 				Assert.True(WindowsManager.findInstance.buyPopUpWindow.gameObject.activeSelf);
+				int price = int.Parse(WindowsManager.findInstance.buyPopUpWindow.countText.text);
 				game.Tap("BuyPopUpWindow.ClickButton " + (int)WindowsManager.ButtonType.buy);
 				game.RunUntil(() => game.Player.Gems < gems);
+				Assert.Equal(gems - price, game.Player.Gems);
 				lock (game.Server.Sync) Assert.NotEqual(request.Id, clan.Donations.Single(d => d.UserId == game.Player.Id).Id);
 
 				// S13: a clan-mate's request shows its text without JSON quotes in the donate popup (job 41).

@@ -272,11 +272,14 @@ namespace Game.Tests
 			using (GameFixture game = new GameFixture())
 			{
 				game.JoinTheWar();
-				Army(game, 1);
+				Army(game, 3);
 				NoTowers(game);
+				lock (game.Server.Sync)
+					foreach (GameServer.Player p in game.Server.State.Players.Values.Where(p => p.Bot))
+						p.Traps.Add(new GameServer.Item { Id = game.Server.State.NewId(), Type = 2, Level = 1, X = 4, Y = 30, Armed = true });
 				FindOpponent(game);
 				GameServer.Player enemy = game.Server.State.Find(WarEnemyData.Instance.id);
-				GameServer.Item trap = enemy.Traps.Single();
+				GameServer.Item trap = enemy.Traps.First();
 				Trap onMap = Object.FindObjectsOfType(typeof(Trap)).Cast<Trap>().Single(t => t.id == trap.Id);
 
 				// 61: a barbarian dropped on the hidden bomb sets it off; the server disarms it; the blast hurts him.
@@ -286,6 +289,16 @@ namespace Game.Tests
 				Assert.False(onMap.isArmed);
 				Warrior barbarian = (Warrior)WarUnitSpawner.Instance.spawnedWarrior.First(u => u.UnitAttachment == EUnitAttachment.Ally);
 				game.RunUntil(() => barbarian.UnitData.Health < barbarian.UnitData.TotalHealth || !barbarian.isAlive);
+
+				// Two dropped on the thorn trap: it kills them within its budget and is reported.
+				GameServer.Item thorn = enemy.Traps.Last();
+				game.Tap("field 3.5 29.5");
+				game.Tap("field 3.5 29.5");
+				Warrior[] two = WarUnitSpawner.Instance.spawnedWarrior.OfType<Warrior>().Where(u => u.UnitAttachment == EUnitAttachment.Ally && u != barbarian).ToArray();
+				Assert.Equal(2, two.Length);
+				game.RunUntil(() => { lock (game.Server.Sync) return !thorn.Armed; });
+				game.RunUntil(() => two.All(u => !u.isAlive));
+				Assert.Empty(Engine.Exceptions);
 			}
 		}
 

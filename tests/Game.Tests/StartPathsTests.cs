@@ -335,8 +335,9 @@ namespace Game.Tests
 				game.Tap("PlaneButton#OK.Click");
 				game.RunUntil(() => Step == "CannonTower_Building" && game.Player.TutorialStep == 1508);
 				Assert.Contains(game.Player.Buildings, b => b.Type == 5);
-				// Finishing the tower leads on to the barracks, where the arrow points.
+				// The new tower's arrow shows; finishing the tower leads on to the barracks, where the arrow points.
 				int tower = game.Player.Buildings.Last(b => b.Type == 5).Id;
+				game.RunUntil(() => CannonTower.I != null && CannonTower.I.id == tower && ((GameObject)Host.Scenes.Get(CannonTower.I, "arrow")).activeSelf);
 				game.Tap("touch CannonTower#" + tower);
 				game.Tap("BottomButtonsManager.FinishNowButton");
 				game.RunUntil(() => Step == "SelectBaracks" && game.Player.TutorialStep == 4700);

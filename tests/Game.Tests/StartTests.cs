@@ -66,5 +66,23 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void ALaterStartOnAServerThatForgotThePlayerSignsUpAnew()
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				game.JoinTheWar();
+				// A new server knows neither the user nor his sign-in id: login answers 203.
+				lock (game.Server.Sync) game.Server.State.Players.Remove(UserData.Instance.UserId);
+				game.Start();
+				game.JoinTheWar();
+				lock (game.Server.Sync)
+				{
+					Assert.Contains("login error", game.Server.Received);
+					Assert.Equal(2, game.Server.Received.Count(c => c == "register ok"));
+				}
+				Assert.NotNull(game.Player);
+			}
+		}
 	}
 }

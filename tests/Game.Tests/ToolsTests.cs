@@ -171,8 +171,8 @@ namespace Game.Tests
 				game.Tap("gui Delete all & restart");
 				game.RunUntil(() => Application.loadedLevelName == "Preloader");
 				Assert.False(PlayerPrefs.HasKey("QuaravelIsAuthorize"));
-				GameObject join = (GameObject)Get(Object.FindObjectOfType(typeof(Preloader)), "_joinTheWarButton");
-				game.RunUntil(() => join.activeSelf);
+				// The restart begins signed out: Join the war signs in anew and builds the village.
+				game.JoinTheWar();
 			}
 		}
 
