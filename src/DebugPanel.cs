@@ -28,7 +28,7 @@ public class DebugPanel : MonoBehaviour
 	/// </summary>
 	public static void DeleteAllRestartGame()
 	{
-		// The sign-in manager outlives the reload: sign out, so that Join the war signs up anew.
+		// The sign-in manager outlives the reload: sign out, so that Join the war signs in again.
 		SingletonMonoBehaviour<QuaravelManager>.Instance.DeauthorizationButtton();
 		PlayerPrefs.DeleteAll();
 		PlayerPrefs.Save();
