@@ -92,12 +92,12 @@ public class BattleClanCastleUnitsElement : BattleElementBase
     }
 
     /// <summary>
-    /// Fires on the first unit spawned after selection: it shows the count as 0, greys out the
+    /// Fires on the first clan castle spawn after selection: it shows the count as 0, greys out the
     /// element and unsubscribes so it does not run again.
     /// </summary>
     private void onClanCastleUnitsSpawned(Warrior warrior, Vector2 spawnPosition)
     {
-        if (spawnListenerAdded)
+        if (spawnListenerAdded && WarUnitSpawner.Instance.spawnDonatedUnits)
         {
             IsSelected = false;
             Utility.SetValueText(unitsCountText, LanguageController.Instance.GetStringFormat("x.value", 0));

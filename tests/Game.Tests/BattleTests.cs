@@ -351,15 +351,28 @@ namespace Game.Tests
 					donated = state.NewId();
 					p.Units.Add(new GameServer.Item { Id = donated, Type = 1, Donated = true, DonatedLevel = 1 });
 				}
-				Army(game, 1);
+				Army(game, 2);
 				NoTowers(game);
 				FindOpponent(game);
+
+				// The castle's slot, then the barbarian's: a barbarian of his own goes down, the castle's slot stays as it was.
+				BattleClanCastleUnitsElement castle = (BattleClanCastleUnitsElement)Object.FindObjectOfType(typeof(BattleClanCastleUnitsElement));
+				Text castleCount = (Text)Host.Scenes.Get(castle, "unitsCountText");
+				Image castleLooks = (Image)Host.Scenes.Get(castle, "background");
+				string count = castleCount.text;
+				game.Tap("BattleClanCastleUnitsElement.PressButton");
+				game.Tap("BattleUnitElement.PressButton");
+				game.Tap("field 2 2");
+				game.RunUntil(() => WarUnitSpawner.Instance.spawnedWarrior.Count == 1);
+				Assert.Equal(count, castleCount.text);
+				Assert.NotSame(Host.Scenes.Get(castle, "grayscaleMaterial"), castleLooks.material);
 
 				// 72: the castle's slot, then a touch: the flag stands there and the clan's barbarian comes out of it.
 				game.Tap("BattleClanCastleUnitsElement.PressButton");
 				game.Tap("field 2 2");
 				game.RunUntil(() => WarUnitSpawner.Instance.spawnedWarrior.Any(u => u.UnitData.UnitID == donated));
-				Assert.Equal(EUnitAttachment.Ally, WarUnitSpawner.Instance.spawnedWarrior.Single().UnitAttachment);
+				Assert.Equal(EUnitAttachment.Ally, WarUnitSpawner.Instance.spawnedWarrior.Single(u => u.UnitData.UnitID == donated).UnitAttachment);
+				Assert.Same(Host.Scenes.Get(castle, "grayscaleMaterial"), castleLooks.material);
 				game.RunUntil(() => game.Player.Units.All(u => u.Id != donated));
 				Assert.Empty(UserData.Instance.clanCastleUnitsData);
 				Assert.Single(game.Player.Units);
