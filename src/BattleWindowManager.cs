@@ -131,7 +131,7 @@ public class BattleWindowManager : Window
 	/// </summary>
 	public void FindOpponent()
 	{
-        if (!TutorialManager.Instance.isTutorial())
+        if (TutorialManager.Instance == null || !TutorialManager.Instance.isTutorial())
         {
             if (UserData.Instance.HasShield)
             {
