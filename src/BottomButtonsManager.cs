@@ -1179,7 +1179,7 @@ public class BottomButtonsManager : Window
 
 	public void ObstacleStartedCollecting (Building collectedObstacle)
 	{
-		if ((lastSelectedBuilding = collectedObstacle))
+		if (lastSelectedBuilding == collectedObstacle)
 		{
 			bottomButtons [1].isActive = false;
 			bottomButtons [13].isActive = true;
