@@ -45,7 +45,8 @@ public class BuildingButtons : BuildingPartBase
 
 		// During these tutorial steps cancelling is ignored, so the player cannot back out of a
 		// placement the tutorial requires.
-		if (SingletonMonoBehaviour<TutorialManager>.Instance.isTutorial() && 
+		if (SingletonMonoBehaviour<TutorialManager>.Instance != null &&
+		    SingletonMonoBehaviour<TutorialManager>.Instance.isTutorial() && 
 		    (SingletonMonoBehaviour<TutorialManager>.Instance.curentCommandName == "GoldMine_Building" ||
 		    SingletonMonoBehaviour<TutorialManager>.Instance.curentCommandName == "Carpner_BuildingComplete"||
 		    SingletonMonoBehaviour<TutorialManager>.Instance.curentCommandName == "CannonTower_Building"||
