@@ -41,9 +41,8 @@ public class BuildingTimeBar : MonoBehaviour
             // The span is the time remaining, total minus elapsed.
             curSpan = TimeSpan.FromSeconds(totalSeconds - curSeconds);
            
-            // Hides the bar whenever the seconds component is zero, even with minutes or hours
-            // left, e.g. exactly 2 minutes.
-            if (curSpan.Seconds <= 0)
+            // Hides the bar once no time remains.
+            if (curSpan.TotalSeconds <= 0)
             {
                 isShown = false;
             }
