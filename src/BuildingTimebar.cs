@@ -57,9 +57,8 @@ public class BuildingTimebar : BuildingPartBase {
 			string timeString = string.Empty;
 
 			var span = TimeSpan.FromSeconds (totalSeconds - curSeconds);
-			// Overrides the true set above: the bar hides whenever the seconds field of the
-			// remaining time is zero, for example at exactly 2:00 left.
-			isShown = span.Seconds > 0;
+			// Overrides the true set above: the bar hides once no time is left.
+			isShown = span.TotalSeconds > 0;
 			var days = span.Days;
 			var hours = span.Hours;
 			var mins = span.Minutes;
@@ -151,7 +150,7 @@ public class BuildingTimebar : BuildingPartBase {
 
 			var span = TimeSpan.FromSeconds (totalSeconds - curSeconds);
 
-			isShown = span.Seconds > 0;
+			isShown = span.TotalSeconds > 0;
 			sliderAnimator.setup(value);
 
 			countdownText.text = string.Empty;
