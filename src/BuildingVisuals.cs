@@ -296,7 +296,7 @@ public class BuildingVisuals : MonoBehaviour
         // With the offset the level is used as an index; without it levels start at one, so level
         // 1 takes index 0.
         BuildingLevelTexture levelTexture = UseOffsetByIndex
-            ? ((levelTextures != null && level <= levelTextures.Count) && level >= 0 ? levelTextures[level] : levelTextures[0])
+            ? ((levelTextures != null && level < levelTextures.Count) && level >= 0 ? levelTextures[level] : levelTextures[0])
             : ((levelTextures!= null && level <= levelTextures.Count) && level > 0 ? levelTextures[level-1] : levelTextures[0]);
 
         if (levelTexture != null)
