@@ -20,6 +20,7 @@ namespace Bundles
         uint _bundlesToLoadSize;
         private uint _loadedBundlesSize = 1;
         bool _isHD;
+        private bool _isHDResolved = false;
         private string _platform = string.Empty;
 
         public OnObjectLoadFailDelegate on_bundle_load_failed;
@@ -28,8 +29,6 @@ namespace Bundles
 
         public BundlesManager()
         {
-            _isHD = Screen.width >= 1280;
-
             _platform = "android";
 
             #if UNITY_IPHONE
@@ -41,7 +40,15 @@ namespace Bundles
 
         public string currentResolution
         {
-            get { return _isHD ? BundlesList.BUNDLE_RESOULUTION_HD : BundlesList.BUNDLE_RESOULUTION_SD; }
+            get
+            {
+                if (!_isHDResolved)
+                {
+                    _isHD = Screen.width >= 1280;
+                    _isHDResolved = true;
+                }
+                return _isHD ? BundlesList.BUNDLE_RESOULUTION_HD : BundlesList.BUNDLE_RESOULUTION_SD;
+            }
         }
 
         public void AddBundleServer(string url)
@@ -178,7 +185,7 @@ namespace Bundles
 				loadingStream.Dispose();
 
                 //Kill Callback
-                if (callbacks.ContainsKey(assetRequest.bundleName))
+                if (callbacks.ContainsKey(assetRequest.bundleName) && !_assetsRequests.Contains(assetRequest))
                 {
                     callbacks.Remove(assetRequest.bundleName);
                 }
