@@ -231,10 +231,12 @@ public class CameraManager : MonoBehaviour
 
     IEnumerator MoveToBuildingCor(Transform bulding, float speed)
     {
-		float dist = Vector3.Distance(myTransform.position, bulding.position);
-		Vector3 newPos = new Vector3(bulding.position.x, bulding.position.y, bulding.position.z);
-		// The loop ends only within 1 unit of the target; it starts by measuring world position
-		// but then compares local ones.
+		// The target uses the same offset from the building as LookAtBuilding, expressed in
+		// cameraHolder space and clamped.
+		Vector3 newPos = cameraHolder.InverseTransformPoint(bulding.TransformPoint(new Vector3(-88.5f, 115.5f, -87.5f)));
+		ClampCameraPosition(ref newPos);
+		float dist = Vector3.Distance(myTransform.localPosition, newPos);
+		// The loop ends only within 1 unit of the target, comparing local positions.
 		while (dist > 1)
 		{
 			// The step per frame is Time.deltaTime / speed, so a larger speed moves the camera
