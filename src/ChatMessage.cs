@@ -59,9 +59,9 @@ public class ChatMessage
             {
                 // Every quote character is dropped, the outer pair included, before the text is
                 // parsed to read replay_id.
-                message = message.Replace("\"", string.Empty);
+                string replayText = message.Replace("\"", string.Empty);
                 JSONNode parcedMessage = new JSONNode();
-                parcedMessage = JSONNode.Parse(message);
+                parcedMessage = JSONNode.Parse(replayText);
                 replay_id = parcedMessage["replay_id"].AsInt;
             }
 
