@@ -75,6 +75,7 @@ public class ChatMessageElement : MPoolObject
         if (!m.troopsRequest)
         {
             _inviteContainer.SetActive(m.requests > 0);
+            _requestContainer.SetActive(false);
             if (UserData.Instance.clanId > 0)
             {
                 // Accept and decline appear only for clan permissions 2, 3 and 4. When clanId is 0
@@ -90,6 +91,7 @@ public class ChatMessageElement : MPoolObject
             }
             else
             {
+                _clanContainer.SetActive(true);
                 _flagInfo.Set(m.emblem_shape, m.emblem_image, m.emblem_back, BaseWindow.Instance.PirateFlagInfo);
             }
         }
