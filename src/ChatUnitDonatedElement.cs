@@ -31,7 +31,7 @@ public class ChatUnitDonatedElement : MonoBehaviour
 		count = 0;
 		foreach (KeyValuePair<EUnitTypeID, List<Unit>> element in ElementRegistrator.Instance.activeUnits)
 		{
-			if(element.Key == type)
+			if(element.Key == type && element.Value.Count > 0)
 			{
 				campSize = element.Value[0].UnitData.SizeInCamp;
 				for(int i = 0; i < element.Value.Count; i++)

@@ -376,13 +376,22 @@ namespace Game.Tests
 				game.RunUntil(() => line() != null);
 				line().OnDonateButtonClickUI();
 				ChatScreen chat = (ChatScreen)UnityEngine.Object.FindObjectOfType(typeof(ChatScreen));
-				chat.DonateMenu.donateElements.First(e => e.type == EUnitTypeID.Barbarian).OnClickButton();
+				ChatUnitDonatedElement inChat = chat.DonateMenu.donateElements.First(e => e.type == EUnitTypeID.Barbarian);
+				inChat.OnClickButton();
 				game.RunUntil(() => ElementRegistrator.Instance.activeUnits[EUnitTypeID.Barbarian].Count == 1);
 				lock (game.Server.Sync)
 				{
 					Assert.Equal(2, drifter.Units.Count(u => u.Donated));
 					Assert.Equal(2, wolves.Donations.Single().Current);
 				}
+
+				// The last one goes too; the popup opened again shows none left.
+				inChat.OnClickButton();
+				game.RunUntil(() => ElementRegistrator.Instance.activeUnits[EUnitTypeID.Barbarian].Count == 0);
+				chat.DonateMenu.Hide();
+				line().OnDonateButtonClickUI();
+				Assert.Empty(Engine.Exceptions);
+				Assert.False(inChat.button.interactable);
 			}
 		}
 		[Fact]
