@@ -19,12 +19,13 @@ public class ClanInfoViewerWindow : MonoBehaviour {
     public GameObject joinButton;
     public Text errorText;
     public ClanInfo clanInfo;
-    List<ClanUserElement> elements;
+    List<ClanUserElement> elements = new List<ClanUserElement>();
 
 
     void Start()
     {
-        elements = new List<ClanUserElement>();
+        if (elements == null)
+            elements = new List<ClanUserElement>();
     }
 
     public void Init(ClanInfo info)
