@@ -80,6 +80,7 @@ public class ClanWindow : Window {
             WindowTab tab = tabPanel.tabs[1];
             tabPanel.OnClick(tab);
 
+            int storedClanId = UserData.Instance.clanId;
             // Erase latest clan data;
             UserData.Instance.myClanInfo = null;
             // The stored clan is cleared before the status request, so the tabs show no clan until
@@ -102,6 +103,7 @@ public class ClanWindow : Window {
                 {
                     // If the status request fails, the screen is rebuilt from the clan id held
                     // locally.
+                    UserData.Instance.clanId = storedClanId;
                     ReloadUsingUserData();
                 }
             });
@@ -206,7 +208,7 @@ public class ClanWindow : Window {
         {
             WindowsManager.findInstance.OpenPopupWindow(LanguageController.Instance.GetString("clanwindow.notenoughtrophies.button"), LanguageController.Instance.GetString("clanwindow.notenoughtrophies.alert"), false,
                 (button, type) => {
-                    return;
+                    type.CloseWindow();
                 });
             return;
         }
@@ -296,7 +298,7 @@ public class ClanWindow : Window {
                 {
                     // Membership is checked against the member list, because the stored clan id
                     // may be out of date.
-                    if (clanInfo.clanMembers.Exists((x) => { return x.userId == UserData.Instance.UserId; }))
+                    if (clanInfo != null && clanInfo.clanMembers.Exists((x) => { return x.userId == UserData.Instance.UserId; }))
                     {
                         UserData.Instance.myClanInfo = clanInfo;
                         tabPanel.OnClick(TabPanel.Tabs.MyClan);
