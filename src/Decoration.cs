@@ -100,9 +100,9 @@ public class Decoration : Building
             Texture animationTexture = UnityEngine.Resources.Load(Helper.GetFlagAnimationName(_decorId), typeof(Texture)) as Texture;
             if (animationTexture != null)
             {
-                // Raised only when a flag animation texture exists; throws if no handler is
+                // Raised only when a flag animation texture exists; skipped if no handler is
                 // subscribed.
-                ResourceLoadedEvent(mr, animationTexture);
+                ResourceLoadedEvent?.Invoke(mr, animationTexture);
             }
         }
         else
