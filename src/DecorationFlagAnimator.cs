@@ -70,6 +70,10 @@ public class DecorationFlagAnimator : MonoBehaviour
 
         result.Apply();
 
+        RenderTexture.active = null;
+        rtextureTmp.Release();
+        Object.Destroy(rtextureTmp);
+
         renderer.material.mainTexture = result;
 
         GameObject flagObject = GameObject.CreatePrimitive(PrimitiveType.Plane);

@@ -26,5 +26,7 @@ namespace UnityEngine
 			created = true;
 			return true;
 		}
+
+		public void Release() { created = false; }
 	}
 }
