@@ -96,7 +96,7 @@ public static class EditorExtensions
 
 	/// <summary>
 	/// Expects text like "RGBA(1, 0, 0, 1)": four numbers between the parentheses. Without
-	/// parentheses it returns white. Fewer than four values throws, and parsing uses the current
+	/// parentheses it returns white. Fewer than four values throws, and parsing uses the invariant
 	/// culture.
 	/// </summary>
 	public static Color ParseColor(this string color)
@@ -108,7 +108,7 @@ public static class EditorExtensions
 			Color c = new Color(0, 0, 0, 0);
 			for(int i = 0; i < 4; ++i)
 			{
-				c[i] = float.Parse(vals[i]);
+				c[i] = float.Parse(vals[i], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			return c;
 		}
@@ -267,10 +267,11 @@ public static class EditorExtensions
 	{
 		if (mesh != null)
 		{
-			Color[] newColors = new Color[mesh.vertexCount];
+			Color[] newColors = mesh.colors;
+			if (newColors == null || newColors.Length != mesh.vertexCount) { newColors = new Color[mesh.vertexCount]; }
 			for (int j = 0; j < mesh.vertexCount; ++j)
 			{
-				// RGB stays at the zero default, so every vertex becomes black with the given
+				// Existing RGB is kept; a mesh without vertex colors becomes black with the given
 				// alpha.
 				newColors[j].a = a;
 			}
