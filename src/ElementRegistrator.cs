@@ -383,8 +383,8 @@ public class ElementRegistrator : SingletonMonoBehaviour<ElementRegistrator>
 	public Unit RemoveByUnitID(EUnitTypeID typeID, int unitID)
 	{
 		unitsCount--;
-		// Throws KeyNotFoundException when no unit of this type was ever registered in userUnits.
-		if (userUnits[typeID].Contains(unitID))
+		// userUnits is left alone when no unit of this type is registered there.
+		if (userUnits.ContainsKey(typeID) && userUnits[typeID].Contains(unitID))
 		{
 			userUnits[typeID].Remove(unitID);
 			if (userUnits[typeID].Count == 0)
@@ -480,10 +480,10 @@ public class ElementRegistrator : SingletonMonoBehaviour<ElementRegistrator>
 		{
 			foreach (var unitList in activeUnits.Values)
 			{
-				// Outside the tutorial only friendly non-healer units count; the cast to Warrior
-				// throws for any other unit subtype and for null placeholders from FakeRegister.
+				// Outside the tutorial only friendly non-healer warriors and null placeholders from
+				// FakeRegister count; other unit subtypes are skipped.
 				if(!SingletonMonoBehaviour<TutorialManager>.Instance.isTutorial())
-					count += unitList.FindAll(u => !(u is Healer) && ((Warrior)u).UnitAttachment == EUnitAttachment.Friendly).Count;
+					count += unitList.FindAll(u => u == null || (!(u is Healer) && u is Warrior && ((Warrior)u).UnitAttachment == EUnitAttachment.Friendly)).Count;
 				else count += unitList.Count;
 			}
 		}

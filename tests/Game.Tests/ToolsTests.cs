@@ -125,6 +125,8 @@ namespace Game.Tests
 				game.RunUntil(() => damage.gameObject.activeInHierarchy);
 				game.Tap("key F");
 				game.RunUntil(() => damage.stars.Count(s => s.activeSelf) == 1);
+				game.RunUntil(() => WarUnitSpawner.Instance.spawnedWarrior.Count == 0);
+				Assert.Empty(Engine.Exceptions);
 
 				// Home goes back to the editor with the edited map.
 				game.Tap("WarController.GoHome");
