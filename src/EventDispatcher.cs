@@ -4,9 +4,9 @@ public class EventDispatcher : IEventDispatcher{
     private List<EventHandlerConnector> eventListeners = new List<EventHandlerConnector>();
 
     public void dispatchEvent(string eventType) {
-        List<eventHandler> handlers = getItemByKey(eventType).get();
-        // Handlers run in registration order over the live list. One added during dispatch runs in
-        // the same pass.
+        List<eventHandler> handlers = new List<eventHandler>(getItemByKey(eventType).get());
+        // Handlers run in registration order over a copy of the list, so one that removes itself
+        // does not make the next one be skipped. One added during dispatch runs on the next one.
         for(int i=0; i<handlers.Count; i++) {
             handlers[i].Invoke(this);
         }
