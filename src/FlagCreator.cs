@@ -112,9 +112,10 @@ public class FlagCreator :MonoBehaviour
                 {
                     break;
                 }
-                // The clone is not parented here; it only joins the list, with the template's
+                // The clone joins the template's parent and the list, with the template's
                 // sprite replaced.
                 GameObject go = Instantiate(images[0].gameObject);
+                go.transform.SetParent(images[0].transform.parent, false);
                 Image image = go.GetComponent<Image>();
                 image.sprite = sprites[i];
                 images.Add(image);

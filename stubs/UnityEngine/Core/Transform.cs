@@ -111,6 +111,18 @@ namespace UnityEngine
 			}
 		}
 
+		public void SetParent(Transform newParent, bool worldPositionStays)
+		{
+			if (worldPositionStays) { SetParent(newParent); return; }
+			Vector3 localPos = m_LocalPosition;
+			Quaternion localRot = m_LocalRotation;
+			Vector3 localScale = m_LocalScale;
+			SetParent(newParent);
+			m_LocalPosition = localPos;
+			m_LocalRotation = localRot;
+			m_LocalScale = localScale;
+		}
+
 		public Transform GetChild(int index) { return m_Children[index]; }
 
 		public Transform Find(string name)
