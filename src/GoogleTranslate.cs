@@ -165,7 +165,7 @@ public class GoogleTranslate
         www = new WWW(url, form);
         yield return www;
         
-        if (www != null)
+        if (www != null && string.IsNullOrEmpty(www.error))
         {
             string textResult = string.Empty;
             
