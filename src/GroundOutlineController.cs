@@ -271,9 +271,9 @@ public class GroundOutlineController : SingletonMonoBehaviour<GroundOutlineContr
 			}
 		}
 		
-		// This Apply is outside the null checks above, so it is reached even when no texture has
-		// been built yet.
-		texture.Apply();
+		// Apply runs only once a texture has been built.
+		if (texture != null)
+			texture.Apply();
 	}
 
 	void ClearTexture (IsometricObject isometricObj)
