@@ -30,10 +30,11 @@ public class HTTPNetworkCommunicator : EventDispatcher, INetworkCommunicator
 			debugString += pair.Key.ToString () + " = " + pair.Value.ToString () + ", ";
 		}
 		
-		// This replaces the shared reply, so receive returns only the latest send's text.
-		responce = new WWW (serverAddress, request);
+		// The shared reply is set only once this send's own reply has arrived.
+		WWW current = new WWW (serverAddress, request);
 		Log.Simple ("C <<-->> S:" + debugString, new string[] { "b", "size=10", "color=orange" });
-		yield return responce;
+		yield return current;
+		responce = current;
 		Log.Simple ("S <<-->> C:" + responce.text, new string[] { "b", "size=10", "color=orange" });
 		dispatchEvent ("Event_Complete");
 	}
