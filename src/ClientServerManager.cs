@@ -2541,6 +2541,10 @@ public class ClientServerManager : SingletonMonoBehaviour<ClientServerManager>
                     SingletonMonoBehaviour<UserData>.Instance.serverTimestamp = wwwResult.jsonNode["timestamp"].AsDouble;
                     errorIdAndMessages(0, wwwResult.jsonNode["clan_requests"]);
                 }
+                else
+                {
+                    errorIdAndMessages(wwwResult.error.id, null);
+                }
             }
         );
     }
@@ -2553,6 +2557,10 @@ public class ClientServerManager : SingletonMonoBehaviour<ClientServerManager>
                 {
                     SingletonMonoBehaviour<UserData>.Instance.serverTimestamp = wwwResult.jsonNode["timestamp"].AsDouble;
                     errorIdAndMessages(0, wwwResult.jsonNode["clan_invites"]);
+                }
+                else
+                {
+                    errorIdAndMessages(wwwResult.error.id, null);
                 }
             }
         );

@@ -47,6 +47,12 @@ public class InboxTab : MonoBehaviour
 					{
 						CreateClanInviteItems(result);
 					}
+					else
+					{
+						loaded = false;
+						if (IsEmpty)
+							errorMessage.text = SingletonMonoBehaviour<LanguageController>.Instance.GetString("events.errormessage.empty");
+					}
 				});
 		}
 		else
