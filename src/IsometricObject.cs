@@ -301,7 +301,7 @@ public class IsometricObject : MonoBehaviour
             SaveBuildingPositionOnServer();
 
         if (repositionEvent != null)
-        { repositionEvent(oldPositionInVector3, oldPosition); }
+        { repositionEvent(lastPosition, oldPosition); }
     }
 
     public bool TakePositionOnMapArray(int x, int y)
