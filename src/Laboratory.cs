@@ -43,7 +43,7 @@ public class Laboratory : Building
         {
             float time = StaticData.Instance.GetUnitStaticData(ResearcesManager.Instance.currentUnitResearch.type).GetLevelsData(ResearcesManager.Instance.currentUnitResearch.level).researchTime;
             
-            SetTime(time - (float)(ResearcesManager.Instance.currentUnitResearch.productionTimeStamp - (float)UserData.Instance.serverTimestamp), time);
+            SetTime(time - (float)(ResearcesManager.Instance.currentUnitResearch.productionTimeStamp - UserData.Instance.serverTimestamp), time);
         }
 
         ShowResearchAnimation(ResearcesManager.Instance.currentUnitResearch != null || ResearcesManager.Instance.currentSpellResearch!= null);
@@ -72,7 +72,7 @@ public class Laboratory : Building
 		{
 			float time = StaticData.Instance.GetUnitStaticData(ResearcesManager.Instance.currentUnitResearch.type).GetLevelsData(ResearcesManager.Instance.currentUnitResearch.level).researchTime;
 			
-			SetTime(time - (float)(ResearcesManager.Instance.currentUnitResearch.productionTimeStamp - (float)UserData.Instance.serverTimestamp), time);
+			SetTime(time - (float)(ResearcesManager.Instance.currentUnitResearch.productionTimeStamp - UserData.Instance.serverTimestamp), time);
 		}
 	}
 
