@@ -176,7 +176,7 @@ public class LanguageController : SingletonMonoBehaviour <LanguageController>
 					LocalisationManager.Instance.ChangeCulture (t);
                     setRLT(t.IsRightToLeft);
 				}
-			} else if (leng == SystemLanguage.Chinese) {
+			} else if (leng == SystemLanguage.Chinese || leng == SystemLanguage.ChineseSimplified || leng == SystemLanguage.ChineseTraditional) {
 				// Every Chinese variant is mapped to "zh-CN".
 				if (t.LanguageCode == "zh-CN") {
 					LocalisationManager.Instance.ChangeCulture (t);

@@ -12,7 +12,8 @@ namespace UnityEngine
 	public enum SystemLanguage
 	{
 		Arabic = 1, Belarusian = 3, Chinese = 6, English = 10, French = 14, German = 15, Italian = 21,
-		Japanese = 22, Korean = 23, Portuguese = 28, Russian = 30, Spanish = 34, Swedish = 35, Ukrainian = 37
+		Japanese = 22, Korean = 23, Portuguese = 28, Russian = 30, Spanish = 34, Swedish = 35, Ukrainian = 37,
+		ChineseSimplified = 40, ChineseTraditional = 41
 	}
 
 	public static class Application
