@@ -99,10 +99,10 @@ public class LightBall : RangeWeapon
 
     private void PlayExplosionAnimation()
     {
-        // Parenting the explosion to the target makes it follow the target and be destroyed along
-        // with it.
-        explosionObj.transform.parent = endPosition;
-        explosionObj.transform.position = new Vector3(endPosition.position.x, endPosition.position.y, endPosition.position.z - 0.4f);
+        // The explosion is kept unparented so that it is not destroyed along with the target.
+        explosionObj.transform.parent = null;
+        Vector3 targetPos = endPosition ? endPosition.position : myTransform.position;
+        explosionObj.transform.position = new Vector3(targetPos.x, targetPos.y, targetPos.z - 0.4f);
         Vector3 explosionOffset = explosionObj.GetComponent<ExplosionAnimation>().explosionOffset;
         explosionObj.transform.position += explosionOffset;
 
