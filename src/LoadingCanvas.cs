@@ -211,6 +211,8 @@ public class LoadingCanvas : MonoBehaviour
                 else
                 {
                     Log.Error("Error!\nId: " + wwwResult.error.id + " \nDescription: " + wwwResult.error.description);
+                    nextSceneName = "Preloader";
+                    LoadNextScene();
                 }
             });
     }
