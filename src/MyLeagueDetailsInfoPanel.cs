@@ -71,7 +71,7 @@ public class MyLeagueDetailsInfoPanel : WindowPanel
 
 	/// <summary>
 	/// Sorts by trophies descending, reuses existing rows, adds rows as needed and hides the
-	/// surplus. Rows that were hidden are not re-activated.
+	/// surplus. Reused rows that were hidden are re-activated.
 	/// </summary>
 	private void OnLeaderboardLoaded(int errorId, List<PlayerLeaderboardData> players)
 	{
@@ -86,6 +86,7 @@ public class MyLeagueDetailsInfoPanel : WindowPanel
 		{
 			if(id < userLeagueItems.Count)
 			{
+				userLeagueItems[id].gameObject.SetActive(true);
 				userLeagueItems[id].Setup(players[id], id + 1);
 			}
 			else
