@@ -48,8 +48,11 @@ public class NoInternetConnectionErrorWindow : SingletonMonoBehaviour<NoInternet
     {
         // Restart Preloader scene
         Preloader.ResetInstance();
-        TutorialManager.Instance.reloadTutorialAfterLostConnection = true;
-		TutorialManager.Instance.checkShopSteps = true;
+        if (TutorialManager.Instance != null)
+        {
+            TutorialManager.Instance.reloadTutorialAfterLostConnection = true;
+            TutorialManager.Instance.checkShopSteps = true;
+        }
         Application.LoadLevel("Preloader");
 
         // Fix tutorial because we lost it after reload
