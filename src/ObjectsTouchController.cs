@@ -61,9 +61,9 @@ public class ObjectsTouchController : MonoBehaviour
         //TOUCH LOGIC
         if (Input.touchCount == 1) // user is touching the screen with a single touch
         {
-            // Touches over UI elements are skipped entirely, so a touch that ends over UI never
-            // reaches TouchEnded.
-            if (!UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
+            // Touches over UI elements are skipped unless a drag is in progress, so a dragged
+            // object can still be dropped when the finger lifts over UI.
+            if (canDoDrag || !UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
             {
                 touch = Input.GetTouch(0); // get the touch
 
@@ -319,7 +319,7 @@ public class ObjectsTouchController : MonoBehaviour
 
     void TouchEnded()
     {
-        if (UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject()) return;
+        if (!canDoDrag && UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject()) return;
         
         selcetTimer = 0;            
         // Restored here even if no drag happened.
