@@ -106,6 +106,20 @@ using System;
             }
         }
 
+        void OnDestroy()
+        {
+            poolers.Remove(this);
+            isReleaseAll = true;
+            for (int i = 0; i < poolers.Count; i++)
+            {
+                if (poolers[i].IsInitialized == false)
+                {
+                    isReleaseAll = false;
+                    break;
+                }
+            }
+        }
+
         void OnLevelWasLoaded(int level)
         {
             // Frame offsets restart on each level load.
