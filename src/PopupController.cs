@@ -108,6 +108,7 @@ public class PopupController : MonoBehaviour
     public void SetPosition(Transform target, string userName, int userId, int clanId, int quaravelId)
     {
         this.lastSelectedFriend = target;
+        this.lastSelectedUserInfo = null;
         this.userId = userId;
         gameObject.SetActive(true);
         this.clanId = clanId;
