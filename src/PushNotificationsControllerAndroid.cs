@@ -34,7 +34,7 @@ public class PushNotificationsControllerAndroid : IPushNotificationsController
 
     public PushNotificationsControllerAndroid()
     {
-        // Restores ids saved by the finalizer, so Init can cancel notifications scheduled in an
+        // Restores saved ids, so Init can cancel notifications scheduled in an
         // earlier session.
         LoadSendedNotificationIdFromJson();
     }
@@ -48,12 +48,11 @@ public class PushNotificationsControllerAndroid : IPushNotificationsController
     #endregion
 
     /// <summary>
-    /// Saving happens only when the object is finalized, so ids are persisted only if the finalizer
-    /// runs.
+    /// Saving happens each time the map changes, on the calling thread, so nothing is left to
+    /// persist here.
     /// </summary>
     ~PushNotificationsControllerAndroid()
     {
-        SaveSendedNotificationIdToJson();
     }
 
     #region Work with json
@@ -86,8 +85,9 @@ public class PushNotificationsControllerAndroid : IPushNotificationsController
             result.Add(info);
         }
         notificationNode.Add("PushNotificationsIDsJson", result);
-        // There is no PlayerPrefs.Save here, so the write reaches disk only on a later save.
+        // Saved at once so the ids survive the app quitting.
         PlayerPrefs.SetString("PushNotificationsIDsJson", notificationNode);
+        PlayerPrefs.Save();
     }
 
     #endregion
@@ -137,6 +137,7 @@ public class PushNotificationsControllerAndroid : IPushNotificationsController
             CancelLocalNotificationWithoutDeletingElementFromArray(notification.Key);
         }
         _sendedNotificationsInfo.Clear();
+        SaveSendedNotificationIdToJson();
     }
 
     public void ResetAppBadgeIcon()
@@ -161,6 +162,7 @@ public class PushNotificationsControllerAndroid : IPushNotificationsController
         // Получаем первый свободный id
         int notificationId = GetFirstFreeId();
         _sendedNotificationsInfo.Add(alertBody, notificationId);
+        SaveSendedNotificationIdToJson();
 
         if (_showDebugInfo)
         {
@@ -200,6 +202,7 @@ public class PushNotificationsControllerAndroid : IPushNotificationsController
         // Получаем первый свободный id
         int notificationId = GetFirstFreeId();
         _sendedNotificationsInfo.Add(alertBody, notificationId);
+        SaveSendedNotificationIdToJson();
 
         if (_showDebugInfo)
         {
@@ -266,6 +269,7 @@ public class PushNotificationsControllerAndroid : IPushNotificationsController
             Debug.Log("Notify with message \"" + alertBody + "\", and ID \"" + _sendedNotificationsInfo[alertBody] +
                 "\" was canceled");
             _sendedNotificationsInfo.Remove(alertBody);
+            SaveSendedNotificationIdToJson();
         }
     }
 
