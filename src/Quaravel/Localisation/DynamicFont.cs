@@ -1306,9 +1306,13 @@ namespace Quaravel.Localisation
             // 154.
             int calculatedFontSize = Mathf.RoundToInt(desiredFontSize * pScale / pixelRatio);
             _fontSize = calculatedFontSize;
-            // This reads orthographicSize straight from GetMainCamera, which returns null when no
-            // orthographic camera is found.
-            _fontScale = pixelRatio / 10f * GetMainCamera().orthographicSize;
+            // This reads orthographicSize from GetMainCamera, which returns null when no
+            // orthographic camera is found; the scale is then left as it is.
+            Camera mainCamera = GetMainCamera();
+            if (mainCamera != null)
+            {
+                _fontScale = pixelRatio / 10f * mainCamera.orthographicSize;
+            }
         }
 
         private Camera GetMainCamera()
