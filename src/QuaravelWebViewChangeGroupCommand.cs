@@ -151,6 +151,9 @@ public class QuaravelWebViewChangeGroupCommand : IQuaravelWebViewCommand
 
     private void OnClanChatRejoin(bool isSuccess)
     {
+        if (isCanceled)
+            return;
+
         if (!isSuccess)
         {
             string error = "User failed to rejoin clan group";
