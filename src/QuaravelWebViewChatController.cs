@@ -346,6 +346,16 @@ public class QuaravelWebViewChatController : MonoBehaviour
     {
     	CleanChatAndDiscovery();
     	CustomPlayerPrefs.SetString(PLAYER_PREF_QUARAVEL_LAST_CHANNEL, string.Empty);
+    	if(initialized)
+    	{
+    		quaravelConnect.Chat.GameSpecificEvent -= OnParlingoEvent;
+    		WindowsManager.onWindowShow -= OnWindowShow;
+    		WindowsManager.onWindowClose -= OnWindowClose;
+    		ShopScreen.onShopShow -= OnWindowShow;
+    		ShopScreen.onShopClose -= OnWindowClose;
+    		initialized = false;
+    	}
+    	QuaravelManager.onQuaravelAuthorized -= Initialize;
     	QuaravelManager.onQuaravelAuthorized += Initialize;
     }
 
