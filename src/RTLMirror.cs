@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -23,6 +24,7 @@ public class RTLMirror : MonoBehaviour
     [SerializeField]
     private bool _leftRigthLabel = true;
     public float BaseScale = 1;
+    private readonly HashSet<Text> _swappedTexts = new HashSet<Text>();
 
     void Awake()
     {
@@ -154,6 +156,9 @@ public class RTLMirror : MonoBehaviour
         {
             component.text = LanguageController.GetArabicIndicNumerals(component.text);
         }
+
+        if (isrtl && !_swappedTexts.Add(component))
+            return;
 
         if (component.alignment == TextAnchor.MiddleLeft ||
             component.alignment == TextAnchor.MiddleRight)
