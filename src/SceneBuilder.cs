@@ -443,7 +443,7 @@ public class SceneBuilder : SingletonMonoBehaviour<SceneBuilder> {
         }
 		
 		if(UserData.Instance.gamestateNode != null && !ReplyManager.Instance.reply) {			
-			UnitsSpawner.Instance.CreateUnitsOnScene(UserData.Instance.gamestateNode, UserData.isNinjaFaction ? EFractionType.NINJA : EFractionType.KUNGFU);
+			UnitsSpawner.Instance.CreateUnitsOnScene(node, (faction == -1 ? UserData.isNinjaFaction : faction == 0) ? EFractionType.NINJA : EFractionType.KUNGFU);
 		}
 		
 		isBuildFinished = true;
