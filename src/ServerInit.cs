@@ -63,6 +63,7 @@ public class ServerInit : MonoBehaviour {
 							// parsed data.
 							LoadNextScene();
 						} else {
+							SingletonMonoBehaviour<Preloader>.Instance.UnreachableServer();
 							Log.Error("GetStaticData Error!\n" + "Id: " + staticResult.error.id + " \n" + "Description: " + staticResult.error.description);
 						}
 					});
