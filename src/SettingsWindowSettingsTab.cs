@@ -150,8 +150,8 @@ public class SettingsWindowSettingsTab : MonoBehaviour
 
 	private void Start()
 	{
-		// A saved code wins over the loaded culture, because LanguageBtnClick saves the code
-		// before Apply is pressed.
+		// A saved code wins over the loaded culture, because ApplyClick saves the code when a
+		// language is applied.
 		if (CustomPlayerPrefs.HasKey(languageCodeKey))
 		{
 			this.currentLanguageCode = CustomPlayerPrefs.GetString(languageCodeKey);
@@ -214,6 +214,8 @@ public class SettingsWindowSettingsTab : MonoBehaviour
 		if (languageChanged)
 		{
 			settedLanguage = currentLanguageCode;
+			CustomPlayerPrefs.SetString(languageCodeKey, currentLanguageCode);
+			CustomPlayerPrefs.Save();
 			LocalisationManager.Instance.ChangeCulture(newCulture);
 			LanguageController.Instance.setRLT(newCulture.IsRightToLeft);
 			Resources.UnloadUnusedAssets();
@@ -272,10 +274,6 @@ public class SettingsWindowSettingsTab : MonoBehaviour
 				newCulture = getLanguagesArray[m];
 				this.currentLanguageCode = getLanguagesArray[m].LanguageCode;
 				languageNameText.text = LanguageController.Instance.GetString(getLanguagesArray[m].LanguageCode);
-				// The choice is saved immediately, before Apply, so Start shows it the next time
-				// the tab loads.
-				CustomPlayerPrefs.SetString(languageCodeKey, getLanguagesArray[m].LanguageCode);
-				CustomPlayerPrefs.Save();
 				if (settedLanguage == currentLanguageCode)
 				{
 					languageChanged = false;
