@@ -53,6 +53,7 @@ public class SimpleSignupRewardManager : SingletonMonoBehaviour<SimpleSignupRewa
 						WindowsManager.findInstance.ShowQuaravelRewardPanel(QuaravelRewardType.VerifyAndDownload);
 						SingletonMonoBehaviour<ClientServerManager>.Instance.GrantQuaravelDownloadBonus(null);
 
+						downloadPanelSeen = true;
 						CustomPlayerPrefs.SetInt(QUARAVEL_SSU_DOWNLOAD_REWARD_SEEN, 1);
 					}
 					else
@@ -104,6 +105,7 @@ public class SimpleSignupRewardManager : SingletonMonoBehaviour<SimpleSignupRewa
 								WindowsManager.findInstance.ShowQuaravelRewardPanel(QuaravelRewardType.UnVerifyDownload);
 							}
 							
+							downloadPanelSeen = true;
 							CustomPlayerPrefs.SetInt(QUARAVEL_SSU_DOWNLOAD_REWARD_SEEN, 1);
 							SingletonMonoBehaviour<UserData>.Instance.IsQuaravelDownloadBonusReceived = true;
 						}
@@ -112,6 +114,7 @@ public class SimpleSignupRewardManager : SingletonMonoBehaviour<SimpleSignupRewa
 							Debug.LogError(error.description);
 							// A failed grant is still stored as seen, so later launches do not
 							// retry it.
+							downloadPanelSeen = true;
 							CustomPlayerPrefs.SetInt(QUARAVEL_SSU_DOWNLOAD_REWARD_SEEN, 1);
 						}
 					}
