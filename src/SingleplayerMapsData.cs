@@ -67,7 +67,7 @@ public class SingleplayerMapsData : MonoBehaviour {
     public string LoadSingleplayerDataFromFile() {
         string result = string.Empty;
         string path = Application.persistentDataPath + "/singleplayer.json";
-        if (Application.platform != RuntimePlatform.IPhonePlayer ||
+        if (Application.platform != RuntimePlatform.IPhonePlayer &&
             Application.platform != RuntimePlatform.Android) {
             path = "singleplayer.json";
         }
