@@ -26,8 +26,8 @@ public class SliderObject: MPoolObject
         if (currentValue < 0) currentValue = 0;
         // totalValue must not be zero, or the division gives an infinite or NaN value.
         mainSlider.value = currentValue / totalValue;
-        // This shows the larger of the two values, so a value over the total is shown in full.
-        mainText.text = LanguageController.Instance.GetStringFormat(key + ".iv", Mathf.FloorToInt(Mathf.Max(currentValue, totalValue)));
+        // This shows the smaller of the two values, so the text never shows more than full.
+        mainText.text = LanguageController.Instance.GetStringFormat(key + ".iv", Mathf.FloorToInt(Mathf.Min(currentValue, totalValue)));
     }
 
     public void UpdateValue(float nextValue,float currentValue, float totalValue, bool showOf, Sprite sprite = null, string key = "")
