@@ -12,6 +12,9 @@ public class SpellFactory : Building
 
     public int totalCabacity = 0;
 
+    private Transform _spellAnimationTransform;
+    private Vector3 _spellAnimationBasePosition;
+
     void Start()
 	{
 		if(faction == Faction.pirate)
@@ -37,8 +40,8 @@ public class SpellFactory : Building
     }
 
 	/// <summary>
-	/// Pirate animation is shifted by level from its current position, so each enabled call adds
-	/// the offset again. Example: level 6 adds 0.05 to x and 0.15 to y.
+	/// Pirate animation is shifted by level from its original position, so repeated enabled calls
+	/// keep the same offset. Example: level 6 adds 0.05 to x and 0.15 to y.
 	/// </summary>
 	public void RefreshAnimation(bool enable){
 
@@ -51,6 +54,11 @@ public class SpellFactory : Building
 	        if( _buildingVisuals.getAnimation != null && _buildingVisuals.getAnimation.ContainsKey("SpellAnimation") )
 	        {
 	            Transform animationTransform = _buildingVisuals.getAnimation["SpellAnimation"].transform;
+	            if (animationTransform != _spellAnimationTransform)
+	            {
+	                _spellAnimationTransform = animationTransform;
+	                _spellAnimationBasePosition = animationTransform.localPosition;
+	            }
 	            if(!enable)
 	            {
 	                animationTransform.gameObject.SetActive(false);
@@ -80,7 +88,7 @@ public class SpellFactory : Building
 	                }
 	            }
 
-	            animationTransform.localPosition = new Vector3(animationTransform.localPosition.x + animationX,animationTransform.localPosition.y + animationY,animationTransform.localPosition.z);
+	            animationTransform.localPosition = new Vector3(_spellAnimationBasePosition.x + animationX,_spellAnimationBasePosition.y + animationY,_spellAnimationBasePosition.z);
 	        }
         }
         else
