@@ -115,9 +115,9 @@ public class SpellsManager : SingletonMonoBehaviour<SpellsManager>
 				SpellTypeID spellTypeId = (SpellTypeID)node[i]["spell_id"].AsInt;
 				spell = new SpellData(spellTypeId, node[i]["id"].AsInt, 0);
 				// Replay spells are keyed by their type rather than their id, which lets
-				// SpawnSpellByID find them by type number; a second spell of the same type makes
-				// Add throw.
-				_userSpells.Add((int)spellTypeId, spell);
+				// SpawnSpellByID find them by type number; a second spell of the same type shares
+				// that entry.
+				_userSpells[(int)spellTypeId] = spell;
 			}
 		}
 	}
@@ -125,10 +125,10 @@ public class SpellsManager : SingletonMonoBehaviour<SpellsManager>
 	void FixedUpdate()
 	{
 		// Effects tick only when at least 0.1 s of server time separates the two readings; the
-		// reference time is refreshed only on the else branch, so once the gap reaches 0.1 s every
-		// later FixedUpdate ticks too.
+		// reference time is refreshed on each tick.
 		if (Math.Abs(SingletonMonoBehaviour<UserData>.Instance.serverTimestamp - _prevTimeForEffects) >= INTERVAL_EFFECTS)
 		{
+			_prevTimeForEffects = SingletonMonoBehaviour<UserData>.Instance.serverTimestamp;
 			if (activeSpells != null && activeSpells.Count > 0)
 			{
 				for (int i = 0; i < activeSpells.Count; i++)
@@ -139,10 +139,6 @@ public class SpellsManager : SingletonMonoBehaviour<SpellsManager>
 					}
 				}
 			}
-		}
-		else
-		{
-			_prevTimeForEffects = SingletonMonoBehaviour<UserData>.Instance.serverTimestamp;
 		}
 	}
 
@@ -155,7 +151,7 @@ public class SpellsManager : SingletonMonoBehaviour<SpellsManager>
 			bool foundCurrent = false;
 			if (_spellsQueue != null && _spellsQueue.Count > 0)
 			{
-				foreach (var spellsItem in _spellsQueue)
+				foreach (var spellsItem in new List<KeyValuePair<SpellTypeID, List<SpellData>>>(_spellsQueue))
 				{
 					for (int i = 0; i < spellsItem.Value.Count; i++)
 					{
@@ -168,9 +164,12 @@ public class SpellsManager : SingletonMonoBehaviour<SpellsManager>
 							{
 								SpellTypeID spellType = data.SpellTypeId;
 								spellsItem.Value.Remove(data);
-								// Removing the whole type entry drops any other queued spells of
-								// the same type along with the finished one.
-								_spellsQueue.Remove(data.SpellTypeId);
+								// The type entry is removed only once no queued spells of that
+								// type remain.
+								if (spellsItem.Value.Count == 0)
+								{
+									_spellsQueue.Remove(data.SpellTypeId);
+								}
 								i--;
 								_userSpells.Add(data.SpellId, data);
 								if (onSpellCreateFinish != null)
@@ -418,53 +417,54 @@ public class SpellsManager : SingletonMonoBehaviour<SpellsManager>
 		activeSpellCircles.Add(selectedUserSpellInfo.SpellId, spellCircle);
 		SpellBase spell = null;
 		_lastCreatedSpellId = selectedUserSpellInfo.SpellTypeId;
+		SpellData spellInfo = selectedUserSpellInfo;
 		SingletonMonoBehaviour<ClientServerManager>.Instance.FightRemoveSpell(selectedUserSpellInfo.SpellId, WarRegister.warResult.opponentId,
 			(int)spawnPosition.x, (int)spawnPosition.z, (int)WarRegister.Instance.warLifeSeconds, 1, errorId =>
 			{
 				if (errorId == 0)
 				{
 					spellCircle.SetActive(true);
-					if (selectedUserSpellInfo.SpellTypeId == SpellTypeID.RejuvenatingWind)
+					if (spellInfo.SpellTypeId == SpellTypeID.RejuvenatingWind)
 					{
-						spell = new SpellRejuvenatingWind(spawnPosition, selectedUserSpellInfo, spellCircle);
+						spell = new SpellRejuvenatingWind(spawnPosition, spellInfo, spellCircle);
 					}
-					else if (selectedUserSpellInfo.SpellTypeId == SpellTypeID.SmokeBomb)
+					else if (spellInfo.SpellTypeId == SpellTypeID.SmokeBomb)
 					{
-						spell = new SpellSmokeBomb(spawnPosition, selectedUserSpellInfo, spellCircle);
+						spell = new SpellSmokeBomb(spawnPosition, spellInfo, spellCircle);
 					}
-					else if (selectedUserSpellInfo.SpellTypeId == SpellTypeID.Ferocity)
+					else if (spellInfo.SpellTypeId == SpellTypeID.Ferocity)
 					{
-						spell = new SpellFerocity(spawnPosition, selectedUserSpellInfo, spellCircle);
+						spell = new SpellFerocity(spawnPosition, spellInfo, spellCircle);
 					}
-					else if (selectedUserSpellInfo.SpellTypeId == SpellTypeID.Protection)
+					else if (spellInfo.SpellTypeId == SpellTypeID.Protection)
 					{
-						spell = new SpellProtection(spawnPosition, selectedUserSpellInfo, spellCircle);
+						spell = new SpellProtection(spawnPosition, spellInfo, spellCircle);
 					}
-					else if (selectedUserSpellInfo.SpellTypeId == SpellTypeID.CannonBarrage)
+					else if (spellInfo.SpellTypeId == SpellTypeID.CannonBarrage)
 					{
-						spell = new SpellCannonBarrage(spawnPosition, selectedUserSpellInfo, spellCircle);
+						spell = new SpellCannonBarrage(spawnPosition, spellInfo, spellCircle);
 					}
-					else if (selectedUserSpellInfo.SpellTypeId == SpellTypeID.DrunkenRage)
+					else if (spellInfo.SpellTypeId == SpellTypeID.DrunkenRage)
 					{
-						spell = new SpellDrunkenRage(spawnPosition, selectedUserSpellInfo, spellCircle);
+						spell = new SpellDrunkenRage(spawnPosition, spellInfo, spellCircle);
 					}
-					else if (selectedUserSpellInfo.SpellTypeId == SpellTypeID.Rally)
+					else if (spellInfo.SpellTypeId == SpellTypeID.Rally)
 					{
-						spell = new SpellRally(spawnPosition, selectedUserSpellInfo, spellCircle);
+						spell = new SpellRally(spawnPosition, spellInfo, spellCircle);
 					}
-					else if (selectedUserSpellInfo.SpellTypeId == SpellTypeID.XMarksTheSpot)
+					else if (spellInfo.SpellTypeId == SpellTypeID.XMarksTheSpot)
 					{
-						spell = new SpellRally(spawnPosition, selectedUserSpellInfo, spellCircle);
+						spell = new SpellRally(spawnPosition, spellInfo, spellCircle);
 					}
 					if (spell != null)
 					{
 						Sounds.Spell_ActivationSound();
 						activeSpells.Add(spell);
-						_userSpells.Remove(selectedUserSpellInfo.SpellId);
+						_userSpells.Remove(spellInfo.SpellId);
 						WarUnitHUD.Instance.UpdatePanel();
 						// After a cast, the next ready spell of the same type stays selected so
 						// the player can keep casting it; with none left the selection is cleared.
-						SpellData spellDataDouble = GetFirstUserSpellByType(selectedUserSpellInfo.SpellTypeId);
+						SpellData spellDataDouble = GetFirstUserSpellByType(spellInfo.SpellTypeId);
 						if (spellDataDouble != null)
 						{
 							SetActiveSpell(spellDataDouble);
