@@ -340,10 +340,14 @@ public class SpellsUI : Window
             }
             totalQueueSpellsSpace += totalSpells * inProgressItemStaticData.capacity;
             totalQueueSpells += totalSpells;
-            // The speed-up cost uses the full condition_time for every queued spell, including the
-            // one already brewing. It can therefore be higher than the time actually left that
-            // Update shows.
+            // The speed-up cost uses the time left for the spell already brewing and the full
+            // condition_time for every other queued spell, like the time left that Update shows.
             _speedPriceDouble += totalSpells * inProgressItemStaticData.condition_time;
+            var currentCreatingSpell = SingletonMonoBehaviour<SpellsManager>.Instance.GetCurrentCreatingSpell;
+            if (currentCreatingSpell != null && currentCreatingSpell.SpellTypeId == pair.Key)
+            {
+                _speedPriceDouble += currentCreatingSpell.ProductionTime - SingletonMonoBehaviour<UserData>.Instance.serverTimestamp - inProgressItemStaticData.condition_time;
+            }
         }
 
         if(_toLastPlace != null)
