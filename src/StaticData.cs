@@ -48,8 +48,8 @@ public class StaticData : SingletonMonoBehaviour<StaticData>
     {
 
         BuildingLevelStaticData data = getBuildingDataByID(buildingID).GetLastLevelData();
-        // conditionsData is indexed from 1, so passing level - 1 reads entry level - 2.
-        int capacityPerBuilding = getBuildingDataByID(buildingID).GetBuildsCountPerLevel(data.level - 1);
+        // conditionsData is indexed from 1, so passing its count reads the last (top HQ-level) entry.
+        int capacityPerBuilding = getBuildingDataByID(buildingID).GetBuildsCountPerLevel(getBuildingDataByID(buildingID).conditionsData.Count);
         int max = capacityPerBuilding * data.getProductionAmount() * BOOST_PRODUCTION_BONUS;
 
         return max;
