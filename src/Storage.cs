@@ -33,9 +33,10 @@ public class Storage : Building
         }
         // Example: 4 states gives step 0.2, so 50% full maps to index 2 and 100% maps to 5, which
         // is clamped to 3.
-        int index = StoragePercentageToIndex(percent);
+        int index = 0;
         if (_buildingVisuals && _buildingVisuals.currentLevelTexture != null)
         {
+            index = StoragePercentageToIndex(percent);
             (_buildingVisuals.currentLevelTexture as StorageLevelTextureInterface).SetState(index);
         }
         // The black oil animation restarts on every update and runs only while the store is not
