@@ -150,7 +150,7 @@ public class TextConverter : MonoBehaviour
                                         // cells still "empty" or waiting on a translation.
                                         if (data["key"][itemData] != "\"" && item.Value[itemData] != "empty" && item.Value[itemData] != "translate")
                                         {
-                                            txtSource += "<data name=\"" + data["key"][itemData].ToLower() + "\"><value>" + item.Value[itemData] + "</value></data>\n";
+                                            txtSource += "<data name=\"" + System.Security.SecurityElement.Escape(data["key"][itemData].ToLower()) + "\"><value>" + System.Security.SecurityElement.Escape(item.Value[itemData]) + "</value></data>\n";
                                             txtMod += "\n" + data["key"][itemData].ToLower() + " = " + item.Value[itemData];
                                         }
                                     }
