@@ -31,9 +31,14 @@ public class TouchOnEnemyField : MonoBehaviour
         for (int i = 0; i < Input.touchCount && i < 5; i++)
         {
             Touch currentTouch = Input.GetTouch(i);
+            if (currentTouch.fingerId >= touches.Length)
+                continue;
 
             if (currentTouch.phase == TouchPhase.Began)
-                TouchBegan(currentTouch, i);
+            {
+                if (!EventSystem.current.IsPointerOverGameObject(currentTouch.fingerId))
+                    TouchBegan(currentTouch, i);
+            }
             else if (currentTouch.phase == TouchPhase.Stationary || currentTouch.phase == TouchPhase.Moved)
                 TouchIsDown(currentTouch);
             else
@@ -62,6 +67,8 @@ public class TouchOnEnemyField : MonoBehaviour
         if (Physics.Raycast(ray, out hit, rayLength, 512))
         {
             int touchId = currentTouch.fingerId;
+            if (touches[touchId] == null)
+                return;
 
             // The first drop waits until the held time reaches firstSpawnDelay (0.4 s).
             if (touches[touchId].touchTimer < firstSpawnDelay)
@@ -90,6 +97,8 @@ public class TouchOnEnemyField : MonoBehaviour
         RaycastHit hit;
 
         int touchId = currentTouch.fingerId;
+        if (touches[touchId] == null)
+            return;
         if (Physics.Raycast(ray, out hit, rayLength, 512))
         {
             // A spell drops on release even after a long press or a camera drag; a unit drops only
