@@ -520,6 +520,10 @@ public class TrainUnitsItem : MonoBehaviour, IPointerDownHandler, IPointerExitHa
                         _blockHold = false;
                     });
             }
+            else
+            {
+                _blockHold = false;
+            }
         }
         // This always runs, even for a plain tap with nothing held. It stops both hold coroutines,
         // but _removeUnitCount and _removeUnitTimer are left as they are.
