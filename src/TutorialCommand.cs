@@ -204,8 +204,8 @@ public class TutorialCommand : BaseCommand
 			}
 			if (arguments[1] == "check")
 			{
-				// arguments[2] is read without a count check, so "tutorial check" alone throws.
-				if (arguments[2] == "barrack" && Camp.I != null && Camp.I.isBeingBuild)
+				// "tutorial check" with no third argument does nothing.
+				if (arguments.Count > 2 && arguments[2] == "barrack" && Camp.I != null && Camp.I.isBeingBuild)
 				{
 					Barracks.Instance.HideArrow();
 					TutorialManager.Instance.FixTutorial(ConstConfig.TUTORIAL_FINISH_CREATE_CAMP_STEP);
