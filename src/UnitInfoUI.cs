@@ -237,6 +237,10 @@ public class UnitInfoUI : Window
         // The pirate faction uses the same localisation keys with ".pirate" added to the end.
         _titleText.SetValueText(LanguageController.Instance.GetString("units.name." + _unitData.id.ToString() + (UserData.isNinjaFaction ? string.Empty : ".pirate")) + " (" + LanguageController.Instance.GetString("Building.Level") + " " + _currentLevel + ")");
 
+        _dpsSlider.fillRect = _dpsSliderImage;
+        _hpSlider.fillRect = _hpSliderImage;
+        _costsSlider.fillRect = _costSliderImage;
+
         _dpsSliderText.SetValueText(LanguageController.Instance.GetString("TroopsInfo.Damage") + " " + curLevelData.damage);
         _dpsSlider.maxValue = maxLevelData.damage;
         _dpsSlider.value = curLevelData.damage;
@@ -380,9 +384,9 @@ public class UnitInfoUI : Window
         SpellUpgradesStaticData nextLevelData = _spellData.upgrades.Count != _currentLevel ? _spellData.upgrades[_currentLevel] : _spellData.upgrades[_currentLevel - 1];
         SpellUpgradesStaticData maxLevelData = _spellData.upgrades[_spellData.upgrades.Count - 1];
 
-        // Smoke Bomb, Ferocity and Protection have only two stats, so the third bar is hidden.
+        // Smoke Bomb, Ferocity, Drunken Rage and Protection have only two stats, so the third bar is hidden.
         // Their cost moves to the second bar.
-        bool isCostActive = _spellType != SpellTypeID.SmokeBomb && _spellType != SpellTypeID.Ferocity && _spellType != SpellTypeID.Protection;
+        bool isCostActive = _spellType != SpellTypeID.SmokeBomb && _spellType != SpellTypeID.Ferocity && _spellType != SpellTypeID.DrunkenRage && _spellType != SpellTypeID.Protection;
         _costsSliderText.gameObject.SetActive(isCostActive);
         _costsSlider.gameObject.SetActive(isCostActive);
 
