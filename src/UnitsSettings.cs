@@ -20,7 +20,7 @@ public class CPostitionsOfLevel
 	public Texture2D SetTexture2D(UnityEngine.Object obj)
 	{
 		// Resources.Load returns null for a missing path, and then GetInstanceID throws.
-		var texture = Resources.Load<Texture2D>(TexturePath);
+		var texture = Resources.Load<Texture2D>(FinalTexurePath);
 		CounterByStringKey.Register(texture.GetInstanceID().ToString());
 		if (obj != null)
 		{
