@@ -161,10 +161,10 @@ public class UnitsSpawner : MonoBehaviour
                     // If no camps..
                     if ( camp == null )
                     {
-                        // Stops restoring all remaining troops, not just this one, once no camp
-                        // can hold this one's housing space. Ids of the skipped troops are not
-                        // added to spawnedUnitsIds, so a later call can still place them.
-                        break;
+                        // Skips only this troop once no camp can hold its housing space. Its id
+                        // is dropped from spawnedUnitsIds, so a later call can still place it.
+                        spawnedUnitsIds.Remove(id);
+                        continue;
                     }
 
                     // Places the troop in the middle half of the camp footprint. For a camp of
@@ -305,7 +305,7 @@ public class UnitsSpawner : MonoBehaviour
     }
 
     /// <summary>
-    /// Removes at most one registered unit per type, then empties units, so later Spawn and Remove
+    /// Removes every registered unit of each type, then empties units, so later Spawn and Remove
     /// calls find no types.
     /// </summary>
     public void RemoveAllUnit()
@@ -314,7 +314,7 @@ public class UnitsSpawner : MonoBehaviour
         {
             Unit unit = SingletonMonoBehaviour<ElementRegistrator>.Instance.Remove(units[i].typeID);
 
-            if (unit != null)
+            while (unit != null)
             {
                 // Decrease housing space for the camp to which we return the unit
                 if ( unit.AttachedBuilding != null )
@@ -328,6 +328,8 @@ public class UnitsSpawner : MonoBehaviour
                 }
 
                 units[i].unitPool.Release(unit.GroundControlTransform.gameObject);
+
+                unit = SingletonMonoBehaviour<ElementRegistrator>.Instance.Remove(units[i].typeID);
             }
         }
 

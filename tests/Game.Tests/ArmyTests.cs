@@ -120,6 +120,15 @@ namespace Game.Tests
 				for (int i = 0; i < 120; i++) Engine.Tick(1f / 60f);
 				Assert.Equal(1, game.Player.Units.Count(u => u.Queued));
 				Assert.True(UnitsSpawner.Instance.warriorQueue[barracks.id][EUnitTypeID.Barbarian].Single().isPaused);
+
+				// Finished for gems all the same, it stands over the camp's room; one more trained waits, also after a new start.
+				TrainUnitsUI.Instance.OnSkipClick();
+				game.RunUntil(() => !game.Player.Units.Any(u => u.Queued));
+				game.Tap("TrainUnitsItem#_unitTypeId=Barbarian,_itemType=Button.OnTrainClick");
+				game.RunUntil(() => game.Player.Units.Count(u => u.Queued) == 1);
+				game.Start();
+				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
+				Assert.Single(UnitsSpawner.Instance.warriorQueue[barracks.id][EUnitTypeID.Barbarian]);
 			}
 		}
 	
