@@ -766,12 +766,12 @@ public class UserData : SingletonMonoBehaviour<UserData>
         }
         set
         {
+            lastLevel = level;
             level = value;
             // Listeners, the level-up sound and the analytics event fire only if someone is
-            // subscribed to level changes. They also fire on any assignment, including when the
-            // level stays the same.
-            lastLevel = level;
-            if (OnUserLevelChange != null)
+            // subscribed to level changes. They fire only when the assigned level differs from the
+            // previous one.
+            if (OnUserLevelChange != null && level != lastLevel)
             {
                 Sounds.UIOnLevelUp();
                 LevelUpDDNAEvent.create().execute();
