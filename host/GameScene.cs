@@ -78,13 +78,13 @@ namespace Host
 			visuals._currentLevelTexture = visuals._ninjaLevelTextures[0];
 		}
 
-		// A wall's links to its neighbours, and the path cost of crossing it by level (index = level,
-		// one past the top level as GotHit reads it): higher walls take longer to break through.
+		// A wall's links to its neighbours, and the path cost of crossing it by level (index =
+		// level - 1): higher walls take longer to break through.
 		static void WallLinks(Wall wall, int levels)
 		{
 			Own<LinksManager>(wall, "rightLinkManager");
 			Own<LinksManager>(wall, "leftLinkManager");
-			float[] costs = new float[levels + 1];
+			float[] costs = new float[levels];
 			for (int i = 0; i < costs.Length; i++) costs[i] = 2f + i;
 			Set(wall, "costInLevels", costs);
 		}

@@ -417,9 +417,9 @@ public class Wall : Building
         base.GotHit(hit);
         if (rightMeshLink && leftMeshLink && rightCrossMeshLink && forwardCrossMeshLink)
         {
-            // Indexed by level without clamping, unlike SetWallMovementCost. Full health gives
+            // Indexed by level - 1 and clamped to the table, like SetWallMovementCost. Full health gives
             // half of the way from 1 to the level cost.
-            var cost = Mathf.Lerp(1, costInLevels[level], (health / totalHealth) * 0.5f);
+            var cost = Mathf.Lerp(1, costInLevels[Mathf.Clamp(level - 1, 0, costInLevels.Length - 1)], (health / totalHealth) * 0.5f);
             forwardCrossMeshLink.costOverride =  rightCrossMeshLink.costOverride =  leftMeshLink.costOverride =  rightMeshLink.costOverride = cost;
         }
     }
