@@ -223,6 +223,8 @@ public class WallsMover : MonoBehaviour {
             // Moves the wall to the point mirrored through the selected wall: p + 2(s - p) = 2s -
             // p.
             wall.myTransform.position += 2.0f * mul;
+            // RotateMirror adds the offset again, so it is taken back out here.
+            wall.myTransform.position -= centerWallOffset;
         }
     }
 
@@ -238,13 +240,13 @@ public class WallsMover : MonoBehaviour {
     public void LoadNewRow(List<Wall> listOfWalls, Wall _firstWall) {
         rotateNum = 0;
         needUpdateNeighbor = true;
+        // Must run before the new walls are stored, otherwise the previous row's walls stay
+        // parented and selected.
+        ForgetRow();
 
         firstWall = _firstWall;
         myTransform.position = firstWall.myTransform.position;
         lastFreePosition = firstWall.myTransform.position;
-        // Must run before the new walls are stored, otherwise the previous row's walls stay
-        // parented and selected.
-        ForgetRow();
 
         startPoint = endPoint = listOfWalls[0].centerPosition;
         for (int i = 0; i < listOfWalls.Count; ++i) {
@@ -280,9 +282,11 @@ public class WallsMover : MonoBehaviour {
         var fullOffsetVector = endPoint - startPoint;
         fullOffsetVector.y = 0;
         // Normalises by the larger of x and z, giving a unit step along the row. For a row 3 cells
-        // along x, (3,0,0) becomes (1,0,0). A single-wall row has a zero vector here, and the
-        // division produces NaN.
-        fullOffsetVector /= Mathf.Max(fullOffsetVector.x, fullOffsetVector.z);
+        // along x, (3,0,0) becomes (1,0,0). A single-wall row has a zero vector here, and it is
+        // left unscaled.
+        var maxComponent = Mathf.Max(fullOffsetVector.x, fullOffsetVector.z);
+        if (maxComponent != 0)
+            fullOffsetVector /= maxComponent;
         var fullOffsetVectorCells = fullOffsetVector * firstWall.size;
         // Swapping x and z gives the perpendicular direction, used for the two side arrows.
         var centerOffsetVectorCells = new Vector3(fullOffsetVectorCells.z, 0, fullOffsetVectorCells.x);
