@@ -20,6 +20,7 @@ public class WarTimer : MonoBehaviour
 	private int sec;
 	private bool battleStarted = false;
 	private bool canAnimate = true;
+	private bool timerIsOver = false;
 	private double timer;
 	private double lastTimeStamp;
 	public static WarTimer Instance;
@@ -84,8 +85,9 @@ public class WarTimer : MonoBehaviour
 					canAnimate = false;
 				}
 			}
-			else if (onTimerIsOverEvent != null)
+			else if (!timerIsOver && onTimerIsOverEvent != null)
 			{
+				timerIsOver = true;
 				onTimerIsOverEvent();
 			}
 		}
