@@ -102,7 +102,8 @@ public class WarUnitSpawner : MonoBehaviour
 		// Fires only when no own non-healer ally is alive, no registered troops remain undeployed
 		// and no reinforcements wait. Healers alone do not keep the battle going.
 		if (GetMySpawnedUnitsCount() <= 0 && allUnitDestroyedEvent != null 
-			&& SingletonMonoBehaviour<ElementRegistrator>.Instance.GetUnitsCount() <= 0 && SingletonMonoBehaviour<UserData>.Instance.clanCastleUnitsData.Count <= 0)
+			&& SingletonMonoBehaviour<ElementRegistrator>.Instance.GetUnitsCount() <= 0 && SingletonMonoBehaviour<UserData>.Instance.clanCastleUnitsData.Count <= 0
+			&& (clanUnitsToSpawn == null || currentSpawnIndex >= clanUnitsToSpawn.Count))
 		{
 			allUnitDestroyedEvent();
 		}
@@ -123,6 +124,11 @@ public class WarUnitSpawner : MonoBehaviour
 		{
 			if (isSpawningClanCastleUnits)
 			{
+				if (SingletonMonoBehaviour<UserData>.Instance.clanCastleUnitsData.Count <= 0)
+				{
+					return;
+				}
+
 				GameObject flagStandObj = Instantiate(flagStandPrefab) as GameObject;
 				flagStand = flagStandObj.GetComponent<FlagStand>();
 				flagStand.SetPosition(spawnPosition);
