@@ -68,7 +68,7 @@ public class Warrior : Unit, IVisualComponent, IWarObject {
 
         projectilePrefab = UserData.isNinjaFaction ? projectilePrefabNinja : projectilePrefabPirate;
 
-        // Subscribed here, but this handler is not removed in OnDestroy.
+        // Subscribed here and removed in OnDestroy.
         ResearcesManager.Instance.finishUnitResearch += OnFinishUnitResearch;
     }
 
@@ -188,6 +188,9 @@ public class Warrior : Unit, IVisualComponent, IWarObject {
         }
         if(IsBattle) {
             WarRegister.onWarWasEndedEvent -= WarRegister_onWarWasEndedEvent;
+        }
+        if(ResearcesManager.Instance != null) {
+            ResearcesManager.Instance.finishUnitResearch -= OnFinishUnitResearch;
         }
     }
 
