@@ -222,7 +222,7 @@ public class WarriorSpawner
 		// For each barrack, only the first started entry is looked at. If it has finished and a
 		// camp has room, it is moved into that camp. If no entry has started yet, the first one
 		// that fits a camp is started. Entries that do not fit are paused until room appears.
-		foreach(int keyID in warriorQueue.Keys) 
+		foreach(int keyID in new List<int>(warriorQueue.Keys)) 
 		{ 
 			bool isThen = false;
 			bool isNeedBreak = false;
@@ -713,11 +713,17 @@ public class WarriorSpawner
 				}
 				else
 				{
-					// A rejected start gives back the housing space and drops the last entry of
-					// this type. That assumes this entry is still the last one.
-					barrack.capacity -= this.data.housingSpace; //breaking
-					int spawnInfoId;
-					UnitsSpawner.Instance.warriorSpawner.BreakWarriorSpawn(barrack.id, typeID, out spawnInfoId);
+					// A rejected start gives back the housing space and drops this entry, if it
+					// is still queued. It is moved to the end so the removal takes this entry.
+					WarriorSpawner spawner = UnitsSpawner.Instance.warriorSpawner;
+					List<SpawnWarriorInfo> typeQueue;
+					if (spawner.warriorQueue.ContainsKey(barrack.id) && spawner.warriorQueue[barrack.id].TryGetValue(typeID, out typeQueue) && typeQueue.Remove(this))
+					{
+						typeQueue.Add(this);
+						barrack.capacity -= this.data.housingSpace; //breaking
+						int spawnInfoId;
+						spawner.BreakWarriorSpawn(barrack.id, typeID, out spawnInfoId);
+					}
 					UnitsSpawner.Instance.warriorSpawner.UpdateWarriorSpawn();
 					if (onUnitFinishedOrCancelled != null)
 					{
