@@ -456,7 +456,7 @@ namespace GameServer
 			return new JsonObject
 			{
 				["user_model"] = um,
-				// A visited base's destroyed flag goes as a number, which the client also reads (S25).
+				// A visited base's destroyed flag goes as a number, which the client also reads.
 				["user_buildings"] = Arr(o.Buildings.Select(b => { var j = BuildingJson(b); j["is_destroyed"] = b.Destroyed ? 1 : 0; return j; })),
 				["user_decorations"] = Arr(o.Decorations.Select(DecorationJson)),
 				["user_traps"] = Arr(o.Traps.Select(TrapJson)),

@@ -201,7 +201,7 @@ namespace Game.Tests
 				game.Tap("UnitInfoWindow.CloseWindow");
 
 				// Job 47: the factory is boosted for gems; the reply closes the buy popup through the
-				// windows manager, which lets go of the back key (S38).
+				// windows manager, which lets go of the back key.
 				game.Tap("BottomButtonsManager.BoostButton");
 				Assert.True(WindowsManager.findInstance.buyPopUpWindow.gameObject.activeSelf);
 				gems = game.Player.Gems;
@@ -235,7 +235,7 @@ namespace Game.Tests
 			{
 				game.JoinTheWar();
 				Stocked(game, 500000);
-				// S7: the level 3 laboratory's upgrade lists what level 4 unlocks, every unit and the faction's spells.
+				// The level 3 laboratory's upgrade lists what level 4 unlocks, every unit and the faction's spells.
 				game.Tap("touch Laboratory#" + Own(SceneBuilder.BuildingTypeID.Laboratory).id);
 				game.Tap("BottomButtonsManager.UpgradeButton");
 				Assert.Equal(StaticData.Instance.unitsStaticData.Count + StaticData.Instance.spellsStaticData.Count(s => s.faction == 2),
@@ -295,7 +295,7 @@ namespace Game.Tests
 				Assert.Equal(3, game.Player.UnitLevel((int)EUnitTypeID.Barbarian));
 				Assert.True(game.Player.Gems < gems);
 
-				// S20: the speed-up's retry (the command ClientServerManager.RepeatOperation runs) finishes the research.
+				// The speed-up's retry (the command ClientServerManager.RepeatOperation runs) finishes the research.
 				OpenLaboratory(game);
 				Research(true, (int)EUnitTypeID.Barbarian).OnClick();
 				game.Tap("UnitInfoWindow.OnUpgradeClick");
@@ -358,7 +358,7 @@ namespace Game.Tests
 				Assert.Equal(gems - price, game.Player.Gems);
 				lock (game.Server.Sync) Assert.NotEqual(request.Id, clan.Donations.Single(d => d.UserId == game.Player.Id).Id);
 
-				// S13: a clan-mate's request shows its text without JSON quotes in the donate popup (job 41).
+				// A clan-mate's request shows its text without JSON quotes in the donate popup (job 41).
 				game.Tap("BottomButtonsManager.ClanButton");
 				Func<ClanUserElement> mate = () => UnityEngine.Object.FindObjectsOfType<ClanUserElement>().FirstOrDefault(e => e.user != null && e.user.donationRequest != null && e.user.donationRequest.donatedTotal > 0 && e.user.userId != game.Player.Id);
 				game.RunUntil(() => mate() != null);

@@ -191,7 +191,7 @@ namespace Game.Tests
 				Assert.Equal(400, first.lootGold);
 				Assert.True(third.lockIcon.activeSelf);
 
-				// S6: another map's click moves the attack button to it.
+				// Another map's click moves the attack button to it.
 				game.Tap("BattleMapElement#Map1.Click");
 				game.RunUntil(() => !second.inWarButton.activeSelf);
 				Assert.True(first.inWarButton.activeSelf);
@@ -231,7 +231,7 @@ namespace Game.Tests
 				// The server takes it on the request, the client starts the war on the reply.
 				game.RunUntil(() => game.Player.Spells.Count == 0 && WarController.Instance.warWasStarted);
 
-				// Its strikes land on both (S1: its hit texts do not throw); the first strike is banded for every building (S27).
+				// Its strikes land on both (its hit texts do not throw); the first strike is banded for every building.
 				System.Func<int> spells = () => ((System.Collections.IList)Host.Scenes.Get(SpellsManager.Instance, "activeSpells")).Count;
 				game.RunUntil(() => spells() == 1);
 				game.RunUntil(() => spells() == 0);
@@ -315,7 +315,7 @@ namespace Game.Tests
 				GameServer.Item castle = enemy.Buildings.Single(b => b.Type == 19);
 
 				// 73: a barbarian comes near the castle, another waits far away; the castle's barbarian comes out
-				// on the enemy's side with the enemy's faction (S32) and goes for the nearer one (S3).
+				// on the enemy's side with the enemy's faction and goes for the nearer one.
 				game.Tap("BattleUnitElement.PressButton");
 				game.Tap("field 2 2");
 				game.Tap("field " + (castle.X + 4) + " " + (castle.Y - 1));
@@ -446,7 +446,7 @@ namespace Game.Tests
 				game.Tap("InboxElement.ReplyOnClick");
 				game.RunUntil(() => Application.loadedLevelName == "WarScene" && WarUnitSpawner.Instance != null && WarUnitSpawner.Instance.spawnedWarrior.Count == 2);
 				Assert.True(ReplyManager.Instance.reply);
-				// S21: the defender's clan name without quotes, its emblem image from its own field.
+				// The defender's clan name without quotes, its emblem image from its own field.
 				Assert.Equal("Sea Wolves", ReplyManager.Instance.reply_Data.defenderModel.clan_name);
 				Assert.Equal(3, ReplyManager.Instance.reply_Data.defenderModel.clan_image);
 				game.Tap("ReplyUI.ChangeReplaySpeed");
@@ -482,7 +482,7 @@ namespace Game.Tests
 				game.Tap("ReplyUI.BackToBase");
 				game.RunUntil(() => SceneBuilder.IsBuildFinished && Application.loadedLevelName == "GameScene");
 
-				// 80: the same replay by its id (S22: its data is loaded first).
+				// 80: the same replay by its id (its data is loaded first).
 				game.Tap("HeadUpDisplay.OnSettingsButtonClick");
 				game.Tap("SettingsWindow.LoadReply " + fight);
 				game.RunUntil(() => Application.loadedLevelName == "WarScene" && WarUnitSpawner.Instance != null && WarUnitSpawner.Instance.spawnedWarrior.Count == 2);

@@ -30,7 +30,7 @@ namespace Game.Tests
 				lock (game.Server.Sync) onServer = game.Server.State.GlobalChat.Count;
 				game.RunUntil(() => Rows(global).Count == onServer);
 
-				// Two players write in the same second: the next poll shows both (S12), and one more in
+				// Two players write in the same second: the next poll shows both, and one more in
 				// that second on a later poll is added too.
 				lock (game.Server.Sync)
 				{
@@ -273,7 +273,7 @@ namespace Game.Tests
 				InboxElement defence = LiveAll<InboxElement>()[0];
 				Assert.Equal(ninja.Name, defence.opponentName.text);
 				Assert.True(defence.revenge.gameObject.activeSelf);
-				// The attacker's units with his faction's icons: a ninja's barbarian (S14).
+				// The attacker's units with his faction's icons: a ninja's barbarian.
 				InboxUnitCell cell = defence.GetComponentInChildren<InboxUnitCell>();
 				Assert.Same(ScriptableSingleton<UnitsSettings>.Instance.GetSmallIcon(EUnitTypeID.Barbarian, true), cell.unitIcon.sprite);
 				Assert.NotSame(ScriptableSingleton<UnitsSettings>.Instance.GetSmallIcon(EUnitTypeID.Barbarian, false), cell.unitIcon.sprite);
@@ -338,7 +338,7 @@ namespace Game.Tests
 				}
 
 				// 108: the window opens on the clan leaderboard; by faction (the pirates' with the
-				// player's auth key, S17) and by filter.
+				// player's auth key) and by filter.
 				game.Tap("HeadUpDisplay.OnLeagueButtonClick");
 				Assert.True(WindowsManager.findInstance.leagueWindow.gameObject.activeSelf);
 				game.RunUntil(() => ClanRows().SequenceEqual(all));
@@ -391,7 +391,7 @@ namespace Game.Tests
 				Assert.Equal(author.Name, LiveAll<FriendElement>()[0].userName.text);
 				game.Tap("LeagueWindow.CloseWindow");
 
-				// The top league shows its lower border and "+" (S16).
+				// The top league shows its lower border and "+".
 				RestartWithTrophies(game, 3200);
 				game.Tap("HeadUpDisplay.OnLeagueButtonClick");
 				game.Tap("LeagueWindow.SelectTab MyLeague");

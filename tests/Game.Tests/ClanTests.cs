@@ -138,7 +138,7 @@ namespace Game.Tests
 				game.Tap("BottomButtonsManager.ClanButton");
 				game.RunUntil(() => TabPanel.Instance.createClan.gameObject.activeSelf);
 
-				// 86: name, description (S8: from its own field), invite-only, 400 trophies.
+				// 86: name, description (from its own field), invite-only, 400 trophies.
 				game.Tap("Text#ClanNameText.set_text Storm");
 				game.Tap("CreateClanComands#NameField.ChangeName");
 				Named<CreateClanComands>("DescriptionField").desc.text = "We sail at dawn";
@@ -170,7 +170,7 @@ namespace Game.Tests
 				MyClanTab tab = MyClanTab.Instance;
 				game.RunUntil(() => tab.gameObject.activeSelf && tab.clanName.text == "Storm Riders" && tab.editButton.activeSelf);
 
-				// 87: the edit form opens on the clan's values (S9), a new symbol and description are saved.
+				// 87: the edit form opens on the clan's values, a new symbol and description are saved.
 				game.Tap("TabPanel.PushTab CreateClan");
 				game.Tap("CreateClanTab.SetupEditClan");
 				CreateClanTab form = CreateClanTab.instance;
@@ -257,7 +257,7 @@ namespace Game.Tests
 					As(game, p, "clan_request_send", "clan_id", clanId.ToString(), "message", "Take me");
 				game.Tap("WindowsManager.CloseCreateClanWindow");
 
-				// 93 (chat row, S11): the requests' lines in the clan chat are accepted and declined by their ids.
+				// 93 (chat row): the requests' lines in the clan chat are accepted and declined by their ids.
 				game.Tap("ChatScreen.OnChatButtonClickUI");
 				List<ChatMessageElement> rows = (List<ChatMessageElement>)Host.Scenes.Get(ChatPageClan.instance, "_elements");
 				System.Func<string, ChatMessageElement> request = who => rows.FirstOrDefault(r => r.chatMessage.sys_message == 5 && r.chatMessage.user_name == who);

@@ -153,7 +153,7 @@ namespace Game.Tests
 				int sounds = BuyShieldSounds();
 				game.Tap("HeadUpDisplay.OnAddSheildClickUI");
 				WaitForCards(game, 3);
-				// Setting up the cards plays no buy sound (S26).
+				// Setting up the cards plays no buy sound.
 				Assert.Equal(sounds, BuyShieldSounds());
 				int gems = UserData.Instance.Gems;
 				ShopItemSheild card = ShieldCard(1);

@@ -89,7 +89,7 @@ namespace Game.Tests
 				}
 				finally { File.Delete("singleplayer.json"); }
 
-				// A map whose walls stand on one cell: "test All Walls" removes the one too many (S35).
+				// A map whose walls stand on one cell: "test All Walls" removes the one too many.
 				game.Tap("gui Load");
 				int withWalls = Enumerable.Range(0, maps).First(i => Enumerable.Range(0, Map(i)["buildings"].Count).Count(j => Map(i)["buildings"][j]["building_id"].AsInt == 12) >= 2);
 				game.Tap("gui id:" + withWalls);

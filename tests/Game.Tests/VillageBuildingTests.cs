@@ -307,7 +307,7 @@ namespace Game.Tests
 		}
 
 		// Jobs 26 and 27: the destroyed clan castle rebuilt (its upgrade started and finished), and
-		// the verified account's bonus barracks at level 9 (S5: not 10).
+		// the verified account's bonus barracks at level 9 (not 10).
 		[Fact]
 		public void TheClanCastleIsRebuiltAndTheBonusBarracksReachesLevelNine()
 		{
@@ -411,7 +411,7 @@ namespace Game.Tests
 				foreach (Item b in other.Buildings)
 					Assert.Equal(b.Id, IsometricObject.mapArray[b.X - 1, b.Y - 1].id);
 				Assert.True(WindowsManager.findInstance.VisitHUD.activeSelf);
-				// S24: the trap is built with its owner's faction; S25: the fallen mine shows destroyed.
+				// The trap is built with its owner's faction; the fallen mine shows destroyed.
 				Assert.Equal(game.Player.Faction == 1 ? Building.Faction.ninja : Building.Faction.pirate, IsometricObject.mapArray[2, 2].faction);
 				Item mine = other.Buildings.First(b => b.Type == 1);
 				Assert.True(IsometricObject.mapArray[mine.X - 1, mine.Y - 1].Destroyed);
