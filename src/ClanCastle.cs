@@ -252,9 +252,9 @@ public class ClanCastle : Building
 
     public bool CanRequestUnits()
     {
-        // This is true once more than 1200 of secondsLeft's units have passed since the last
+        // This is true once more than 1200 of timeSinceRequest's units have passed since the last
         // request.
-        return ClanCastle.Instance.secondsLeft() > 1200; //20 minutes
+        return ClanCastle.Instance.timeSinceRequest() > 1200; //20 minutes
     }
 
     public void CheckTimebar()
@@ -263,7 +263,7 @@ public class ClanCastle : Building
         // minutes) after the last request.
         if (UserData.Instance.user_clan_request_timestamp + 1200 * 1000 > UserData.Instance.serverTimestamp) //20 minutes
         {
-            float gotTime = ClanCastle.Instance.secondsLeft();
+            float gotTime = ClanCastle.Instance.timeSinceRequest();
             if (gotTime < 1200)
                 SetTime(gotTime, 1200);
             else
@@ -288,7 +288,7 @@ public class ClanCastle : Building
     /// <summary>
     /// The result grows with the time since the last request, measured in the timestamps' own unit.
     /// </summary>
-    public float secondsLeft()
+    public float timeSinceRequest()
     {
         return (float)(UserData.Instance.serverTimestamp - UserData.Instance.user_clan_request_timestamp);
     }

@@ -191,8 +191,9 @@ public class PopUpWindow : Window {
 				}
 			});
 		} else {
-			// The cost drops by 1 for every full 30 seconds left: with 300 s left, 40 - 10 = 30.
-			int cost = 40 - (int)Math.Floor(ClanCastle.Instance.secondsLeft() / 30f);
+			// The cost drops by 1 for every full 30 seconds since the last request: 300 s after it,
+			// 40 - 10 = 30.
+			int cost = 40 - (int)Math.Floor(ClanCastle.Instance.timeSinceRequest() / 30f);
 			CloseWindow();
 			
 			WindowsManager.findInstance.OpenBuyPopupWindow("Request Troops", "Are you sure?", cost, 0, Storage.StorageType.other, (WindowsManager.ButtonType buttonCallback) => {
