@@ -159,8 +159,8 @@ public class ReplyManager : SingletonMonoBehaviour<ReplyManager>
 
 				SingletonMonoBehaviour<SpellsManager>.Instance.InitializeForReply(reply_Data.spellNode);
 			}
-            // Ticks about once a second, because Update passes real deltas into it. It loops until
-            // ReplayReset stops it.
+            // Update passes real deltas into it, and its each-tick callback runs on every Update.
+            // It loops until ReplayReset stops it.
             unitsTimer = new BaseTimer();
             unitsTimer.AddCallbackOfEachTick(CheckUnitsSpawn);
 			unitsTimer.IsLoop = true;
