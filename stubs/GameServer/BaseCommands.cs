@@ -61,10 +61,10 @@ namespace GameServer
 			var stat = data.Building(type);
 			var level1 = data.BuildingLevel(type, 1);
 			if (stat == null || level1 == null) throw new Fail(215, "unknown building type " + type);
-			int allowed = data.HouseCount(p.HqLevel, type);
+			int allowed = data.AllowedCount(p.HqLevel, type);
 			if (p.Buildings.Count(b => b.Type == type) >= allowed) throw new Fail(1, "no more buildings of this type at this headquarters level");
 			int time = StaticTable.I(level1, "condition_time");
-			if (time > 0) Freeze(p);
+			if (time > 0) RequireFreeBuilder(p);
 			Pay(p, StaticTable.I(level1, "condition_gold"), StaticTable.I(level1, "condition_elixir"), StaticTable.I(level1, "condition_gem"));
 			long now = state.Now();
 			var b = state.AddBuilding(p, type, time > 0 ? 0 : 1, r.Int("position_x"), r.Int("position_y"));
@@ -122,7 +122,7 @@ namespace GameServer
 			if (next == null) throw new Fail(1, "maximum level reached");
 			if (b.Type != 18 && StaticTable.I(next, "condition_headquarter_level") > p.HqLevel) throw new Fail(1, "headquarters level too low");
 			int time = StaticTable.I(next, "condition_time");
-			if (time > 0) Freeze(p);
+			if (time > 0) RequireFreeBuilder(p);
 			Pay(p, StaticTable.I(next, "condition_gold"), StaticTable.I(next, "condition_elixir"), StaticTable.I(next, "condition_gem"));
 			var reply = Ok(p);
 			// An upgrade with no time (the clan castle's rebuild) is due at once: the client finishes it.
@@ -296,7 +296,7 @@ namespace GameServer
 			if (next == null) throw new Fail(1, "maximum level reached");
 			if (StaticTable.I(next, "condition_headquarter_level") > p.HqLevel) throw new Fail(1, "headquarters level too low");
 			int time = StaticTable.I(next, "condition_time");
-			if (time > 0) Freeze(p);
+			if (time > 0) RequireFreeBuilder(p);
 			Pay(p, StaticTable.I(next, "condition_gold"), 0);
 			if (time > 0) t.BuildingTs = state.Now() + time;
 			else t.Level++;
@@ -376,7 +376,7 @@ namespace GameServer
 			var o = Get(p.Rubbish, r.Int("user_rubbish_id"), "obstacle");
 			if (o.CollectTs > 0) throw new Fail(1, "already clearing");
 			var stat = data.Rubbish(o.Type);
-			Freeze(p);
+			RequireFreeBuilder(p);
 			Pay(p, StaticTable.I(stat, "condition_gold"), StaticTable.I(stat, "condition_elixir"));
 			o.CollectTs = state.Now() + Math.Max(1, StaticTable.I(stat, "condition_time"));
 			var reply = Ok(p);

@@ -94,7 +94,7 @@ namespace GameServer
 		const int Leeway = 3;
 		static bool Due(long finish, long now) { return finish <= now + Leeway; }
 
-		void Freeze(Player p)
+		void RequireFreeBuilder(Player p)
 		{
 			if (state.FreeBuilders(p) <= 0) throw new Fail(204, "no free builder");
 		}

@@ -77,7 +77,7 @@ namespace GameServer
 			return league;
 		}
 
-		public int HouseCount(int hqLevel, int type)
+		public int AllowedCount(int hqLevel, int type)
 		{
 			var cond = Building(type)?["conditions"] as JsonArray;
 			if (cond == null || cond.Count == 0) return 0;
