@@ -151,22 +151,22 @@ public class BottomButtonsManager : Window
 		return builds.Where (b => b.CanBoostedBuild ()).ToList ();
 	}
 
-	private int TotalBoostCost (List<Building> countOfAllBoosts)
+	private int TotalBoostCost (List<Building> buildings)
 	{
-		return countOfAllBoosts.Sum (b => b.boostCoast);
+		return buildings.Sum (b => b.boostCoast);
 	}
 
 	private void ButtonBoostAll (List<Building> builds)
 	{
 		if (builds != null)
 		{
-			List<Building> countOfBoosts = GetBuildsForBoost (builds);
+			List<Building> boostableBuildings = GetBuildsForBoost (builds);
 			// Boost-all appears only while the selected building is unboosted and at least one
 			// building of its kind can be boosted. Its price is the sum of their boost costs.
-			if ((countOfBoosts.Count > 0) && !lastSelectedBuilding.IsBoosted ())
+			if ((boostableBuildings.Count > 0) && !lastSelectedBuilding.IsBoosted ())
 			{
 				bottomButtons [9].isActive = true;
-				bottomButtons [9].SetPrice (0, 0, TotalBoostCost (countOfBoosts));
+				bottomButtons [9].SetPrice (0, 0, TotalBoostCost (boostableBuildings));
 			}
 		}
 	}

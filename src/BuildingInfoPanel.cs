@@ -184,13 +184,13 @@ public class BuildingInfoPanel : Window
                 clanCastleBuilding.SetActive(false);
                 trapBuilding.SetActive(false);
 
-                var unit = (Camp)building;
+                var camp = (Camp)building;
                 var cData = campBuilding.GetComponent<BuildingInfoPanelContent>();
                 SliderObject nObj = CreateNewSLider();
                 SliderObject nObj1 = CreateNewSLider();
                 // Camp bars pass the current value as the first argument too, unlike the other
                 // bars which pass 0.
-                nObj.UpdateValue(unit.health, unit.health, unit.totalHealth, true, hpSprite, "buildinginfo.hp");
+                nObj.UpdateValue(camp.health, camp.health, camp.totalHealth, true, hpSprite, "buildinginfo.hp");
                 nObj.cachedTransform.localScale = Vector3.one;
 
                 // Troop capacity is summed over every active army camp, not just this one.
@@ -203,18 +203,18 @@ public class BuildingInfoPanel : Window
                 campBuilding.SetActive(false);
                 clanCastleBuilding.SetActive(true);
                 trapBuilding.SetActive(false);
-                var unit = (ClanCastle)building;
+                var castle = (ClanCastle)building;
                 // Repeats the title set above with the same key and arguments.
                 titleText.text = SingletonMonoBehaviour<LanguageController>.Instance.GetStringFormat("BuildingInfo.Level", building.title, building.level);
                 var cData = clanCastleBuilding.GetComponent<BuildingClanCastleInfoPanelContent>();
                 var nObj = CreateNewSLider();
-                nObj.UpdateValue(0, unit.health, unit.totalHealth, true, hpSprite, "buildinginfo.hp");
+                nObj.UpdateValue(0, castle.health, castle.totalHealth, true, hpSprite, "buildinginfo.hp");
                 nObj.cachedTransform.localScale = Vector3.one;
 
                 nObj = CreateNewSLider();
-                // Capacity here reads level data at index unit.level, one past the index used for
-                // the current level elsewhere.
-                nObj.UpdateValue(0, cData.GetCount(), unit.staticData.GetLevelsData(unit.level).capacityTroop, true, troopsSprite, "buildinginfo.troopsamount");
+                // The clan castle's level data starts at level 0, so its current level's capacity
+                // is at index castle.level, as in ClanCastle.GetCurrentLevelData.
+                nObj.UpdateValue(0, cData.GetCount(), castle.staticData.GetLevelsData(castle.level).capacityTroop, true, troopsSprite, "buildinginfo.troopsamount");
                 nObj.cachedTransform.localScale = Vector3.one;
             }
             else if (building is Laboratory)

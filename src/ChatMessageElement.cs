@@ -229,9 +229,9 @@ public class ChatMessageElement : MPoolObject
         if(LanguageController.Instance != null)
         {
             int scaleX = LanguageController.IsRTL ? -1 : 1;
-            Vector3 popRot = transform.localScale;
-            popRot.x = scaleX;
-            transform.localScale = popRot;
+            Vector3 scale = transform.localScale;
+            scale.x = scaleX;
+            transform.localScale = scale;
         }
 
         // New rows go to the top. The clan page reorders them afterwards by timestamp.

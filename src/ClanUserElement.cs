@@ -136,10 +136,10 @@ public class ClanUserElement : MonoBehaviour
         }
         else
         {
-            var deltaIconTransform = deltaIcon.rectTransform.localScale;
+            var deltaIconScale = deltaIcon.rectTransform.localScale;
             // The arrow flips vertically for a negative delta.
-            deltaIconTransform.y = user.delta > 0 ? 1 : -1;
-            deltaIcon.rectTransform.localScale = deltaIconTransform;
+            deltaIconScale.y = user.delta > 0 ? 1 : -1;
+            deltaIcon.rectTransform.localScale = deltaIconScale;
 			string deltaString = LanguageController.ArabicStringFormat(user.delta > 0
                 ? "clandialog.myclan.useritem.positivedelta"
                 : "clandialog.myclan.useritem.negativedelta", user.delta).Trim();

@@ -1076,13 +1076,13 @@ public class ClientServerManager : SingletonMonoBehaviour<ClientServerManager>
             });
     }
 
-    public void GetQuaravelUserData(int userId, Action<QuaravelUserInfo> errorId)
+    public void GetQuaravelUserData(int userId, Action<QuaravelUserInfo> callback)
     {
         // Cached results are returned without a request, including null entries cached after a
         // failed lookup, so a failed id is not looked up again.
         if (QuaravelUserInfo.knownUsers.ContainsKey(userId))
         {
-            errorId(QuaravelUserInfo.knownUsers[userId]);
+            callback(QuaravelUserInfo.knownUsers[userId]);
             return;
         }
 
@@ -1094,13 +1094,13 @@ public class ClientServerManager : SingletonMonoBehaviour<ClientServerManager>
 
                     QuaravelUserInfo inf = new QuaravelUserInfo(userId, wwwResult.jsonNode);
                     QuaravelUserInfo.knownUsers.Add(userId, inf);
-                    errorId(inf);
+                    callback(inf);
                 }
                 else
                 {
                     // A null is cached on failure, so later calls for this id return null at once.
                     QuaravelUserInfo.knownUsers.Add(userId, null);
-                    errorId(null);
+                    callback(null);
                 }
             }
         );
@@ -1466,7 +1466,7 @@ public class ClientServerManager : SingletonMonoBehaviour<ClientServerManager>
 		);
 	}
 
-	public void CreateDecoration(int decorationTypeId, Vector2 decorationPosition, Action<WWWResult> errorId)
+	public void CreateDecoration(int decorationTypeId, Vector2 decorationPosition, Action<WWWResult> callback)
 	{
 		SingletonMonoBehaviour<NetworkCommandWrapper>.Instance.CreateDecoration(decorationTypeId, decorationPosition, result =>
 			{	
@@ -1475,11 +1475,11 @@ public class ClientServerManager : SingletonMonoBehaviour<ClientServerManager>
 					SingletonMonoBehaviour<UserData>.Instance.serverTimestamp = result.jsonNode["timestamp"].AsDouble;
 					SingletonMonoBehaviour<UserData>.Instance.UpdateModel(result.jsonNode["user_model"]);
 					
-					errorId(result);
+					callback(result);
 				}
 				else
 				{
-					commands.Add(new ServerCreateDecorationCommand(decorationTypeId, decorationPosition, errorId, result));
+					commands.Add(new ServerCreateDecorationCommand(decorationTypeId, decorationPosition, callback, result));
 					DecorationStaticData decorData = SingletonMonoBehaviour<StaticData>.Instance.GetDecorationDataForId((int)decorationTypeId);
 					// The price shown is the largest of the three decoration conditions, whatever
 					// the currency.
@@ -2035,9 +2035,9 @@ public class ClientServerManager : SingletonMonoBehaviour<ClientServerManager>
                 SingletonMonoBehaviour<UserData>.Instance.serverTimestamp = wwwResult.jsonNode["timestamp"].AsDouble;
                 SingletonMonoBehaviour<UserData>.Instance.UpdateModel(wwwResult.jsonNode["user_model"]);
 
-                JSONNode user_unit_model = wwwResult.jsonNode["user_spell_model"];
-                int spellId = user_unit_model["id"].AsInt;
-                double time = user_unit_model["production_timestamp"].AsDouble;
+                JSONNode spellModel = wwwResult.jsonNode["user_spell_model"];
+                int spellId = spellModel["id"].AsInt;
+                double time = spellModel["production_timestamp"].AsDouble;
 
                 error_spellIdProdTime(0, spellId, time);
             }
@@ -2070,15 +2070,15 @@ public class ClientServerManager : SingletonMonoBehaviour<ClientServerManager>
             {
                 SingletonMonoBehaviour<UserData>.Instance.serverTimestamp = wwwResult.jsonNode["timestamp"].AsDouble;
 
-                JSONNode user_unit_model = wwwResult.jsonNode["next_user_spell_model"];
+                JSONNode nextSpellModel = wwwResult.jsonNode["next_user_spell_model"];
 
                 // With no next spell in the response the spells manager resets its next model, so
                 // no stale queue entry remains.
-                if (user_unit_model != null)
+                if (nextSpellModel != null)
                 {
-                    int newUserSpellId = user_unit_model["id"].AsInt;
-                    SpellTypeID newSpellId = (SpellTypeID)user_unit_model["spell_id"].AsInt;
-                    double time = user_unit_model["production_timestamp"].AsDouble;
+                    int newUserSpellId = nextSpellModel["id"].AsInt;
+                    SpellTypeID newSpellId = (SpellTypeID)nextSpellModel["spell_id"].AsInt;
+                    double time = nextSpellModel["production_timestamp"].AsDouble;
                     SingletonMonoBehaviour<SpellsManager>.Instance.UpdateNextModel(newUserSpellId, newSpellId, time);
                 }
                 else
@@ -2207,13 +2207,13 @@ public class ClientServerManager : SingletonMonoBehaviour<ClientServerManager>
                 SingletonMonoBehaviour<UserData>.Instance.serverTimestamp = wwwResult.jsonNode["timestamp"].AsDouble;
                 SingletonMonoBehaviour<UserData>.Instance.UpdateModel(wwwResult.jsonNode["user_model"]);
 
-                JSONNode user_unit_model = wwwResult.jsonNode["next_user_spell_model"];
+                JSONNode nextSpellModel = wwwResult.jsonNode["next_user_spell_model"];
 
-                if (user_unit_model != null)
+                if (nextSpellModel != null)
                 {
-                    int newUserSpellId = user_unit_model["id"].AsInt;
-                    SpellTypeID newSpellId = (SpellTypeID)user_unit_model["spell_id"].AsInt;
-                    double time = user_unit_model["production_timestamp"].AsDouble;
+                    int newUserSpellId = nextSpellModel["id"].AsInt;
+                    SpellTypeID newSpellId = (SpellTypeID)nextSpellModel["spell_id"].AsInt;
+                    double time = nextSpellModel["production_timestamp"].AsDouble;
                     SingletonMonoBehaviour<SpellsManager>.Instance.UpdateNextModel(newUserSpellId, newSpellId, time);
                 }
                 else
@@ -3012,51 +3012,51 @@ public class ClientServerManager : SingletonMonoBehaviour<ClientServerManager>
         });
     }
 
-    public void ClanGetMessage(Action<WWWResult> errorId)
+    public void ClanGetMessage(Action<WWWResult> callback)
     {
         SingletonMonoBehaviour<NetworkCommandWrapper>.Instance.ClanGetMessage(wwwResult =>
         {
             if (!wwwResult.error.hasError)
             {
                 SingletonMonoBehaviour<UserData>.Instance.serverTimestamp = wwwResult.jsonNode["timestamp"].AsDouble;
-                   errorId(wwwResult);
+                   callback(wwwResult);
             }
             else
             {
                 ShowErrorFromServer(wwwResult);
-                errorId(null);
+                callback(null);
             }
         });
     }
 
-    public void GetReplyById(int replyId, Action<ReplyData> errorId)
+    public void GetReplyById(int replyId, Action<ReplyData> callback)
     {
         SingletonMonoBehaviour<NetworkCommandWrapper>.Instance.GetReplyById(replyId, wwwResult =>
         {
             if (!wwwResult.error.hasError)
             {
-                errorId(new ReplyData(wwwResult.jsonNode));
+                callback(new ReplyData(wwwResult.jsonNode));
             }
             else
             {
                 ShowErrorFromServer(wwwResult);
-                errorId(null);
+                callback(null);
             }
         });
     }
 
-    public void VisitUser(int userId, Action<VisitData> errorId)
+    public void VisitUser(int userId, Action<VisitData> callback)
     {
         SingletonMonoBehaviour<NetworkCommandWrapper>.Instance.VisitUser(userId, wwwResult =>
         {
             if (!wwwResult.error.hasError)
             {
-                errorId(new VisitData(wwwResult.jsonNode));
+                callback(new VisitData(wwwResult.jsonNode));
             }
             else
             {
                 ShowErrorFromServer(wwwResult);
-                errorId(null);
+                callback(null);
             }
         });
     }

@@ -16,17 +16,17 @@ public class FlagStand : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        // The spritesheet names are crossed: emblem_shape picks from patterns, emblem_back from
-        // colors and emblem_image from back images.
-        Sprite[] templatesSpriteSheet   =   UserData.isNinjaFaction ? paternsNinja : paternsPirate;
-        Sprite[] backgroundsSpriteSheet =   UserData.isNinjaFaction ? colorsNinja : colorsPirate;
-        Sprite[] patternsSpriteSheet    =   UserData.isNinjaFaction ? backImagesNinja : backImagesPirate;
+        // emblem_shape picks from patterns, emblem_back from colors and emblem_image from back
+        // images.
+        Sprite[] patternSprites   =   UserData.isNinjaFaction ? paternsNinja : paternsPirate;
+        Sprite[] colorSprites =   UserData.isNinjaFaction ? colorsNinja : colorsPirate;
+        Sprite[] backgroundSprites    =   UserData.isNinjaFaction ? backImagesNinja : backImagesPirate;
 
         stand.sprite        =   UserData.isNinjaFaction ? baseImages[0] : baseImages[1];
         // Clamp keeps out-of-range emblem indices on the first or last sprite instead of throwing.
-        pattern.sprite      =   templatesSpriteSheet[  Mathf.Clamp( SingletonMonoBehaviour<UserData>.Instance.myClanInfo.symbol.emblem_shape , 0 , templatesSpriteSheet.Length - 1) ];
-        color.sprite        =   backgroundsSpriteSheet[Mathf.Clamp( SingletonMonoBehaviour<UserData>.Instance.myClanInfo.symbol.emblem_back  , 0 , backgroundsSpriteSheet.Length - 1) ];
-        background.sprite   =   patternsSpriteSheet[   Mathf.Clamp( SingletonMonoBehaviour<UserData>.Instance.myClanInfo.symbol.emblem_image , 0 , patternsSpriteSheet.Length - 1) ];
+        pattern.sprite      =   patternSprites[  Mathf.Clamp( SingletonMonoBehaviour<UserData>.Instance.myClanInfo.symbol.emblem_shape , 0 , patternSprites.Length - 1) ];
+        color.sprite        =   colorSprites[Mathf.Clamp( SingletonMonoBehaviour<UserData>.Instance.myClanInfo.symbol.emblem_back  , 0 , colorSprites.Length - 1) ];
+        background.sprite   =   backgroundSprites[   Mathf.Clamp( SingletonMonoBehaviour<UserData>.Instance.myClanInfo.symbol.emblem_image , 0 , backgroundSprites.Length - 1) ];
     }
 
     // Update is called once per frame

@@ -222,7 +222,7 @@ public class GroundOutlineController : SingletonMonoBehaviour<GroundOutlineContr
 	}
 
 	/// <summary>
-	/// The cells around the preview position (previewPosition.y holds the z cell) turn white where
+	/// The cells around the previous position (previousPosition.y holds the z cell) turn white where
 	/// IsFreeArea finds nothing nearby, so a vacated spot clears. The object's own footprint is
 	/// then painted black, so its new cells stay blocked even where the first pass had whitened
 	/// them.
@@ -241,8 +241,8 @@ public class GroundOutlineController : SingletonMonoBehaviour<GroundOutlineContr
 		{
 			for (int z = -1; z < isometricObj.size + 1; z++) 
 			{
-				var posX = Mathf.Clamp ((int)isometricObj.previewPosition.x + x, 0, 39);
-				var posZ = Mathf.Clamp ((int)isometricObj.previewPosition.y + z, 0, 39);
+				var posX = Mathf.Clamp ((int)isometricObj.previousPosition.x + x, 0, 39);
+				var posZ = Mathf.Clamp ((int)isometricObj.previousPosition.y + z, 0, 39);
 
 				if (texture != null)
 				{

@@ -112,8 +112,8 @@ public class InboxElement : MonoBehaviour
 			var unitCell = unitGO.GetComponent<InboxUnitCell>();
 			// Units belong to the attacker: the player on attacks, the opponent on defences; the
 			// flag is true when that faction is 0 (the opponent's comes in the server's numbering).
-			var isAttack = data.isAttack ? SingletonMonoBehaviour<UserData>.Instance.faction == 0 : Helper.FactionServerToClient(data.opponentFaction) == 0;
-			unitCell.SetupUnit(unit.unit_id, unit.count, isAttack);
+			var isAttackerNinja = data.isAttack ? SingletonMonoBehaviour<UserData>.Instance.faction == 0 : Helper.FactionServerToClient(data.opponentFaction) == 0;
+			unitCell.SetupUnit(unit.unit_id, unit.count, isAttackerNinja);
 		}
 
 		foreach (var spell in data.spells) {

@@ -36,7 +36,7 @@ public class IsometricObject : MonoBehaviour
     public Transform myTransform { get; private set; }
     public Vector2 lastPosition   { get; protected set; }
     public Vector3 centerPosition { get; protected set; }
-    public Vector2 previewPosition { get; private set; }
+    public Vector2 previousPosition { get; private set; }
 
     /// <summary>
     /// True when nothing is being built, or when this object is the building currently being built;
@@ -281,21 +281,21 @@ public class IsometricObject : MonoBehaviour
 
         // Saving happens only when asked and when the position really changed.
         bool saveChangesOnServer = saveOnServer && _newPosition != lastPosition;
-        // previewPosition keeps the position from before this move.
-        previewPosition = lastPosition;
+        // previousPosition keeps the position from before this move.
+        previousPosition = lastPosition;
 
-        Vector3 oldPositionInVector3 = myTransform.position;
+        Vector3 newWorldPosition = myTransform.position;
         // The old grid position is packed as (x, y, 0) so it converts to a Vector2 of (x, y) for
         // the event.
         Vector3 oldPosition = new Vector3(lastPosition.x, lastPosition.y, 0);
-        oldPositionInVector3.x = _newPosition.x;
-        oldPositionInVector3.z = _newPosition.y;
+        newWorldPosition.x = _newPosition.x;
+        newWorldPosition.z = _newPosition.y;
 
-        lastPosition   = new Vector2(oldPositionInVector3.x, oldPositionInVector3.z);
+        lastPosition   = new Vector2(newWorldPosition.x, newWorldPosition.z);
         centerPosition = new Vector3(lastPosition.x + size / 2.0f, 0, lastPosition.y + size / 2.0f);
         // The object is always put back on the ground plane.
-        oldPositionInVector3.y = 0;
-        myTransform.position = oldPositionInVector3;
+        newWorldPosition.y = 0;
+        myTransform.position = newWorldPosition;
 
         if (saveChangesOnServer)
             SaveBuildingPositionOnServer();

@@ -174,11 +174,11 @@ public class Laboratory : Building
 
     void LoadStaticData(int typeIp)
     {
-        BuildingsStaticData research = StaticData.Instance.GetBuildingDataForId(typeId);
+        BuildingsStaticData buildingData = StaticData.Instance.GetBuildingDataForId(typeId);
 
-        if (research != null)
+        if (buildingData != null)
         {
-            LoadStaticData(research);
+            LoadStaticData(buildingData);
         }
         else
         {

@@ -829,18 +829,18 @@ public class NetworkCommandWrapper : SingletonMonoBehaviour<NetworkCommandWrappe
 		{
 			for (int i = 0; i < spawnedWarriors.Count; i++) {
 				if (spawnedWarriors[i] != null) {
-					List<WarriorStep> stepsSize = spawnedWarriors[i].warrior.warriorSteps;
+					List<WarriorStep> warriorSteps = spawnedWarriors[i].warrior.warriorSteps;
 					// The cast writes the unit type as its number, not its enum name.
 					jsonBuilder.Append((int)spawnedWarriors[i].warrior.UnitData.UnitType);
 					jsonBuilder.Append(":");
-					for (int j = 0; j < stepsSize.Count; j++) {
-						jsonBuilder.Append(stepsSize[j].targetID);
+					for (int j = 0; j < warriorSteps.Count; j++) {
+						jsonBuilder.Append(warriorSteps[j].targetID);
 						jsonBuilder.Append(",");
-						jsonBuilder.Append(stepsSize[j].position.x);
+						jsonBuilder.Append(warriorSteps[j].position.x);
 						jsonBuilder.Append(",");
-						jsonBuilder.Append(stepsSize[j].position.z);
+						jsonBuilder.Append(warriorSteps[j].position.z);
 						jsonBuilder.Append(",");
-						jsonBuilder.Append(stepsSize[j].time);
+						jsonBuilder.Append(warriorSteps[j].time);
 						jsonBuilder.Append(";");
 					}
 					// This drops the last ';' of the warrior's steps. For a warrior with no steps

@@ -23,8 +23,8 @@ public class NetworkManager : SingletonMonoBehaviour<NetworkManager> {
         // unobserved.
         currentCommand.addEventListener("Event_Complete", onCommandResponceReceived);
 
-        object resonse = currentCommand.prepare();
-        StartCoroutine(currentCommand.communicator.send(resonse));
+        object requestData = currentCommand.prepare();
+        StartCoroutine(currentCommand.communicator.send(requestData));
     }
 
     private void onCommandResponceReceived(object target) {

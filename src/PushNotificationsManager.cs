@@ -216,8 +216,8 @@ public class PushNotificationsManager : SingletonMonoBehaviour<PushNotifications
             _pushNotificationsController.CancelAndClearAllLocalNotifications();
         }
         SendIndependentNotifications();
-        SendTotalSpawnTimeNotification();
         SendStoragesFullNotification();
+        SendTroopsReadyNotification();
         // The queue is not emptied, so entries queued once are sent again on later flushes.
         foreach (NotificationToSend notificationToSend in _notificationsToSend)
         {
@@ -225,10 +225,7 @@ public class PushNotificationsManager : SingletonMonoBehaviour<PushNotifications
         }
     }
 
-    /// <summary>
-    /// Despite the method name, this schedules the StoragesFull notification.
-    /// </summary>
-    private void SendTotalSpawnTimeNotification()
+    private void SendStoragesFullNotification()
     {
         CancelLocalNotification(NotificationType.StoragesFull, string.Empty, string.Empty);
         // Delays of 10 seconds or less are not scheduled, matching the cutoff in
@@ -240,10 +237,7 @@ public class PushNotificationsManager : SingletonMonoBehaviour<PushNotifications
         }
     }
 
-    /// <summary>
-    /// Despite the method name, this schedules the TroopsReady notification.
-    /// </summary>
-    private void SendStoragesFullNotification()
+    private void SendTroopsReadyNotification()
     {
         CancelLocalNotification(NotificationType.TroopsReady, string.Empty, string.Empty);
         if (NotificationTimeHandler.TotalUnitsSpawnTime > 10)
@@ -256,9 +250,9 @@ public class PushNotificationsManager : SingletonMonoBehaviour<PushNotifications
 
     private void FlushNotification(NotificationToSend notificationToSend)
     {
-        TimeSpan progress = notificationToSend.NotificationTime.GetFireDateTime() - DateTime.Now;
+        TimeSpan timeUntilFire = notificationToSend.NotificationTime.GetFireDateTime() - DateTime.Now;
         // Anything firing in under 10 seconds, including past times, is dropped.
-        if (progress.TotalSeconds < 10) return;
+        if (timeUntilFire.TotalSeconds < 10) return;
 
         BalanceNotification notification = GetNotificationByType(notificationToSend.NotificationType);
         if (notification == null)
@@ -267,11 +261,11 @@ public class PushNotificationsManager : SingletonMonoBehaviour<PushNotifications
             return;
         }
 
-        Debug.Log("Flush check:" + notificationToSend.NotificationTime.GetFireDateTime() + "|" + DateTime.Now + "|" + progress.TotalSeconds);
+        Debug.Log("Flush check:" + notificationToSend.NotificationTime.GetFireDateTime() + "|" + DateTime.Now + "|" + timeUntilFire.TotalSeconds);
 
         // This overwrites the shared balance entry's time with the remaining seconds just to
         // produce the fire date below.
-        notification.SetNotificationTime( Convert.ToInt32(progress.TotalSeconds), 0, 0, 0);
+        notification.SetNotificationTime( Convert.ToInt32(timeUntilFire.TotalSeconds), 0, 0, 0);
         _pushNotificationsController.SendLocalNotification(notification.GetFireDateTime(), notificationToSend.GeneratedMessage, notification.Title);
     }
 }

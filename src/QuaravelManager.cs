@@ -250,7 +250,7 @@ public class QuaravelManager : SingletonMonoBehaviour<QuaravelManager>
     /// Needs GetQuaravelConnect to be set, as it is not checked here. The callback runs only when
     /// an avatar arrives.
     /// </summary>
-    public void GetUserContactsByID(string pUserID, System.Action<Texture> act)
+    public void GetUserAvatarByID(string pUserID, System.Action<Texture> act)
     {
         Quaravel.User user = GetQuaravelConnect.Users.GetUser(pUserID);
         user.GetAvatar().Wait(

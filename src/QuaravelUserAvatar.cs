@@ -38,7 +38,7 @@ public class QuaravelUserAvatar : MonoBehaviour {
     /// </summary>
     public void UpdateQuaravelAvatar(string userPID)
     {
-        SingletonMonoBehaviour<QuaravelManager>.Instance.GetUserContactsByID(userPID, txtur =>
+        SingletonMonoBehaviour<QuaravelManager>.Instance.GetUserAvatarByID(userPID, txtur =>
             {
                 if (txtur != null)
                 {

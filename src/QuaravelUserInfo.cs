@@ -7,12 +7,12 @@ public class QuaravelUserInfo
     public int userId;
     public int clainId;
 
-    public QuaravelUserInfo(int userId, JSONNode node)
+    public QuaravelUserInfo(int quaravelId, JSONNode node)
     {
         JSONNode userModel = node["user_model"];
 
         // parlingoId comes from the argument, while userId and clainId come from the node.
-        this.parlingoId = userId;
+        this.parlingoId = quaravelId;
         this.userId = userModel["id"].AsInt;
         this.clainId = userModel["clan_id"].AsInt;
     }

@@ -25,9 +25,9 @@ public class SFXManager : MonoBehaviour
     /// </summary>
     /// <param name="name">Name SFXEffect</param>
     /// <param name="maxCounterEffect">max number of effect</param>
-    static bool isEffectPlaying(string name, int maxCounterEffect)
+    static bool isEffectLimitReached(string name, int maxCounterEffect)
     {
-        while (isEffectPlaying())
+        while (removeFinishedEffect())
         {
         }
         int counteredEffect = 0;
@@ -48,9 +48,9 @@ public class SFXManager : MonoBehaviour
     /// <param name="EffectTime">time Length</param>
     static void SetEffectPlaying(string name, float EffectTime)
     {
-        float Length = Time.time;
-        sfxEfectstarted.Add(new sfxEfectdata(name, Length + EffectTime));
-        while (isEffectPlaying())
+        float startTime = Time.time;
+        sfxEfectstarted.Add(new sfxEfectdata(name, startTime + EffectTime));
+        while (removeFinishedEffect())
         {
         }
     }
@@ -61,7 +61,7 @@ public class SFXManager : MonoBehaviour
     /// <returns>
     /// true если есть отыгранные эффекты
     /// </returns>
-    static bool isEffectPlaying()
+    static bool removeFinishedEffect()
     {
         foreach (sfxEfectdata obj in sfxEfectstarted)
         {
@@ -149,14 +149,14 @@ public class SFXManager : MonoBehaviour
         }
         while (randomIndex == nameResources.Length);
 
-        string NName = nameResources[randomIndex];
-        AudioClip sfx = (AudioClip)Resources.Load(NName, typeof(AudioClip));
+        string clipPath = nameResources[randomIndex];
+        AudioClip sfx = (AudioClip)Resources.Load(clipPath, typeof(AudioClip));
         if (sfx == null)
         {
-            Debug.LogWarning("Missing sound file:" + NName + "Not found");
+            Debug.LogWarning("Missing sound file:" + clipPath + "Not found");
         }
         int maxCounterEffect = 2; // Максимальное количество 1 ефекта;
-        if ((sfx != null) && (!isEffectPlaying(NName, maxCounterEffect)))
+        if ((sfx != null) && (!isEffectLimitReached(clipPath, maxCounterEffect)))
         {
             GameObject g = new GameObject();
             g.name = "PlaySFX: " + sfx.name;
@@ -175,12 +175,12 @@ public class SFXManager : MonoBehaviour
             
             g.AddComponent<AudioSource>();
 
-            AudioSource sss = g.GetComponent<AudioSource>();
-            sss.volume = volume;
-            sss.clip = sfx;
-            sss.Play();
+            AudioSource audioSource = g.GetComponent<AudioSource>();
+            audioSource.volume = volume;
+            audioSource.clip = sfx;
+            audioSource.Play();
 
-            SetEffectPlaying(NName, sfx.length);
+            SetEffectPlaying(clipPath, sfx.length);
 
             Destroy(g, sfx.length);
         }

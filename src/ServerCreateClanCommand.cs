@@ -7,10 +7,10 @@ public class ServerCreateClanCommand : ICommand {
     WWWResult result;
     NetworkButton networkButton;
     public ServerCreateClanCommand(NetworkButton networkButton,
-                                    System.Action<int> finishTimeAndErrorIdCallback,
+                                    System.Action<int> errorIdCallback,
                                     WWWResult result)
     {
-        callback = finishTimeAndErrorIdCallback;
+        callback = errorIdCallback;
         this.result = result;
         this.networkButton = networkButton;
     }

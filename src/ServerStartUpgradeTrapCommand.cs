@@ -10,11 +10,11 @@ public class ServerStartUpgradeTrapCommand : ICommand
 
     public ServerStartUpgradeTrapCommand(Trap trap,
                                  NetworkButton networkButton,
-                                 System.Action<double,int> errorIdCallback,
+                                 System.Action<double,int> finishTimeAndErrorIdCallback,
                                  WWWResult result)
     {
         this.trap = trap;
-        callback = errorIdCallback;
+        callback = finishTimeAndErrorIdCallback;
         this.result = result;
         this.networkButton = networkButton;
     }

@@ -164,13 +164,13 @@ public class SpellItem : MonoBehaviour
 
                 // Seconds left until the spell finishes, from the server clock rather than the
                 // local one.
-                double timeWaited = SingletonMonoBehaviour<SpellsManager>.Instance.GetCurrentCreatingSpell.ProductionTime - SingletonMonoBehaviour<UserData>.Instance.serverTimestamp;
+                double timeLeft = SingletonMonoBehaviour<SpellsManager>.Instance.GetCurrentCreatingSpell.ProductionTime - SingletonMonoBehaviour<UserData>.Instance.serverTimestamp;
                 // One second is added so the timer reads 1 rather than 0 during the last second of
                 // brewing.
-                _timeText.text = Helper.CovertTimeFromSecond(timeWaited + 1);
+                _timeText.text = Helper.CovertTimeFromSecond(timeLeft + 1);
                 // Fraction already brewed: with condition_time 60 and 29 seconds left, the slider
                 // shows 1 - 30/60 = 0.5.
-                _progressSlider.value = (float)(1 - (timeWaited + 1) / SingletonMonoBehaviour<SpellsManager>.Instance.GetCurrentCreatingSpell.Data.condition_time);
+                _progressSlider.value = (float)(1 - (timeLeft + 1) / SingletonMonoBehaviour<SpellsManager>.Instance.GetCurrentCreatingSpell.Data.condition_time);
             }
             else
             {

@@ -171,9 +171,9 @@ public class UnitsSpawner : MonoBehaviour
                     // size 4 the offset on each axis falls between 1 and 3.
                     Vector3 spawnPosition = camp.myTransform.position + Helper.RandomVector3( new Vector3( camp.size * 0.25f, 0, camp.size * 0.25f ), new Vector3( camp.size * 0.75f, 0, camp.size * 0.75f ) );
 
-                    Warrior nextEnemy = Spawn( (EUnitTypeID) UnitId, spawnPosition, id, faction ) as Warrior;
+                    Warrior warrior = Spawn( (EUnitTypeID) UnitId, spawnPosition, id, faction ) as Warrior;
                   
-                    nextEnemy.AttachToBuild( camp );
+                    warrior.AttachToBuild( camp );
 
                     // Capacity is raised by housing space here, after attaching; the Remove
                     // methods subtract the same amount.
@@ -223,9 +223,9 @@ public class UnitsSpawner : MonoBehaviour
 
                 // Units spawned in battle or in the editor are not registered, so they are not
                 // counted among the player's own troops.
-                var shouldRegister = SingletonMonoBehaviour<GameManagers>.Instance.isBattle || SingletonMonoBehaviour<GameManagers>.Instance.isEditor;
+                var isBattleOrEditor = SingletonMonoBehaviour<GameManagers>.Instance.isBattle || SingletonMonoBehaviour<GameManagers>.Instance.isEditor;
 
-                if(!shouldRegister && SingletonMonoBehaviour<ElementRegistrator>.Instance != null)
+                if(!isBattleOrEditor && SingletonMonoBehaviour<ElementRegistrator>.Instance != null)
                 {
                      SingletonMonoBehaviour<ElementRegistrator>.Instance.Register(unit);                   
                 }

@@ -10,7 +10,7 @@ using UnityEngine;
 public class Wall : Building
 {
     private Type _type;
-    private IsometricObject.MovementState previewState;
+    private IsometricObject.MovementState previousState;
     private bool isBattle;
 
     [SerializeField] private GameObject obstacleNormal;
@@ -135,7 +135,7 @@ public class Wall : Building
         // for the whole row elsewhere.
         if (!isSelectedWallInRow)
         {
-            if (previewState == MovementState.isSelected && ms != MovementState.isSelected)
+            if (previousState == MovementState.isSelected && ms != MovementState.isSelected)
             {
                 PlaceWall(true);
                 SetSide(Type.NoneSide);
@@ -148,14 +148,14 @@ public class Wall : Building
         }
         else
         {
-            if (previewState == MovementState.isSelected && ms != MovementState.isSelected)
+            if (previousState == MovementState.isSelected && ms != MovementState.isSelected)
             {
                 SetSide(Type.NoneSide);
             }
         }
 
         base.MovementStateWasChanged(ms);
-        previewState = ms;
+        previousState = ms;
     }
 
     protected override void AddBuildingTitle()

@@ -176,13 +176,13 @@ public class WarriorSpawner
 
         if (!ElementRegistrator.Instance.activeBuilds.ContainsKey(SceneBuilder.BuildingTypeID.Barracks)) return;
 
-		List<Building> basesLevelup = ElementRegistrator.Instance.activeBuilds[SceneBuilder.BuildingTypeID.Barracks];
+		List<Building> barracksList = ElementRegistrator.Instance.activeBuilds[SceneBuilder.BuildingTypeID.Barracks];
 
-		for(int i = 0; i <basesLevelup.Count; i ++)
+		for(int i = 0; i <barracksList.Count; i ++)
 		{
-			if (basesLevelup[i].id == barrackID)
+			if (barracksList[i].id == barrackID)
 			{
-				barrack = basesLevelup[i] as Barracks;
+				barrack = barracksList[i] as Barracks;
 				break;
 			}
 		}
@@ -224,7 +224,7 @@ public class WarriorSpawner
 		// that fits a camp is started. Entries that do not fit are paused until room appears.
 		foreach(int keyID in new List<int>(warriorQueue.Keys)) 
 		{ 
-			bool isThen = false;
+			bool hasStartedEntry = false;
 			bool isNeedBreak = false;
 			foreach(EUnitTypeID keyTypeID in warriorQueue[keyID].Keys) 
 			{ 
@@ -235,9 +235,9 @@ public class WarriorSpawner
 					{
                         if (warriorQueue[keyID][keyTypeID][i].isStartedBuild)
 						{
-							isThen = true;
-							Camp havePlace = IsSpaceInCamps(warriorQueue[keyID][keyTypeID][i].data.housingSpace);
-							if (havePlace != null && warriorQueue[keyID][keyTypeID][i].IsNeedSpawn())
+							hasStartedEntry = true;
+							Camp freeCamp = IsSpaceInCamps(warriorQueue[keyID][keyTypeID][i].data.housingSpace);
+							if (freeCamp != null && warriorQueue[keyID][keyTypeID][i].IsNeedSpawn())
 							{
 								// Postponed requests are replayed only when a unit is about to
 								// spawn, and they are cleared whether or not each replay fits the
@@ -254,7 +254,7 @@ public class WarriorSpawner
 									postponedUnits = null;
 								}
 
-								if (SpawnWarrior(warriorQueue[keyID][keyTypeID][i], havePlace))
+								if (SpawnWarrior(warriorQueue[keyID][keyTypeID][i], freeCamp))
 								{
 									breakInner = true;
 									break;
@@ -279,14 +279,14 @@ public class WarriorSpawner
 			// A finish time of -1 marks a cancellation still waiting for the server, and no new
 			// entry is started until the reply replaces it. A missing key reads as 0 and allows a
 			// start.
-			if (!isThen && nextFinishTime != -1)
+			if (!hasStartedEntry && nextFinishTime != -1)
 			{
 				foreach (EUnitTypeID keyTypeID in warriorQueue[keyID].Keys)
 				{
 					for (int i = 0; i < warriorQueue[keyID][keyTypeID].Count; i++)
 					{
-						Camp havePlace = IsSpaceInCamps(warriorQueue[keyID][keyTypeID][i].data.housingSpace);
-						if (havePlace != null)
+						Camp freeCamp = IsSpaceInCamps(warriorQueue[keyID][keyTypeID][i].data.housingSpace);
+						if (freeCamp != null)
 						{
 							if (!activeWarriorInSpawn.ContainsKey(keyID))
 							{
@@ -465,11 +465,11 @@ public class WarriorSpawner
 					{
 						for(int i = 0; i < warriorQueue[barrackID][unitTypeIDs[j]].Count; i++)
 						{
-							Camp haveBulding = IsSpaceInCamps(warriorQueue[barrackID][unitTypeIDs[j]][i].data.housingSpace);
-							if (haveBulding != null)
+							Camp freeCamp = IsSpaceInCamps(warriorQueue[barrackID][unitTypeIDs[j]][i].data.housingSpace);
+							if (freeCamp != null)
 							{
 								SpawnWarriorInfo spawnInfo = warriorQueue[barrackID][unitTypeIDs[j]][i];
-								SpawnWarrior(spawnInfo, haveBulding);
+								SpawnWarrior(spawnInfo, freeCamp);
 							}
 							else
 							{

@@ -863,9 +863,9 @@ public class WindowsManager : MonoBehaviour {
 
 
             // The title argument is not passed on; the popup always gets an empty title.
-            string gemsReplace = LanguageController.ReplaseFraction(description);
+            string localizedDescription = LanguageController.ReplaseFraction(description);
             ShowWindow(tutorialPopup);
-            tutorialPopup.Init(string.Empty, gemsReplace, buttonCallback);
+            tutorialPopup.Init(string.Empty, localizedDescription, buttonCallback);
         }
     }
 
@@ -875,9 +875,9 @@ public class WindowsManager : MonoBehaviour {
         {
 
 
-            string gemsReplace = LanguageController.ReplaseFraction(description);
+            string localizedDescription = LanguageController.ReplaseFraction(description);
             ShowWindow(tutorialPopup);
-            tutorialPopup.Init(string.Empty, gemsReplace, guidType, buttonCallback);
+            tutorialPopup.Init(string.Empty, localizedDescription, guidType, buttonCallback);
         }
     }
 
