@@ -42,7 +42,7 @@ public class BuildBuilder
         {
             if (tmpBuildingResetEvent != null)
             {
-                tmpBuildingResetEvent((IsometricObject)activeBuilding, isApply);
+                tmpBuildingResetEvent(activeBuilding, isApply);
             }
             activeBuilding.Destroy();
             activeBuilding.OnCancelled();

@@ -318,7 +318,7 @@ public class Building : IsometricObject, IVisualComponent, IWarObject
 				SingletonMonoBehaviour<ElementRegistrator>.Instance.RegisterNotFinishedBuilding(this);
 				if (this is Mine)
 				{
-					Mine mine = (Mine)((object)this);
+					Mine mine = (Mine)this;
 					mine.isLookingForResources = false;
 					base.StartCoroutine(this.StopMineAnimationIfNeeded(mine));
 				}
@@ -355,12 +355,12 @@ public class Building : IsometricObject, IVisualComponent, IWarObject
 				{
 					// The total comes from the next level's data, so level must still be the old
 					// level at this point.
-					this.totalUpgradingTime = (float)this.GetNextLevelData(null).buildingTime;
+					this.totalUpgradingTime = this.GetNextLevelData(null).buildingTime;
 					this.startUpgradingTimeStamp = this.serverFinishUpgradeTimestamp - (double)this.totalUpgradingTime;
 					SingletonMonoBehaviour<ElementRegistrator>.Instance.RegisterNotFinishedBuilding(this);
 					if (this is Mine)
 					{
-						Mine mine2 = (Mine)((object)this);
+						Mine mine2 = (Mine)this;
 						mine2.isLookingForResources = false;
 						base.StartCoroutine(this.StopMineAnimationIfNeeded(mine2));
 					}
@@ -420,7 +420,7 @@ public class Building : IsometricObject, IVisualComponent, IWarObject
 		this.warState = Building.WarState.isUnderConstruction;
 		if (this is Mine)
 		{
-			Mine mine = (Mine)((object)this);
+			Mine mine = (Mine)this;
 			mine.isLookingForResources = false;
 			base.StartCoroutine(this.StopMineAnimationIfNeeded(mine));
 		}
@@ -548,10 +548,10 @@ public class Building : IsometricObject, IVisualComponent, IWarObject
 		this.buildingState = Building.BuildingState.Build;
 		this.isBeingBuild = true;
 		this.lastSelectedAction = Building.SelectedAction.create;
-		this.startBuildingTimestamp = (double)SingletonMonoBehaviour<UserData>.Instance.serverTimestamp;
+		this.startBuildingTimestamp = SingletonMonoBehaviour<UserData>.Instance.serverTimestamp;
 		this.finishBuildingTimestamp = _finishTimestamp;
 		SingletonMonoBehaviour<ElementRegistrator>.Instance.RegisterNotFinishedBuilding(this);
-		SingletonMonoBehaviour<PushNotificationsManager>.Instance.SendLocalNotification(NotificationType.BuildingConstructed, new NotificationTime(Convert.ToInt32(_finishTimestamp - (double)SingletonMonoBehaviour<UserData>.Instance.serverTimestamp), 0, 0, 0), SingletonMonoBehaviour<LanguageController>.Instance.GetString("Building." + this.typeId + ((!UserData.isPirateFaction) ? string.Empty : ".pirate")), string.Empty);
+		SingletonMonoBehaviour<PushNotificationsManager>.Instance.SendLocalNotification(NotificationType.BuildingConstructed, new NotificationTime(Convert.ToInt32(_finishTimestamp - SingletonMonoBehaviour<UserData>.Instance.serverTimestamp), 0, 0, 0), SingletonMonoBehaviour<LanguageController>.Instance.GetString("Building." + this.typeId + ((!UserData.isPirateFaction) ? string.Empty : ".pirate")), string.Empty);
 		// A zero finish timestamp means instant construction, so the building is registered as
 		// finished at once.
 		if (this.finishBuildingTimestamp == 0.0)
@@ -564,7 +564,7 @@ public class Building : IsometricObject, IVisualComponent, IWarObject
 		}
 		if (this is Mine)
 		{
-			Mine mine = (Mine)((object)this);
+			Mine mine = (Mine)this;
 			mine.isLookingForResources = false;
 		}
 		this.StopAnimation();
@@ -709,7 +709,7 @@ public class Building : IsometricObject, IVisualComponent, IWarObject
 		this.lastSelectedAction = Building.SelectedAction.none;
 		if (this is Mine)
 		{
-			Mine mine = (Mine)((object)this);
+			Mine mine = (Mine)this;
 			mine.isLookingForResources = true;
 		}
 		this.PlayAnimation();
@@ -787,7 +787,7 @@ public class Building : IsometricObject, IVisualComponent, IWarObject
 		this.lastSelectedAction = Building.SelectedAction.none;
 		if (this is Mine)
 		{
-			Mine mine = (Mine)((object)this);
+			Mine mine = (Mine)this;
 			mine.isLookingForResources = true;
 		}
 		this.PlayAnimation();
@@ -992,12 +992,12 @@ public class Building : IsometricObject, IVisualComponent, IWarObject
 		this.buildingState = Building.BuildingState.Build;
 		this.isBeingUpgraded = true;
 		this.lastSelectedAction = Building.SelectedAction.upgrade;
-		this.totalUpgradingTime = (float)this.GetNextLevelData(null).buildingTime;
-		this.startUpgradingTimeStamp = (double)SingletonMonoBehaviour<UserData>.Instance.serverTimestamp;
+		this.totalUpgradingTime = this.GetNextLevelData(null).buildingTime;
+		this.startUpgradingTimeStamp = SingletonMonoBehaviour<UserData>.Instance.serverTimestamp;
 		SingletonMonoBehaviour<ElementRegistrator>.Instance.RegisterNotFinishedBuilding(this);
 		if (this is Mine)
 		{
-			Mine mine = (Mine)((object)this);
+			Mine mine = (Mine)this;
 			mine.isLookingForResources = false;
 		}
 		this.StopAnimation();
@@ -1038,7 +1038,7 @@ public class Building : IsometricObject, IVisualComponent, IWarObject
 		this.lastSelectedAction = Building.SelectedAction.none;
 		if (this is Mine)
 		{
-			Mine mine = (Mine)((object)this);
+			Mine mine = (Mine)this;
 			mine.isLookingForResources = true;
 		}
 		this.PlayAnimation();
@@ -1082,7 +1082,7 @@ public class Building : IsometricObject, IVisualComponent, IWarObject
 		this.lastSelectedAction = Building.SelectedAction.none;
 		if (this is Mine)
 		{
-			Mine mine = (Mine)((object)this);
+			Mine mine = (Mine)this;
 			mine.isLookingForResources = true;
 		}
 		this.PlayAnimation();
@@ -1118,8 +1118,8 @@ public class Building : IsometricObject, IVisualComponent, IWarObject
 		this.staticData = bsd;
 		this.title = SingletonMonoBehaviour<LanguageController>.Instance.GetString("Building." + bsd.id.ToString());
 		this.buildingID = bsd.id;
-		this.totalBuildingTime = (float)this.GetCurrentLevelData(bsd).buildingTime;
-		this.totalHealth = (float)this.GetCurrentLevelData(bsd).hitpoints;
+		this.totalBuildingTime = this.GetCurrentLevelData(bsd).buildingTime;
+		this.totalHealth = this.GetCurrentLevelData(bsd).hitpoints;
 		this.health = this.totalHealth;
 	}
 	/// <summary>

@@ -1480,7 +1480,7 @@ public class ClientServerManager : SingletonMonoBehaviour<ClientServerManager>
 				else
 				{
 					commands.Add(new ServerCreateDecorationCommand(decorationTypeId, decorationPosition, callback, result));
-					DecorationStaticData decorData = SingletonMonoBehaviour<StaticData>.Instance.GetDecorationDataForId((int)decorationTypeId);
+					DecorationStaticData decorData = SingletonMonoBehaviour<StaticData>.Instance.GetDecorationDataForId(decorationTypeId);
 					// The price shown is the largest of the three decoration conditions, whatever
 					// the currency.
 					lastPrice = Mathf.Max(new int[] {decorData.conditionElixir, decorData.conditionGems, decorData.conditionGold});

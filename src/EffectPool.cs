@@ -105,7 +105,7 @@ public class EffectPool : MonoBehaviour
 
     public static MPoolObject SpawnDeathParts(EEffectType typeOfEffect)
     {
-        return Instance.GetCurrentPool.Take(GetPrefabByType(typeOfEffect)) as MPoolObject;
+        return Instance.GetCurrentPool.Take(GetPrefabByType(typeOfEffect));
     }
 
     public static void ShowAttackEffect(EEffectType typeOfEffect, IWarObject target, IWarObject unit)
@@ -153,7 +153,7 @@ public class EffectPool : MonoBehaviour
     /// </summary>
     public void FreeObject(EffectBase effectBase)
     {
-        ((MPoolObject)effectBase).transform.SetParent(gameObject.transform);
+        effectBase.transform.SetParent(gameObject.transform);
         GetCurrentPool.Push(effectBase);
     }
 }

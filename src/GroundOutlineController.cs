@@ -96,7 +96,7 @@ public class GroundOutlineController : SingletonMonoBehaviour<GroundOutlineContr
 
 	void Building_cancleCreatingBuildingEvent (Building obj)
 	{
-		ClearTexture((IsometricObject)obj);
+		ClearTexture(obj);
 	}
 
 	void BuildBuilder_tmpBuildingResetEvent(IsometricObject obj, bool isApply)

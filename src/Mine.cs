@@ -312,7 +312,7 @@ public class Mine : Building
             if (UserData.Instance.CurrentGold + lastCollectedResourcesResult < UserData.Instance.TotalGold)
             {
                 AnimationCollect();
-                collectedEvent((Building)this, (int)collectedResource, Color.yellow);
+                collectedEvent(this, (int)collectedResource, Color.yellow);
             }
         }
         else
@@ -323,7 +323,7 @@ public class Mine : Building
             if (UserData.Instance.CurrentBlackOil + lastCollectedResourcesResult < UserData.Instance.TotalBlackOil)
             {
                 AnimationCollect();
-                collectedEvent((Building)this, (int)collectedResource, new Color(255, 0, 190));
+                collectedEvent(this, (int)collectedResource, new Color(255, 0, 190));
             }
         }
 

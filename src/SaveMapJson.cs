@@ -281,7 +281,7 @@ public class SaveMapJson
                     json.Append("\",\"is_armed\":\"");
                     // Live traps are always saved as armed. The data branch writes no is_armed
                     // field.
-                    json.Append((int)1);
+                    json.Append(1);
 
                     json.Append("\"},");
                 }

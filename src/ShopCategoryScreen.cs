@@ -165,7 +165,7 @@ public class ShopCategoryScreen : MonoBehaviour
     private void InitElement(CCategoryShopList a)
     {
         // A null from the pool skips this element, but _number has already moved past it.
-        var item = GetPoolPrefab.Take(GetPrefab) as MPoolObject;
+        var item = GetPoolPrefab.Take(GetPrefab);
         if (item != null)
         {
             if (_category == LanguageKeys.EShopCategory.CategoryTreasures)

@@ -111,8 +111,7 @@ public class SpellCannonBarrage : SpellBase
 					DamageData damageData = default(DamageData);
 					damageData.damage = damage;
 					damageData.type = DamageData.DAMAGE_TYPE.MAGIC;
-					DamageData got = damageData;
-					buildingsInArea[j].GotHit(got);
+					buildingsInArea[j].GotHit(damageData);
 					CustomParams customParams = new CustomParams(position, damage.ToString(), Color.red, 20, 1f);
 					OnCustomAffectedBySpellEvent(customParams);
 				}

@@ -131,7 +131,7 @@ public class TutorialCommand : BaseCommand
 				if (arguments.Count > 2)
 				{
 					Resources.UnloadUnusedAssets();
-					Application.LoadLevel((string)arguments[2]);
+					Application.LoadLevel(arguments[2]);
 				}
 				return true;
 			}

@@ -112,7 +112,7 @@ public class WarBuilding : Building {
 
         // The int overload of Random.Range excludes the maximum, so delays are 5 to 9 whole
         // seconds.
-        var delay = UnityEngine.Random.Range ((int)5, (int)10);
+        var delay = UnityEngine.Random.Range (5, 10);
         
         yield return new WaitForSeconds(delay);
 
@@ -125,7 +125,7 @@ public class WarBuilding : Building {
                 i++;
             }
 
-            delay = UnityEngine.Random.Range ((int)5, (int)10);
+            delay = UnityEngine.Random.Range (5, 10);
             
             yield return new WaitForSeconds(delay);
             
@@ -136,7 +136,7 @@ public class WarBuilding : Building {
                 i--;
             }
 
-            delay = UnityEngine.Random.Range ((int)5, (int)10);
+            delay = UnityEngine.Random.Range (5, 10);
             
             yield return new WaitForSeconds(delay);
         }

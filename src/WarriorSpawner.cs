@@ -673,7 +673,7 @@ public class WarriorSpawner
 			this.buildTime = buildTime;
 
 			typeID = unit.UnitData.UnitType;
-			int unitType = (int)unit.UnitData.GetUnitType();
+			int unitType = unit.UnitData.GetUnitType();
 			for(int i = 0; i < StaticData.Instance.unitsStaticData.Count; i++)
 			{
 				if (StaticData.Instance.unitsStaticData[i].id == unitType)
@@ -750,7 +750,7 @@ public class WarriorSpawner
 			this.id = id;
 			this.lastTime = endTime;
 			typeID = unit.UnitData.UnitType;
-			int unitType = (int)unit.UnitData.GetUnitType();
+			int unitType = unit.UnitData.GetUnitType();
 			// An end time of 0 or less leaves the barrack's shared finish time as it was.
 			if (endTime > 0)
 			{

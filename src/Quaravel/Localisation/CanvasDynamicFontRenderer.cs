@@ -13,7 +13,7 @@ namespace Quaravel.Localisation
     {
         public CanvasDynamicFontRenderer(RectTransform pDynamicFontTransform)
         {
-            _dynamicFontTransform = (RectTransform)pDynamicFontTransform;
+            _dynamicFontTransform = pDynamicFontTransform;
         }
 
         private CanvasRenderer _fontRenderer = null;
@@ -81,11 +81,11 @@ namespace Quaravel.Localisation
             {
                 if (_positioningObject == null || !_positioningObject.transform.IsChildOf(_dynamicFontTransform))
                 {
-                    _positioningObject = ((RectTransform)_dynamicFontTransform).gameObject.FindChildByName("Scaler");
+                    _positioningObject = _dynamicFontTransform.gameObject.FindChildByName("Scaler");
 
                     if (_positioningObject == null)
                     {
-                        _positioningObject = ((RectTransform)_dynamicFontTransform).gameObject.AddChild("Scaler");
+                        _positioningObject = _dynamicFontTransform.gameObject.AddChild("Scaler");
                         RectTransform rectTransform = _positioningObject.AddComponent<RectTransform>();
                         rectTransform.anchorMin = Vector2.zero;
                         rectTransform.anchorMax = Vector2.one;
