@@ -96,25 +96,25 @@ public class BuildBuilder
         Vector3 newPos = lastPos;
         // The checks run in order: +x, +z, -x, -z, falling back to +x; each extends the wall away
         // from a neighbouring wall. The bounds 0 and 39 guard the array indices.
-        if (x < 39 && !(IsometricObject.mapArray[x + 1, z] is Wall) && x > 0 && IsometricObject.mapArray[x - 1, z] is Wall)
+        if (x < ConstConfig.MAP_SIZE_X - 1 && !(IsometricObject.mapArray[x + 1, z] is Wall) && x > 0 && IsometricObject.mapArray[x - 1, z] is Wall)
         {
             newPos = newPos + new Vector3(1.0f, 0.0f, 0.0f);
         }
         else
         {
-            if (z < 39 && !(IsometricObject.mapArray[x, z + 1] is Wall) && z > 0 && IsometricObject.mapArray[x, z - 1] is Wall)
+            if (z < ConstConfig.MAP_SIZE_Z - 1 && !(IsometricObject.mapArray[x, z + 1] is Wall) && z > 0 && IsometricObject.mapArray[x, z - 1] is Wall)
             {
                 newPos = newPos + new Vector3(0.0f, 0.0f, 1.0f);
             }
             else
             {
-                if (x > 0 && !(IsometricObject.mapArray[x - 1, z] is Wall) && x < 39 && IsometricObject.mapArray[x + 1, z] is Wall)
+                if (x > 0 && !(IsometricObject.mapArray[x - 1, z] is Wall) && x < ConstConfig.MAP_SIZE_X - 1 && IsometricObject.mapArray[x + 1, z] is Wall)
                 {
                     newPos = newPos - new Vector3(1.0f, 0.0f, 0.0f);
                 }
                 else
                 {
-                    if (z < 39 && IsometricObject.mapArray[x, z + 1] is Wall && z > 0 && !(IsometricObject.mapArray[x, z - 1] is Wall))
+                    if (z < ConstConfig.MAP_SIZE_Z - 1 && IsometricObject.mapArray[x, z + 1] is Wall && z > 0 && !(IsometricObject.mapArray[x, z - 1] is Wall))
                     {
                         newPos = newPos - new Vector3(0.0f, 0.0f, 1.0f);
                     }
@@ -128,8 +128,8 @@ public class BuildBuilder
 
         Reset(false);
         // Type 12 is the wall type used to continue a wall chain.
-        typeID = 12;
-        activeBuilding = builder.BuildIsometricObject(0, 12, newPos, Building.Type.Building, -1);
+        typeID = (int)SceneBuilder.BuildingTypeID.Wall;
+        activeBuilding = builder.BuildIsometricObject(0, (int)SceneBuilder.BuildingTypeID.Wall, newPos, Building.Type.Building, -1);
         activeBuilding.ActivateBuildingButtons();
         ((Wall)activeBuilding).Reposition(new Vector2(newPos.x, newPos.z), true);
         activeBuilding.MovementStateProperty = IsometricObject.MovementState.isSelected;

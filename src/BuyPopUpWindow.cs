@@ -82,7 +82,7 @@ public class BuyPopUpWindow : Window {
                 break;
         }   
         }
-        else if (buttonID == 3 && _onExitCallback != null)
+        else if (buttonID == (int)WindowsManager.ButtonType.cancel && _onExitCallback != null)
         {
             _onExitCallback();
         }

@@ -99,7 +99,7 @@ public class ClanCastle : Building
 
     #region Privates
     Queue<KeyValuePair<EUnitTypeID, WarEnemyUnit>> unitsToSpawn;
-    const float timeBetwenSpawns = 0.20f;
+    const float timeBetwenSpawns = ConstConfig.CASTLE_SPAWN_INTERVAL;
     float spawnTimer = 0;
     #endregion
 

@@ -143,7 +143,7 @@ public class ClanWindow : Window {
     public void CreateClanButton()
     {
         // A name is accepted only with 5 to 16 characters.
-        if (name.Length < 5 || name.Length > 16)
+        if (name.Length < ClanInfo.MIN_NAME_LENGTH || name.Length > ClanInfo.MAX_NAME_LENGTH)
         {
             WindowsManager.findInstance.OpenPopupWindow(LanguageController.Instance.GetString("Clan.Create"), LanguageController.Instance.GetString("clandialog.createclan.shortclanname"), false,
                 (btn, dialog) => {

@@ -27,7 +27,7 @@ public class DeltaDNAParamGlobalGroup : DeltaDNAParamBaseGroup
 	public string getClientVersion
 	{
 		// The same 18 is sent as client_version in the hi request.
-		get { return 18.ToString(); }
+		get { return ConstConfig.LOCAL_CLIENT_VERSION.ToString(); }
 	}
 	
 	public string getDataVersion

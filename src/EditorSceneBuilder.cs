@@ -72,7 +72,7 @@ public class EditorSceneBuilder : SingletonMonoBehaviour<EditorSceneBuilder>
     /// </summary>
     public void ClearAll()
     {
-        IsometricObject.mapArray = new Building[40, 40];
+        IsometricObject.mapArray = new Building[ConstConfig.MAP_SIZE_X, ConstConfig.MAP_SIZE_Z];
         enemyBuildings = new List<EnemyBuildingData>();
 
         foreach (KeyValuePair<SceneBuilder.BuildingTypeID, List<Building>> dic in ElementRegistrator.Instance.activeBuilds)

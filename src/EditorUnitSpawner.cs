@@ -125,9 +125,9 @@ public class EditorUnitSpawner : SingletonMonoBehaviour<EditorUnitSpawner>
     private bool IsCanSpawn(Vector3 spawnPosition)
     {
         if (spawnPosition.x >= 0 &&
-            spawnPosition.x < 40f &&
+            spawnPosition.x < ConstConfig.MAP_SIZE_X &&
             spawnPosition.z >= 0 &&
-            spawnPosition.z < 40f)
+            spawnPosition.z < ConstConfig.MAP_SIZE_Z)
         {
             // The cast truncates toward zero, so x = 12.9 checks cell 12; negative values are
             // already rejected above.

@@ -149,7 +149,7 @@ public class GroundOutlineController : SingletonMonoBehaviour<GroundOutlineContr
 		yield return new WaitForFixedUpdate();
 
 		texture = 
-			new Texture2D(40, 40, TextureFormat.RGB24, false, false);
+			new Texture2D(ConstConfig.MAP_SIZE_X, ConstConfig.MAP_SIZE_Z, TextureFormat.RGB24, false, false);
 		texture.anisoLevel = 0;
 		texture.filterMode = FilterMode.Point;
 
@@ -381,7 +381,7 @@ public class GroundOutlineController : SingletonMonoBehaviour<GroundOutlineContr
 	{		
 		if(texture != null)
 		{
-			if (x < 0 || x > 40 || z < 0 || z > 40)
+			if (x < 0 || x > ConstConfig.MAP_SIZE_X || z < 0 || z > ConstConfig.MAP_SIZE_Z)
 			{
 				return true;
 			}

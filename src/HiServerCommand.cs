@@ -13,8 +13,7 @@ public class HiServerCommand : BaseServerCommand
 
 		command.inputData.Add("cmd_id",			"hi");
 		command.inputData.Add("security_key", 	ServerConfig.securityKey);
-		// The same 18 is reported as clientVersion by DeltaDNAParamGlobalGroup.
-		command.inputData.Add("client_version", 18);
+		command.inputData.Add("client_version", ConstConfig.LOCAL_CLIENT_VERSION);
 
 		
 		return command;

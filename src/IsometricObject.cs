@@ -31,7 +31,7 @@ public class IsometricObject : MonoBehaviour
     protected BuildingButtons _buildingButtons;
 
     public static event Action<MovementState, IsometricObject> movementStateChangedEvent;
-    public static Building[,] mapArray = new Building[40,40];
+    public static Building[,] mapArray = new Building[ConstConfig.MAP_SIZE_X, ConstConfig.MAP_SIZE_Z];
 
     public Transform myTransform { get; private set; }
     public Vector2 lastPosition   { get; protected set; }
@@ -307,10 +307,10 @@ public class IsometricObject : MonoBehaviour
     public bool TakePositionOnMapArray(int x, int y)
     {
         // The whole footprint must fit in the 40 by 40 map, e.g. size 3 allows x from 0 to 37.
-        if (x + size > 40 || x < 0)
+        if (x + size > ConstConfig.MAP_SIZE_X || x < 0)
             return false;
 
-        if (y + size > 40 || y < 0)
+        if (y + size > ConstConfig.MAP_SIZE_Z || y < 0)
             return false;
 
         // Work happens on a copy, so mapArray stays unchanged when any cell is occupied.
@@ -377,10 +377,10 @@ public class IsometricObject : MonoBehaviour
     public bool PositionIsFreeWithClone(int x, int y)
     {
        
-        if (x + size > 40 || x < 0)
+        if (x + size > ConstConfig.MAP_SIZE_X || x < 0)
             return false;
 
-        if (y + size > 40 || y < 0)
+        if (y + size > ConstConfig.MAP_SIZE_Z || y < 0)
             return false;
 
         // Same check as TakePositionOnMapArray, but nothing is written back to mapArray.
@@ -417,10 +417,10 @@ public class IsometricObject : MonoBehaviour
         {
             // Footprints that reach outside the 40 by 40 map are left untouched rather than partly
             // cleared.
-            if (x + size > 40 || x < 0)
+            if (x + size > ConstConfig.MAP_SIZE_X || x < 0)
                 return;
 
-            if (y + size > 40 || y < 0)
+            if (y + size > ConstConfig.MAP_SIZE_Z || y < 0)
                 return;
 
             for (int i = x; i < x + size; i++)

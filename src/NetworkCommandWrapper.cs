@@ -198,7 +198,7 @@ public class NetworkCommandWrapper : SingletonMonoBehaviour<NetworkCommandWrappe
 		jsonObject.Add("cmd_id", "hi");
 		jsonObject.Add("cmd_index", (++commandIndex).ToString());
 		jsonObject.Add("security_key", ServerConfig.securityKey);
-		jsonObject.Add("client_version", "18");
+		jsonObject.Add("client_version", ConstConfig.LOCAL_CLIENT_VERSION.ToString());
 		
 		if(jsonObject == null)
 		{

@@ -190,7 +190,7 @@ public class ReplyManager : SingletonMonoBehaviour<ReplyManager>
 				int typeID = buildings[i]["building_id"].AsInt;
 				
 				// A building type of 18 carries the headquarters level into UserData.
-				if (typeID == 18)
+				if (typeID == (int)SceneBuilder.BuildingTypeID.Headquarter)
 				{
 					SingletonMonoBehaviour<UserData>.Instance.headquarterLevel = buildings[i]["level"].AsInt;
 				}
@@ -233,7 +233,7 @@ public class ReplyManager : SingletonMonoBehaviour<ReplyManager>
 				}
 
 				// Types 1 and 2 are cast to Mine. Any other type given these ids would throw here.
-				if (typeID == 1 || typeID == 2)
+				if (typeID == (int)SceneBuilder.BuildingTypeID.GoldMine || typeID == (int)SceneBuilder.BuildingTypeID.ElixirGenerator)
 				{
 					if (buildings[i]["production_timestamp"] != null)
 						((Mine)current).lastCollectTime = buildings[i]["production_timestamp"].AsDouble;

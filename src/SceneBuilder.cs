@@ -133,7 +133,7 @@ public class SceneBuilder : SingletonMonoBehaviour<SceneBuilder> {
 		
 		// The grid is 40 by 40 cells indexed [x, z]. GetWallRow and the obstacle clamp below
 		// assume this size, so change them together.
-		IsometricObject.mapArray = new Building[40,40];
+		IsometricObject.mapArray = new Building[ConstConfig.MAP_SIZE_X, ConstConfig.MAP_SIZE_Z];
 		
 		BuildBuilding = new BuildBuilder();
 		
@@ -302,8 +302,7 @@ public class SceneBuilder : SingletonMonoBehaviour<SceneBuilder> {
         for (int i = 0; i < userBuildings.Count; i++) {                    
             int id = userBuildings[i]["id"].AsInt;
             int buildingID = userBuildings[i]["building_id"].AsInt;
-			// 18 is BuildingTypeID.Headquarter.
-			if(buildingID == 18) {
+			if(buildingID == (int)BuildingTypeID.Headquarter) {
 				UserData.Instance.headquarterLevel = userBuildings[i]["level"].AsInt;
 			}
 
@@ -349,7 +348,7 @@ public class SceneBuilder : SingletonMonoBehaviour<SceneBuilder> {
             
 			// Type ids 1 and 2 are GoldMine and ElixirGenerator. The cast to Mine assumes their
 			// prefabs carry a Mine component.
-			if (buildingID == 1 || buildingID == 2) {
+			if (buildingID == (int)BuildingTypeID.GoldMine || buildingID == (int)BuildingTypeID.ElixirGenerator) {
                 if (userBuildings[i]["production_timestamp"] != null) {					
                     Mine buildingScript = build as Mine;                                          
 					buildingScript.lastCollectTime = userBuildings[i]["production_timestamp"].AsDouble;
@@ -520,7 +519,7 @@ public class SceneBuilder : SingletonMonoBehaviour<SceneBuilder> {
 		int x = (int)pos.x;
 		int z = (int)pos.z; 
 		
-		if (x >= 0 && x < 40 && z >= 0 && z < 40) {
+		if (x >= 0 && x < ConstConfig.MAP_SIZE_X && z >= 0 && z < ConstConfig.MAP_SIZE_Z) {
 			
 			List<Wall> wallRow1 = new List<Wall>();
 			List<Wall> wallRow2 = new List<Wall>();
@@ -539,7 +538,7 @@ public class SceneBuilder : SingletonMonoBehaviour<SceneBuilder> {
 			// first non-Wall cell.
 			while (true) {
 				a++;
-				if (a + x >= 40) {
+				if (a + x >= ConstConfig.MAP_SIZE_X) {
 					isCheckA = false;
 				}
 				if (isCheckA) {
@@ -570,7 +569,7 @@ public class SceneBuilder : SingletonMonoBehaviour<SceneBuilder> {
 			
 			while (true) {
 				b++;
-				if (b + z >= 40) {
+				if (b + z >= ConstConfig.MAP_SIZE_Z) {
 					isCheckA = false;
 				} 
 				if (isCheckA) {

@@ -7,14 +7,14 @@ using UnityEngine;
 public class ShowIfPointIsTaken : MonoBehaviour
 {
 	public GameObject prefab;
-	public GameObject[,] points = new GameObject[40,40];
+	public GameObject[,] points = new GameObject[ConstConfig.MAP_SIZE_X, ConstConfig.MAP_SIZE_Z];
 
 
 	void Awake()
 	{
-		for (int i = 0; i < 40; i++)
+		for (int i = 0; i < ConstConfig.MAP_SIZE_X; i++)
 		{
-			for (int j = 0; j < 40; j++)
+			for (int j = 0; j < ConstConfig.MAP_SIZE_Z; j++)
 			{
 				// Markers sit at cell centres, so cell (2,3) is at (2.5, 0, 3.5).
 				GameObject current = Instantiate(prefab, new Vector3(i + 0.5f, 0, j + 0.5f), Quaternion.identity) as GameObject;
@@ -25,9 +25,9 @@ public class ShowIfPointIsTaken : MonoBehaviour
 
 	void Update ()
 	{
-		for (int i = 0; i < 40; i++)
+		for (int i = 0; i < ConstConfig.MAP_SIZE_X; i++)
 		{
-			for (int j = 0; j < 40; j++)
+			for (int j = 0; j < ConstConfig.MAP_SIZE_Z; j++)
 			{
 				if (IsometricObject.mapArray[i , j] != null)
 				{

@@ -393,7 +393,7 @@ public class SpellsManager : SingletonMonoBehaviour<SpellsManager>
 	{
 		// Only positions inside the 40 by 40 field, x and z from 0 up to but not including 40, can
 		// take a spell.
-		if ((spawnPosition.x < 40 && spawnPosition.x >= 0) && (spawnPosition.z < 40 && spawnPosition.z >= 0))
+		if ((spawnPosition.x < ConstConfig.MAP_SIZE_X && spawnPosition.x >= 0) && (spawnPosition.z < ConstConfig.MAP_SIZE_Z && spawnPosition.z >= 0))
 		{
 			return true;
 		}
@@ -501,35 +501,35 @@ public class SpellsManager : SingletonMonoBehaviour<SpellsManager>
 		// key.
 		_lastCreatedSpellId = (SpellTypeID)spellId;
 		spellCircle.SetActive(true);
-		if (spellId == 1)
+		if (spellId == (int)SpellTypeID.RejuvenatingWind)
 		{
 			spell = new SpellRejuvenatingWind(spawnPosition, selectedUserSpellInfo, spellCircle);
 		}
-		else if (spellId == 2)
+		else if (spellId == (int)SpellTypeID.SmokeBomb)
 		{
 			spell = new SpellSmokeBomb(spawnPosition, selectedUserSpellInfo, spellCircle);
 		}
-		else if (spellId == 3)
+		else if (spellId == (int)SpellTypeID.Ferocity)
 		{
 			spell = new SpellFerocity(spawnPosition, selectedUserSpellInfo, spellCircle);
 		}
-		else if (spellId == 4)
+		else if (spellId == (int)SpellTypeID.Protection)
 		{
 			spell = new SpellProtection(spawnPosition, selectedUserSpellInfo, spellCircle);
 		}
-		else if (spellId == 5)
+		else if (spellId == (int)SpellTypeID.CannonBarrage)
 		{
 			spell = new SpellCannonBarrage(spawnPosition, selectedUserSpellInfo, spellCircle);
 		}
-		else if (spellId == 6)
+		else if (spellId == (int)SpellTypeID.DrunkenRage)
 		{
 			spell = new SpellDrunkenRage(spawnPosition, selectedUserSpellInfo, spellCircle);
 		}
-		else if (spellId == 7)
+		else if (spellId == (int)SpellTypeID.Rally)
 		{
 			spell = new SpellRally(spawnPosition, selectedUserSpellInfo, spellCircle);
 		}
-		else if (spellId == 8)
+		else if (spellId == (int)SpellTypeID.XMarksTheSpot)
 		{
 			spell = new SpellRally(spawnPosition, selectedUserSpellInfo, spellCircle);
 		}

@@ -59,7 +59,7 @@ public class StaticData : SingletonMonoBehaviour<StaticData>
     {
 
         // The headquarters is building id 18; the maximum HQ level is taken as its upgrade count.
-        return getBuildingDataByID(18).getLevelsCount();
+        return getBuildingDataByID((int)SceneBuilder.BuildingTypeID.Headquarter).getLevelsCount();
     }
 
     private BuildingsStaticData getBuildingDataByID(int buildingID)

@@ -70,7 +70,7 @@ public class TrainUnitsItem : MonoBehaviour, IPointerDownHandler, IPointerExitHa
         // During the tutorial the tile is switched off once 20 or more units are counted. The
         // "TraningUnits" key is then marked complete. OnTrainClick repeats the same check on every
         // tap.
-        if (SingletonMonoBehaviour<TutorialManager>.Instance.isTutorial() && TrainUnitsUI.Instance.GetUnitsCountForTutorial() >= 20)
+        if (SingletonMonoBehaviour<TutorialManager>.Instance.isTutorial() && TrainUnitsUI.Instance.GetUnitsCountForTutorial() >= ConstConfig.TUTORIAL_UNITS_TRAIN_COUNT)
         {
             _isEnabled = false;
             SingletonMonoBehaviour<TutorialManager>.Instance.SetKeyComplete("TraningUnits");
@@ -349,7 +349,7 @@ public class TrainUnitsItem : MonoBehaviour, IPointerDownHandler, IPointerExitHa
 
         Sounds.UiOnClick();
 
-        if (SingletonMonoBehaviour<TutorialManager>.Instance.isTutorial() && TrainUnitsUI.Instance.GetUnitsCountForTutorial() >= 20)
+        if (SingletonMonoBehaviour<TutorialManager>.Instance.isTutorial() && TrainUnitsUI.Instance.GetUnitsCountForTutorial() >= ConstConfig.TUTORIAL_UNITS_TRAIN_COUNT)
         {
             _isEnabled = false;
             SingletonMonoBehaviour<TutorialManager>.Instance.SetKeyComplete("TraningUnits");

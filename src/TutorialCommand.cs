@@ -188,7 +188,7 @@ public class TutorialCommand : BaseCommand
 					ReplyManager.Instance.ParseTutReply(UserData.Instance.gamestateNode,999);
 				}
 				else if (!GameManagers.Instance.isBattle && !CheckCannonTower()) {
-					TutorialManager.Instance.FixTutorial(1505);
+					TutorialManager.Instance.FixTutorial(ConstConfig.TUTORIAL_BUILD_CANNON_STEP_ID);
 				}
 				return true;
 			}

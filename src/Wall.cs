@@ -193,7 +193,7 @@ public class Wall : Building
             neighborRightCount = 0;
 
             //Check LEFT building
-            if (posX < 39 && mapArray[posX + 1, posY] != null && mapArray[posX + 1, posY] is Wall)
+            if (posX < ConstConfig.MAP_SIZE_X - 1 && mapArray[posX + 1, posY] != null && mapArray[posX + 1, posY] is Wall)
             {
                 // Neighbours only count when both walls are in, or both out of, the selected row,
                 // so a moved row does not join its old neighbours.
@@ -211,7 +211,7 @@ public class Wall : Building
             }
 
             //Check RIGHT building
-            if (posY < 39 && mapArray[posX, posY + 1] != null && mapArray[posX, posY + 1] is Wall)
+            if (posY < ConstConfig.MAP_SIZE_Z - 1 && mapArray[posX, posY + 1] != null && mapArray[posX, posY + 1] is Wall)
             {
                 if (isSelectedWallInRow == mapArray[posX, posY + 1].isSelectedWallInRow) {
                     neighborRightCount++;

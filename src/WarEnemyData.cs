@@ -76,7 +76,7 @@ public class WarEnemyData : MonoBehaviour
 
             // For the building with id 18, its level is written into the local user's statistics
             // as defStrholdLvl.
-            if (buildings[i]["building_id"].AsInt == 18)
+            if (buildings[i]["building_id"].AsInt == (int)SceneBuilder.BuildingTypeID.Headquarter)
             {
                 SingletonMonoBehaviour<UserData>.Instance.statistics.defStrholdLvl = buildings[i]["level"].AsInt;
             }

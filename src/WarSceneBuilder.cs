@@ -11,7 +11,7 @@ public class WarSceneBuilder : MonoBehaviour
 	{
 		// Reset the shared occupancy grid to an empty 40 by 40 before any object of this scene is
 		// placed.
-		IsometricObject.mapArray = new Building[40, 40];
+		IsometricObject.mapArray = new Building[ConstConfig.MAP_SIZE_X, ConstConfig.MAP_SIZE_Z];
 	}
 
 	/// <summary>
