@@ -40,27 +40,27 @@ class CommandWrapperManager
 			if (m_commandList != null)
 			{ 
 				List<string> arguments = new List<string>();
-				string temp1 = string.Empty;
-				string temp2 = string.Empty;								
+				string logLine = string.Empty;
+				string currentArgument = string.Empty;								
 				// Splits on single spaces with no trimming, so "a  b" produces an empty argument
-				// between them. temp1 only builds a log line, with each space position marked,
+				// between them. logLine only builds a log line, with each space position marked,
 				// e.g. "gui -3- hideall><".
 				for (int i=0;i<command.Length;i++)
 				{
 					if (command[i] == ' ') 
 					{ 
-						arguments.Add(temp2); 
-						temp1 += temp2+" -"+i+"- ";
-						temp2 = string.Empty;
+						arguments.Add(currentArgument); 
+						logLine += currentArgument+" -"+i+"- ";
+						currentArgument = string.Empty;
 					}
 					else
 					{
-						temp2+= command[i];
+						currentArgument+= command[i];
 					}
 				}
-				arguments.Add(temp2);
-				temp1 = temp1+temp2+"><";
-				Log.Simple("parseCommandLine Command: <"+temp1+">");
+				arguments.Add(currentArgument);
+				logLine = logLine+currentArgument+"><";
+				Log.Simple("parseCommandLine Command: <"+logLine+">");
 				foreach (BaseCommand bc in m_commandList)
 				{
 					if (arguments.Count > 0 && bc.getName() == arguments[0])

@@ -13,8 +13,8 @@ public class DirectionCalculate
 	/// <summary>
 	/// Three-sample histories. Row 4 is the initial value.
 	/// </summary>
-	int[] _db = new int[3]{4,4,4};
-	bool[] _dbf = new bool[3];
+	int[] _rowHistory = new int[3]{4,4,4};
+	bool[] _flipHistory = new bool[3];
 	public void ChangeIndexOfDirection(Vector3 dir, bool isHard = false)
 	{
 		// Projects the ground-plane x,z onto the x,y plane so the angle and cross product work in
@@ -34,13 +34,13 @@ public class DirectionCalculate
 		// A hard change fills the whole history, so the result applies at once without filtering.
 		if(isHard)
 		{
-			_db[0] = CurrentRow;
-			_db[1] = CurrentRow;
-			_db[2] = CurrentRow;
+			_rowHistory[0] = CurrentRow;
+			_rowHistory[1] = CurrentRow;
+			_rowHistory[2] = CurrentRow;
 
-			_dbf[0] = IsFliped;
-			_dbf[1] = IsFliped;
-			_dbf[2] = IsFliped;
+			_flipHistory[0] = IsFliped;
+			_flipHistory[1] = IsFliped;
+			_flipHistory[2] = IsFliped;
 		}
 		else
 		{
@@ -55,25 +55,25 @@ public class DirectionCalculate
 	/// </summary>
 	int BlendDirection(int direct)
 	{
-		_db[0] = _db[1];
-		_db[1] = _db[2];
-		_db[2] = direct;
+		_rowHistory[0] = _rowHistory[1];
+		_rowHistory[1] = _rowHistory[2];
+		_rowHistory[2] = direct;
 
-		if(_db[0] == _db[2] && _db[0] != _db[1])
-			_db[1] = direct;
+		if(_rowHistory[0] == _rowHistory[2] && _rowHistory[0] != _rowHistory[1])
+			_rowHistory[1] = direct;
 
-		return _db[1];
+		return _rowHistory[1];
 	}
 	bool BlendFlip(bool flip)
 	{
-		_dbf[0] = _dbf[1];
-		_dbf[1] = _dbf[2];
-		_dbf[2] = flip;
+		_flipHistory[0] = _flipHistory[1];
+		_flipHistory[1] = _flipHistory[2];
+		_flipHistory[2] = flip;
 
-		if(_dbf[0] == _dbf[2] && _dbf[0] != _dbf[1])
-			_dbf[1] = flip;
+		if(_flipHistory[0] == _flipHistory[2] && _flipHistory[0] != _flipHistory[1])
+			_flipHistory[1] = flip;
 
-		return _dbf[1];
+		return _flipHistory[1];
 	}
 
 

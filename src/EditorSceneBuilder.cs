@@ -17,7 +17,7 @@ public class EditorSceneBuilder : SingletonMonoBehaviour<EditorSceneBuilder>
     /// and BuildScene call for the life of the process.
     /// </summary>
     private static int counter = 0;
-    Dictionary<string, bool> test = new Dictionary<string, bool>();
+    Dictionary<string, bool> occupiedTiles = new Dictionary<string, bool>();
     private void Awake()
     {
         // Paired with the unsubscribe in OnDestroy so that a destroyed builder does not keep
@@ -133,16 +133,16 @@ public class EditorSceneBuilder : SingletonMonoBehaviour<EditorSceneBuilder>
         // A single key set is shared across all four categories. A tile is therefore claimed by
         // the first list that uses it, in this order: buildings, obstacles, decorations, traps.
         // Later entries on the same tile are dropped.
-        test = new Dictionary<string, bool>();
+        occupiedTiles = new Dictionary<string, bool>();
 
         List<EnemyBuildingData> __enemyBuildings = new List<EnemyBuildingData>();
         foreach (EnemyBuildingData data in _enemyBuildings)
         {
             // The key is built from truncated grid coordinates; position (3.9, 7.2) becomes "3_7".
             string key = ((int)data.position.x).ToString() + "_" + ((int)data.position.y).ToString();
-            if (!test.ContainsKey(key))
+            if (!occupiedTiles.ContainsKey(key))
             {
-                test.Add(key, true);
+                occupiedTiles.Add(key, true);
                 __enemyBuildings.Add(data);
             }
         }
@@ -151,9 +151,9 @@ public class EditorSceneBuilder : SingletonMonoBehaviour<EditorSceneBuilder>
         foreach (EnemyObstaclesData data in _enemyObstacles)
         {
             string key = ((int)data.position.x).ToString() + "_" + ((int)data.position.y).ToString();
-            if (!test.ContainsKey(key))
+            if (!occupiedTiles.ContainsKey(key))
             {
-                test.Add(key, true);
+                occupiedTiles.Add(key, true);
                 __enemyObstacles.Add(data);
             }
         }
@@ -162,9 +162,9 @@ public class EditorSceneBuilder : SingletonMonoBehaviour<EditorSceneBuilder>
         foreach (EnemyDecorationData data in _enemyDecorations)
         {
             string key = ((int)data.position.x).ToString() + "_" + ((int)data.position.y).ToString();
-            if (!test.ContainsKey(key))
+            if (!occupiedTiles.ContainsKey(key))
             {
-                test.Add(key, true);
+                occupiedTiles.Add(key, true);
                 __enemyDecorations.Add(data);
             }
         }
@@ -173,9 +173,9 @@ public class EditorSceneBuilder : SingletonMonoBehaviour<EditorSceneBuilder>
         foreach (EnemyTrapData data in _enemyTraps)
         {
             string key = ((int)data.position.x).ToString() + "_" + ((int)data.position.y).ToString();
-            if (!test.ContainsKey(key))
+            if (!occupiedTiles.ContainsKey(key))
             {
-                test.Add(key, true);
+                occupiedTiles.Add(key, true);
                 __enemyTraps.Add(data);
             }
         }

@@ -9,7 +9,7 @@ public class GameUnitsScene : MonoBehaviour
 	public GameObject[] points;
 	
 	public Unit ControlledUnit;
-	private int i = 0;
+	private int pointIndex = 0;
 	
 	public bool testRun = false;
 	public bool testLevel = false;
@@ -45,11 +45,11 @@ public class GameUnitsScene : MonoBehaviour
 		if(testRun)
 		{
 			testRun = false;
-			ControlledUnit.MoveToPoint(points[i].transform.position,0);
-			i++;
+			ControlledUnit.MoveToPoint(points[pointIndex].transform.position,0);
+			pointIndex++;
 			// Wraps the waypoint index back to the first point after the last one.
-			if(i> points.Length-1)
-				i = 0;
+			if(pointIndex> points.Length-1)
+				pointIndex = 0;
 		}
 		// With useRun set, a new move is queued whenever the unit falls back to Idle, so it loops
 		// through the points.
