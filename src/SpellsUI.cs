@@ -277,7 +277,7 @@ public class SpellsUI : Window
 
     void RefreshInProgress(ref int totalQueueSpellsSpace, ref int totalQueueSpells)
     {
-        double _speedPriceDouble = 0;
+        double speedUpSeconds = 0;
         Dictionary<SpellTypeID, List<SpellData>> queue = SingletonMonoBehaviour<SpellsManager>.Instance.GetSpellsQueue;
 
         if (_itemsInProgress != null && _itemsInProgress.Count > 0)
@@ -342,11 +342,11 @@ public class SpellsUI : Window
             totalQueueSpells += totalSpells;
             // The speed-up cost uses the time left for the spell already brewing and the full
             // condition_time for every other queued spell, like the time left that Update shows.
-            _speedPriceDouble += totalSpells * inProgressItemStaticData.condition_time;
+            speedUpSeconds += totalSpells * inProgressItemStaticData.condition_time;
             var currentCreatingSpell = SingletonMonoBehaviour<SpellsManager>.Instance.GetCurrentCreatingSpell;
             if (currentCreatingSpell != null && currentCreatingSpell.SpellTypeId == pair.Key)
             {
-                _speedPriceDouble += currentCreatingSpell.ProductionTime - SingletonMonoBehaviour<UserData>.Instance.serverTimestamp - inProgressItemStaticData.condition_time;
+                speedUpSeconds += currentCreatingSpell.ProductionTime - SingletonMonoBehaviour<UserData>.Instance.serverTimestamp - inProgressItemStaticData.condition_time;
             }
         }
 
@@ -355,8 +355,8 @@ public class SpellsUI : Window
             _toLastPlace.SetAsLastSibling();
         }
 
-        _speedTime = _speedPriceDouble;
-        _speedPrice = Helper.TimeIntoGems((float) _speedPriceDouble);
+        _speedTime = speedUpSeconds;
+        _speedPrice = Helper.TimeIntoGems((float) speedUpSeconds);
         Utility.SetValueText(_speedUpPrice, _speedPrice.ToString());
     }
 
