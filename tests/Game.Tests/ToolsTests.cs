@@ -125,6 +125,7 @@ namespace Game.Tests
 				game.RunUntil(() => damage.gameObject.activeInHierarchy);
 				game.Tap("key F");
 				game.RunUntil(() => damage.stars.Count(s => s.activeSelf) == 1);
+				// The troop falls; its death counts the fixed army's empty places without an exception.
 				game.RunUntil(() => WarUnitSpawner.Instance.spawnedWarrior.Count == 0);
 				Assert.Empty(Engine.Exceptions);
 
