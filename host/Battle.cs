@@ -68,14 +68,14 @@ namespace Host
 		}
 
 		// The circle a cast spell shows, from Resources/Spells: its first child marks an area, the
-		// second a building (a Rally on a building).
+		// second a building (a Rally on a building); a Rally's animator waves its flag.
 		static void SpellCircles()
 		{
 			foreach (string spell in new[] { "SpellRejuvenatingWind", "SpellSmokeBomb", "SpellFerocity", "SpellProtection",
 				"SpellCannonBarrage", "SpellDrunkenRage", "SpellRally", "SpellXMarksTheSpot" })
 			{
 				if (Resources.Load("Spells/" + spell, typeof(GameObject)) != null) continue;
-				GameObject circle = Engine.CreatePrefab(spell);
+				GameObject circle = Engine.CreatePrefab(spell, typeof(Animator));
 				foreach (string child in new[] { "Area", "Building" })
 					Engine.CreatePrefab(child, typeof(SpriteRenderer)).transform.SetParent(circle.transform);
 				Resources.RegisterAsset("Spells/" + spell, circle);

@@ -158,7 +158,7 @@ public class ChatContextMenu : ChatPopup
                     }
                     else
                     {
-                        _inviteClanButton.gameObject.SetActive(true);
+                        _inviteClanButton.gameObject.SetActive(inviteIsAvailable);
                     }
                 }
                 else
@@ -203,7 +203,7 @@ public class ChatContextMenu : ChatPopup
             Debug.LogError("ChatContectMenu::SetPosition - 'ChatMessageElement' element is NULL !!!\n" +
                 Environment.StackTrace);
             Hide();
-            clan._chatWindow.DonateMenu.Hide();
+            GetComponentInParent<ChatScreen>().DonateMenu.Hide();
 
             return;
         }

@@ -259,8 +259,8 @@ public class ClanCastle : Building
 
     public void CheckTimebar()
     {
-        // Request timestamps are in milliseconds here. This branch holds for 1,200,000 ms (20
-        // minutes) after the last request.
+        // Request timestamps are in seconds, as in timeSinceRequest. This branch holds for
+        // 1200 * 1000 seconds after the last request; the check inside ends the bar after 1200.
         if (UserData.Instance.user_clan_request_timestamp + 1200 * 1000 > UserData.Instance.serverTimestamp) //20 minutes
         {
             float gotTime = ClanCastle.Instance.timeSinceRequest();

@@ -41,11 +41,8 @@ public class ClanCastlePanelElement : BuildingInfoPanelUnitElement
     public override void SetInfo(EUnitTypeID unitTypeId)
     {
         typeID = unitTypeId;
-        // The icon is set only once, so a row reused from the pool keeps its first sprite.
-        if (image.sprite == null)
-        {
-            image.sprite = UnitsSettings.Instance.GetSmallIcon(unitTypeId, UserData.isNinjaFaction);
-        }
+        // A row reused from the pool takes the icon of its new type.
+        image.sprite = UnitsSettings.Instance.GetSmallIcon(unitTypeId, UserData.isNinjaFaction);
         levelIcon.gameObject.SetActive(true);
         levelText.gameObject.SetActive(true);
         levelText.text = (ResearcesManager.Instance.GetCurrentUnitLevel(typeID)).ToString();

@@ -1093,13 +1093,13 @@ public class ClientServerManager : SingletonMonoBehaviour<ClientServerManager>
                     SingletonMonoBehaviour<UserData>.Instance.serverTimestamp = wwwResult.jsonNode["timestamp"].AsDouble;
 
                     QuaravelUserInfo inf = new QuaravelUserInfo(userId, wwwResult.jsonNode);
-                    QuaravelUserInfo.knownUsers.Add(userId, inf);
+                    QuaravelUserInfo.knownUsers[userId] = inf;
                     callback(inf);
                 }
                 else
                 {
                     // A null is cached on failure, so later calls for this id return null at once.
-                    QuaravelUserInfo.knownUsers.Add(userId, null);
+                    QuaravelUserInfo.knownUsers[userId] = null;
                     callback(null);
                 }
             }
@@ -1725,7 +1725,7 @@ public class ClientServerManager : SingletonMonoBehaviour<ClientServerManager>
                 }
                 else
                 {
-                    commands.Add(new ServerCreateClanCommand(networkButton, errorId, wwwResult));
+                    commands.Add(new ServerEditClanCommand(networkButton, errorId, wwwResult));
                     lastPrice = SingletonMonoBehaviour<StaticData>.Instance.createClanPrice;
                     ShowErrorFromServer(wwwResult);
                 }
@@ -2302,8 +2302,8 @@ public class ClientServerManager : SingletonMonoBehaviour<ClientServerManager>
                         messages.Add(new ChatMessage(jsonDonations[i], true));
                     }
 
-                    // Messages and donations are merged into one list. When two entries share a
-                    // timestamp, the entry with troopsRequest set is kept and the other is marked
+                    // Messages and donations are merged into one list. When a troops request and
+                    // another entry share a timestamp, the request is kept and the other is marked
                     // for removal. Each pair is visited from both sides, so an entry can be added
                     // to the removal list twice. The second List.Remove call finds nothing and
                     // returns false, which does no harm.
@@ -2313,7 +2313,7 @@ public class ClientServerManager : SingletonMonoBehaviour<ClientServerManager>
                         ChatMessage input = messages[i];
                         for (int j = 0; j < messages.Count; j++)
                         {   
-                            if(input != messages[j] && (input.timestamp == messages[j].timestamp))
+                            if(input != messages[j] && (input.timestamp == messages[j].timestamp) && input.troopsRequest != messages[j].troopsRequest)
                             {
                                 if (input.troopsRequest)
                                 {

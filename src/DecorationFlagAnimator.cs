@@ -22,6 +22,8 @@ public class DecorationFlagAnimator : MonoBehaviour
     [SerializeField]
     private Vector3 _flagRotation;
 
+    private GameObject _flagObject;
+
     private void Awake()
     {
         if (_decoration != null)
@@ -76,7 +78,10 @@ public class DecorationFlagAnimator : MonoBehaviour
 
         renderer.material.mainTexture = result;
 
-        GameObject flagObject = GameObject.CreatePrimitive(PrimitiveType.Plane);
+        // A later load replaces the plane of the one before.
+        if (_flagObject != null)
+            Object.Destroy(_flagObject);
+        GameObject flagObject = _flagObject = GameObject.CreatePrimitive(PrimitiveType.Plane);
         // A new material per flag so texture and shader changes do not affect the shared default
         // material.
         Material newMaterial = new Material(ScriptableSingleton<UnitsSettings>.Instance.DefaultMaterial);

@@ -119,7 +119,7 @@ public class EditorGUI : MonoBehaviour
             myId = SingletonMonoBehaviour<UserData>.Instance.UserId;
         }
 
-        myId = int.Parse(GUI.TextField(ScreenRect(0f, 0.15f, 0.05f, 0.05f), myId.ToString()));
+        int.TryParse(GUI.TextField(ScreenRect(0f, 0.15f, 0.05f, 0.05f), myId.ToString()), out myId);
 
         if (GUI.Button(ScreenRect(0f, 0.1f, 0.05f, 0.05f),
                        "Load\n" + (myId == SingletonMonoBehaviour<UserData>.Instance.UserId ? "Random" : myId.ToString())))
@@ -378,7 +378,7 @@ public class EditorGUI : MonoBehaviour
                 list += "\"" + i + "\":" + data[i] + ",";
             }
 
-            list = list.Remove(list.Length - 1, 1);
+            list = list.TrimEnd(',');
             list += "}";
 
             string fn = Application.persistentDataPath + "/" + FileName;

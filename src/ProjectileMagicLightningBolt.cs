@@ -35,7 +35,7 @@ public class ProjectileMagicLightningBolt : ProjectileBase
     {
         _animator.SetTrigger("end");
 	    
-	      cachedGameObject.SetActive(false);
+	      _canFly = false;
 	    
         Warrior.DoDamage(target, lastTargetPosition, damageData);
 

@@ -81,12 +81,25 @@ public class ShopCategoryScreen : MonoBehaviour
     {
         InitTimer();
 
-        // These handlers are added in Awake and are not removed anywhere in this class, so they
-        // write to these labels whenever the values change.
-        UserData.OnGoldCurrentValueChanged += (val, maxVal) => Utility.SetValueText(_lablelGold, val);
-        UserData.OnOilCurrentValueChanged += (val, maxVal) => Utility.SetValueText(_lablelOil, val);
-        UserData.OnGemsCurrentValueChanged += (val) => Utility.SetValueText(_lablelGems, val);
+        // These handlers are added in Awake and removed in OnDestroy; they write to these labels
+        // whenever the values change.
+        UserData.OnGoldCurrentValueChanged += OnGoldValueChange;
+        UserData.OnOilCurrentValueChanged += OnOilValueChange;
+        UserData.OnGemsCurrentValueChanged += OnGemsValueChanged;
     }
+
+    private void OnDestroy()
+    {
+        UserData.OnGoldCurrentValueChanged -= OnGoldValueChange;
+        UserData.OnOilCurrentValueChanged -= OnOilValueChange;
+        UserData.OnGemsCurrentValueChanged -= OnGemsValueChanged;
+    }
+
+    private void OnGoldValueChange(int val, int maxVal) { Utility.SetValueText(_lablelGold, val); }
+
+    private void OnOilValueChange(int val, int maxVal) { Utility.SetValueText(_lablelOil, val); }
+
+    private void OnGemsValueChanged(int val) { Utility.SetValueText(_lablelGems, val); }
 
     /// <summary>
     /// The events only report later changes, so every enable fills the labels from the current

@@ -200,7 +200,8 @@ namespace AI
                             warrior.PathFinderControl.navigationAgent.Stop();
                             warrior.PathFinderControl.navigationAgent.ResetPath();
 
-                            warrior.PathFinderControl.MoveToBuilding(building as Building);
+                            if (building is Building) warrior.PathFinderControl.MoveToBuilding(building as Building);
+                            else if (building != null) warrior.PathFinderControl.MoveToPoint(building.warPosition, 0f);
                             state = WARRIOR_AI_STATE.MOVE;
 
                             return;
@@ -218,7 +219,8 @@ namespace AI
                         warrior.PathFinderControl.navigationAgent.Stop();
                         warrior.PathFinderControl.navigationAgent.ResetPath();
 
-                        warrior.PathFinderControl.MoveToBuilding(building as Building);
+                        if (building is Building) warrior.PathFinderControl.MoveToBuilding(building as Building);
+                        else if (building != null) warrior.PathFinderControl.MoveToPoint(building.warPosition, 0f);
                         state = WARRIOR_AI_STATE.MOVE;
 
                         return;
@@ -234,7 +236,7 @@ namespace AI
                     {
                         // A ranged unit that can already hit its target from the start of the link
                         // stops there instead of climbing over the wall.
-                        if (warrior.attackType == AttackType.Range && currentTarget.isAlive && !(currentTarget is WarDestination))
+                        if (warrior.attackType == AttackType.Range && currentTarget != null && currentTarget.isAlive && !(currentTarget is WarDestination))
                         {
                             float distanceSqr = SqrDistanceToTarget(agent.nextOffMeshLinkData.startPos, currentTarget);
                             float attackRangeSqr = warrior.UnitData.AttackRange * warrior.UnitData.AttackRange;
@@ -261,7 +263,8 @@ namespace AI
                         else if (wall == null && warrior is Bomber)
                         {
                             currentTarget = FindClosestBuildingForBomber();
-                            warrior.PathFinderControl.MoveToBuilding(currentTarget as Building);
+                            if (currentTarget is Building) warrior.PathFinderControl.MoveToBuilding(currentTarget as Building);
+                            else if (currentTarget != null) warrior.PathFinderControl.MoveToPoint(currentTarget.warPosition, 0f);
                             state = WARRIOR_AI_STATE.MOVE;
                         }
                     }
@@ -274,7 +277,7 @@ namespace AI
                 {
                     // Both are checked, so the death of either the wall detour or the original
                     // goal triggers a fresh search.
-                    if (!currentTarget.isAlive || !primaryTarget.isAlive)
+                    if (!currentTarget.isAlive || (primaryTarget != null && !primaryTarget.isAlive))
                     {
                         ResetTarget();
                         return;
@@ -739,6 +742,7 @@ namespace AI
             state = WARRIOR_AI_STATE.MOVE;
 
             currentTarget = primaryTarget = new WarDestination(point);
+            lastTargetPosition = point;
         }
     }
 }

@@ -412,6 +412,19 @@ namespace Game.Tests
 				Assert.Single(UserData.Instance.clanCastleUnitsData[EUnitTypeID.Archer]);
 				Assert.Equal(2, game.Player.Units.Count(u => !u.Donated));
 				Assert.Equal(2, ElementRegistrator.Instance.GetActiveUnitsCount(EUnitTypeID.Barbarian));
+
+				// The last archer removed, a mate donates a barbarian: the archers' row, reused, shows his icon.
+				donated.Remove();
+				game.RunUntil(() => !game.Player.Units.Any(u => u.Donated));
+				lock (game.Server.Sync) game.Player.Units.Add(new GameServer.Item { Id = game.Server.State.NewId(), Type = (int)EUnitTypeID.Barbarian, Donated = true, DonatedLevel = 1 });
+				game.Tap("key Escape");
+				// The first touch deselects the castle, the second selects it again.
+				game.Tap("touch ClanCastle#" + Own(SceneBuilder.BuildingTypeID.ClanCastle).id);
+				game.Tap("touch ClanCastle#" + Own(SceneBuilder.BuildingTypeID.ClanCastle).id);
+				game.Tap("BottomButtonsManager.InfoButton");
+				game.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ClanCastlePanelElement>().Length == 1);
+				Assert.Same(donated, UnityEngine.Object.FindObjectsOfType<ClanCastlePanelElement>().Single());
+				Assert.Same(UnitsSettings.Instance.GetSmallIcon(EUnitTypeID.Barbarian, UserData.isNinjaFaction), ((UnityEngine.UI.Image)Host.Scenes.Get(donated, "image")).sprite);
 			}
 		}
 	}

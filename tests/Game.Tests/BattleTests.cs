@@ -247,6 +247,7 @@ namespace Game.Tests
 			using (GameFixture game = new GameFixture())
 			{
 				game.JoinTheWar();
+				lock (game.Server.Sync) game.Player.Spells.Add(new GameServer.Item { Id = game.Server.State.NewId(), Type = (int)SpellTypeID.XMarksTheSpot });
 				Army(game, 2, (int)SpellTypeID.RejuvenatingWind);
 				NoTowers(game);
 				FindOpponent(game);
@@ -257,12 +258,19 @@ namespace Game.Tests
 				game.Tap("field 2 2");
 				Unit[] troops = WarUnitSpawner.Instance.spawnedWarrior.ToArray();
 				foreach (Unit troop in troops) troop.UnitData.Health = troop.UnitData.TotalHealth - 50;
-				game.Tap("BattleSpellElement.PressButton");
+				game.Tap("BattleSpellElement#_spellTypeId=RejuvenatingWind.PressButton");
 				game.Tap("field 2 2");
 				System.Func<int> spells = () => ((System.Collections.IList)Host.Scenes.Get(SpellsManager.Instance, "activeSpells")).Count;
 				game.RunUntil(() => spells() == 1);
 				game.RunUntil(() => spells() == 0);
 				Assert.All(troops, t => Assert.Equal(t.UnitData.TotalHealth, t.UnitData.Health));
+
+				// X marks the spot far away: both leave their target for its flag.
+				game.Tap("BattleSpellElement#_spellTypeId=XMarksTheSpot.PressButton");
+				game.Tap("field 30 30");
+				game.RunUntil(() => troops.All(t => ((AI.WarriorAI)((Warrior)t).unitAI).currentTarget is WarDestination));
+				Run(1);
+				Assert.Empty(Engine.Exceptions);
 			}
 		}
 
@@ -310,11 +318,18 @@ namespace Game.Tests
 				game.JoinTheWar();
 				Army(game, 2);
 				NoTowers(game);
+				// Their castles hold a bomber, and no walls stand.
+				lock (game.Server.Sync)
+					foreach (GameServer.Player p in game.Server.State.Players.Values.Where(p => p.Bot))
+					{
+						p.Buildings.RemoveAll(b => b.Type == 12);
+						p.Units.Single(u => u.Donated).Type = (int)EUnitTypeID.Bomber;
+					}
 				FindOpponent(game);
 				GameServer.Player enemy = game.Server.State.Find(WarEnemyData.Instance.id);
 				GameServer.Item castle = enemy.Buildings.Single(b => b.Type == 19);
 
-				// 73: a barbarian comes near the castle, another waits far away; the castle's barbarian comes out
+				// 73: a barbarian comes near the castle, another waits far away; the castle's bomber comes out
 				// on the enemy's side with the enemy's faction and goes for the nearer one.
 				game.Tap("BattleUnitElement.PressButton");
 				game.Tap("field 2 2");
@@ -328,6 +343,7 @@ namespace Game.Tests
 				game.RunUntil(() => defender.unitAI != null && ((AI.WarriorAI)defender.unitAI).currentTarget != null);
 				Assert.Same(near, ((AI.WarriorAI)defender.unitAI).currentTarget);
 				game.RunUntil(() => near.UnitData.Health < near.UnitData.TotalHealth);
+				Assert.Empty(Engine.Exceptions);
 
 				// Only the player's own troops are reported and recorded.
 				Assert.Empty(game.Player.Units);

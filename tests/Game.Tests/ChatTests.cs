@@ -219,12 +219,23 @@ namespace Game.Tests
 				game.RunUntil(() => MyClanTab.Instance != null && MyClanTab.Instance.gameObject.activeInHierarchy && MyClanTab.Instance.clanName.text == jade.Name);
 				WindowsManager.findInstance.CloseCreateClanWindow();
 
-				// A member with no game account: the menu explains it in a popup and opens no profile.
+				// A member with no game account, tapped twice before the answer: the menu explains it in a
+				// popup and opens no profile.
+				game.Tap("ChatContextMenu.ShowForGroupChat 777777");
 				game.Tap("ChatContextMenu.ShowForGroupChat 777777");
 				game.RunUntil(() => (int)Host.Scenes.Get(Live<ChatContextMenu>(), "userId") == -1);
 				game.Tap("ChatContextMenu.OnProfileUI");
 				Assert.True(WindowsManager.findInstance.popUpWindow.gameObject.activeSelf);
 				Assert.False(profile.gameObject.activeSelf);
+				Assert.Empty(Engine.Exceptions);
+
+				// A clanless member: I have no clan, so no invite to one.
+				WindowsManager.findInstance.ClosePopupWindow();
+				GameServer.Player loner;
+				lock (game.Server.Sync) { loner = game.Server.State.NewPlayer(); loner.QuaravelId = "555555"; }
+				game.Tap("ChatContextMenu.ShowForGroupChat " + loner.QuaravelId);
+				game.RunUntil(() => ((Button)Host.Scenes.Get(Live<ChatContextMenu>(), "_visitButton")).gameObject.activeSelf);
+				Assert.False(((Button)Host.Scenes.Get(Live<ChatContextMenu>(), "_inviteClanButton")).gameObject.activeSelf);
 
 				// 111: my own profile from the HUD (user_get for my id).
 				WindowsManager.findInstance.ClosePopupWindow();

@@ -44,6 +44,10 @@ namespace Game.Tests
 				// A real player's base by id (fight_get_user); an id the server does not know loads nothing.
 				GameServer.Player other;
 				lock (game.Server.Sync) other = game.Server.State.Players.Values.First(p => p.Bot && p.Buildings.Count > 1);
+				// A mistyped id is dropped for my own.
+				game.Tap("type x");
+				game.RunUntil(() => (int)Get(Object.FindObjectOfType(typeof(EditorGUI)), "myId") == UserData.Instance.UserId);
+				Assert.Empty(Engine.Exceptions);
 				game.Tap("type " + other.Id);
 				game.Tap("gui Load " + other.Id);
 				game.RunUntil(() => Buildings() == other.Buildings.Count);
@@ -99,6 +103,16 @@ namespace Game.Tests
 				game.Tap("gui SetAll Wall Level");
 				game.Tap("gui test All Walls");
 				game.RunUntil(() => ElementRegistrator.Instance.activeBuilds[SceneBuilder.BuildingTypeID.Wall].Count == walls.Count - 1);
+
+				// A one-map campaign: its only map removed leaves an empty list.
+				SingleplayerMapsData.Instance.SingleplayerString = "{\"0\":" + Map(1).ToString() + "}";
+				game.Tap("gui Load");
+				try
+				{
+					game.Tap("gui Remove");
+					Assert.Equal(0, JSON.Parse(File.ReadAllText("singleplayer.json")).Count);
+				}
+				finally { File.Delete("singleplayer.json"); }
 			}
 		}
 
