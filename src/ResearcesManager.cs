@@ -271,10 +271,9 @@ public class ResearcesManager : SingletonMonoBehaviour<ResearcesManager>
 
     public void DoFinishResearchSpell()
     {
-        // Unlike the unit path, the event fires before the timer is cleared, and the stored level
-        // is the current one (no minus-one adjustment as for units), so it rises to the researched one.
+        // Unlike the unit path, the event fires before the timer is cleared; the stored level is
+        // already the researched one, as for units.
         if (finishSpellResearch != null) finishSpellResearch(currentSpellResearch.type, currentSpellResearch.level + 1);
-        spellResearces[currentSpellResearch.type].level++;
         spellResearces[currentSpellResearch.type].productionTimeStamp = 0L;
         currentSpellResearch = null;
     }

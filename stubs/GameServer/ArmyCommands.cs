@@ -245,7 +245,7 @@ namespace GameServer
 			Pay(p, 0, StaticTable.I(next, "condition_research_elixir"));
 			p.SpellResearch = new Research { Id = type, Level = level + 1, EndTs = state.Now() + StaticTable.I(next, "condition_research_time") };
 			var reply = Ok(p);
-			reply["user_research_model"] = new JsonObject { ["spell_id"] = type, ["level"] = level, ["production_timestamp"] = p.SpellResearch.EndTs };
+			reply["user_research_model"] = new JsonObject { ["spell_id"] = type, ["level"] = level + 1, ["production_timestamp"] = p.SpellResearch.EndTs };
 			return reply;
 		}
 

@@ -383,8 +383,7 @@ namespace GameServer
 			foreach (var kv in p.UnitLevels) if (p.UnitResearch == null || p.UnitResearch.Id != kv.Key) list.Add(new JsonObject { ["unit_id"] = kv.Key, ["level"] = kv.Value, ["production_timestamp"] = 0 });
 			foreach (var kv in p.SpellLevels) if (p.SpellResearch == null || p.SpellResearch.Id != kv.Key) list.Add(new JsonObject { ["spell_id"] = kv.Key, ["level"] = kv.Value, ["production_timestamp"] = 0 });
 			if (p.UnitResearch != null) list.Add(new JsonObject { ["unit_id"] = p.UnitResearch.Id, ["level"] = p.UnitResearch.Level, ["production_timestamp"] = p.UnitResearch.EndTs });
-			// A spell under research is listed at its current level, as spell_upgrade_start gives it.
-			if (p.SpellResearch != null) list.Add(new JsonObject { ["spell_id"] = p.SpellResearch.Id, ["level"] = p.SpellResearch.Level - 1, ["production_timestamp"] = p.SpellResearch.EndTs });
+			if (p.SpellResearch != null) list.Add(new JsonObject { ["spell_id"] = p.SpellResearch.Id, ["level"] = p.SpellResearch.Level, ["production_timestamp"] = p.SpellResearch.EndTs });
 			return list;
 		}
 

@@ -278,6 +278,12 @@ namespace Game.Tests
 				game.RunUntil(() => ResearcesManager.Instance.currentSpellResearch != null);
 				Assert.NotNull(game.Player.SpellResearch);
 				game.Tap("LaboratoryWindow.CloseWindow");
+				// While it runs, the spell factory opens on the level that can be brewed.
+				game.Tap("touch SpellFactory#" + Own(SceneBuilder.BuildingTypeID.SpellFactory).id);
+				game.Tap("BottomButtonsManager.CreateSpellsButton");
+				Assert.Equal("1", ((UnityEngine.UI.Text)Host.Scenes.Get(SpellButton(SpellTypeID.RejuvenatingWind), "_levelText")).text);
+				game.Tap("SpellsWindow.CloseWindow");
+				game.Tap("touch SpellFactory#" + Own(SceneBuilder.BuildingTypeID.SpellFactory).id);
 				Later(86400);
 				game.RunUntil(() => ResearcesManager.Instance.currentSpellResearch == null);
 				Assert.Equal(2, ResearcesManager.Instance.GetCurrentSpellLevel(SpellTypeID.RejuvenatingWind));
